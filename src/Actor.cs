@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no state, and construction has no side effects.
+/// </summary>
+public class Actor
+{
+    public Actor()
+    {
+    }
+}

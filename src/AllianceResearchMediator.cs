@@ -1,0 +1,7 @@
+/// <summary>
+/// Has no behaviour beyond the ShowHideMediator base.
+/// </summary>
+public class AllianceResearchMediator : ShowHideMediator<AllianceResearchView>
+{
+    public AllianceResearchMediator() { }
+}

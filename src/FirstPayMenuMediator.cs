@@ -1,0 +1,6 @@
+/// <summary>
+/// Mediator bound to FirstPayMenu; it adds no members of its own.
+/// </summary>
+public class FirstPayMenuMediator : Mediator<FirstPayMenu>
+{
+}
