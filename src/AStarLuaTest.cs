@@ -1,8 +1,6 @@
-using ASLopt;
-using ASLopt.Datastructs;
 using UnityEngine;
 using LuaInterface;
-using LuaUtil;
+using static LuaUtil;
 
 public class AStarLuaTest : MonoBehaviour
 {

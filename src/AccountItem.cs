@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using Kit;
-using KMiscUtility;
 
 public class AccountItem : MonoBehaviour {
     public UILabel lblDesc;

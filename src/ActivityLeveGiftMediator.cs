@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using proto_structs;
 using UnityEngine;
 using com.ralvimex.proxy;
-using com.ralvimex.common;
 
 /// <summary>
 /// Mediator for the level-up gift tab; claims a level reward and shows the granted items as

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using proto_structs;
 
 /// <summary>
 /// Monthly card page: four fixed tip rows in a pooled list, a claim button and the remaining days.

@@ -85,7 +85,7 @@ public class ActivitySumRechargeProxy : Proxy
             return null;
         }
 
-        long nowTime = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+        long nowTime = (long)App.ProxyMgr.ApplicationProxy.CurrentServerTime;
 
         // The sort runs again on every call, and this reorders the shared list in place. Casting
         // each start to int before subtracting can wrap for large times and give a wrong order.
@@ -122,7 +122,7 @@ public class ActivitySumRechargeProxy : Proxy
             return false;
         }
 
-        long nowTime = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+        long nowTime = (long)App.ProxyMgr.ApplicationProxy.CurrentServerTime;
 
         return (nowTime >= nowActiviy.start &&
                 nowTime <= nowActiviy.end);
@@ -237,7 +237,7 @@ public class ActivitySumRechargeProxy : Proxy
             return string.Empty;
         }
 
-        long nowTime = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+        long nowTime = (long)App.ProxyMgr.ApplicationProxy.CurrentServerTime;
         long endTime = sumRecharegeActivityInfo.end;
 
         // If the end time has passed, for an activity picked only because its start is in the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataLookup;
 /// <summary>
 /// Alliance create view.
 /// </summary>

@@ -485,7 +485,7 @@ public class AllianceProxy : Proxy
 		App.SocketMgr.SendProto (common.RequestId.H_ALLIANCE_MANAGEMENT, rqAllianceManagement.rqData.seqNum, rqAllianceManagement, true, sc);
 	}
 
-	public void GetRaidList (uint page)
+	public void GetRaidList (uint page = 1)
 	{
 		var vo = RequestVO.Create<RqAllianceRaidList> ();
 		vo.page = page;

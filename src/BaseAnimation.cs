@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 
 /// <summary>
 /// Subclasses create tween in DoAnimationImp. If tween stays null, DoAnimation completes in the

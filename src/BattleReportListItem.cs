@@ -1,5 +1,3 @@
-using Battle;
-using Data;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Data;
 using proto_structs;
 using System;
 using System.Collections;

@@ -28,8 +28,8 @@ public class BattleUIAgent
     {
         // Connecting twice without disconnecting first breaks this assertion.
         Utils.Assert(!isConnected, string.Empty);        
-        colorAttacker=HUE2Color(viewRef.SquadHUE(isAttackSquad:true, cfg:viewRef.EngineRunner.AssociatedEngine.ctx.cfg), 1f, 1f);
-        colorDefender=HUE2Color(viewRef.SquadHUE(isAttackSquad:false, cfg:viewRef.EngineRunner.AssociatedEngine.ctx.cfg), 1f, 1f);
+        colorAttacker=HUE2Color(viewRef.SquadHUE(isAttacker:true, cfg:viewRef.EngineRunner.AssociatedEngine.ctx.cfg), 1f, 1f);
+        colorDefender=HUE2Color(viewRef.SquadHUE(isAttacker:false, cfg:viewRef.EngineRunner.AssociatedEngine.ctx.cfg), 1f, 1f);
         // The proxy is filled before ShowBattleUI is posted, so the overlay's first frame already
         // has data.
         SyncBattleUIVO();
@@ -76,7 +76,7 @@ public class BattleUIAgent
 
         foreach (KeyValuePair<int, BaseSquad> pair in eng.ctx.squadDict)
         {
-            if (pair.Value.ST == SquadType.COMMON_SQUAD)
+            if (pair.Value.ST == SquadType.TROOP_SQUAD)
             {
                 SquadDisplayVO sdVO = null;
                 // Reuses the display object from the previous frame when the squad id is already
@@ -94,10 +94,10 @@ public class BattleUIAgent
                 SpaceInfo.Offset pos = GetAverageSquadLogicPos(pair.Value);
                 sdVO.screenPos = LogicPos2ScreenPos(pos.x, pos.y, 0);
                 sdVO.camp = pair.Value.FactionId == eng.ctx.cfg.attackerFactionId ?
-                    SquadDisplayVO.Camp.Self : SquadDisplayVO.Camp.Enemy;
+                    SquadDisplayVO.Camp.SELF : SquadDisplayVO.Camp.ENEMY;
                 sdVO.power = 10000;
-                sdVO.curHP = pair.Value.Hp;
-                sdVO.maxHP = pair.Value.BaseData.hp;
+                sdVO.curHP = (float)pair.Value.Hp;
+                sdVO.maxHP = (float)pair.Value.BaseData.hp;
                 // A squad of neither faction still gets a display entry. It adds to neither health
                 // total, and isAttacker keeps whatever value Reset gave it.
                 if (pair.Value.FactionId == eng.ctx.cfg.attackerFactionId)
@@ -121,8 +121,8 @@ public class BattleUIAgent
                 bdVO = bdVO == null ? new BuildingDisplayVO() : bdVO;
                 bdVO.Reset();
                 bdVO.buildingName = "wall";
-                bdVO.curHP = pair.Value.Hp;
-                bdVO.maxHP = pair.Value.BaseData.hp;
+                bdVO.curHP = (float)pair.Value.Hp;
+                bdVO.maxHP = (float)pair.Value.BaseData.hp;
                 // Wall bars are placed at a fixed offset from the wall's logical position, 75
                 // along x and 220 up in z, rather than at the average of its units.
                 bdVO.screenPos = LogicPos2ScreenPos(pair.Value.Position.x + 75, pair.Value.Position.y, 220);
@@ -212,7 +212,7 @@ public class BattleUIAgent
             SpaceInfo.Offset pos = GetAverageSquadLogicPos(pair.Value);
             sdVO.screenPos = LogicPos2ScreenPos(pos.x, pos.y, 0);
             sdVO.camp = pair.Value.FactionId == paradeEngine.ctx.cfg.attackerFactionId ?
-                SquadDisplayVO.Camp.Self : SquadDisplayVO.Camp.Enemy;
+                SquadDisplayVO.Camp.SELF : SquadDisplayVO.Camp.ENEMY;
             sdVO.power = 10000;
             // During a parade every squad shows a fixed 1000/1000 health. The side totals are
             // therefore 1000 times the number of squads on each side.

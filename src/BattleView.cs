@@ -21,6 +21,7 @@ public class BattleView : MonoBehaviour {
     PVP_CITY,
     PVP_WILD,
     PVE_WILD,
+    REPLAY,
   }
 
   public const float xFactor = 35e-4f;
@@ -304,7 +305,7 @@ public class BattleView : MonoBehaviour {
     // Engines are cached per battle in BattleProxy, so reopening the view resumes the same
     // simulation instead of relaunching it.
     Engine engine = battleProxy.GetCachedEngine(_runningBattleData);
-    if (Engine.Stage.NOT_LAUNCHED == engine.EngineStage) {
+    if (Engine.Stage.Uninitialized == engine.EngineStage) {
       BattleConfig config = new BattleConfig();
       config.squadMinionCount = squadUnitNumber;
       engine.Launch(_runningBattleData.id, V2.Input.CreateInstance(_runningBattleData, config));
@@ -406,7 +407,7 @@ public class BattleView : MonoBehaviour {
         // Launch only when the engine is not launched yet. A cached engine that is already running
         // keeps its state.
         Engine engine = battleProxy.GetCachedEngine(newBattleData);
-        if (Engine.Stage.NOT_LAUNCHED == engine.EngineStage) {
+        if (Engine.Stage.Uninitialized == engine.EngineStage) {
           BattleConfig config = new BattleConfig();
           config.squadMinionCount = squadUnitNumber;
           engine.Launch(_runningBattleData.id, V2.Input.CreateInstance(_runningBattleData, config));
@@ -425,8 +426,8 @@ public class BattleView : MonoBehaviour {
   /// </summary>
   void StartDefenceTeamParade(MarchTeam mt) {
     Battle battle = new Battle();
-    battle.defender = new TroopInfo();
-    battle.attacker = new TroopInfo();
+    battle.defender = new proto_structs.TroopInfo();
+    battle.attacker = new proto_structs.TroopInfo();
     foreach (General general in mt.generalList) {
       if (0 == general.unitQty) {
         continue;
@@ -452,7 +453,7 @@ public class BattleView : MonoBehaviour {
     // here.
     foreach (KeyValuePair<int, BaseSquad> pair in paradeEngine.ctx.squadDict) {
       TroopSquad squad = pair.Value as TroopSquad;
-      foreach (TroopUnit unit in squad.minions) {
+      foreach (V2.TroopUnit unit in squad.minions) {
         actorMgr.AddTroopActor(unit, config.dstHUE_BLUE);
       }
     }
@@ -493,7 +494,7 @@ public class BattleView : MonoBehaviour {
 
       // logic pos
       float posX = 0, posY = 0;
-      foreach (TroopUnit unit in squad.minions) {
+      foreach (V2.TroopUnit unit in squad.minions) {
         posX += unit.position.x;
         posY += unit.position.y;
       }
@@ -865,7 +866,7 @@ public class BattleView : MonoBehaviour {
           actorMgr.AddTroopActor(squad.commander, hue);
         }
 
-        foreach (TroopUnit unit in squad.minions) {
+        foreach (V2.TroopUnit unit in squad.minions) {
           actorMgr.AddTroopActor(unit, hue);
         }
       } else if (SquadType.WALL_SQUAD == pair.Value.ST) {
@@ -927,7 +928,7 @@ public class BattleView : MonoBehaviour {
         if (null != squad.commander) {
           squad.commander.ClearSignalHandler();
         }
-        foreach (TroopUnit unit in squad.minions) {
+        foreach (V2.TroopUnit unit in squad.minions) {
           unit.ClearSignalHandler();
         }
       } else if (SquadType.WALL_SQUAD == pair.Value.ST) {

@@ -71,25 +71,25 @@ public class BookmarkProxy : Proxy
 
     public List<Bookmark> Favorites()
     {
-        return FindAll((Bookmark obj) => { return obj.category == BookmarkCategory.FAVOR; });
+        return FindAll((Bookmark obj) => { return obj.category == proto_structs.BookmarkCategory.FAVOR; });
     }
 
     public List<Bookmark> Friends()
     {
-        return FindAll((Bookmark obj) => { return obj.category == BookmarkCategory.FRIEND; });
+        return FindAll((Bookmark obj) => { return obj.category == proto_structs.BookmarkCategory.FRIEND; });
     }
 
     public List<Bookmark> Enemies()
     {
-        return FindAll((Bookmark obj) => { return obj.category == BookmarkCategory.ENEMY; });
+        return FindAll((Bookmark obj) => { return obj.category == proto_structs.BookmarkCategory.ENEMY; });
     }
 
-    public Dictionary<BookmarkCategory, List<Bookmark>> Categories
+    public Dictionary<proto_structs.BookmarkCategory, List<Bookmark>> Categories
     {
         get
         {
-            var dictResult = new Dictionary<BookmarkCategory, List<Bookmark>>();
-            foreach (BookmarkCategory cat in Enum.GetValues(typeof(BookmarkCategory)))
+            var dictResult = new Dictionary<proto_structs.BookmarkCategory, List<Bookmark>>();
+            foreach (proto_structs.BookmarkCategory cat in Enum.GetValues(typeof(proto_structs.BookmarkCategory)))
             {
                 // The lambda captures the foreach variable, which is safe here only because
                 // FindAll runs it at once, inside the same iteration.
@@ -136,7 +136,7 @@ public class BookmarkProxy : Proxy
         req.bookmarkId = string.Empty;
 
         //these properties makes no sense in RmBookmark, but it is expected
-        req.category = BookmarkCategory.FAVOR;
+        req.category = proto_structs.BookmarkCategory.FAVOR;
         req.desc = string.Empty;
         App.SocketMgr.SendProto(common.RequestId.H_DELETE_BOOKMARK,
             req.rqData.seqNum, req);
@@ -176,7 +176,7 @@ public class BookmarkProxy : Proxy
             if (_bookmarks.Count == 0)
             {
                 var bm = new Bookmark();
-                bm.category = BookmarkCategory.ENEMY;
+                bm.category = proto_structs.BookmarkCategory.ENEMY;
                 bm.x = 123;
                 bm.y = 456;
                 bm.desc = "try to create one";
@@ -240,14 +240,14 @@ public class BookmarkProxy : Proxy
                 {
                     //now we can do Update
                     var bmTest = _bookmarks[0];
-                    bmTest.category = BookmarkCategory.FRIEND;
+                    bmTest.category = proto_structs.BookmarkCategory.FRIEND;
                     bmTest.desc = "i'm updated";
                     this.UpdateBookmark(bmTest);
                 }
                 else if (_bookmarks.Count == 1)
                 {
                     var bm = new Bookmark();
-                    bm.category = BookmarkCategory.ENEMY;
+                    bm.category = proto_structs.BookmarkCategory.ENEMY;
                     bm.x = 777;
                     bm.y = 888;
                     bm.desc = "try to create the second";

@@ -141,7 +141,7 @@ public class BorderFortressProxy : Proxy
     {
         if (parameter.HasInstance("fortress_level_limit"))
         {
-            return Convert.ToInt32(parameter.GetInstance("fortress_level_limit"));
+            return Convert.ToInt32(parameter.GetInstance("fortress_level_limit").parameter_value);
         }
         else
         {
@@ -798,18 +798,4 @@ public class BorderFortressProxy : Proxy
             bigPlayerRank = int.Parse(parameter.GetInstance("fortress_show_log_top").parameter_value);
         }
     }
-}
-
-public class BorderRankAward
-{
-    public border_fortress_reward gds;
-    /// <summary>
-    /// start from 1
-    /// </summary>
-    public int startRankIndex= 0;
-    /// <summary>
-    /// start from 1
-    /// may equal to startRankIndex
-    /// </summary>
-    public int endRandkIndex = 0;
 }

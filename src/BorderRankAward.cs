@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using proto_items;
-using proto_common;
 using common;
 
 /// <summary>

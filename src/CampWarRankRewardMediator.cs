@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Opens the rank reward dialog; the open parameter must be a List of BorderRankAward or null.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UITools;
 using proto_structs;
 using GDSKit;
 

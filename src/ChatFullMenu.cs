@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Dict;
-using gs;
 using proto_structs;
 using UnityEngine;
 

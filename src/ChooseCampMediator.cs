@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using common;
-using GAME_EVENT;
-using GAME_PLAY_CAMERA;
-using GAME_RFZH;
 using proto_structs;
 using UnityEngine;
 

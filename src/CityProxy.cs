@@ -22,7 +22,7 @@ public class CityProxy : Proxy
 	/// </summary>
 	private Dictionary<uint, ResBuilding> resBldDict = new Dictionary<uint, ResBuilding>();
 
-	public enum ResType {NONE, SILVER, FOOD, WOOD}
+	public enum ResType {NONE, SILVER, FOOD, WOOD, WORK}
 	/// <summary>
 	/// Floor for per-hour production used by instant-build pricing, so a city with little or no
 	/// production is not charged a huge resource cost.

@@ -3,7 +3,6 @@
  */
 
 using UnityEngine;
-using proto_enums;
 using proto_structs;
 
 using InputKit;

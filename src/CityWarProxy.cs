@@ -38,7 +38,7 @@ public class CityWarProxy : Proxy
 
 	#region Request
 
-	public void RequestMarch(uint x, uint y, string marchTeamId, SocketMgr.SuccessCallback cb)
+	public void RequestMarch(uint x, uint y, string marchTeamId, SocketMgr.SuccessCallback cb = null)
 	{
 		RqCityWarMarch rq = RequestVO.Create<RqCityWarMarch>();
 		rq.toX = x;
@@ -48,7 +48,7 @@ public class CityWarProxy : Proxy
 		App.SocketMgr.SendProto(RequestId.H_PUT_CREATE_CITYWAR_TILE_MARCH, rq.rqData.seqNum, rq, true, cb);
 	}
 
-	public void RequestBuffMapMarch(uint x, uint y, string marchTeamId, SocketMgr.SuccessCallback cb)
+	public void RequestBuffMapMarch(uint x, uint y, string marchTeamId, SocketMgr.SuccessCallback cb = null)
 	{
 		RqCityWarMarch rq = RequestVO.Create<RqCityWarMarch>();
 		rq.toX = x;
@@ -58,7 +58,7 @@ public class CityWarProxy : Proxy
 		App.SocketMgr.SendProto(RequestId.H_PUT_CREATE_CITYWAR_BUFF_MARCH, rq.rqData.seqNum, rq, true, cb);
 	}
 
-	public void RequestTileDetailInfo(uint x, uint y, SocketMgr.SuccessCallback cb)
+	public void RequestTileDetailInfo(uint x, uint y, SocketMgr.SuccessCallback cb = null)
 	{
 		RqTile rq = RequestVO.Create<RqTile>();
 		rq.x = x;

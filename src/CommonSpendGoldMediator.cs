@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DashFire; 
 
 /// <summary>
 /// Opens with a CommonSpendGoldInfo; any other param leaves info null and Init fails.

@@ -3,8 +3,6 @@ using EventKit;
 using UnityEngine;
 using proto_structs;
 using GDSKit;
-using GDSUtils;
-using SSUtils;
 
 public class DailyActivityDialog : GUIDialog 
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GDSKit;
 using System.Collections.Generic;
-using info.talmebex.diting.widgets;
 
 public class DailyActivityItem : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using EventKit;
-using info.talmebex.diting.pattern;
 using UnityEngine;
 using proto_structs;
 using GDSKit;

@@ -3,7 +3,6 @@ using UnityEngine;
 using proto_structs;
 using GDSKit;
 using System.Collections.Generic;
-using GDSUtils;
 
 public class DailyKingdomQuestItem : MonoBehaviour
 {

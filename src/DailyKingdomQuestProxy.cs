@@ -15,6 +15,7 @@ public class DailyKingdomQuestProxy : Proxy
 	public enum RewardState : int
 	{
 		UNFINISH = 0,
+		NOT_FINISH = UNFINISH,
 		FINISH = 1,
 		COLLECTED = 2,
 	}

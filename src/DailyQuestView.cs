@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using proto_structs;
 using GDSKit;
 using System;
-using Kit;
 
 /// <summary>
 /// Daily quest panel: star total and progress bar, reward chests spaced along the bar, three quest

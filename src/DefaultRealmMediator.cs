@@ -1,5 +1,4 @@
 using common;
-using GAME;
 using proto_structs;
 using System.Collections;
 using System.Collections.Generic;

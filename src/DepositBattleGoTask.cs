@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using FastBuf;
 
 /// <summary>
 /// Pre-creates troop actors once per process; every recycled object goes under its troop name so

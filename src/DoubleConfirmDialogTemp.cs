@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DashFire;
 
 /// <summary>
 /// Yes/no prompt whose buttons only forward to the handlers the mediator sets.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DashFire;
 
 /// <summary>
 /// Accepts a (text, confirm) or a (text, confirm, cancel) tuple; with any other param the label is

@@ -454,8 +454,32 @@ public class FTEMask : SingleInstanceComponent<FTEMask>
         return null;
     }
 
+    /// <summary>
+    /// Which input fires a trigger: a click, or already the press (buttons that act on press).
+    /// </summary>
+    public enum TriggerCondition
+    {
+        OnClick,
+        OnPress,
+    }
+
+    public static void AddTrigger(string triggerName, GameObject go, TriggerCondition condition)
+    {
+        AddTrigger(triggerName, go, -1);
+        FTEMask fte = Get();
+        if (fte)
+        {
+            fte.GetTrigger(triggerName).condition = condition;
+        }
+    }
+
+    public static void AddTrigger(string triggerName, GameObject go, FTEHandler.TriggerTypes triggerType)
+    {
+        AddTrigger(triggerName, go, triggerType == FTEHandler.TriggerTypes.OnPress ? TriggerCondition.OnPress : TriggerCondition.OnClick);
+    }
+
     public static void AddTrigger(string triggerName, GameObject go
-        , int efFlowIndex
+        , int efFlowIndex = -1
         , Vector3 ef_offset = default(Vector3)
         , Vector3 arrow_offset = default(Vector3)
     )

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using proto_structs;
-using proto_messages;
-using LoginProtos;
 using EventKit;
 using common;
 

@@ -173,7 +173,7 @@ public class FTEStepBuilding : FTEStepBase
             var jobInfo = new proto_structs.RpJobInfo();
             jobInfo.id = fakeJobId;
             jobInfo.args = slotId.ToString();
-            jobInfo.type = (uint)JobVO.JobTypeDic.Building_Normal;
+            jobInfo.type = (uint)JobVO.JobType.Building;
 
             var need_time = GDSKit.city_building.GetInstance(buildingName, buildingLv).need_time;
             // need_time is in milliseconds and is rounded up to whole seconds, for example 1500 ms
@@ -334,7 +334,7 @@ public class FTEStepTraining : FTEStepBase
             jobArg.type = troopName;
             jobInfo.args = Newtonsoft.Json.JsonConvert.SerializeObject(jobArg);
 
-            jobInfo.type = (uint)JobVO.JobTypeDic.Train_Normal;
+            jobInfo.type = (uint)JobVO.JobType.Training;
             jobInfo.duration = (uint)trainDuration;
             jobInfo.runAt = App.ProxyMgr.ApplicationProxy.CurrentServerTime + jobInfo.duration;
 
@@ -486,7 +486,7 @@ public class FTEStepClaimQuestReward : FTEStepBase
 
         _steps.Add(new FTEStepAction(() =>
         {
-            App.SocketMgr.FakeDispatch(common.ResponseId.QUESTS, OfflineDataHooker.FakeQuests(nextQuestId));
+            App.SocketMgr.FakeDispatch(common.ResponseId.QUESTS, OfflineDataHooker.FakeQuests(nextQuestId, false));
             App.SocketMgr.FakeDispatch(common.ResponseId.CITY, OfflineDataHooker.FakeCityWithQuest(questId));
             App.SocketMgr.FakeDispatch(common.ResponseId.PLAYER, OfflineDataHooker.FakePlayerWithQuest(questId));
             App.SocketMgr.FakeReceivedAllRCs(); //为了避免莫名其妙出现一些ResponseCode,以至于出不了弱引导

@@ -9,7 +9,7 @@ public class FTETriggerInventory : FTETriggerBaseTask
 		
 		_steps.Add (new FTEStepWait(1));
 		_steps.Add (new FTEStepNPCShow (FTEMask.Position.LeftBottom, "fte_1_" + FTEUtils.campInt));
-		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new System.Collections.Generic.List<string>{DI18n.T ("trigger_FTE.use_item.step_1")}, bubbleMirror:true, clickEventNameKey:0));
+		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new System.Collections.Generic.List<string>{DI18n.T ("trigger_FTE.use_item.step_1")}, blockAction:true, wordIndex:0));
 		_steps.Add (new FTEStepNPCHide(FTEMask.Position.LeftBottom));
 		// Opening the menu on the inventory filter and posting the switch event together make sure
 		// the tab shows inventory even if the view was already open on another filter.
@@ -18,7 +18,7 @@ public class FTETriggerInventory : FTETriggerBaseTask
 			App.EventMgr.Post(EventId.ItemShopViewSwitchFilter, ItemFilterType.Inventory);
 		}));
 		_steps.Add (new FTEStepNPCShow (FTEMask.Position.LeftBottom, "fte_1_" + FTEUtils.campInt));
-		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new System.Collections.Generic.List<string>{DI18n.T ("trigger_FTE.use_item.step_2")}, bubbleMirror:true, clickEventNameKey:0));
+		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new System.Collections.Generic.List<string>{DI18n.T ("trigger_FTE.use_item.step_2")}, blockAction:true, wordIndex:0));
 		_steps.Add (new FTEStepNPCHide(FTEMask.Position.LeftBottom));
 	}
 }

@@ -25,7 +25,7 @@ public class FTETriggerMiddleArea : FTETriggerBaseTask
 		}
 
 		_steps.Add (new FTEStepNPCShow (FTEMask.Position.LeftBottom, "fte_1_" + FTEUtils.campInt));
-		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_1")}, bubbleMirror:true, clickEventNameKey:0));
+		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_1")}, blockAction:true, wordIndex:0));
 		_steps.Add (new FTEStepNPCHide(FTEMask.Position.LeftBottom));
 
 		_steps.Add (new FTEStepAction(()=>{
@@ -34,7 +34,7 @@ public class FTETriggerMiddleArea : FTETriggerBaseTask
 		_steps.Add (new FTEStepWait(1));
 
 		_steps.Add (new FTEStepNPCShow (FTEMask.Position.LeftBottom, "fte_1_" + FTEUtils.campInt));
-		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_2")}, bubbleMirror:true, clickEventNameKey:0));
+		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_2")}, blockAction:true, wordIndex:0));
 		_steps.Add (new FTEStepNPCHide(FTEMask.Position.LeftBottom));
 		
 		// Builds the camera coordinates inside the action, so the lookup happens when the step
@@ -66,7 +66,7 @@ public class FTETriggerMiddleArea : FTETriggerBaseTask
 		_steps.Add (new FTEStepScreenPointClick(screenPoint));
 		_steps.Add (new FTEStepMapCameraMove(coord_query, 0.7f));
 		_steps.Add (new FTEStepNPCShow (FTEMask.Position.LeftBottom, "fte_1_" + FTEUtils.campInt));
-		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_3")}, bubbleMirror:true, clickEventNameKey:0));
+		_steps.Add (new FTEStepNPCSpeak((FTEMask.Position) 2, new List<string>{DI18n.T ("trigger_FTE.move_city.step_3")}, blockAction:true, wordIndex:0));
 		_steps.Add (new FTEStepNPCHide(FTEMask.Position.LeftBottom));
 		// The step waits for the click event through the hole in the mask, so the tutorial does
 		// not move on until the player taps the tile.

@@ -640,7 +640,7 @@ public class FileMirror
             {
                 //download descriptor here
                 yield return DownloadFromUrl(bd.remoteInfo.url,
-                                bd.remoteInfo.url,
+                                bd.remoteInfo.descriptorUrlPatcher(bd.remoteInfo.url),
                                 FileConfig.retryTimes,
                                 (config, results) =>
                 {
@@ -751,7 +751,7 @@ public class FileMirror
 
             FileOperationWrapper(() =>
             {
-                fileMgr.WriteTextFile(pathResolver.DescriptorFilePath(bd.remoteInfo.fileSystemName), bd.remoteContent);
+                fileMgr.WriteTextFile(pathResolver.DescriptorFilePath(FileSystemDescriptorName(DescriptorPrefix(bd.remoteInfo.category, bd.remoteInfo.realmId), bd.remoteInfo.md5)), bd.remoteContent);
             }, bd.remoteInfo.url);
         }
         SafeSwitchStage(SyncStage.STORAGE_SYNCED);

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Data;
-using Dict;
-using gs;
 using proto_structs;
 using UnityEngine;
 

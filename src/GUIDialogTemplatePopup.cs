@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BestHTTP;
-using SimpleJson;
 using UnityEngine;
 
 public class GUIDialogTemplatePopup : GUIDialogTemplate

@@ -4,8 +4,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using Mono.Data.Sqlite;
-using ArabicSupport;
-using PMessage;
 
 
 public class GUIMgr : MonoBehaviour {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Kit;
-using KMiscUtility;
 
 /// <summary>
 /// Vertical list of setting items under a group title, sized to fit its items.

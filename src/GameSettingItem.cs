@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Kit;
-using KMiscUtility;
 
 /// <summary>
 /// One setting row shown either as a radio toggle or as a checkbox with a slider.

@@ -762,7 +762,7 @@ public class GeneralProxy : Proxy
         // level 2 with curexp 5 and a 0.5 multiplier give floor(35 * 0.5) = 17.
         for (int i = 1; i <= g.level; i++)
             exp += (ulong)general_level.GetInstance(i).general_exp;
-        exp += g.curexp;
+        exp += (ulong)g.curexp;
         exp = (ulong)Mathf.Floor(exp * rb.generl_reborn_exp_multiply);
         
         ulong growth = 0;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Data;
-using GDataDB.Impl;
 using UnityEngine;
 
 /// <summary>

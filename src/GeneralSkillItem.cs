@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GDataDB.Impl;
-using Skill;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GDataDB.Impl;
 using System.Collections.Generic;
 
 /// <summary>

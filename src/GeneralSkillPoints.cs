@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Properties;
 
 /// <summary>
 /// Skill point counter with a refill countdown; the buy button appears only at zero points.

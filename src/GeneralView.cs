@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GDataDB.Impl;
 using UnityEngine;
-using Skill;
 
 /// <summary>
 /// Container with hero and fragment tabs; both subviews load asynchronously.

@@ -104,7 +104,7 @@ public class HomeCompass : MonoBehaviour
             // Shown only when the city's screen point is off screen and the map is in its base
             // state.
             panel.alpha = ((cityS.x < 0 || cityS.y < 0 || cityS.x > Screen.width || cityS.y > Screen.height)
-                && MapView.Current.State == MapState.Base) ? 1 : 0;
+                && MapView.Current.State == MapView.LodState.Lod0) ? 1 : 0;
             
             Vector3 dir = cityP - originS;
             // Vector3.Angle gives 0..180 with no sign, so the side is taken from dir.x and the

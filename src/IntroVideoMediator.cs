@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
-using GAME_PLAY_CAMERA;
 using proto_structs;
-using GAME_EVENT;
-using GAME_RFZH;
-using GAME;
 using common;
 
 /// <summary>

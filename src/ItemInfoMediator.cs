@@ -1,4 +1,3 @@
-using SettingCat;
 
 public class ItemInfoMediator : Mediator<ItemInfoDialog>
 {

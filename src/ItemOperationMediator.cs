@@ -1,4 +1,4 @@
-using SettingCat;
+using proto_structs;
 
 public class ItemOperationMediator : Mediator<ItemOperationDialog> 
 {

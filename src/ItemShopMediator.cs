@@ -5,7 +5,6 @@ using UnityEngine;
 
 using GDSKit;
 
-using ptopo = proto_topology;
 using proto_structs;
 
 /// <summary>

@@ -5,7 +5,6 @@ using proto_structs;
 using System.Collections.Generic;
 using ProtoBuf;
 using System.IO;
-using PCustom;
 
 /// <summary>
 /// Helpers that use or buy-and-use items. Each serializes its protobuf argument object and sends it

@@ -377,7 +377,8 @@ public class JobVO
         Transport = 11,
         Reinforce = 12,
         KingdomQuest = 15,              //每日任务
-        SatelliteCityBuilding = 16      //卫星城建建造
+        SatelliteCityBuilding = 16,     //卫星城建建造
+        CityBuilding = Building
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using common;
 using proto_structs;
-using GAME;
-using GAME_EVENT;
 using System.Collections.Generic;
 
 /// <summary>

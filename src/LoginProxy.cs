@@ -3,12 +3,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using common;
 using proto_structs;
-using GAME_EVENT;
 using System.Security.Cryptography;
 using System.Text;
 using System.Collections;
-using GAME_RFZH;
-using GAME;
 
 /// <summary>
 /// Holds login state and sends the login-sequence requests: random key, device registration, realm

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using Mono.Data.Sqlite;
 using System.Linq;
 using System.Reflection;
-using toaster;
 
 
 /// <summary>
@@ -270,7 +269,7 @@ public class MailProxy : Proxy
 			// Only pairs of NORMAL drops are ordered, by item order. Any pair involving another
 			// drop type compares equal.
 			mailAttachmentToasterInfo.dropVOs.Sort((x, y) => {
-				if (x.mDropType == DropType.NORMAL && y.mDropType == DropType.NORMAL) {
+				if (x.mDropType == DropItemVO.DropType.ITEM && y.mDropType == DropItemVO.DropType.ITEM) {
 					return x.mItemInfo.order.CompareTo(y.mItemInfo.order);
 				}
 				return 0;

@@ -1,9 +1,7 @@
-using Proto;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 /// <summary>
 /// Root overlay for the main scene: instantiates every icon menu from its template, parents them
@@ -364,7 +362,7 @@ public class MainChrome : Chrome
     /// Hides every menu except those whose exact type equals menuType. Passing null hides all of
     /// them.
     /// </summary>
-    public void HideExcept(Type menuType) {
+    public void HideExcept(Type menuType = null) {
         Debugger.Log("Main Chrome Hide Except");
         foreach (ChromeIconsMenu menu in allMenus) {
             if (menu.GetType() != menuType) {

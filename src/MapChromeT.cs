@@ -1,5 +1,4 @@
 using System;
-using DashFire;
 
 /// <summary>
 /// Main chrome with debug coordinate inputs.

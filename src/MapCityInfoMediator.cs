@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DashFire;
 using proto_structs;
 
 /// <summary>
@@ -143,7 +142,7 @@ public class MapCityInfoMediator : Mediator<MapCityInfoView>
                 needStartCalcPath = true; //没有加入同盟事，也需要显示行军时间
                 // With no team available the attack stays enabled; CanMarchWithConfirmation checks
                 // again on tap.
-                if (null != _playerTeam && App.ProxyMgr.MarchTeamProxy.CanMarch(_playerTeam) != MarchStatus.Success)
+                if (null != _playerTeam && App.ProxyMgr.MarchTeamProxy.CanMarch(_playerTeam) != 0)
                 {
                     enableAttack = false;
                 }

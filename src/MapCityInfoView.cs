@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DashFire;
 using proto_structs;
 
 public class MapCityInfoView : GUIView, ICityInfoView

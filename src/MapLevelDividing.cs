@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 
-using DNN.Position;
 
 using UnityEngine;
-using DNN;
 
 /// <summary>
 /// Builds one mesh of upright quads along hex edges where two neighbouring tiles share a camp but

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DashFire;
 /// <summary>
 /// Coordinate jump box; both inputs are clamped to 0–1023.
 /// </summary>

@@ -1,6 +1,4 @@
-using DG.Tweening;
 
-using DNN;
 
 using UnityEngine;
 

@@ -2,8 +2,6 @@ using System;
 
 using proto_structs;
 
-using U5;
-using DNN;
 
 /// <summary>
 /// Connects the map view's clicks and camera moves to panels and scenes, and forwards app events to
@@ -156,7 +154,7 @@ public class MapMediator : Mediator<MapView>
     public void OpenMarchInfo(MarchLine marchline)
     {
         // Focus is set before the dialog opens and is cleared in OnDialogClosed.
-        base.View.SetFocusMarch(new uint?(marchline.marchVO.MarchInfo.id), false);
+        base.View.SetFocusMarch(marchline.marchVO.MarchInfo.id, false);
         App.GUIMgr.OpenDialog(GUIDialogId.MarchInfo, marchline.marchVO, null, null, GUIMgr.GUIDialogWaitOption.Inherited);
     }
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using proto_structs;
-using proto_enums;
 
 public class MapMenu : ChromeIconsMenu
 {
@@ -95,7 +94,7 @@ public class MapMenu : ChromeIconsMenu
 
 			switch (retp)
 			{
-				case BattleView.RunEngineType.FIGHTING:
+				case BattleView.RunEngineType.REALTIME:
 					SwitchToBattleRealtimeStyle ();
 					break;
 				case BattleView.RunEngineType.PLAYBACK:
@@ -110,7 +109,7 @@ public class MapMenu : ChromeIconsMenu
 			BattleView.RunEngineType rentype = (arg.Item2 as ScenePvE.PVEWildArg).retp;
 			switch (rentype)
 			{
-			case BattleView.RunEngineType.FIGHTING:
+			case BattleView.RunEngineType.REALTIME:
 				SwitchToBattleRealtimeStyle();
 				break;
 			case BattleView.RunEngineType.PLAYBACK:
@@ -127,7 +126,7 @@ public class MapMenu : ChromeIconsMenu
 			
 			switch (rentype)
 			{
-			case BattleView.RunEngineType.FIGHTING:
+			case BattleView.RunEngineType.REALTIME:
 				SwitchToBattleRealtimeStyle();
 				break;
 			case BattleView.RunEngineType.PLAYBACK:
@@ -210,7 +209,7 @@ public class MapMenu : ChromeIconsMenu
 
 			// During a live battle that has data, the map opens focused on the battle tile. The
 			// uint-to-int casts assume the coordinates fit in int.
-			if (null != BattleView.Current && (BattleView.RunEngineType.FIGHTING == BattleView.Current.RunType) && null != BattleView.Current.RunningBattleData)
+			if (null != BattleView.Current && (BattleView.RunEngineType.REALTIME == BattleView.Current.RunType) && null != BattleView.Current.RunningBattleData)
             {
 				SceneMap.EnterArg v = new SceneMap.EnterArg();
 				v.action = SceneMap.EnterArg.Action.FocusOnTile;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DashFire;
 
 /// <summary>
 /// Popup for an empty tile, offering relocate and bookmark.

@@ -1,6 +1,5 @@
 using System;
 using proto_structs;
-using protocol;
 using UnityEngine;
 
 /// <summary>

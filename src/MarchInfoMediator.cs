@@ -1,5 +1,4 @@
 using proto_structs;
-using protocol;
 using System;
 using UnityEngine;
 

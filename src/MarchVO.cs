@@ -2,7 +2,6 @@ using proto_structs;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UntilLib;
 
 /// <summary>
 /// Client-side wrapper around a server MarchInfo. The map view gets a march line only once both the

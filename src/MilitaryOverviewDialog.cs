@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Country;
 
 /// <summary>
 /// Scrolling list of owned troops, one row per troop type and level, with pooled row objects.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Country;
 
 /// <summary>
 /// Builds the troop overview: owned troops plus those in march teams and in training.

@@ -40,7 +40,7 @@ public class MissleManager {
 		float scale = m.BaseData.scaleFactor;
 
 		acotr.gameObject.transform.localScale = new Vector3(scale, scale, scale);
-		acotr.Init(m, viewRef.LogicPos2ActorPos);
+		acotr.Init(m, (x, y) => viewRef.LogicPos2ActorPos(x, y));
 
 		// Adding the same missile twice throws, since each missile maps to exactly one actor.
 		missleActors.Add(m, acotr);

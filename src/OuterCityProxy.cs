@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Google.ProtocolBuffers;
 using proto_structs;
-using proto_rq;
 using common;
 
 // ------------------------------------------------------------------ //
@@ -22,7 +20,8 @@ public class OuterCityProxy : Proxy
     {
         Lock,
         UnlockUnCreated,
-        Created
+        Created,
+        LockedUnCreated = Lock
     }
     
     #region Interface Methods

@@ -1,4 +1,5 @@
 using UnityEngine;
+using proto_structs;
 
 public class OuterCityView : MonoBehaviour
 {

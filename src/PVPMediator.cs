@@ -1,6 +1,4 @@
 using System.Net.Security;
-using proto_structs.event_service;
-using proto_structs.PVPCityMap;
 using proto_structs;
 
 

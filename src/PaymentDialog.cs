@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Country;
 
 /// <summary>
 /// Shop dialog: the product grid plus VIP level and experience progress.

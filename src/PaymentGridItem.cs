@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Country;
 
 /// <summary>
 /// One product cell, either a monthly card (payment_type 2) or a gold pack. Cells are reused across

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Country;
 
 /// <summary>
 /// Lets the player pick a profile icon from default and general icons.

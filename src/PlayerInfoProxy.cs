@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using proto_structs;
+using common;
 
 /// <summary>
 /// Handles other players' info lookups, renaming, and the encoding of the player's avatar choice.

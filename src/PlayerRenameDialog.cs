@@ -3,7 +3,6 @@ using System;
 using proto_structs;
 using common;
 using GDSKit;
-using DataModel;
 
 /// <summary>
 /// Dialog where the player types a new name. The rename button stays disabled until a server check

@@ -1,4 +1,5 @@
 using UnityEngine;
+using com.ralvimex.proxy;
 
 /// <summary>
 /// Owns the game's data proxies. The expected order is CreateFileNotDepProxys and CreateProxys,

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using proto_structs;
-using GDSKit.quest;
+using static GDSKit.quest;
 
 /// <summary>
 /// Wires the quest view to the quest proxy and handles type changes, selection, claiming and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using proto_structs;
-using proto_requests_message;
 
 /// <summary>
 /// Connects the toggles to the view and refreshes the list whenever rank data arrives.

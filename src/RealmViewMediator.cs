@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using proto_structs;
-using proto_requests_message;
 
 public class RealmViewMediator : Mediator<UIRealmView>
 {

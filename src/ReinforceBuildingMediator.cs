@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using proto_enums;
 using proto_structs;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using proto_structs;
-using proto_requests_message;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using common;
-using DataLocal;
 using UnityEngine;
 using proto_structs;
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using proto_enums;
 using proto_structs;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using proto_enums;
 using proto_structs;
 
 /// <summary>

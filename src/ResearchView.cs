@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using _FogOfWar.Scripts;
 
 public class ResearchView : GUIView, IEventMenuView {
     private const string colorSuffix = "[-]";

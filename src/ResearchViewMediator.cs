@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using _FogOfWar.Scripts;
 
 public class ResearchViewMediator : Mediator<ResearchView> {
     private int selectedIndex;

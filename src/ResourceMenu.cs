@@ -1,6 +1,5 @@
 using proto_structs;
 using UnityEngine;
-using GDSKit.quest;
 
 /// <summary>
 /// Resource bar sliding vertically by its own height when opening or closing.

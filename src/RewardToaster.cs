@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EventKit;
 using UnityEngine;
 using System.Collections;
-using DG.Tweening;
 
 /// <summary>
 /// Reward pop-up. It blocks other pop-ups, and its animation waits until the asynchronously loaded

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GDataDB.Impl;
 
 /// <summary>
 /// Skill point purchase dialog; only its static text is set here.

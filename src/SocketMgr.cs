@@ -5,7 +5,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using ProtoBuf.Meta;
 using proto_structs;
-using UnityEngine.UI;
 
 
 /// <summary>
@@ -313,6 +312,46 @@ public class SocketMgr : MonoBehaviour
     public void RmListener(common.ResponseId responseType, Action<object> responseCallback)
     {
         _router.RmListener(responseType, responseCallback);
+    }
+
+    // Forms some proxies call with: the ids as plain numbers, or the message type named as a type
+    // argument. They only forward to the forms above.
+    public void AddListener(int responseType, Action<object> responseCallback)
+    {
+        AddListener((common.ResponseId)responseType, responseCallback);
+    }
+
+    public void AddListener(uint responseType, Action<object> responseCallback)
+    {
+        AddListener((common.ResponseId)responseType, responseCallback);
+    }
+
+    public void RmListener(int responseType, Action<object> responseCallback)
+    {
+        RmListener((common.ResponseId)responseType, responseCallback);
+    }
+
+    public void RmListener(uint responseType, Action<object> responseCallback)
+    {
+        RmListener((common.ResponseId)responseType, responseCallback);
+    }
+
+    public void SendProto(int requestType, uint seqNum, object baseVO, bool showMask = true,
+        SuccessCallback successCallback = null, FailCallbak failCallback = null)
+    {
+        SendProto((common.RequestId)requestType, seqNum, baseVO, showMask, successCallback, failCallback);
+    }
+
+    public void SendProto(uint requestType, uint seqNum, object baseVO, bool showMask = true,
+        SuccessCallback successCallback = null, FailCallbak failCallback = null)
+    {
+        SendProto((common.RequestId)requestType, seqNum, baseVO, showMask, successCallback, failCallback);
+    }
+
+    public void SendProto<T>(common.RequestId requestType, uint seqNum, T baseVO, bool showMask = true,
+        SuccessCallback successCallback = null, FailCallbak failCallback = null)
+    {
+        SendProto(requestType, seqNum, (object)baseVO, showMask, successCallback, failCallback);
     }
 
 

@@ -1,7 +1,6 @@
 using proto_structs;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Player card for spy reports and attack warnings. Each SetData overload fills it from a different

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 using proto_structs;
 
-using ConnectionProtocols;
-using ConnectionProtocols.Events;
 
-using Holoville.HOTween;
 
 public class SquadCenterMediator : Mediator<SquadCenterView> {
     private string mDefenseTeamId = string.Empty;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using GameStruct;
-using Client_ZalroRo.Cs;
-using Client_ZalroRo.Cs.UnityAdapter;
 using System.Collections.Generic;
 using System;
 using System.Collections;

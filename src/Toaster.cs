@@ -14,7 +14,8 @@ public class Toaster : MonoBehaviour,IEventListener
         Text,               //只包含文本
         QuestReward,        //任务奖励
         GainGeneral,        //获得武将
-        MailAttachment      //邮件附件
+        MailAttachment,     //邮件附件
+        NetworkDisconnected //network lost; gives way to the next toaster
     }
 
     public abstract class ToasterInfo

@@ -1,4 +1,3 @@
-using Net;
 using proto_structs;
 using System.Collections.Generic;
 using UnityEngine;
@@ -220,7 +219,7 @@ public class TransportReportView : GUIView
         }
         
         mLeftPlayerId = left.playerId;
-        leftPlayerIcon.spriteName = App.ProxyMgr.PlayerInfoProxy.GetPlayerIconSpriteName(proto_structs.PlayerIconType.Head, left.playerIcon);
+        leftPlayerIcon.spriteName = App.ProxyMgr.PlayerInfoProxy.GetPlayerIconSpriteName(PlayerIconType.Head, left.playerIcon);
         leftPlayerLevel.text = left.playerLevel.ToString();
         // The camp value indexes CampIcon directly, so every camp value needs an entry there.
         leftCampIcon.spriteName = RankListProxy.CampIcon[(int)left.camp];
@@ -240,7 +239,7 @@ public class TransportReportView : GUIView
         mLeftCoord.SetData(new Coord((int)left.cityX, (int)left.cityY), colCoord);
 
         mRightPlayerId = right.playerId;
-        rightPlayerIcon.spriteName = App.ProxyMgr.PlayerInfoProxy.GetPlayerIconSpriteName(proto_structs.PlayerIconType.Head, right.playerIcon);
+        rightPlayerIcon.spriteName = App.ProxyMgr.PlayerInfoProxy.GetPlayerIconSpriteName(PlayerIconType.Head, right.playerIcon);
         rightPlayerLevel.text = right.playerLevel.ToString();
         rightCampIcon.spriteName = RankListProxy.CampIcon[(int)right.camp];
 

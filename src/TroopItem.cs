@@ -1,5 +1,4 @@
 using UnityEngine;
-using Properties;
 
 /// <summary>
 /// Icon for a troop type with a level badge.

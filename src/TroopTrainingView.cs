@@ -5,9 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DAppSdk;
 using GDSKit;
-using Selrifen.UI;
 #if UNITY_IPHONE
-using GameAnalyticsSDK;
 #endif
 
 public class TroopTrainingView : GUIView, IEventMenuView

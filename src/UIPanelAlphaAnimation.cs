@@ -1,4 +1,3 @@
-using DG.Tweening;
 
 /// <summary>
 /// Fades a UIPanel by tweening its "alpha" property through reflection.

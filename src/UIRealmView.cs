@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using proto_structs;
-using proto_requests_message;
 
 /// <summary>
 /// Holds the realm rows it was given; SetInfo replaces the list and rebuilds.

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using GDSKit;
 using proto_structs;
-using proto;
 using common;
 
 /// <summary>

@@ -353,18 +353,18 @@ public class ApplicationProxy : Proxy, IEventListener
     ///
     public void RegisterNetworkHandlers()
     {
-        App.SocketMgr.AddListener (proto_structs.common.ResponseId.USER, this.OnRqUser);
-        App.SocketMgr.AddListener(proto_structs.common.ResponseId.GET_TRIGGER_FTE, OnRqTriggerFTE);
+        App.SocketMgr.AddListener (common.ResponseId.USER, this.OnRqUser);
+        App.SocketMgr.AddListener(common.ResponseId.GET_TRIGGER_FTE, OnRqTriggerFTE);
         App.EventMgr.Register (EventId.HeartBeat, this);
-        App.SocketMgr.AddListener(proto_structs.common.ResponseId.CLIENT_REBOOT, QuitForUpdate);
+        App.SocketMgr.AddListener(common.ResponseId.CLIENT_REBOOT, QuitForUpdate);
     }
 
     public void UnRegisterNetworkHandlers()
     {
-        App.SocketMgr.RmListener (proto_structs.common.ResponseId.USER, this.OnRqUser);
-        App.SocketMgr.RmListener(proto_structs.common.ResponseId.GET_TRIGGER_FTE, this.OnRqTriggerFTE);
+        App.SocketMgr.RmListener (common.ResponseId.USER, this.OnRqUser);
+        App.SocketMgr.RmListener(common.ResponseId.GET_TRIGGER_FTE, this.OnRqTriggerFTE);
         App.EventMgr.Remove (EventId.HeartBeat, this);
-        App.SocketMgr.RmListener(proto_structs.common.ResponseId.CLIENT_REBOOT, QuitForUpdate);
+        App.SocketMgr.RmListener(common.ResponseId.CLIENT_REBOOT, QuitForUpdate);
     }
 
     // ---------------------------------------------------------------------------------------------
@@ -419,7 +419,7 @@ public class ApplicationProxy : Proxy, IEventListener
 
 		RqTriggerFteLog rp = RequestVO.Create<RqTriggerFteLog>();
 		rp.step = fte;
-		App.SocketMgr.SendProto(proto_structs.common.RequestId.H_SET_TRIGGER_FTE, rp.rqData.seqNum, rp);
+		App.SocketMgr.SendProto(common.RequestId.H_SET_TRIGGER_FTE, rp.rqData.seqNum, rp);
 	}
 
     /// <summary>
@@ -453,7 +453,7 @@ public class ApplicationProxy : Proxy, IEventListener
         {
             //query
             RqData rd = RequestVO.CreateEmpty();
-            App.SocketMgr.SendProto(proto_structs.common.RequestId.H_GET_TRIGGER_FTE, rd.seqNum, rd);
+            App.SocketMgr.SendProto(common.RequestId.H_GET_TRIGGER_FTE, rd.seqNum, rd);
         }
     }
 

@@ -175,7 +175,8 @@ namespace NetKit
 
             // With DontLinger, Close discards unsent data instead of waiting for it. NoDelay
             // disables Nagle so small frames go out immediately.
-            sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, true);
+            // Same as the DontLinger option, set through SO_LINGER, which every platform supports.
+            sock.LingerState = new LingerOption(false, 0);
             sock.NoDelay = true;
             sock.SendBufferSize = 1024 * 32;
             sock.SendTimeout = 10000; //10秒超时

@@ -46,7 +46,7 @@ namespace V2
 
 			foreach (var kv in engine.ctx.squadDict) {
 				// Only troop squads get actors; other squad types are not drawn here.
-				if (kv.Value.ST == SquadType.Troop) {
+				if (kv.Value.ST == SquadType.TROOP_SQUAD) {
 					var squad = (kv.Value as TroopSquad);
 					AddBattleActor(CreateActor(squad.commander, actorsRoot.transform));
 					foreach (var unit in squad.minions) {

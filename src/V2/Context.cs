@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BattleUtil;
+using static V2.BattleUtil;
 
 namespace V2 {
 /** 描述这一次的战斗现场
@@ -129,7 +129,7 @@ public class Context {
 
 			// Only troop squads are registered with the sprinkler and counted into max HP;
 			// non-troop squads such as walls are not.
-			if (bs.ST == SquadType.TROOP) {
+			if (bs.ST == SquadType.TROOP_SQUAD) {
 				sprinkler.Register(bs as TroopSquad, this);
 
 				// A troop squad whose faction is neither the attacker nor the defender adds to
@@ -233,7 +233,7 @@ public class Context {
 	/// </summary>
 	public void ForEachTroopUnit(UnitIteratorProc proc) {
 		foreach (var kvp in squadDict) {
-			if (kvp.Value.ST != SquadType.TROOP) {
+			if (kvp.Value.ST != SquadType.TROOP_SQUAD) {
 				continue;
 			}
 
@@ -301,7 +301,7 @@ public class Context {
 				this.HaveAttackerTroops = true;
 			}
 			if (squad.FactionId == cfg.defenderFactionId) {
-				if (squad.ST != SquadType.TROOP) {
+				if (squad.ST != SquadType.TROOP_SQUAD) {
 					this.HaveDefenceWall = true;
 				} else {
 					this.HaveDefenderTroops = true;

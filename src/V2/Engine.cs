@@ -1,6 +1,5 @@
 using System.Text;
 using System.IO;
-using BattleUtil;
 
 namespace V2 {
 public class Engine {

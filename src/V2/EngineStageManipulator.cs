@@ -1,4 +1,3 @@
-using BattleUtil;
 
 namespace V2 {
 /**

@@ -15,6 +15,7 @@ namespace V2 {
             RETREATING,
             CHEERING,
             DEFEATED,
+            INVALID,
         }
 
         private List<BaseUnit> units = new List<BaseUnit>();

@@ -1,6 +1,5 @@
 using System;
 
-using Engine;
 
 namespace V2
 {

@@ -150,7 +150,7 @@ namespace V2
             {
                 needNewTarget = true;
             }
-            else if (self.forceUnanimous)
+            else if (self.forceUnanimous && targetSquad != null)
             {
                 // Under forceUnanimous troop units never break off alone; against a wall they
                 // still engage once near it.

@@ -31,7 +31,7 @@ namespace V2
             int meleeCount = 0;
             foreach (var pair in this.ctxRef.squadDict)
             {
-                if (pair.Value.ST != SquadTypeEnum.TROOP)
+                if (pair.Value.ST != SquadType.TROOP_SQUAD)
                 {
                     continue;
                 }
@@ -79,7 +79,7 @@ namespace V2
             int rangeCount = 0;
             foreach (var pair in this.ctxRef.squadDict)
             {
-                if (pair.Value.ST != SquadTypeEnum.TROOP)
+                if (pair.Value.ST != SquadType.TROOP_SQUAD)
                 {
                     continue;
                 }

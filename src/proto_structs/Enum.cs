@@ -33,7 +33,11 @@ namespace proto_structs
 		NOT_CLAIMED = 1,
 				
 		[global::ProtoBuf.ProtoEnum(Name=@"CLAIMED", Value=2)]
-		CLAIMED = 2
+		CLAIMED = 2,
+
+		// Another name of NOT_EXISTS: nothing recharged yet.
+		[global::ProtoBuf.ProtoEnum(Name=@"NO_BEGIN_RECHARGE", Value=0)]
+		NO_BEGIN_RECHARGE = NOT_EXISTS
 	}
 	
 	/// <summary>
@@ -169,7 +173,11 @@ namespace proto_structs
 		DAILY_KINGDOM_QUEST_STATUS_COMPLETED = 2,
 				
 		[global::ProtoBuf.ProtoEnum(Name=@"DAILY_KINGDOM_QUEST_STATUS_CLAIMED", Value=3)]
-		DAILY_KINGDOM_QUEST_STATUS_CLAIMED = 3
+		DAILY_KINGDOM_QUEST_STATUS_CLAIMED = 3,
+
+		// Another name of NONE: a quest offered but not taken yet.
+		[global::ProtoBuf.ProtoEnum(Name=@"DAILY_KINGDOM_QUEST_STATUS_INITIAL", Value=0)]
+		DAILY_KINGDOM_QUEST_STATUS_INITIAL = DAILY_KINGDOM_QUEST_STATUS_NONE
 	}
 	
 	[global::ProtoBuf.ProtoContract(Name=@"ContinuousRechargeQuestStatus")]
@@ -394,7 +402,42 @@ namespace proto_structs
 		ITEM_GENERAL_EXPLOIT = 10,
 				
 		[global::ProtoBuf.ProtoEnum(Name=@"ITEM_VIP_EXP", Value=11)]
-		ITEM_VIP_EXP = 11
+		ITEM_VIP_EXP = 11,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"ITEM_UNIT_NORMAL", Value=12)]
+		ITEM_UNIT_NORMAL = 12,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"ITEM_EQUIPMENT", Value=13)]
+		ITEM_EQUIPMENT = 13,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"ITEM_PET", Value=14)]
+		ITEM_PET = 14,
+
+		// Kinds of bag items (the item_type column of item.csv), which the item screens switch on.
+		// Resource and GENERAL_GROWTH_POINT are other names of RESOURCE and GENERAL_EXTEND.
+		[global::ProtoBuf.ProtoEnum(Name=@"RESOURCE", Value=21)]
+		RESOURCE = 21,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"Resource", Value=21)]
+		Resource = RESOURCE,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"BUFF", Value=22)]
+		BUFF = 22,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"TELEPORT", Value=23)]
+		TELEPORT = 23,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"ALLIANCE_MOVECITY_ITEM", Value=24)]
+		ALLIANCE_MOVECITY_ITEM = 24,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXP", Value=25)]
+		GENERAL_EXP = 25,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXTEND", Value=26)]
+		GENERAL_EXTEND = 26,
+
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_GROWTH_POINT", Value=26)]
+		GENERAL_GROWTH_POINT = GENERAL_EXTEND
 	}
 	
 	/// <summary>

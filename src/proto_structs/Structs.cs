@@ -121,6 +121,18 @@ namespace proto_structs
       set { _name = value; }
     }
 
+    private string _effect = "";
+    /// <summary>
+    /// Optional. Names the effect shown on a finished building; empty for plain ones.
+    /// </summary>
+    [global::ProtoBuf.ProtoMember(6, IsRequired = false, Name=@"effect", DataFormat = global::ProtoBuf.DataFormat.Default)]
+    [global::System.ComponentModel.DefaultValue("")]
+    public string effect
+    {
+      get { return _effect; }
+      set { _effect = value; }
+    }
+
     private global::ProtoBuf.IExtension extensionObject;
     global::ProtoBuf.IExtension global::ProtoBuf.IExtensible.GetExtensionObject(bool createIfMissing)
       { return global::ProtoBuf.Extensible.GetExtensionObject(ref extensionObject, createIfMissing); }

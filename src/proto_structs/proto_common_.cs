@@ -475,7 +475,11 @@ namespace proto_structs
         CITY_TYPE_ECONOMY = 1,
             
         [global::ProtoBuf.ProtoEnum(Name = @"CITY_TYPE_MILITARY", Value = 2)]
-        CITY_TYPE_MILITARY = 2
+        CITY_TYPE_MILITARY = 2,
+
+        // Marks no valid outer city; the server never sends it.
+        [global::ProtoBuf.ProtoEnum(Name = @"SCT_INVALID", Value = -1)]
+        SCT_INVALID = -1
     }
 
     /// <summary>

@@ -1,8 +1,6 @@
-using SproutEntry;
 using System.Collections.Generic;
 using System;
 using proto_structs;
-using com.ralvimex.common;
 using common;
 
 namespace com.ralvimex.proxy {
@@ -120,7 +118,7 @@ namespace com.ralvimex.proxy {
             if (customInfo == null) {
                 return false;
             }
-            long serverTime = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+            long serverTime = (long)App.ProxyMgr.ApplicationProxy.CurrentServerTime;
             // The info is treated as expired once server time passes endAt; equal to endAt still
             // counts as valid.
             if (serverTime > customInfo.endAt) {

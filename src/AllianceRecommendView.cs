@@ -1,0 +1,7 @@
+/// <summary>
+/// Recommended guilds: a guild list only.
+/// </summary>
+public class AllianceRecommendView : GUIView
+{
+    public AllianceListView allianceListView;
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Tabs of the item shop, in the order of ItemShopView.togTypes.
+/// </summary>
+public enum ItemFilterType
+{
+    Inventory,
+    Store,
+    AllianceShop,
+    MysteryShop,
+}

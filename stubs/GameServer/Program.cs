@@ -1,0 +1,129 @@
+// Game server stand-in: entry point. Reads the settings, starts the HTTP server and the game socket placeholder on 127.0.0.1.
+namespace GameServerStandIn
+{
+	using System;
+	using System.IO;
+	using System.Threading;
+
+	public static class Program
+	{
+		const string Usage =
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...]\n" +
+			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
+			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
+			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
+			"  --clear-token cache version sent as clear_token (empty: clients keep their caches); env GAME_SERVER_CLEAR_TOKEN\n" +
+			"  --hidden      function ids sent as hidden (none); env GAME_SERVER_HIDDEN";
+
+		public static int Main(string[] args)
+		{
+			var settings = new Settings();
+			settings.DataDir = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
+			settings.HttpPort = ParsePort(Environment.GetEnvironmentVariable("GAME_SERVER_HTTP_PORT"), 1901);
+			settings.GamePort = ParsePort(Environment.GetEnvironmentVariable("GAME_SERVER_GAME_PORT"), 1902);
+			settings.ClearToken = Environment.GetEnvironmentVariable("GAME_SERVER_CLEAR_TOKEN") ?? "";
+			settings.Hidden = ParseIds(Environment.GetEnvironmentVariable("GAME_SERVER_HIDDEN"));
+
+			for (int i = 0; i < args.Length; i++)
+			{
+				string a = args[i];
+				string v = i + 1 < args.Length ? args[i + 1] : null;
+				switch (a)
+				{
+					case "--data": settings.DataDir = v; i++; break;
+					case "--http-port": settings.HttpPort = ParsePort(v, -1); i++; break;
+					case "--game-port": settings.GamePort = ParsePort(v, -1); i++; break;
+					case "--clear-token": settings.ClearToken = v ?? ""; i++; break;
+					case "--hidden": settings.Hidden = ParseIds(v); i++; break;
+					case "-h":
+					case "--help": Console.WriteLine(Usage); return 0;
+					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
+				}
+			}
+			if (settings.HttpPort <= 0 || settings.GamePort <= 0)
+			{
+				Console.Error.WriteLine("bad port\n" + Usage);
+				return 2;
+			}
+			settings.DataDir = FindDataDir(settings.DataDir);
+			if (settings.DataDir == null)
+			{
+				Console.Error.WriteLine("no data folder: pass --data DIR (the repo's data/)");
+				return 2;
+			}
+
+			var http = new HttpServer(settings);
+			var socket = new GameSocketServer(settings);
+			http.Start();
+			socket.Start();
+			Log.Line("game server stand-in: data " + settings.DataDir);
+			Log.Line("  http http://" + Settings.Host + ":" + settings.HttpPort + "/ (get_server, get_resource, data files, log)");
+			Log.Line("  game socket " + Settings.Host + ":" + settings.GamePort + " (placeholder: logs what it receives)");
+
+			var quit = new ManualResetEvent(false);
+			Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+			AppDomain.CurrentDomain.ProcessExit += (s, e) => quit.Set();
+			quit.WaitOne();
+			http.Stop();
+			socket.Stop();
+			return 0;
+		}
+
+		static int ParsePort(string s, int fallback)
+		{
+			int p;
+			if (string.IsNullOrEmpty(s)) return fallback;
+			return int.TryParse(s, out p) && p > 0 && p < 65536 ? p : -1;
+		}
+
+		static int[] ParseIds(string s)
+		{
+			if (string.IsNullOrWhiteSpace(s)) return new int[0];
+			var parts = s.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+			var ids = new int[parts.Length];
+			for (int i = 0; i < parts.Length; i++) ids[i] = int.Parse(parts[i].Trim());
+			return ids;
+		}
+
+		// The given folder, else data/ in the working directory or in a folder above this program.
+		static string FindDataDir(string given)
+		{
+			if (!string.IsNullOrEmpty(given))
+				return Directory.Exists(given) ? Path.GetFullPath(given) : null;
+			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+				{
+					string candidate = Path.Combine(dir.FullName, "data");
+					if (Directory.Exists(Path.Combine(candidate, ResourcePacks.GdsDir)))
+						return candidate;
+				}
+			}
+			return null;
+		}
+	}
+
+	public class Settings
+	{
+		public const string Host = "127.0.0.1";
+		public string DataDir;
+		public int HttpPort;
+		public int GamePort;
+		public string ClearToken;
+		public int[] Hidden;
+
+		public string HttpAddr { get { return Host + ":" + HttpPort; } }
+		public string GameAddr { get { return Host + ":" + GamePort; } }
+	}
+
+	// One console line per event, whole lines only.
+	public static class Log
+	{
+		static readonly object s_Lock = new object();
+
+		public static void Line(string text)
+		{
+			lock (s_Lock) Console.WriteLine(DateTime.Now.ToString("HH:mm:ss.fff") + " " + text);
+		}
+	}
+}
