@@ -40,6 +40,7 @@ public static class App
     private static ProxyMgr _proxyMgr = null;
     private static SocketMgr _socketMgr = null;
     private static GameSettingMgr _gameSettingMgr = null;
+    private static GameData _gameData = null;
 
     private static GameObjectPool _goPool = null;
     private static IGameFormula _formula = null;
@@ -119,6 +120,7 @@ public static class App
     public static ProxyMgr ProxyMgr { get { return _proxyMgr; } }
     public static SocketMgr SocketMgr { get { return _socketMgr; } }
     public static GameSettingMgr GameSettingMgr { get { return _gameSettingMgr; } }
+    public static GameData GameData { get { return _gameData; } }
 
     public static GameObjectPool GameObjectPool { get { return _goPool; } }
     public static IGameFormula GameFormula { get { return _formula; } }
@@ -251,6 +253,7 @@ public static class App
         
         _gameSettingMgr = new GameSettingMgr();
         _gameSettingMgr.LoadFromPref();
+        _gameData = new GameData();
         
         _formula = new HardcodeGameFormula();
 

@@ -303,8 +303,8 @@ public class BuildingManager
         foreach (KeyValuePair<uint, JobVO> kv in jobList)
         {
             JobVO jo = kv.Value;
-            string scaffoldname = this.GetScaffoldPrefabName(jo.JobType, 0);
-            BuildingJobDict[jo.SlotId] = jo;
+            string scaffoldname = this.GetScaffoldPrefabName(jo.Type.ToString(), 0);
+            BuildingJobDict[jo.GetSlotId()] = jo;
         }
 
         // The new list must replace BuildingVODict before UnLoadUnuseBuilding runs, since that

@@ -78,7 +78,7 @@ public class CampWardScoreDialog  : GUIDialog   {
     public void requestData() {
         //默认赛季 type = 1 日排行 making == 0
         int type = levelType;
-        App.ProxyMgr.BorderFortressProxy.ClaimFrontierFortressScore(type);
+        App.ProxyMgr.BorderFortressProxy.ReqSelfScoreInfo();
     }
 
     public override void SetData(object data)

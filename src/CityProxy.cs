@@ -10,7 +10,7 @@ using GDSKit;
 /// Holds the client copy of the player's city, its building slots and resource-building state, and
 /// derives storage, collection and instant-upgrade costs from them.
 /// </summary>
-public class CityProxy : Proxy
+public class CityProxy : Proxy, EventKit.IEventListener
 {
 	public CityProxy() : base(){}
 	
@@ -21,6 +21,11 @@ public class CityProxy : Proxy
 	/// The key is slotID.
 	/// </summary>
 	private Dictionary<uint, ResBuilding> resBldDict = new Dictionary<uint, ResBuilding>();
+	/// <summary>
+	/// The city wall as the battle's wall events left it; cleared when the own city's battle ends.
+	/// </summary>
+	private bool _wallCollapsed = false;
+	private float[] _wallDamage = null;
 
 	public enum ResType {NONE, SILVER, FOOD, WOOD, WORK}
 	/// <summary>
@@ -117,6 +122,10 @@ public class CityProxy : Proxy
 		App.SocketMgr.AddListener(ResponseId.BUILDING_LIST, OnRqBuildingList);
 		App.SocketMgr.AddListener(ResponseId.JOB_INFO, OnJobInfo);
 		App.SocketMgr.AddListener(ResponseId.RES_BUILDING_LIST, OnRqResBuildingList);
+		App.EventMgr.Register(EventId.DefenceWallDamaged, this);
+		App.EventMgr.Register(EventId.DefenceWallCollapsed, this);
+		App.EventMgr.Register(EventId.DefenceWallRecovered, this);
+		App.EventMgr.Register(EventId.SelfCityBattleEnded, this);
 
 	}
 	
@@ -126,6 +135,10 @@ public class CityProxy : Proxy
 		App.SocketMgr.RmListener(ResponseId.BUILDING_LIST, OnRqBuildingList);
 		App.SocketMgr.RmListener(ResponseId.JOB_INFO, OnJobInfo);
 		App.SocketMgr.RmListener(ResponseId.RES_BUILDING_LIST, OnRqResBuildingList);
+		App.EventMgr.Remove(EventId.DefenceWallDamaged, this);
+		App.EventMgr.Remove(EventId.DefenceWallCollapsed, this);
+		App.EventMgr.Remove(EventId.DefenceWallRecovered, this);
+		App.EventMgr.Remove(EventId.SelfCityBattleEnded, this);
 
 		
 	}
@@ -211,6 +224,67 @@ public class CityProxy : Proxy
 	{
 		JobVO job =  GetBuildingJob(slot);
 		return (job != null);
+	}
+
+	/// <summary>
+	/// A building that carries an effect is shown in its completed form, which the effect names.
+	/// </summary>
+	public static string GetCompletedBuildingName(Building b)
+	{
+		return b.effect;
+	}
+
+	/// <summary>
+	/// Names starting with "wood" (wood, woods, wood_2...) all use the one "woods" model.
+	/// </summary>
+	public static bool isWoodLike(string name)
+	{
+		return name != null && name.ToLower().StartsWith("wood");
+	}
+
+	public void OnEvent(EventId eventId, object param)
+	{
+		switch (eventId)
+		{
+		case EventId.DefenceWallDamaged:
+			_wallDamage = param as float[];
+			break;
+		case EventId.DefenceWallCollapsed:
+			_wallCollapsed = true;
+			break;
+		case EventId.DefenceWallRecovered:
+			_wallCollapsed = false;
+			break;
+		case EventId.SelfCityBattleEnded:
+			_wallCollapsed = false;
+			_wallDamage = null;
+			break;
+		}
+	}
+
+	public bool GetIsWallCollapsed()
+	{
+		return _wallCollapsed;
+	}
+
+	/// <summary>
+	/// True when any of the five front pieces has damage.
+	/// </summary>
+	public bool IsWallDamaged()
+	{
+		if (_wallDamage == null)
+			return false;
+		foreach (float d in _wallDamage)
+		{
+			if (d > 0f)
+				return true;
+		}
+		return false;
+	}
+
+	public float[] GetWallDamage()
+	{
+		return _wallDamage;
 	}
 
 	

@@ -125,7 +125,7 @@ public class DailyActivityColloctMediator : Mediator<DailyActivityColloectDialog
     public void UpdateButtonInfo()
     {
         DailyActivityData.RewardState state = DailyActivityData.GetInstance().GetRewardState(currentRewardKey);
-        if (state == DailyActivityData.RewardState.NOT_FINISH)
+        if (state == DailyActivityData.RewardState.UNFINISH)
         {
             View.btnClickButton.isEnabled = false;
             View.lblButtonText.text = DI18n.T("button.claim");
@@ -179,7 +179,7 @@ public class DailyActivityColloctMediator : Mediator<DailyActivityColloectDialog
         View.SetData (rewardsList);
         // The border fortress state uses DailyActivityData's RewardState enum.
         DailyActivityData.RewardState state = App.ProxyMgr.BorderFortressProxy.GetRewardState(currentRewardKey);
-        if (state == DailyActivityData.RewardState.NOT_FINISH)
+        if (state == DailyActivityData.RewardState.UNFINISH)
         {
             View.btnClickButton.isEnabled = false;
             View.lblButtonText.text = DI18n.T("button.claim");

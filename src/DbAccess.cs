@@ -97,7 +97,7 @@ public class DbAccess
     /// Returns 1 on success and 0 on any exception. It always closes the connection afterwards, so
     /// the next call must get a fresh instance from GetInstance.
     /// </summary>
-    public int ExecuteNonQuery(string sqlQuery, SqliteParameter[] parameters)
+    public int ExecuteNonQuery(string sqlQuery, SqliteParameter[] parameters = null)
     {
         queryCommand = new SqliteCommand(dbConnection);
         var res = 1;

@@ -7,10 +7,20 @@ using System.Collections;
 /// </summary>
 public class DelayTask : Task
 {
-    public DelayTask(System.Collections.IEnumerator delayedTask, float delay)
+    public DelayTask(System.Collections.IEnumerator delayedTask, float delay = 0f)
     {
         _delayedTask = delayedTask;
         _delay = delay;
+    }
+
+    public DelayTask(System.Action delayedAction, float delay) : this(Invoke(delayedAction), delay)
+    {
+    }
+
+    static IEnumerator Invoke(System.Action action)
+    {
+        action();
+        yield break;
     }
 
     IEnumerator _delayedTask;

@@ -121,7 +121,7 @@ public class EventMenuSwitch : MonoBehaviour
                                 bool errMsg = true;
                                 if (errMsg == true)
                                 {
-                                    Logger.Error("EventMenu: Type {0} not found", tempInfo.type);
+                                    DebugLogger.LogError(string.Format("EventMenu: Type {0} not found", tempInfo.type));
                                 }
                             }
                             break;

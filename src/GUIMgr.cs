@@ -393,7 +393,7 @@ public class GUIMgr : MonoBehaviour {
         _registeredDialogs.Add(dialog.dialogId, dialog);
     }
 
-    public void OpenDialog(GUIDialogId dialogId, object param, IEnumerator beforeOpening = null, IEnumerator afterClosing = null, GUIDialogWaitOption waitOption = GUIDialogWaitOption.Inherited)
+    public void OpenDialog(GUIDialogId dialogId, object param = null, IEnumerator beforeOpening = null, IEnumerator onClose = null, GUIDialogWaitOption waitOption = GUIDialogWaitOption.Inherited)
     {
         // Inherited is replaced by the dialog's registered option, so the switch below never sees
         // Inherited unless it is registered that way. An unregistered id throws here.
@@ -406,7 +406,7 @@ public class GUIMgr : MonoBehaviour {
         request.dialogId = dialogId;
         request.param = param;
         request.beforeOpening = beforeOpening;
-        request.afterClosing = afterClosing;
+        request.afterClosing = onClose;
         request.waitOption = waitOption;
 
         // Each option checks a different set of queues before opening at once. IfFailIgnore drops
@@ -428,7 +428,7 @@ public class GUIMgr : MonoBehaviour {
                     // The lock is taken before the coroutine starts, so a second OpenDialog in the
                     // same frame sees it held and queues or drops its request.
                     AnimLock = true;
-                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, afterClosing));
+                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, onClose));
                 }
                 break;
 
@@ -439,7 +439,7 @@ public class GUIMgr : MonoBehaviour {
                 if (openImmediately)
                 {
                     AnimLock = true;
-                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, afterClosing));
+                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, onClose));
                 }
                 else
                     _firstlyOpenRequestsQueue.Enqueue(request);
@@ -453,7 +453,7 @@ public class GUIMgr : MonoBehaviour {
                 if (openImmediately)
                 {
                     AnimLock = true;
-                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, afterClosing));
+                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, onClose));
                 }
                 else
                     _openRequestsQueue.Enqueue(request);
@@ -468,7 +468,7 @@ public class GUIMgr : MonoBehaviour {
                 if (openImmediately)
                 {
                     AnimLock = true;
-                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, afterClosing));
+                    App.TaskMgr.Exec(OpenDialogCo(dialogId, param, beforeOpening, onClose));
                 }
                 else
                     _waitForAllClosedRequestsQueue.Enqueue(request);

@@ -59,7 +59,7 @@ public class GeneralSkillItem : MonoBehaviour
             {
                 // Percent values are scaled for display, so 0.15 prints as 15.00 with the F
                 // format.
-                var multiplyer = info.effectInfoList[i].valueType == SkillFinalInfo.ValueType.PERCENT ? 100 : 1;
+                var multiplyer = info.effectInfoList[i].valueType == SkillFinalInfoDef.ValueType.PERCENT ? 100 : 1;
                 tuples[i] = new Tupple<string, string, Color>(
                         "skill_value" + (i == 0 ? string.Empty : (i + 1).ToString()),
                         string.Format("{0:F}", info.effectInfoList[i].value * multiplyer),

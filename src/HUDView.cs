@@ -59,7 +59,7 @@ public class HUDView : MonoBehaviour {
 	/// Name boards mount on the level board; all other single-building HUDs use the building's
 	/// specified mount point.
 	/// </summary>
-	public HUD DistributeBuildingNameHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth) {
+	public HUD DistributeBuildingNameHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0) {
 		BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
 		arg.cbs = cbs;
 		arg.screenOffset = screenOffset;
@@ -68,7 +68,7 @@ public class HUDView : MonoBehaviour {
 		return AddHUD( pfbBuildingNameHUD, arg, depth );
 	}
 	
-	public HUD DistriubuteIdleGeneralHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth) {
+	public HUD DistriubuteIdleGeneralHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0) {
 		BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
 		arg.cbs = cbs;
 		arg.screenOffset = screenOffset;
@@ -77,7 +77,7 @@ public class HUDView : MonoBehaviour {
 		return AddHUD( pfbIdleGeneralHUD, arg, depth );
 	}
 
-    public HUD DistriubuteLuckDrawHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth)
+    public HUD DistriubuteLuckDrawHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0)
     {
         BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
         arg.cbs = cbs;
@@ -87,7 +87,7 @@ public class HUDView : MonoBehaviour {
         return AddHUD(pfbLuckyDrawHUD, arg, depth);
     }
 
-    public HUD DistriubuteOuterCityEntranceHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth)
+    public HUD DistriubuteOuterCityEntranceHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0)
     {
         BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
         arg.cbs = cbs;
@@ -97,7 +97,7 @@ public class HUDView : MonoBehaviour {
         return AddHUD(pfbOuterCityEntranceHUD, arg, depth);
     }
     
-	public HUD DistriubuteMilitaryRosterHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth) {
+	public HUD DistriubuteMilitaryRosterHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0) {
 		BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
 		arg.cbs = cbs;
 		arg.screenOffset = screenOffset;
@@ -106,7 +106,7 @@ public class HUDView : MonoBehaviour {
 		return AddHUD( pfbMilitaryRosterHUD, arg, depth );
 	}
 	
-	public HUD DistributeTournamentHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth){
+	public HUD DistributeTournamentHUD(CityBuildingSlot cbs, Vector2 screenOffset, int depth = 0){
 		BuildingSingleHUD.Arg arg = new BuildingSingleHUD.Arg();
 		arg.cbs = cbs;
 		arg.screenOffset = screenOffset;
@@ -118,7 +118,7 @@ public class HUDView : MonoBehaviour {
 	/// <summary>
 	/// One HUD labels a whole list of building slots rather than a single slot.
 	/// </summary>
-	public HUD DistriubuteNameClusterHUD(List<CityBuildingSlot> cbsList, Vector2 screenOffset, int depth) {
+	public HUD DistriubuteNameClusterHUD(List<CityBuildingSlot> cbsList, Vector2 screenOffset, int depth = 0) {
 		BuildingClusterHUD.Arg arg = new BuildingClusterHUD.Arg();
 		arg.cbsList = cbsList;
 		arg.screenOffset = screenOffset;

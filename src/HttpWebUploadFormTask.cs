@@ -4,27 +4,6 @@ using System.Collections.Generic;
 using System.Net.Http;
 
 /// <summary>
-/// Base of the HTTP upload tasks; State moves Ready, Running (uploading), then Done or Failed.
-/// </summary>
-public abstract class HttpUploadTask : Task
-{
-    /// <summary>
-    /// Upload states as the upload callers name them; the same values as TaskState.
-    /// </summary>
-    public static class UploadStatus
-    {
-        public const global::TaskState Uploading = global::TaskState.Running;
-    }
-
-    protected string url;
-
-    protected HttpUploadTask(string url)
-    {
-        this.url = url;
-    }
-}
-
-/// <summary>
 /// Posts the fields as an url-encoded form. On a 2xx answer the callback gets the body bytes and
 /// State becomes Done; on any error or other status State becomes Failed and the callback does not
 /// run.

@@ -184,7 +184,7 @@ public class BattleReport
 					general.level = unitInfo.hero_level;
 					general.unitType = unitInfo.unit_name;
 					general.unitLevel = unitInfo.unit_level;
-					general.unitQty = unitInfo.unit_qty;
+					general.unitQty = (ulong)unitInfo.unit_qty;
 					general.teamPosition = unitInfo.pos;
 					
 					fakeTeam.generalList.Add(general);

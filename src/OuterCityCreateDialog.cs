@@ -121,7 +121,7 @@ public class OuterCityCreateDialog : GUIDialog
 
             vo.quality = itemConf.item_quality;
 
-            vo.count = (uint)conf.need_item[0].num;
+            vo.count = (int)conf.need_item[0].num;
             vo.ownCount = App.ProxyMgr.PlayerItemProxy.GetItemCount(itemConfInConfing.item_name);
             vo.style = DropItemVO.DropStyle.Cost;//此处是需求数，显示样式不同
 

@@ -185,7 +185,7 @@ public class PVESquadInfoMediator : Mediator<PVESquadInfoDialog>
     void SetMyTeam(MarchTeam team)
     {
         mPlayerTeam = team;
-        View.ClearTeams();
+        View.ClearTeams(true);
         View.SetTeam(mPlayerTeam, true);
         SetMarchTime();
 

@@ -122,7 +122,7 @@ public class QuestMenuMediator : Mediator<QuestMenu>
 			reward.silverReward = QuestProxy.GetResRewardByQuestGDS(claimedQ.questGDS,proto_structs.ItemType.ITEM_SILVER);
 			reward.foodReward = QuestProxy.GetResRewardByQuestGDS(claimedQ.questGDS,proto_structs.ItemType.ITEM_FOOD);
 			reward.woodReward = QuestProxy.GetResRewardByQuestGDS(claimedQ.questGDS,proto_structs.ItemType.ITEM_WOOD);
-			reward.expReward = (uint)claimedQ.questGDS.quest_reward_exp;
+			reward.expReward = (int)claimedQ.questGDS.quest_reward_exp;
 			
 			App.GUIMgr.ShowToaster(reward);
 			

@@ -522,8 +522,8 @@ public class ResearchInfoDialog : GUIDialog {
                     buff_table lastBuffTable = buff_table.GetInstance(lastResearchGDS.buff_id);
                     lastBuffValue = (float)(Math.Round((double)lastBuffTable.buff_value, 3) * 100);
                 }
-                buff_table nextBuffTable = buff_table.GetInstance(researchGDS.buff_id);
-                nextBuffValue = (float)(Math.Round((double)nextBuffTable.buff_value, 3) * 100);
+                buff_table nextBuffRow = buff_table.GetInstance(researchGDS.buff_id);
+                nextBuffValue = (float)(Math.Round((double)nextBuffRow.buff_value, 3) * 100);
                 break;
         }
 

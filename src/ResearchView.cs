@@ -184,7 +184,7 @@ public class ResearchView : GUIView, IEventMenuView {
             string cat = categories[i];
             // A category shows the hourglass if any running research job belongs to it.
             bool visible = null != jobs.Find((job) => {
-                GDSKit.research rData = GDSKit.research.GetInstance(job.GetResearchName());
+                GDSKit.research rData = GDSKit.research.GetInstance(job.GetResearchName(), App.ProxyMgr.ResearchProxy.GetResearchLevel(job.GetResearchName()) + 1);
                 return rData.research_sort == cat;
             });
 

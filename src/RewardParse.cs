@@ -40,7 +40,7 @@ public static class RewardParse {
         return retItemInfo;
     }
 
-    public static List<DropItemVO> GetDropItemInfo(List<Reward> rewardInfoList, DropItemVO.DropStyle dropStyle) {
+    public static List<DropItemVO> GetDropItemInfo(List<Reward> rewardInfoList, DropItemVO.DropStyle dropStyle = DropItemVO.DropStyle.CountBelowIcon) {
         List<DropItemVO> retItemInfo = new List<DropItemVO>();
         for (int i = 0; i < rewardInfoList.Count; i++) {
             DropItemVO tempInfo = GetDropItemInfo(rewardInfoList[i], dropStyle);

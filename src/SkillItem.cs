@@ -40,7 +40,7 @@ public class SkillItem : MonoBehaviour
 			for (int i=0;i<cnt;i++) 
 			{
 				// Percent values are multiplied by 100, so 0.25 is shown as "25.00".
-				float n = skill.effectInfoList[i].valueType == BHType.BHPercent ? 100 : 1;
+				float n = skill.effectInfoList[i].valueType == SkillFinalInfoDef.ValueType.PERCENT ? 100 : 1;
 				// Placeholders are named skill_value, skill_value2, skill_value3 and so on: the
 				// first has no number.
 				tupples[i] = new Tupple<string, string, Color>("skill_value"+(i==0?"":(i+1).ToString()), string.Format("{0:F}", skill.effectInfoList[i].value * n), isUnlock?colorValueUnlocked:colorLocked);

@@ -308,7 +308,7 @@ public class TroopTrainingView : GUIView, IEventMenuView
         CategoryItem selItem = null;
         foreach (KeyValuePair<TroopProxy.TroopType, CategoryItem> item in _categoryItems)
         {
-            if (item.Value.para == selType)
+            if (selType.Equals(item.Value.para))
             {
                 selItem = item.Value;
             }
@@ -317,7 +317,7 @@ public class TroopTrainingView : GUIView, IEventMenuView
                 item.Value.Check(false);
             }
         }
-        selItem.Check();
+        selItem.Check(true);
     }
 
     public void OnCategorySelected(object param)

@@ -1,4 +1,4 @@
-// Game server stand-in: entry point. Reads the settings, starts the HTTP server and the game socket placeholder on 127.0.0.1.
+// Game server stand-in: entry point. Reads the settings, starts the HTTP server and the game socket on 127.0.0.1.
 namespace GameServerStandIn
 {
 	using System;
@@ -58,7 +58,7 @@ namespace GameServerStandIn
 			socket.Start();
 			Log.Line("game server stand-in: data " + settings.DataDir);
 			Log.Line("  http http://" + Settings.Host + ":" + settings.HttpPort + "/ (get_server, get_resource, data files, log)");
-			Log.Line("  game socket " + Settings.Host + ":" + settings.GamePort + " (placeholder: logs what it receives)");
+			Log.Line("  game socket " + Settings.Host + ":" + settings.GamePort + " (RequestId/ResponseId protobuf messages)");
 
 			var quit = new ManualResetEvent(false);
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
