@@ -14,7 +14,7 @@ using GDSKit;
 /// </summary>
 public static class App
 {
-	private const string LOG_URL_WELTEVEL = "http://login.game.example:1901/log";
+	private static string LOG_URL_WELTEVEL { get { return "http://" + AppEnv.ServerHost("login.game.example") + ":1901/log"; } }
 	private const string FIRST_LAUNCH_FLAG = "first_launch";
 
 	private static GameObjectMgr _gameObjectMgr = null;
@@ -409,6 +409,7 @@ public static class App
     
 		public static void Update()
 		{
+			GStatusMgr.Instant.Update();
 		}
 		
 		public static void LateUpdate()
@@ -647,6 +648,14 @@ public class AppEnv
 		get { 
 			return false; 
 		} 
+	}
+
+	/// <summary>
+	/// The game server's host: the environment variable GAME_SERVER where it is set, else host.
+	/// </summary>
+	public static string ServerHost(string host) {
+		string setting = System.Environment.GetEnvironmentVariable("GAME_SERVER");
+		return string.IsNullOrEmpty(setting) ? host : setting;
 	}
 
 	public static string GetAppVersion() {

@@ -15,7 +15,7 @@ public static class LocalNotification
     public static void SetGeneralSkillPointNotification()
     {
         CancelGeneralSkillPointNotification();
-        if (App.ProxyMgr == null || App.ProxyMgr.PlayerProxy.player == null)
+        if (App.ProxyMgr == null || App.ProxyMgr.PlayerProxy == null || App.ProxyMgr.PlayerProxy.player == null)
             return;
         int seconds = App.ProxyMgr.PlayerProxy.GetFullPointTime();
         if (seconds > 0)
@@ -30,7 +30,7 @@ public static class LocalNotification
     public static void SetTournamentNotification()
     {
         CancelTournamentNotification();
-        if (App.ProxyMgr == null || App.ProxyMgr.TournamentProxy.Tournaments == null)
+        if (App.ProxyMgr == null || App.ProxyMgr.TournamentProxy == null || App.ProxyMgr.TournamentProxy.Tournaments == null)
             return;
         long now = (long)App.ProxyMgr.ApplicationProxy.CurrentServerTime;
         foreach (var t in App.ProxyMgr.TournamentProxy.Tournaments.Values)

@@ -22,7 +22,7 @@ public class LoginMediator : Mediator<LoginView>
 
         viewModel.ips = new List<string>()
         {  
-            "gateway.server.example",
+            AppEnv.ServerHost("gateway.server.example"),
             "10.0.6.143",
             "192.168.0.59",
             "192.168.0.62",

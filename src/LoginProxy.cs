@@ -33,7 +33,7 @@ public class LoginProxy : Proxy
 
     public override void DoInit()
     {
-        connectServers.Add("gateway.server.example");
+        connectServers.Add(AppEnv.ServerHost("gateway.server.example"));
     }
 
     public override void DoDestroy()

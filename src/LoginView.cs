@@ -34,7 +34,7 @@ public class LoginView : GUIDialog
 	public UIToggle tglSkipFTE;
 	public UIToggle tglUseDocker;
 	public EvtLogin hdlConnect;
-	private string DockerServersUrl = "http://203.0.113.6/urls?project=throne&branch=master";
+	private string DockerServersUrl = "http://" + AppEnv.ServerHost("203.0.113.6") + "/urls?project=throne&branch=master";
 
 	public void SetData(ViewModel vm)
 	{

@@ -99,15 +99,25 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb) mb.Dispose();
 			m_Components.Remove(c);
 			c.m_Destroyed = true;
+			m_Removed.Add(c.GetType());
 		}
 
+		// Types the game took off this object: a placeholder does not make them up again.
+		readonly List<Type> m_Removed = new List<Type>();
+
+		// The form by Type only looks: a placeholder makes up a missing part only for GetComponent<T>,
+		// the form views use to reach their widgets (the game checks by Type before it adds a mediator).
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in m_Components) if (type.IsInstanceOfType(c)) return c;
-			if (m_Placeholder && Placeholders.CanAdd(type)) return AddComponent(type);
 			return null;
 		}
-		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public T GetComponent<T>()
+		{
+			Component c = GetComponent(typeof(T));
+			if (c == null && m_Placeholder && Placeholders.CanAdd(typeof(T)) && !m_Removed.Contains(typeof(T))) c = AddComponent(typeof(T));
+			return (T)(object)c;
+		}
 		public Component GetComponent(string type)
 		{
 			foreach (var c in m_Components) if (c.GetType().Name == type) return c;

@@ -14,11 +14,15 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
+		// The game's server addresses point at this machine unless GAME_SERVER says otherwise.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
+			Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
 		new Thread(() => {
 			string line;
 			while ((line = Console.ReadLine()) != null) s_Lines.Add(line);
 		}) { IsBackground = true }.Start();
 
+		PlatformSdk.Install();
 		var start = new GameObject("Startup");
 		UnityEngine.Object.DontDestroyOnLoad(start);
 		start.AddComponent<Main>();
