@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using DAppSdk;
 using GDSKit;
 #if UNITY_IPHONE
+using GameAnalyticsSDK;
 #endif
 
 public class TroopTrainingView : GUIView, IEventMenuView
