@@ -373,7 +373,7 @@ public class BuildingManager
                         }
                     }
 
-                    GameObject pfObj = App.ResMgr.LoadSync<GameObject>(bdpfn);
+                    GameObject pfObj = GameObject.Instantiate(App.ResMgr.LoadSync<GameObject>(bdpfn));
                     building = pfObj.GetOrAddComponent<CityBuilding>();
                     building.HideAllEffect();
                     slotObj.AddBuilding(building);

@@ -79,7 +79,8 @@ namespace UnityEngine
 			foreach (var mb in s_Behaviours.ToArray()) if (!mb.m_Destroyed) Messages.Send(mb, "OnApplicationQuit");
 		}
 
-		// Application.LoadLevel: at the end of the frame every root object not kept by DontDestroyOnLoad goes.
+		// Application.LoadLevel: at the end of the frame every root object not kept by DontDestroyOnLoad goes,
+		// and the scene's objects come from its file, if there is one.
 		public static void LoadScene(string name) { s_SceneToLoad = name; }
 
 		// The scene's root objects, active or not (for the host's `tree` and paths).
@@ -141,6 +142,14 @@ namespace UnityEngine
 				s_SceneToLoad = null;
 				foreach (var go in GameObject.LiveObjects())
 					if (go.transform.parent == null && !go.m_DontDestroyOnLoad) go.DestroyNow();
+				// The scene's objects, from its file if it has one (see PrefabFile); they wake once all stand.
+				string file = System.IO.Path.Combine(Application.streamingAssetsPath, "Scenes", scene + ".scene.json");
+				if (System.IO.File.Exists(file))
+				{
+					List<GameObject> roots = PrefabFile.LoadScene(file);
+					foreach (var root in roots) root.SetTemplate(false);
+					foreach (var root in roots) root.RefreshLive();
+				}
 				SceneName = scene;
 				SceneLoaded?.Invoke(scene);
 			}

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources. The Resources folder is Resources/ in the data folder
 // (Application.streamingAssetsPath: data/ under GAME_DATA_DIR or the working directory). A file there ("name" matches "name.*") loads as a
-// TextAsset. A GameObject (prefab) that is not on disk loads as a blank placeholder template named like
-// the prefab: out of the scene, used through Instantiate. Other asset types that are missing load as null.
+// TextAsset. A GameObject (prefab) loads from its prefab file "name.prefab.json" (see PrefabFile); one that
+// is not on disk loads as a blank placeholder template named like the prefab: out of the scene, used
+// through Instantiate. Other asset types that are missing load as null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +30,11 @@ namespace UnityEngine
 				if (file != null) asset = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
 			}
 			if (asset == null && type.IsAssignableFrom(typeof(GameObject)))
-				asset = Placeholders.NewTemplate(path.Substring(path.LastIndexOf('/') + 1));
+			{
+				string name = path.Substring(path.LastIndexOf('/') + 1);
+				string prefab = Path.Combine(Root, path + ".prefab.json");
+				asset = File.Exists(prefab) ? PrefabFile.Load(prefab, name) : Placeholders.NewTemplate(name);
+			}
 			if (asset != null) s_Loaded[key] = asset;
 			return asset;
 		}
@@ -74,12 +79,15 @@ namespace UnityEngine
 			return new GameObject(name, true) { m_Placeholder = true };
 		}
 
+		// A mediator (the game's IMediator) is never part of a prefab: the game attaches it at run time.
 		internal static bool CanAdd(Type type)
 		{
-			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters && type != typeof(Transform);
+			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters && type != typeof(Transform)
+				&& type.GetInterface("IMediator") == null;
 		}
 
-		internal static void FillFields(Component c)
+		// given: fields a prefab file set (even to null), which stay as they are.
+		internal static void FillFields(Component c, ICollection<string> given = null)
 		{
 			Type type = c.GetType();
 			if (s_Filling.Count >= MaxDepth || s_Filling.Contains(type)) return;
@@ -88,7 +96,7 @@ namespace UnityEngine
 			{
 				for (Type t = type; t != null && !Cloner.IsCore(t); t = t.BaseType)
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (IsSerialized(f) && f.GetValue(c) == null) Fill(c, f);
+						if (IsSerialized(f) && f.GetValue(c) == null && (given == null || !given.Contains(f.Name))) Fill(c, f);
 			}
 			finally { s_Filling.Remove(type); }
 		}
