@@ -175,8 +175,8 @@ public class RequirementProxy : Proxy
         //res
         foreach (CityProxy.ResType resType in Enum.GetValues(typeof(CityProxy.ResType)))
         {
-            // WORK has no need_ field, so it is skipped.
-            if (resType == CityProxy.ResType.WORK)
+            // NONE and WORK have no need_ field, so they are skipped.
+            if (resType == CityProxy.ResType.WORK || resType == CityProxy.ResType.NONE)
             {
                 continue;
             }

@@ -117,12 +117,14 @@ public class StatisticsAgent
         if (errnum.Equals("ok"))
         {
             // Only an exact "ok" reply starts a new window. The swap is queued to the main thread.
+            var req = componentRequestTemp.metrics; var http = componentHttpTemp.metrics; var op = componentOperationTemp.metrics;
+            componentRequestTemp = new StatisticsComponent("RequestsTemp"); componentHttpTemp = new StatisticsComponent("HttpTemp"); componentOperationTemp = new StatisticsComponent("OperationTemp");
             App.TaskMgr.AddMainThreadTasks(()=>
                 {
                     int endTime = System.Environment.TickCount;
-                    componentRequest.metrics = componentRequestTemp.metrics;
-                    componentHttp.metrics = componentHttpTemp.metrics;
-                    componentOperation.metrics = componentOperationTemp.metrics;
+                    componentRequest.metrics = req;
+                    componentHttp.metrics = http;
+                    componentOperation.metrics = op;
                     startTime = endTime;
                 });
         }

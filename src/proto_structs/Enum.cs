@@ -413,30 +413,30 @@ namespace proto_structs
 		[global::ProtoBuf.ProtoEnum(Name=@"ITEM_PET", Value=14)]
 		ITEM_PET = 14,
 
-		// Kinds of bag items (the item_type column of item.csv), which the item screens switch on.
+		// Kinds of bag items (the item_type column of item.csv, numbered as PlayerItemType), which the item screens switch on.
 		// Resource and GENERAL_GROWTH_POINT are other names of RESOURCE and GENERAL_EXTEND.
-		[global::ProtoBuf.ProtoEnum(Name=@"RESOURCE", Value=21)]
-		RESOURCE = 21,
+		[global::ProtoBuf.ProtoEnum(Name=@"RESOURCE", Value=1)]
+		RESOURCE = 1,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"Resource", Value=21)]
+		[global::ProtoBuf.ProtoEnum(Name=@"Resource", Value=1)]
 		Resource = RESOURCE,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"BUFF", Value=22)]
-		BUFF = 22,
+		[global::ProtoBuf.ProtoEnum(Name=@"BUFF", Value=5)]
+		BUFF = 5,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"TELEPORT", Value=23)]
-		TELEPORT = 23,
+		[global::ProtoBuf.ProtoEnum(Name=@"TELEPORT", Value=3)]
+		TELEPORT = 3,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"ALLIANCE_MOVECITY_ITEM", Value=24)]
-		ALLIANCE_MOVECITY_ITEM = 24,
+		[global::ProtoBuf.ProtoEnum(Name=@"ALLIANCE_MOVECITY_ITEM", Value=10)]
+		ALLIANCE_MOVECITY_ITEM = 10,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXP", Value=25)]
-		GENERAL_EXP = 25,
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXP", Value=7)]
+		GENERAL_EXP = 7,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXTEND", Value=26)]
-		GENERAL_EXTEND = 26,
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_EXTEND", Value=8)]
+		GENERAL_EXTEND = 8,
 
-		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_GROWTH_POINT", Value=26)]
+		[global::ProtoBuf.ProtoEnum(Name=@"GENERAL_GROWTH_POINT", Value=8)]
 		GENERAL_GROWTH_POINT = GENERAL_EXTEND
 	}
 	

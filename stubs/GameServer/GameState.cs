@@ -29,7 +29,7 @@ namespace GameServerStandIn
 		public long ResUpdatedAt;   // server time, s
 	}
 
-	public class City
+	public partial class City
 	{
 		public string Id;
 		public uint X, Y;
@@ -53,7 +53,7 @@ namespace GameServerStandIn
 	// JobVO.JobType values the client reads.
 	public enum JobKind : uint { Building = 2, Training = 4, Research = 10 }
 
-	public class Player
+	public partial class Player
 	{
 		public string Id;
 		public Account Account;
@@ -88,7 +88,7 @@ namespace GameServerStandIn
 		public RuleException(string message, common.ErrorId? errorId = null) : base(message) { ErrorId = errorId; }
 	}
 
-	public class GameState
+	public partial class GameState
 	{
 		public readonly object Lock = new object();
 		public readonly Gds Gds;
@@ -233,8 +233,7 @@ namespace GameServerStandIn
 				cityId = p.City.Id,
 				name = stats.Str("general_name"),
 				level = 1,
-				unitType = stats.Str("general_type"),
-				unitLevel = 1,
+				unitType = "",
 				teamPosition = -1,
 			};
 			foreach (string[] s in stats.Structs("skill_information"))
@@ -243,6 +242,7 @@ namespace GameServerStandIn
 				if (s.Length < 3 || !uint.TryParse(s[0], out pos) || !uint.TryParse(s[2], out unlock)) continue;
 				g.skillInfos.Add(new GeneralSkillInfo { pos = pos, level = unlock <= (uint)g.level ? 1u : 0u });
 			}
+			g.finalLeaderShip = Leadership(g);
 			return g;
 		}
 
@@ -458,7 +458,7 @@ namespace GameServerStandIn
 			ulong n = 0;
 			foreach (var kv in p.Units) n += kv.Value;
 			foreach (Job j in p.Jobs.Values) if (j.Kind == JobKind.Training) n += j.Quantity;
-			return n;
+			return n + TeamTroops(p);
 		}
 
 		// TroopProxy.TroopCapacity: the troop_capacity of the first camp of each type, at its level.
@@ -505,6 +505,7 @@ namespace GameServerStandIn
 					case ItemType.ITEM_WOOD: p.City.Wood += (ulong)qty; break;
 					case ItemType.ITEM_SILVER: p.City.Silver += (ulong)qty; break;
 					case ItemType.ITEM_GOLD: p.Gold += (ulong)qty; break;
+					case ItemType.ITEM_GENERAL_FRAGMENTS: AddFragments(p, d[1], qty); break;
 					case ItemType.ITEM_GENERAL:
 						if (p.Generals.Exists(g => g.name == d[1])) break;
 						GdsRow stats = Gds["general_stats"].By("general_name", d[1]);

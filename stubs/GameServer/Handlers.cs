@@ -22,6 +22,12 @@ namespace GameServerStandIn
 			RegisterLogin();
 			RegisterCity();
 			RegisterPlayer();
+			RegisterMail();
+			RegisterQuests();
+			RegisterEconomy();
+			RegisterRealm();
+			RegisterAlliance();
+			RegisterMap();
 		}
 
 		void On(RequestId id, Handler h, bool beforeLogin = false)

@@ -237,9 +237,12 @@ namespace GameServerStandIn
 			p.Units.TryGetValue(key, out have);
 			if (rq.quantity == 0 || rq.quantity > have) throw new RuleException("You have " + have + " of those.");
 			p.Units[key] = have - rq.quantity;
+			ulong food = m_St.DismissFood((rq.type ?? "").ToLowerInvariant(), rq.level, rq.quantity);
+			p.City.Food += food;
+			r.Push(ResponseId.CITY, Messages.City(p.City));
 			r.Push(ResponseId.UNIT_LIST, Messages.Units(p));
 			r.Done();
-			return rq.quantity + " " + key + " dismissed";
+			return rq.quantity + " " + key + " dismissed, " + food + " food back";
 		}
 
 		string ResearchList(Reply r, object o)

@@ -144,6 +144,7 @@ namespace GameServerStandIn
 			string name = rq.playerName;
 			if (string.IsNullOrEmpty(name) || name.Length > 24) name = "Lord " + a.UserId.Substring(1);
 			Player p = m_St.CreatePlayer(a, rq.realmId, rq.camp, name, rq.playerIcon, rq.playerDesc);
+			m_St.RandomCampReward(p, rq.isRecommend);
 			LogIn(r, a, p);
 			PushLoginData(r, p, false);
 			r.Done();
@@ -188,8 +189,10 @@ namespace GameServerStandIn
 			r.Push(ResponseId.RESEARCH_LIST, Messages.Research(p));
 			r.Push(ResponseId.PLAYER_ITEM_LIST, Messages.Items(p));
 			r.Push(ResponseId.QUESTS, Messages.Quests(m_St, p));
-			r.Push(ResponseId.MARCH_TEAM_LIST, new RpMarchTeamList());
-			r.Push(ResponseId.PAYMENT_STATUS, new RpPaymentStatus());
+			PushEconomyLogin(r, p);
+			PushActivities(r, p);
+			PushRealmLoginData(r, p);
+			PushAllianceLogin(r, p);
 			r.Push(ResponseId.LOGIN_DATA, new RpLoginData { nextRefreshTime = Messages.NextRefresh() });
 			if (complete) r.Push(ResponseId.LOGIN_COMPLETE, new RpLoginComplete());
 		}

@@ -1,5 +1,5 @@
 // Game server stand-in: the lord's own requests: generals, items (use, buy with gold from the shop table), quests
-// (claiming rewards), mail lists, and the store, where nothing is ever paid.
+// (claiming rewards).
 namespace GameServerStandIn
 {
 	using System;
@@ -17,11 +17,7 @@ namespace GameServerStandIn
 			On(RequestId.H_BUY_ITEM, BuyItem);
 			On(RequestId.H_BUY_AND_USE_ITEM, BuyAndUseItem);
 			On(RequestId.H_PUT_CLAIM_QUEST, ClaimQuest);
-			On(RequestId.H_GET_MAIL_LIST, MailList);
 			On(RequestId.H_GET_ENERGY_BUY_TIMES, EnergyBuyTimes);
-			On(RequestId.H_PUT_FAKE_PAYMENT, Payment);
-			On(RequestId.H_PUT_CLAIME_GOLDMINE, ClaimGoldMine);
-			On(RequestId.H_PUT_CLAIME_FIRST_RECHARGE_GIFT, ClaimFirstRecharge);
 		}
 
 		string GeneralList(Reply r, object o)
@@ -86,7 +82,7 @@ namespace GameServerStandIn
 					};
 				}
 				default:
-					throw new RuleException("The server stand-in does not use " + row.Str("item_name") + " items.");
+					return EconomyItemUse(p, row, qty);
 			}
 		}
 
@@ -162,15 +158,6 @@ namespace GameServerStandIn
 			return "quest " + rq.id + ": " + q.Int("quest_reward_exp") + " exp, " + q.Str("drop_content");
 		}
 
-		// No mail is ever sent to a lord here, so every list is empty.
-		string MailList(Reply r, object o)
-		{
-			var rq = (RqGetMailList)o;
-			r.Push(ResponseId.MAIL_LIST, new RpMailList { category = rq.category });
-			r.Done();
-			return rq.category.ToString();
-		}
-
 		// Stamina is never bought here.
 		string EnergyBuyTimes(Reply r, object o)
 		{
@@ -179,23 +166,5 @@ namespace GameServerStandIn
 			return null;
 		}
 
-		// The store stand-in: nothing is paid, so the recharge always fails and no gold is added.
-		string Payment(Reply r, object o)
-		{
-			var rq = (RqFakePayment)o;
-			r.Push(ResponseId.RECHARGE_COMPLETED, new RpRechargeCompleted { itemId = rq.id, rechargeOK = false });
-			r.Done();
-			return rq.id + " not paid";
-		}
-
-		string ClaimGoldMine(Reply r, object o)
-		{
-			throw new RuleException("No gold mine card has been paid for.");
-		}
-
-		string ClaimFirstRecharge(Reply r, object o)
-		{
-			throw new RuleException("No recharge has been paid for.");
-		}
 	}
 }

@@ -28,11 +28,23 @@ namespace GameServerStandIn
 				gold = p.Gold,
 				campType = p.Camp,
 				icon = p.Icon,
-				allianceId = "",
+				allianceId = st.AllianceIdOf(p),
+				allianceTitle = st.LordOf(p).Title,
+				alreadyJoinedAlliance = st.LordOf(p).AlreadyJoined,
+				canJoinAllianceAt = st.LordOf(p).CanJoinAt,
+				playerContributePoints = st.LordOf(p).ContributePoints,
 				vipExperience = p.VipExp,
+				accCounts = st.AccCounts(p, GameState.Now),
+				claimedAcc = st.ClaimedAccToday(p, GameState.Now),
 				energy = p.Energy,
 				lastEnergySpawnAt = p.LastEnergySpawnAt,
 				createAt = p.CreateAt,
+				nameChangedTimes = p.NameChangedTimes,
+				feats = p.Feats, featsLevel = p.FeatsLevel, getFeatsToday = p.FeatsToday, lastTimeFeatsAward = p.LastFeatsAwardAt,
+				shareExp = p.ShareExp,
+				growthPoint = p.GrowthPoint,
+				shareSkillPoint = p.SkillPoints,
+				lastSkillPointSpawnAt = st.SkillPointStart(p),
 			};
 		}
 
@@ -43,10 +55,10 @@ namespace GameServerStandIn
 				id = c.Id, x = c.X, y = c.Y,
 				food = c.Food, wood = c.Wood, silver = c.Silver,
 				defenseUntil = c.DefenseUntil,
-				defenseTeamId = "",
+				defenseTeamId = c.DefenseTeamId ?? "",
 			};
 			for (int i = 1; i <= 4; i++)
-				rp.satelliteCities.Add(new SatelliteCity { satelliteCityPos = i, satelliteCityType = SatelliteCityType.CITY_TYPE_NONE });
+				rp.satelliteCities.Add(new SatelliteCity { satelliteCityPos = i, satelliteCityType = c.Satellites[i - 1] });
 			return rp;
 		}
 

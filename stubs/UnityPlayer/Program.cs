@@ -1,6 +1,6 @@
 // Stand-in for the Unity player host: creates the start object with Startup and Main on it and runs the
 // frame loop. Typed commands on standard input stand in for the touch screen:
-//   tree | click PATH | type PATH TEXT | wait N | quit
+//   tree | click PATH | type PATH TEXT (sets the input and submits it, as Enter does) | wait N | quit
 using System;
 using System.Collections.Concurrent;
 using System.Text;
@@ -59,6 +59,7 @@ public static class Program
 				UIInput input = go == null ? null : go.GetComponentInChildren<UIInput>();
 				if (input == null) return "no input " + (parts.Length > 1 ? parts[1] : "");
 				input.value = parts.Length > 2 ? parts[2] : string.Empty;
+				input.Submit();
 				return "typed into " + go.name;
 			case "wait":
 				int n;

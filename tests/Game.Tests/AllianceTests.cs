@@ -1,0 +1,512 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using common;
+using GameServerStandIn;
+using NetKit;
+using proto_structs;
+using Xunit;
+
+/// <summary>
+/// The game with its GDS tables read and its proxies initialised, connected to a fresh game server stand-in as one lord
+/// of realm 1 (whose computed alliances are Iron Wolves, open to all, Golden Lions, by application, and Storm Riders,
+/// from level 8): the game's proxies send their requests over the socket and the answers reach their listeners.
+/// </summary>
+sealed class AllianceWorld : IDisposable
+{
+	public const string OpenAlliance = "a1-1", ApplyAlliance = "a1-2";
+
+	public readonly GameState State;
+	public readonly Handlers Handlers;
+	public readonly Player Lord;
+	public readonly EventLog Log;
+	Session m_Session;
+	TcpListener m_Listener;
+
+	static bool s_Gds;
+
+	public static void EnsureGds()
+	{
+		TestEnv.EnsureGui();
+		if (s_Gds)
+			return;
+		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
+		{
+			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
+			if (t == null)
+				continue;
+			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
+			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
+		}
+		ProxyMgr m = App.ProxyMgr;
+		foreach (Proxy proxy in new Proxy[] { m.BuffDataProxy, m.CityProxy, m.TroopProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy, m.AllianceProxy })
+			proxy.Init();
+		s_Gds = true;
+	}
+
+	public AllianceWorld()
+	{
+		EnsureGds();
+		App.ProxyMgr.ApplicationProxy.SetServerTimeMS(GameState.NowMs);
+		State = new GameState(new Gds(Path.Combine(TestEnv.BaseDir, "data")));
+		Handlers = new Handlers(State);
+		bool created;
+		Lord = State.Register("alliance:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+		Log = new EventLog(App.EventMgr, EventId.RpErrorReceived, EventId.AllianceCreateSuccess, EventId.AllianceValidateFailed,
+			EventId.AllianceApplyResult, EventId.AllianceMemberReceived, EventId.AllianceShopItemUpdated, EventId.AllianceListReceived,
+			EventId.AllianceDiaryList);
+	}
+
+	void Serve()
+	{
+		var buf = new byte[1 << 16];
+		int len = 0, n;
+		try
+		{
+			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
+			{
+				len += n;
+				while (true)
+				{
+					int used = 0;
+					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
+					if (used == 0) break;
+					len -= used;
+					Array.Copy(buf, used, buf, 0, len);
+					if (sd == null) continue;
+					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
+					lock (State.Lock)
+					{
+						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
+						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
+						if (!reply.Finished) reply.Done();
+					}
+				}
+			}
+		}
+		catch (Exception) { }
+	}
+
+	/// <summary>Connects the game's socket and pushes the lord, his city and items as the login does.</summary>
+	public AllianceWorld Connect()
+	{
+		m_Listener = new TcpListener(IPAddress.Loopback, 0);
+		m_Listener.Start();
+		var accepted = new ManualResetEventSlim();
+		new Thread(() =>
+		{
+			TcpClient client;
+			try { client = m_Listener.AcceptTcpClient(); }
+			catch (Exception) { return; }
+			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
+			accepted.Set();
+			Serve();
+		}) { IsBackground = true }.Start();
+		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
+		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
+		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
+		connected.Stop();
+		Assert.True(accepted.Wait(5000));
+		App.SocketMgr.SessionAvailable = true;
+		lock (State.Lock)
+		{
+			var r = new Reply(m_Session, null);
+			r.Push(ResponseId.PLAYER, Messages.Player(State, Lord));
+			r.Push(ResponseId.CITY, Messages.City(Lord.City));
+			r.Push(ResponseId.BUILDING_LIST, Messages.Buildings(Lord.City));
+			r.Push(ResponseId.PLAYER_ITEM_LIST, Messages.Items(Lord));
+			r.Push(ResponseId.JOB_INFO_LIST, Messages.Jobs(Lord));
+		}
+		Assert.True(Until(() => App.ProxyMgr.PlayerProxy.player != null && App.ProxyMgr.PlayerProxy.player.id == Lord.Id
+			&& App.ProxyMgr.CityProxy.city != null && App.ProxyMgr.CityProxy.city.id == Lord.City.Id), "the login data did not arrive");
+		return this;
+	}
+
+	public bool Until(Func<bool> cond) { return TestEnv.FramesUntil(cond, 600, 5); }
+
+	public int Count(EventId id) { return Log.Got.Count(kv => kv.Key == id); }
+
+	/// <summary>Runs frames until an event after the given count came; its parameter.</summary>
+	public T Next<T>(EventId id, int before) where T : class
+	{
+		Assert.True(Until(() => Count(id) > before), "no " + id);
+		return (T)Log.Got.Last(kv => kv.Key == id).Value;
+	}
+
+	/// <summary>Runs frames until a refusal after the given count reached the game; its message.</summary>
+	public string Refusal(int before)
+	{
+		Assert.True(Until(() => Count(EventId.RpErrorReceived) > before), "no refusal came");
+		return ((RpError)Log.Got.Last(kv => kv.Key == EventId.RpErrorReceived).Value).message;
+	}
+
+	/// <summary>Joins the alliance open to all, through AllianceProxy.ApplyAlliance.</summary>
+	public void JoinOpenAlliance()
+	{
+		int before = Count(EventId.AllianceApplyResult);
+		App.ProxyMgr.AllianceProxy.ApplyAlliance(OpenAlliance);
+		Assert.True(Until(() => Count(EventId.AllianceApplyResult) > before && App.ProxyMgr.AllianceProxy.HasAlliance()
+			&& App.ProxyMgr.AllianceProxy.allianceInfo.id == OpenAlliance), "not joined");
+	}
+
+	public void Create(string name, string tag)
+	{
+		int before = Count(EventId.AllianceCreateSuccess);
+		App.ProxyMgr.AllianceProxy.CreateAlliance(name, tag, "4-4-4-4-4-4");
+		Assert.True(Until(() => Count(EventId.AllianceCreateSuccess) > before && App.ProxyMgr.AllianceProxy.allianceInfo.name == name), "not created");
+	}
+
+	public void Dispose()
+	{
+		Log.Stop();
+		App.SocketMgr.Close();
+		if (m_Listener != null) m_Listener.Stop();
+	}
+}
+
+public class AllianceTests
+{
+	static AllianceProxy Proxy { get { return App.ProxyMgr.AllianceProxy; } }
+
+	// The proxy's view of an alliance of the given level that the lord is in.
+	static void InAllianceOfLevel(uint level)
+	{
+		AllianceWorld.EnsureGds();
+		App.ProxyMgr.PlayerProxy.Seed(new RpPlayer { id = "test", allianceId = "test", allianceTitle = AllianceTitle.ALLIANCE_TITLE_LEADER, level = 1 });
+		Proxy.OnRpAllianceInfo(new RpAllianceInfo { allianceInfo = new AllianceInfo { id = "test", level = level } });
+	}
+
+	#region the alliance's rules in AllianceProxy
+
+	[Theory]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_LEADER, AlliancePurview.dismiss_alliance, true)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, AlliancePurview.dismiss_alliance, false)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, AlliancePurview.upgrade_alliance, true)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_OFFICER, AlliancePurview.deal_application, true)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_OFFICER, AlliancePurview.edit_outside_announcement, false)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_ELITE, AlliancePurview.kick_off_alliance_member, false)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_MEMBER, AlliancePurview.edit_inside_announcement, false)]
+	[InlineData(AllianceTitle.ALLIANCE_TITLE_NONE, AlliancePurview.change_rank, false)]
+	public void EachTitleHasTheRightsOfItsRowInThePurviewTable(AllianceTitle title, AlliancePurview purview, bool may)
+	{
+		AllianceWorld.EnsureGds();
+		Assert.Equal(may, Proxy.hasPurView(title, purview));
+	}
+
+	[Fact]
+	public void APurviewColumnListsTheTitlesFromLeaderDownToMember()
+	{
+		AllianceWorld.EnsureGds();
+		Assert.Equal(new[] { true, true, true, false, false }, Proxy.getPurviewTitleData(AlliancePurview.change_rank));
+	}
+
+	[Fact]
+	public void ALowerTitleNumberRanksHigher()
+	{
+		Assert.True(AllianceProxy.isTitleHigher(AllianceTitle.ALLIANCE_TITLE_LEADER, AllianceTitle.ALLIANCE_TITLE_OFFICER));
+		Assert.False(AllianceProxy.isTitleHigher(AllianceTitle.ALLIANCE_TITLE_ELITE, AllianceTitle.ALLIANCE_TITLE_ELITE));
+	}
+
+	[Fact]
+	public void TitleLimitsComeFromTheRowOfTheAlliancesLevel()
+	{
+		InAllianceOfLevel(2);
+		// alliance.csv level 2: rank_2_limit 4, rank_4_limit 12.
+		Assert.Equal(4, Proxy.getTitleLimitCount(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER));
+		Assert.Equal(12, Proxy.getTitleLimitCount(AllianceTitle.ALLIANCE_TITLE_ELITE));
+	}
+
+	[Fact]
+	public void DonationGainCountsWholeBundlesCappedByWhatIsLeftOfTheDay()
+	{
+		InAllianceOfLevel(1);
+		// Food: 10 points a bundle of 10000; the level 1 daily limit is 15.
+		var food = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 10000) };
+		var more = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 30000) };
+		Assert.Equal(15ul, Proxy.DailyDonateLimit());
+		Assert.Equal(10ul, Proxy.EstimateDonateGain(food, 0));
+		Assert.Equal(15ul, Proxy.EstimateDonateGain(more, 0));
+		Assert.Equal(3ul, Proxy.EstimateDonateGain(more, 12));
+	}
+
+	[Fact]
+	public void UpgradeCostsTheFundOfTheCurrentLevelAndNothingPastTheTop()
+	{
+		InAllianceOfLevel(2);
+		Assert.Equal(40000, Proxy.GetUpgradeNeedGold());
+		Assert.Equal(7200, Proxy.GetUpgradeNeedSecond());
+		InAllianceOfLevel(5);
+		Assert.True(Proxy.IsAlreadyMaxLevel());
+		Assert.Equal(-1, Proxy.GetUpgradeNeedGold());
+	}
+
+	#endregion
+
+	#region the jobs against the stand-in
+
+	[Fact]
+	public void CreatingMakesTheLordLeaderWithTheLeadersRights()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			ulong gold = App.ProxyMgr.PlayerProxy.player.gold;
+			Assert.True(Proxy.isHaveEnoughMoneyCreateAlliance());
+			w.Create("Night Watch", "NWT");
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.allianceTitle == AllianceTitle.ALLIANCE_TITLE_LEADER));
+			Assert.True(Proxy.isPlayerHasPurView(AlliancePurview.dismiss_alliance));
+			Assert.Equal(gold - 200, App.ProxyMgr.PlayerProxy.player.gold);
+			// The free lords of the realm ask to join at once.
+			Assert.Equal(3u, Proxy.allianceInfo.applicationCount);
+			Assert.True(Proxy.HasApplications());
+		}
+	}
+
+	[Fact]
+	public void ATakenNameComesBackAsItsValidationFailureAndNoSuccess()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			Proxy.CreateAlliance("Iron Wolves", "IWX", "4-4-4-4-4-4");
+			Assert.True(w.Until(() => w.Count(EventId.AllianceValidateFailed) > 0), "no validation failure");
+			var failed = (RpAllianceValidateFailed)w.Log.Got.First(kv => kv.Key == EventId.AllianceValidateFailed).Value;
+			Assert.Equal(AllianceValidateType.VALIDATE_ALLIANCE_NAME_DUPLICATED, failed.errorList.Single().type);
+			Assert.True(w.Until(() => !Proxy.createAllianceValidateFlag), "the success callback did not run");
+			Assert.Equal(0, w.Count(EventId.AllianceCreateSuccess));
+			Assert.False(Proxy.HasAlliance());
+		}
+	}
+
+	[Fact]
+	public void AnEmptyNameIsRefusedWithItsMessage()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			Proxy.CreateAlliance("", "ABC", "4-4-4-4-4-4");
+			Assert.Equal("The alliance name needs at least 3 letters.", w.Refusal(0));
+			Assert.False(Proxy.HasAlliance());
+		}
+	}
+
+	[Fact]
+	public void RecommendedAlliancesAreThoseTheLordMayJoinAndSearchFindsByTag()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			Proxy.GetAllianceList(AllianceListType.ALLIANCE_LIST_RECOMMENDED, 1);
+			var list = w.Next<RpAllianceList>(EventId.AllianceListReceived, 0);
+			// Storm Riders takes lords from level 8.
+			Assert.Equal(new[] { "Golden Lions", "Iron Wolves" }, list.allianceList.Select(a => a.name).OrderBy(n => n));
+			Proxy.GetAllianceList(AllianceListType.ALLIANCE_LIST_SEARCHED, 1, "str");
+			list = w.Next<RpAllianceList>(EventId.AllianceListReceived, 1);
+			Assert.Equal("Storm Riders", list.allianceList.Single().name);
+		}
+	}
+
+	[Fact]
+	public void MembersComeLeaderFirstWithTheCountOfEachTitle()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			int before = w.Count(EventId.AllianceMemberReceived);
+			Proxy.GetAllianceMemberList(1);
+			var members = w.Next<RpAllianceMemberList>(EventId.AllianceMemberReceived, before);
+			Assert.Equal(5u, members.totalCount);
+			Assert.Equal(AllianceTitle.ALLIANCE_TITLE_LEADER, members.memberList[0].title);
+			Assert.Equal(1u, Proxy.titleCount[AllianceTitle.ALLIANCE_TITLE_LEADER]);
+			Assert.Equal(1u, Proxy.titleCount[AllianceTitle.ALLIANCE_TITLE_MEMBER]);
+		}
+	}
+
+	[Fact]
+	public void TheDiaryOpensWithTheFoundingAndAnEmptyPageKeepsThePlace()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.Create("Night Watch", "NWT");
+			Proxy.diaryDataList.Clear();
+			Proxy.GetAllianceDiaryList(1);
+			w.Next<object>(EventId.AllianceDiaryList, 0);
+			Assert.Equal(w.Lord.Name, Proxy.diaryDataList.Single().playerName);
+			Assert.Equal(GameState.DiaryCreated, (int)Proxy.diaryDataList[0].type);
+			Proxy.GetAllianceDiaryList(2);
+			w.Next<object>(EventId.AllianceDiaryList, 1);
+			Assert.Equal(1u, Proxy.nowDiaryPage);
+			Assert.Single(Proxy.diaryDataList);
+		}
+	}
+
+	[Fact]
+	public void AnOpenAllianceIsJoinedAtOnceAsAMemberWithoutManagementRights()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			var result = (RpApplyAlliance)w.Log.Got.Last(kv => kv.Key == EventId.AllianceApplyResult).Value;
+			Assert.True(result.isDirectlyJoin);
+			Assert.Equal(AllianceTitle.ALLIANCE_TITLE_MEMBER, App.ProxyMgr.PlayerProxy.player.allianceTitle);
+			Assert.True(App.ProxyMgr.PlayerProxy.player.alreadyJoinedAlliance);
+			Assert.False(Proxy.isPlayerHasPurView(AlliancePurview.edit_outside_announcement));
+		}
+	}
+
+	[Fact]
+	public void ATitleWithoutThePurviewIsRefusedWithItsMessage()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			int errors = w.Count(EventId.RpErrorReceived);
+			Proxy.AllianceManagement(AllianceManagementType.MANAGEMENT_CHANGE_DESC, new AllianceManagementStruct { desc = "Ours now" });
+			Assert.Equal("Your title (ALLIANCE_TITLE_MEMBER) has no right to edit outside announcement.", w.Refusal(errors));
+		}
+	}
+
+	[Fact]
+	public void AnAllianceByApplicationMarksTheApplicationInItsList()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			Proxy.ApplyAlliance(AllianceWorld.ApplyAlliance);
+			Assert.True(w.Until(() => w.Count(EventId.AllianceApplyResult) > 0));
+			var result = (RpApplyAlliance)w.Log.Got.Last(kv => kv.Key == EventId.AllianceApplyResult).Value;
+			Assert.False(result.isDirectlyJoin);
+			Assert.True(result.appliedTime > 0);
+			Assert.False(Proxy.HasAlliance());
+		}
+	}
+
+	[Fact]
+	public void LeavingPastTheNewLordsProtectionBarsJoiningForAWhile()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.CreateAt = GameState.Now - 400000;
+			w.Connect();
+			w.JoinOpenAlliance();
+			Proxy.QuiteAlliance();
+			Assert.True(w.Until(() => !Proxy.HasAlliance()));
+			Assert.True(App.ProxyMgr.PlayerProxy.IsInAllianceSanction());
+			int errors = w.Count(EventId.RpErrorReceived);
+			Proxy.ApplyAlliance(AllianceWorld.OpenAlliance);
+			Assert.StartsWith("You left an alliance lately", w.Refusal(errors));
+		}
+	}
+
+	[Fact]
+	public void TheLeaderAcceptsAnApplicationAndGivesATitleWithinItsLimit()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.Create("Night Watch", "NWT");
+			AllianceLord applicant = w.State.FindAlliance(Proxy.allianceInfo.id).Applications[0].Key;
+			bool accepted = false, titled = false;
+			Proxy.AllianceApplicationManagement(ApplicationManagementType.APPLICATION_MANAGEMENT_TYPE_ACCEPETED, new[] { applicant.Id }, () => accepted = true);
+			Assert.True(w.Until(() => accepted && Proxy.allianceInfo.memberCount == 2));
+			Proxy.AllianceMemberManagement(MemberManagementType.MEMBER_MANAGEMENT_CHANGE_TITLE, applicant.Id, AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, () => titled = true);
+			Assert.True(w.Until(() => titled && Proxy.titleCount[AllianceTitle.ALLIANCE_TITLE_VICE_LEADER] == 1));
+			// Level 1 has room for 3 vice leaders (rank_2_limit).
+			Assert.Equal(3, Proxy.getTitleLimitCount(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER));
+		}
+	}
+
+	[Fact]
+	public void DonationPointsReturnedAreTheEstimateAndTheFundGrows()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.City.Food = 50000;
+			w.Connect();
+			w.JoinOpenAlliance();
+			ulong fund = Proxy.allianceInfo.gold, food = App.ProxyMgr.CityProxy.city.food;
+			var what = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 20000) };
+			ulong estimate = Proxy.EstimateDonateGain(what, 0);
+			bool donated = false;
+			Proxy.AllianceDonate(what, () => donated = true);
+			Assert.True(w.Until(() => donated && Proxy.allianceInfo.gold == fund + 200));
+			RpAlliancePlayerDonatePoints points = null;
+			Proxy.GetDonationPoint(o => points = (RpAlliancePlayerDonatePoints)o);
+			Assert.True(w.Until(() => points != null));
+			Assert.Equal(estimate, points.dailyContributePoints);
+			Assert.Equal(estimate, App.ProxyMgr.PlayerProxy.player.playerContributePoints);
+			Assert.Equal(food - 20000, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
+	[Fact]
+	public void StoreWaresCostTheirPointsAndAreCappedPerDay()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.State.LordOf(w.Lord).ContributePoints = 25;
+			w.Connect();
+			w.JoinOpenAlliance();
+			int have = App.ProxyMgr.PlayerItemProxy.GetItemCount("speedup_5m");
+			// Ware 1: speedup_5m at 10 points, 5 a day.
+			App.ProxyMgr.PlayerItemProxy.BuyAllianceShopItem(1, 2);
+			Assert.True(w.Until(() => w.Count(EventId.AllianceShopItemUpdated) > 0));
+			var times = (RpAllianceWareBuyTimes)w.Log.Got.Last(kv => kv.Key == EventId.AllianceShopItemUpdated).Value;
+			Assert.Equal(2, times.records.Single(r => r.id == 1).quantity);
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.playerContributePoints == 5));
+			Assert.Equal(have + 2, App.ProxyMgr.PlayerItemProxy.GetItemCount("speedup_5m"));
+			int errors = w.Count(EventId.RpErrorReceived);
+			App.ProxyMgr.PlayerItemProxy.BuyAllianceShopItem(1, 4);
+			Assert.Equal("Only 3 left today.", w.Refusal(errors));
+		}
+	}
+
+	[Fact]
+	public void HelpingTakesEveryMembersJobOffTheHelpCount()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			// The four other members of Iron Wolves each have a building job open to help.
+			Assert.True(w.Until(() => Proxy.GetAllianceHelpCount() == 4));
+			Proxy.DoAllianceHelp();
+			Assert.True(w.Until(() => Proxy.GetAllianceHelpCount() == 0));
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.playerContributePoints == 4));
+		}
+	}
+
+	[Fact]
+	public void AnUpgradeRunsForTheLevelsTimeAndBlocksAnother()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.Create("Night Watch", "NWT");
+			Assert.True(Proxy.CanDoUpgrade());
+			Proxy.DoUpgrade();
+			Assert.True(w.Until(() => Proxy.IsUpgrading()));
+			Assert.InRange((long)Proxy.allianceInfo.upgradeAt - GameState.Now, 3590, 3600);
+			Assert.False(Proxy.CanDoUpgrade());
+		}
+	}
+
+	[Fact]
+	public void TheAllianceMoveSetsTheCityBesideTheChosenMember()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.Items[GameState.MoveCityItem] = 1;
+			w.Connect();
+			w.JoinOpenAlliance();
+			AllianceLord leader = w.State.FindAlliance(AllianceWorld.OpenAlliance).Leader;
+			using (var ms = new MemoryStream())
+			{
+				ProtoBuf.Serializer.Serialize(ms, new AllianceMoveCityItemArgs { playerId = leader.Id });
+				App.ProxyMgr.PlayerItemProxy.UseItem(GameState.MoveCityItem, 1, ms.ToArray());
+			}
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerItemProxy.GetItemCount(GameState.MoveCityItem) == 0));
+			var city = App.ProxyMgr.CityProxy.city;
+			Assert.Equal(1, Math.Max(Math.Abs((int)city.x - (int)leader.X), Math.Abs((int)city.y - (int)leader.Y)));
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,577 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using common;
+using GameServerStandIn;
+using NetKit;
+using proto_structs;
+using Xunit;
+
+/// <summary>
+/// The game with its GDS tables read and the proxies that depend on them initialised, connected to a fresh game server
+/// stand-in as one lord: the game's proxies send their requests over the socket and the stand-in's answers reach their
+/// listeners.
+/// </summary>
+sealed class EcoWorld : IDisposable
+{
+	public readonly GameState State;
+	public readonly Handlers Handlers;
+	public readonly Player Lord;
+	Session m_Session;
+	TcpListener m_Listener;
+	readonly EventLog m_Errors;
+	int m_Rcs;
+	readonly Action<object> m_OnRc;
+	// The requests (not heartbeats) the stand-in has answered, by sequence number.
+	readonly System.Collections.Concurrent.ConcurrentDictionary<uint, bool> m_Answered = new System.Collections.Concurrent.ConcurrentDictionary<uint, bool>();
+
+	static bool s_GdsLoaded;
+
+	// GDSMgr.InitGDSData without the SQLite hand-over: every table of data/gds into its GDSKit class, then
+	// ProxyMgr.InitGDSDependentProxys, as GStatusLoad runs them.
+	static void EnsureGds()
+	{
+		TestEnv.EnsureGui();
+		if (s_GdsLoaded)
+			return;
+		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
+		{
+			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
+			if (t == null)
+				continue;
+			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
+			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
+		}
+		// The host installs the platform SDK's stand-in before the game starts (PaymentProxy reads its store). The
+		// proxies are made once a run: another test may have initialised them already.
+		PlatformSdk.Install();
+		if (App.ProxyMgr.TroopProxy.TroopBuildingProps.Count == 0)
+			App.ProxyMgr.InitGDSDependentProxys();
+		// Those of this area, should another test have initialised only some.
+		ProxyMgr m = App.ProxyMgr;
+		FieldInfo inited = typeof(Proxy).GetField("isInited", BindingFlags.NonPublic | BindingFlags.Instance);
+		foreach (Proxy proxy in new Proxy[] { m.BuffDataProxy, m.OuterCityProxy, m.CityProxy, m.TroopProxy, m.RequirementProxy,
+			m.SkillGDSProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy })
+			if (!(bool)inited.GetValue(proxy))
+				proxy.Init();
+		s_GdsLoaded = true;
+	}
+
+	public EcoWorld()
+	{
+		EnsureGds();
+		State = new GameState(new Gds(Path.Combine(TestEnv.BaseDir, "data")));
+		Handlers = new Handlers(State);
+		bool created;
+		Lord = State.Register("eco:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+		m_Errors = new EventLog(App.EventMgr, EventId.RpErrorReceived);
+		m_OnRc = rc => { if (m_Answered.ContainsKey(((RpRC)rc).seqNum)) m_Rcs++; };
+		App.SocketMgr.AddListener(ResponseId.RC, m_OnRc);
+	}
+
+	// The server end of the game's socket, answering as GameSocketServer does.
+	void Serve(TcpClient client)
+	{
+		var buf = new byte[1 << 16];
+		int len = 0, n;
+		try
+		{
+			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
+			{
+				len += n;
+				while (true)
+				{
+					int used = 0;
+					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
+					if (used == 0) break;
+					len -= used;
+					Array.Copy(buf, used, buf, 0, len);
+					if (sd == null) continue;
+					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
+					if ((RequestId)sd.handleId != RequestId.HEART_BEAT)
+						m_Answered[reply.SeqNum.Value] = true;
+					lock (State.Lock)
+					{
+						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
+						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
+						if (!reply.Finished) reply.Done();
+					}
+				}
+			}
+		}
+		catch (Exception) { }
+	}
+
+	/// <summary>Connects the game's socket and pushes what the login sends (the lists of the lord and his city).</summary>
+	public EcoWorld Connect()
+	{
+		m_Listener = new TcpListener(IPAddress.Loopback, 0);
+		m_Listener.Start();
+		var accepted = new ManualResetEventSlim();
+		new Thread(() =>
+		{
+			TcpClient client;
+			try { client = m_Listener.AcceptTcpClient(); }
+			catch (Exception) { return; }
+			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
+			accepted.Set();
+			Serve(client);
+		}) { IsBackground = true }.Start();
+		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
+		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
+		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
+		connected.Stop();
+		Assert.True(accepted.Wait(5000));
+		App.SocketMgr.SessionAvailable = true;
+		Pushed();
+		return this;
+	}
+
+	/// <summary>Pushes the lord's lists as the login does and runs frames until the game has them.</summary>
+	public void Pushed()
+	{
+		// The illustration list goes last: its event (posted by nothing else) says the game has handled them all.
+		var done = new EventLog(App.EventMgr, EventId.GeneralIllustrationUpdated);
+		lock (State.Lock)
+		{
+			var r = new Reply(m_Session, null);
+			r.Push(ResponseId.PLAYER, Messages.Player(State, Lord));
+			r.Push(ResponseId.CITY, Messages.City(Lord.City));
+			r.Push(ResponseId.BUILDING_LIST, Messages.Buildings(Lord.City));
+			r.Push(ResponseId.RES_BUILDING_LIST, Messages.ResBuildings(Lord.City));
+			r.Push(ResponseId.JOB_INFO_LIST, Messages.Jobs(Lord));
+			r.Push(ResponseId.UNIT_LIST, Messages.Units(Lord));
+			r.Push(ResponseId.GENERAL_LIST, Messages.Generals(Lord));
+			r.Push(ResponseId.RESEARCH_LIST, Messages.Research(Lord));
+			r.Push(ResponseId.PLAYER_ITEM_LIST, Messages.Items(Lord));
+			r.Push(ResponseId.GENERAL_FRAGMENT_LIST, EcoMessages.Fragments(Lord));
+			r.Push(ResponseId.MARCH_TEAM_LIST, EcoMessages.Teams(State, Lord));
+			r.Push(ResponseId.GENERAL_ILLUSTRATION_LIST, EcoMessages.Illustrations(State, Lord));
+		}
+		Assert.True(TestEnv.FramesUntil(() => done.Has(EventId.GeneralIllustrationUpdated), 500, 5), "the lists did not arrive");
+		done.Stop();
+	}
+
+	/// <summary>Runs frames until cond holds (the answer to a request the game sent has been handled).</summary>
+	public bool Until(Func<bool> cond) { return TestEnv.FramesUntil(cond, 600, 5); }
+
+	/// <summary>The message of the last refusal that reached the game (SocketMgr posts it as RpErrorReceived).</summary>
+	public string LastError
+	{
+		get
+		{
+			var e = m_Errors.Got.LastOrDefault();
+			return e.Value is RpError ? ((RpError)e.Value).message : null;
+		}
+	}
+
+	public bool Refused(int before) { return m_Errors.Got.Count > before; }
+	public int ErrorCount { get { return m_Errors.Got.Count; } }
+
+	public Slot SlotOf(string building) { return Lord.City.Slots.Values.First(s => s.Name == building); }
+
+	/// <summary>Puts a building of the city at a level (before Connect).</summary>
+	public Slot Built(string building, uint level)
+	{
+		Slot s = SlotOf(building);
+		s.Level = level;
+		s.BuildingId = "b-" + building;
+		return s;
+	}
+
+	/// <summary>
+	/// Sends a request through the game (act) and runs frames until its answer has been handled: the RC (which comes
+	/// after everything the stand-in pushed for it) or a refusal. True when it was not refused.
+	/// </summary>
+	public bool Send(Action act)
+	{
+		int errors = ErrorCount, answered = m_Rcs + errors;
+		act();
+		Assert.True(Until(() => m_Rcs + ErrorCount > answered), "no answer");
+		return !Refused(errors);
+	}
+
+	/// <summary>Sends a request through the game and returns the refusal's message (null if it was not refused).</summary>
+	public string Refusal(Action act)
+	{
+		return Send(act) ? null : LastError;
+	}
+
+	public void Dispose()
+	{
+		m_Errors.Stop();
+		App.SocketMgr.RmListener(ResponseId.RC, m_OnRc);
+		App.SocketMgr.Close();
+		if (m_Listener != null) m_Listener.Stop();
+	}
+}
+
+public class EconomyTests
+{
+	[Fact]
+	public void UpgradeStartsABuildingJobOfTheTableTimeAndPaysItsCost()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			Slot quarter = w.SlotOf("officerquarter");
+			ulong food = App.ProxyMgr.CityProxy.city.food;
+			Assert.True(w.Send(() => App.ProxyMgr.CityProxy.UpgradeBuilding(quarter.Id)));
+
+			JobVO job = App.ProxyMgr.CityProxy.GetBuildingJob(quarter.Id);
+			// city_building need_time is in ms: the officer quarter's level 1 takes 30000 ms.
+			Assert.Equal(30u, job.Duration);
+			Assert.Equal(food - 100, App.ProxyMgr.CityProxy.city.food);
+			// One building job at a time: the client's check and the stand-in agree.
+			Slot center = w.SlotOf("researchcenter");
+			Assert.False(App.ProxyMgr.CityProxy.IsBuildingUpgradable(center.Id));
+			Assert.Equal("The builders are busy with another building.", w.Refusal(() => App.ProxyMgr.CityProxy.UpgradeBuilding(center.Id)));
+		}
+	}
+
+	[Fact]
+	public void UpgradeMissingARequirementIsRefusedWithItsMessage()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			// wall level 2 needs fortress level 2: the client's requirement check fails, and so does the request.
+			Assert.False(App.ProxyMgr.RequirementProxy.CheckBuildingReq("wall", 2).isOk);
+			Slot wall = w.SlotOf("wall");
+			Assert.Equal("Needs fortress level 2.", w.Refusal(() => App.ProxyMgr.CityProxy.UpgradeBuilding(wall.Id)));
+			Assert.Equal(1u, wall.Level);
+			Assert.Empty(w.Lord.Jobs);
+		}
+	}
+
+	[Fact]
+	public void UpgradeWithoutTheResourcesIsRefusedAndCostsNothing()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.City.Food = 50;
+			w.Connect();
+			Slot quarter = w.SlotOf("officerquarter");
+			RequirementProxy.CheckResult check = App.ProxyMgr.RequirementProxy.CheckBuildingReq("officerquarter", 1);
+			Assert.False(check.isOk);
+			Assert.True(check.isOkExceptResource);
+			string refusal = w.Refusal(() => App.ProxyMgr.CityProxy.UpgradeBuilding(quarter.Id));
+			Assert.StartsWith("Not enough resources", refusal);
+			Assert.Equal(50ul, w.Lord.City.Food);
+			Assert.Equal(5000ul, w.Lord.City.Wood);
+		}
+	}
+
+	[Fact]
+	public void InstantUpgradeCostsTheGoldTheClientShows()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			Slot quarter = w.SlotOf("officerquarter");
+			int price = App.ProxyMgr.CityProxy.GetInstantBuildRuby("officerquarter", 1);
+			ulong gold = w.Lord.Gold;
+			Assert.True(w.Send(() => App.ProxyMgr.CityProxy.InstanceUpgradeBuilding(quarter.Id)));
+			Assert.Equal(1u, App.ProxyMgr.CityProxy.GetBuilding(quarter.Id).level);
+			Assert.True(price > 0);
+			Assert.Equal(gold - (ulong)price, w.Lord.Gold);
+			Assert.Equal(w.Lord.Gold, App.ProxyMgr.PlayerProxy.player.gold);
+		}
+	}
+
+	[Fact]
+	public void TrainingTakesTheTroopTimeAndItsInstantFinishCostsTheClientsPrice()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			GDSKit.troop_stats infantry = GDSKit.troop_stats.GetInstance("infantry", 1);
+			int batch = App.ProxyMgr.TroopProxy.GetMaxCanTrainingTroopIgnoreFood(infantry);
+			Assert.Equal(20, batch);
+			Assert.True(w.Send(() => App.ProxyMgr.TroopProxy.TrainUnit("infantry", 1, (ulong)batch)));
+			Assert.Single(App.ProxyMgr.JobProxy.TrainingJobs);
+			JobVO job = App.ProxyMgr.JobProxy.TrainingJobs[0];
+			// troop_stats need_time is in ms per troop: 20 infantry take 20 * 15000 ms.
+			Assert.Equal(300u, job.Duration);
+			Assert.Equal(5000ul - 20 * 20, App.ProxyMgr.CityProxy.city.food);
+
+			int price = App.ProxyMgr.JobProxy.GetInstantFinishRuby(job.JobID);
+			ulong gold = w.Lord.Gold;
+			Assert.True(w.Send(() => App.ProxyMgr.JobProxy.RequestInstantJob(job.JobID)));
+			Assert.Equal(20ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+			Assert.True(price > 0);
+			Assert.Equal(gold - (ulong)price, w.Lord.Gold);
+			Assert.Empty(App.ProxyMgr.JobProxy.TrainingJobs);
+		}
+	}
+
+	[Fact]
+	public void TrainingMoreThanTheCampsBatchIsRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			Assert.Equal("The camp trains at most 20 at a time.", w.Refusal(() => App.ProxyMgr.TroopProxy.TrainUnit("infantry", 1, 21)));
+			Assert.Empty(w.Lord.Jobs);
+		}
+	}
+
+	[Fact]
+	public void DismissGivesBackTheFoodTheClientShows()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 15;
+			w.Connect();
+			int food = App.ProxyMgr.TroopProxy.GetDismissFood("infantry", 1, 5);
+			ulong before = w.Lord.City.Food;
+			Assert.True(w.Send(() => App.ProxyMgr.TroopProxy.DismissUnit("infantry", 1, 5, null)));
+			Assert.Equal(10ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+			Assert.Equal(50, food);
+			Assert.Equal(before + (ulong)food, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
+	[Fact]
+	public void SquadTakesTroopsOutOfTheCampsUpToTheGeneralsLeadership()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 300;
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			General g = w.Lord.Generals[0];
+			uint leadership = App.ProxyMgr.GeneralProxy.GetGeneral(g.id).finalLeaderShip;
+			Assert.Equal(160u, leadership);
+			var vo = new MarchTeamVO { cityId = w.Lord.City.Id, position = 0, teamConfiguration = new List<MarchTeamVO.TeamConfiguration>
+				{ new MarchTeamVO.TeamConfiguration { generalId = g.id, unitType = "infantry", unitLevel = 1, unitQty = leadership + 1, teamPosition = 0 } } };
+			Assert.Equal("Adeline leads at most 160 troops.", w.Refusal(() => App.ProxyMgr.MarchTeamProxy.CreateMarchTeam(vo)));
+
+			vo.teamConfiguration[0].unitQty = leadership;
+			Assert.True(w.Send(() => App.ProxyMgr.MarchTeamProxy.CreateMarchTeam(vo)));
+			Assert.Equal(140ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+			Assert.Equal(300ul, App.ProxyMgr.TroopProxy.OwnedAllTroopCount);
+			Assert.True(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).power > 0);
+			// The troops in the squad count against the capacity the camps give (500 for an infantry camp of level 1).
+			Assert.Equal(200ul, App.ProxyMgr.TroopProxy.MaxTrainingNumber);
+			Assert.Equal(200ul, w.State.TroopCapacity(w.Lord) - w.State.TroopCount(w.Lord));
+			Assert.True(App.ProxyMgr.MarchTeamProxy.IsGeneralInTeam(App.ProxyMgr.GeneralProxy.GetGeneral(g.id)));
+		}
+	}
+
+	[Fact]
+	public void GeneralLevelsUpFromTheExpPoolNoHigherThanTheLord()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Items["general_exp_1k"] = 1;
+			w.Connect();
+			General g = w.Lord.Generals[0];
+			Assert.True(w.Send(() => ItemUseFunc.UseGeneralExpItem(GDSKit.item.GetInstance("general_exp_1k"), 1)));
+			Assert.Equal(1000, App.ProxyMgr.PlayerProxy.player.shareExp);
+			// The general is at the lord's level 1.
+			Assert.Equal("A general can't rise above the lord's level.", w.Refusal(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralUnit(g.id)));
+
+			lock (w.State.Lock) w.Lord.Level = 3;
+			w.Pushed();
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralUnit(g.id)));
+			// general_level: 100 exp to level 2, 300 more to level 3; the lord's level 3 stops it there.
+			Assert.Equal(3, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).level);
+			Assert.Equal(600, App.ProxyMgr.PlayerProxy.player.shareExp);
+		}
+	}
+
+	[Fact]
+	public void RebornGivesBackWhatTheClientPromises()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 5;
+			General g = w.Lord.Generals[0];
+			g.level = 3; g.curexp = 50; g.enhanseTimes = 1;
+			g.skillInfos.Find(s => s.pos == 1).level = 2;
+			w.Connect();
+			GeneralProxy.RebornInfo promised = App.ProxyMgr.GeneralProxy.GetRebornCompensation(g.name);
+			long exp = w.Lord.ShareExp, growth = w.Lord.GrowthPoint;
+			ulong silver = w.Lord.City.Silver, gold = w.Lord.Gold;
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.Reborn(g.name, null)));
+			Assert.Equal(1, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).level);
+			Assert.Equal((long)promised.exp, w.Lord.ShareExp - exp);
+			Assert.Equal((long)promised.growth, w.Lord.GrowthPoint - growth);
+			Assert.Equal(promised.silver, w.Lord.City.Silver - silver);
+			Assert.Equal(gold - 150, w.Lord.Gold);
+			Assert.Equal(0, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).enhanseTimes);
+		}
+	}
+
+	[Fact]
+	public void DecomposeGivesTheGrowthPointsTheClientPredicts()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Fragments["Borin_fragment"] = 7;
+			w.Connect();
+			string general = w.Lord.Generals[0].name;
+			var gens = new HashSet<string> { general };
+			var frags = new HashSet<string> { "Borin_fragment" };
+			int predicted = App.ProxyMgr.GeneralFragmentProxy.PredictDecompose(gens, frags);
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralFragmentProxy.Decompose(gens, frags, null)));
+			Assert.Equal(0, App.ProxyMgr.GeneralProxy.GetGeneralCount());
+			// Adeline: 30 fragments worth 15 each; 7 Borin fragments worth 10 each.
+			Assert.Equal(30 * 15 + 7 * 10, predicted);
+			Assert.Equal(predicted, App.ProxyMgr.PlayerProxy.player.growthPoint);
+			Assert.Equal(0, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Borin_fragment"));
+		}
+	}
+
+	[Fact]
+	public void FragmentsCombineIntoTheirGeneralOnceThereAreEnough()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Fragments["Borin_fragment"] = 19;
+			w.Connect();
+			Assert.False(App.ProxyMgr.GeneralFragmentProxy.IsFragmentComposable("Borin_fragment"));
+			Assert.Equal("Needs 20 fragments.", w.Refusal(() => App.ProxyMgr.GeneralFragmentProxy.Composite("Borin_fragment", 0, null)));
+
+			lock (w.State.Lock) w.Lord.Fragments["Borin_fragment"] = 21;
+			w.Pushed();
+			Assert.True(App.ProxyMgr.GeneralFragmentProxy.IsFragmentComposable("Borin_fragment"));
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralFragmentProxy.Composite("Borin_fragment", 0, null)));
+			Assert.NotNull(App.ProxyMgr.GeneralProxy.GetGeneralByName("Borin"));
+			Assert.Equal(1, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Borin_fragment"));
+			Assert.True(App.ProxyMgr.IllustrationProxy.IsInCollection("Borin"));
+		}
+	}
+
+	[Fact]
+	public void AGeneralEnhancedToTheNextEvolvesLevelMustEvolveBeforeEnhancingAgain()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 6;
+			w.Lord.GrowthPoint = 1000;
+			w.Lord.Fragments["Adeline_fragment"] = 15;
+			w.Lord.Items["growth_point_10"] = 1;
+			General g = w.Lord.Generals[0];
+			g.enhanseTimes = 1;
+			w.Connect();
+			GDSKit.general_evolve next;
+			GeneralProxy gp = App.ProxyMgr.GeneralProxy;
+			Assert.True(gp.IsGeneralShouldEvolve(gp.GetGeneral(g.id), gp.GetGeneralFinalInfo(g.name), out next));
+			Assert.Equal("Evolve the general first.", w.Refusal(() => gp.EnhanceGeneral(g.id)));
+
+			Assert.True(w.Send(() => gp.EvolveGeneral(g.id)));
+			Assert.Equal(1, gp.GetGeneral(g.id).evolveTimes);
+			Assert.Equal(0, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Adeline_fragment"));
+			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("growth_point_10"));
+			// The evolve adds its leadership (general_evolve increase_leadership).
+			Assert.Equal(160u + 10, gp.GetGeneral(g.id).finalLeaderShip);
+			Assert.True(w.Send(() => gp.EnhanceGeneral(g.id)));
+			Assert.Equal(2, gp.GetGeneral(g.id).enhanseTimes);
+			Assert.Equal(1000 - 60, App.ProxyMgr.PlayerProxy.player.growthPoint);
+		}
+	}
+
+	[Fact]
+	public void SkillLevelUpSpendsTheSkillPointsTheClientCounts()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 4;
+			w.Built("officerquarter", 3);
+			General g = w.Lord.Generals[0];
+			g.level = 3;
+			// Two cooldowns and a part ago: 2 points grown of the pool of 3 (officer quarter level 3).
+			w.Lord.SkillPointAt = GameState.Now - 2 * w.State.SkillPointCooldown - 30;
+			w.Connect();
+			int cap = GameUtils.GetSkillPointPoolCapacity();
+			Assert.Equal(3, cap);
+			Assert.Equal(2, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
+			ulong silver = w.Lord.City.Silver;
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralSkill(g.id, new Dictionary<uint, uint> { { 1, 1 } })));
+			Assert.Equal(2u, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).skillInfos.Find(s => s.pos == 1).level);
+			// general_skill level 2: 2 points and 1000 silver; the part of a cooldown already run is kept.
+			Assert.Equal(0, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
+			Assert.Equal(silver - 1000, App.ProxyMgr.CityProxy.city.silver);
+			Assert.InRange(GameState.Now - App.ProxyMgr.PlayerProxy.player.lastSkillPointSpawnAt, 29, 32);
+		}
+	}
+
+	[Fact]
+	public void BlackMarketSellsAWareUpToItsStock()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 10;
+			w.Lord.GrowthPoint = 5000;
+			w.Connect();
+			RpBlackMarketList list = null;
+			var got = new EventLog(App.EventMgr, EventId.GetBlackMarketItems);
+			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.GetMysteryShopItem(null)));
+			list = (RpBlackMarketList)got.Got.Last().Value;
+			int pos = list.items.FindIndex(i => i.key == "3");
+			var vo = new BlackMarketItemVO(list.items[pos]);
+			// food_1k: 3 in stock at 150 growth points each.
+			Assert.Equal(3, vo.canBuyCount);
+			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyMysteryShopItem(pos, 3)));
+			Assert.Equal(3, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
+			Assert.Equal(5000 - 3 * 150, App.ProxyMgr.PlayerProxy.player.growthPoint);
+			list = (RpBlackMarketList)got.Got.Last().Value;
+			Assert.False(new BlackMarketItemVO(list.items[pos]).CanBuy);
+			Assert.Equal("Sold out.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyMysteryShopItem(pos, 1)));
+			got.Stop();
+		}
+	}
+
+	[Fact]
+	public void ShopItemBoughtWithGoldIsThenUsedFromTheBag()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			ulong gold = w.Lord.Gold, food = w.Lord.City.Food;
+			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyItem("food_1k", 2)));
+			Assert.Equal(2, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
+			Assert.Equal(gold - 2 * 20, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.True(w.Send(() => ItemUseFunc.UseResourceItem(GDSKit.item.GetInstance("food_1k"), 2)));
+			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
+			Assert.Equal(food + 2000, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
+	[Fact]
+	public void ResearchNeedsItsCenterAndRunsOneAtATime()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			Assert.Equal("Needs researchcenter level 1.", w.Refusal(() => App.ProxyMgr.ResearchProxy.UpgradeResearch("farming", false)));
+
+			lock (w.State.Lock) w.Built("researchcenter", 1);
+			w.Pushed();
+			Assert.True(w.Send(() => App.ProxyMgr.ResearchProxy.UpgradeResearch("farming", false)));
+			JobVO job = Assert.Single(App.ProxyMgr.JobProxy.GetJobsByType(JobVO.JobType.Research));
+			// research need_time is in s.
+			Assert.Equal("farming", job.GetResearchName());
+			Assert.Equal(60u, job.Duration);
+			Assert.Equal("A research is already under way.", w.Refusal(() => App.ProxyMgr.ResearchProxy.UpgradeResearch("logging", false)));
+		}
+	}
+
+	[Fact]
+	public void BagItemKindsOfTheTableAreTheOnesTheItemScreensUse()
+	{
+		new EcoWorld().Dispose();
+		// item.csv's item_type is numbered as PlayerItemType (InstantFinishMediator lists ITEM_TYPE_SPEEDUP items);
+		// ItemShopMediator and ItemOperationMediator switch on the ItemType kinds.
+		Assert.Equal((int)PlayerItemType.ITEM_TYPE_SPEEDUP, GDSKit.item.GetInstance("speedup_5m").item_type);
+		Assert.Equal(ItemType.RESOURCE, (ItemType)GDSKit.item.GetInstance("food_1k").item_type);
+		Assert.Equal(ItemType.BUFF, (ItemType)GDSKit.item.GetInstance("peace_shield_8h").item_type);
+		Assert.Equal(ItemType.TELEPORT, (ItemType)GDSKit.item.GetInstance("randommovecity").item_type);
+		Assert.Equal(ItemType.GENERAL_EXP, (ItemType)GDSKit.item.GetInstance("general_exp_1k").item_type);
+		Assert.Equal(ItemType.GENERAL_GROWTH_POINT, (ItemType)GDSKit.item.GetInstance("growth_point_10").item_type);
+	}
+}

@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServerStandIn;
+using proto_structs;
+using Xunit;
+
+/// <summary>
+/// The world map, marches and battles: a march on a monster point through the game's own proxies against the server
+/// stand-in, then the rules they rest on: the path search, the march time, the battle engine's rounds, damage and win
+/// rule, and the refusals.
+/// </summary>
+public class MapTests
+{
+	// A squad of the lord's first general leading as many troops as he may, made before the game connects.
+	static MarchTeam Squad(EcoWorld w, string troop, ulong camp)
+	{
+		w.Built("hallofwar", 1);
+		w.Lord.Units[troop + "|1"] = camp;
+		General g = w.Lord.Generals[0];
+		lock (w.State.Lock)
+			return w.State.CreateTeam(w.Lord, 0, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = g.id, unitType = troop, unitLevel = 1, unitQty = Math.Min(camp, w.State.Leadership(g)), teamPosition = 2 },
+			});
+	}
+
+	static MapTileVO NearestPve(Coord from, int level)
+	{
+		return App.ProxyMgr.MapProxy.SearchTileVO(from, 30, t => t.type == MapTileType.PVE && t.pveLevel == level,
+			(a, b) => Dist(from, a.coord) - Dist(from, b.coord));
+	}
+
+	static int Dist(Coord a, Coord b) { return (a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y); }
+
+	// The client's path (MapProxy.StartCalcNewPath, run on a later frame).
+	static List<Coord> ClientPath(EcoWorld w, Coord from, Coord to)
+	{
+		List<Coord> path = null;
+		bool done = false;
+		App.ProxyMgr.MapProxy.StartCalcNewPath(from, to, (p, k) => { path = p; done = true; });
+		Assert.True(w.Until(() => done), "no path came back");
+		return path;
+	}
+
+	// A request the server answers, and what its answer brings.
+	static void Sent(EcoWorld w, Action act, Func<bool> cond)
+	{
+		Assert.True(w.Send(act), w.LastError);
+		Assert.True(w.Until(cond));
+	}
+
+	// Asks for a map block, which brings the lord's changed marches, squads, battles and raid records with it.
+	static void Refresh(EcoWorld w, Coord at, Func<bool> cond)
+	{
+		App.ProxyMgr.MapProxy.SetVisibleBlocks(new List<uint> { MapBlockData.TileCoord2BlockId(at.x, at.y) }, true);
+		Assert.True(w.Until(cond), "the map state did not arrive");
+	}
+
+	[Fact]
+	public void MonsterPointAttackMarchesForTheClientsTimeFightsAndComesHome()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			Coord city = new Coord((int)w.Lord.City.X, (int)w.Lord.City.Y);
+			MapTileVO tile = NearestPve(city, 1);
+			Assert.NotNull(tile);
+
+			// The time the client shows for the march (the tile's path, the squad's speed) ...
+			List<Coord> path = ClientPath(w, city, tile.coord);
+			MarchTeam shown = App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId);
+			string time = App.ProxyMgr.MarchTeamProxy.GetMarchTime(path.Count, shown, MarchType.ATTACK_MARCH, MarchSubType.PVE_MARCH, Utils.IsMyCamp(tile.coord));
+			uint energy = App.ProxyMgr.PlayerProxy.GetCurrentEnergy();
+
+			// ... is the time the march takes.
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
+			Assert.Equal(MarchStatus.MARCH_STATUS_MARCHING, march.MarchInfo.marchStatus);
+			Assert.Equal(time, TimeFormatter.FormatH2M2S2Trim((int)march.MarchInfo.jobParams.duration));
+			Assert.Equal(MarchTeamStatus.TEAM_MARCHING, App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId).status);
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.GetCurrentEnergy() == energy - PlayerProxy.EnergyCostPVE));
+
+			// On arrival the battle is fought; when it is over the squad turns home with what is left of it.
+			long t = (long)march.MarchInfo.jobParams.endAt;
+			March m;
+			lock (w.State.Lock)
+			{
+				w.State.AdvanceMarches(t);
+				m = w.State.Marches[march.MarchInfo.id];
+				Assert.Equal(MarchStatus.MARCH_STATUS_BATTLE, m.Info.marchStatus);
+			}
+			Refresh(w, city, () => App.ProxyMgr.BattleProxy.BattleList.Count == 1);
+			Battle b = App.ProxyMgr.BattleProxy.BattleList[0];
+			Assert.Equal(BattleType.BATTLE_TYPE_PRIVATE_RAID, b.type);
+			bool won = b.result.winner_faction_id == 0;
+			long left = b.result.attacker_remains.Sum(u => u.quantity);
+			lock (w.State.Lock)
+			{
+				w.State.AdvanceMarches(m.BattleEndsAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+			}
+			Refresh(w, city, () => App.ProxyMgr.MarchProxy.Marches.Count == 0);
+			MarchTeam back = App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId);
+			Assert.Equal(MarchTeamStatus.TEAM_IDLE, back.status);
+			Assert.Equal(left, back.generalList.Sum(g => (long)g.unitQty));
+			// A won point is raided: the next level opens (RaidRecordProxy.RaidProcess) and the point cools down.
+			Assert.Equal(won ? 1 : 0, App.ProxyMgr.RaidRecordProxy.RaidProcess);
+			ulong until;
+			Assert.Equal(won, App.ProxyMgr.RaidRecordProxy.IsInCoolDown((uint)tile.coord.x, (uint)tile.coord.y, 1, out until));
+			Assert.Contains(w.State.Mailbox(w.Lord), x => x.Summary.mailType == MailType.PVE_BATTLE_REPORT);
+		}
+	}
+
+	[Fact]
+	public void PathGoesAroundBlocksThroughTheGapStepByNeighbour()
+	{
+		// An open field from 10 to 49 each way (what lies around it is a Block), cut by a wall at y = 30 with one gap
+		// at x = 40.
+		var map = new MapTileVO[1024, 1024];
+		for (int y = 10; y < 50; y++)
+			for (int x = 10; x < 50; x++)
+				if (y != 30 || x == 40)
+					map[y, x] = new MapTileVO().Set(new Coord(x, y), (ushort)MapTileType.Camp);
+		var search = new MapAsterAlgorithm(map);
+
+		List<Coord> path = search.CalcPathImp(new Coord(15, 20), new Coord(15, 40));
+		Assert.Equal(new Coord(15, 20), path.First());
+		Assert.Equal(new Coord(15, 40), path.Last());
+		Assert.Contains(new Coord(40, 30), path);
+		for (int i = 1; i < path.Count; i++)
+			Assert.True(MapAsterAlgorithm.GetNeighborIndex(path[i - 1], path[i]) >= 0, path[i - 1] + " to " + path[i] + " is no step");
+		Assert.All(path, c => Assert.NotNull(map[c.y, c.x]));
+
+		// Closing the gap leaves no route.
+		map[30, 40] = null;
+		Assert.Null(search.CalcPathImp(new Coord(15, 20), new Coord(15, 40)));
+	}
+
+	[Fact]
+	public void RouteBetweenOppositeCampsPassesBothWaypoints()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MapTileVO north = App.ProxyMgr.MapProxy.GetTile(512, 900), south = App.ProxyMgr.MapProxy.GetTile(512, 120);
+			Assert.Equal(proto_structs.CampType.CAMP_TYPE_S, MapTileVO.GetOppositeCamp(north.campType));
+			Assert.Equal(proto_structs.CampType.CAMP_TYPE_S, south.campType);
+			MapTileVO[] waypoints = App.ProxyMgr.MapProxy.GetWayPointsByCamp();
+
+			List<Coord> path = ClientPath(w, north.coord, south.coord);
+			Assert.Equal(north.coord, path.First());
+			Assert.Equal(south.coord, path.Last());
+			Assert.Contains(waypoints[(int)north.campType].coord, path);
+			Assert.Contains(waypoints[(int)south.campType].coord, path);
+			Assert.DoesNotContain(path, c => App.ProxyMgr.MapProxy.GetTile(c).type == MapTileType.Block);
+		}
+	}
+
+	[Fact]
+	public void MarchTimeIsSetByTheSlowestSquad()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			var team = new MarchTeam();
+			team.generalList.Add(new General { name = w.Lord.Generals[0].name, level = 1, unitType = "cavalry", unitLevel = 1, unitQty = 10 });
+			string cavalry = App.ProxyMgr.MarchTeamProxy.GetMarchTime(100, team, MarchType.ATTACK_MARCH, MarchSubType.PVE_MARCH);
+			// troop_stats txt_movespeed: cavalry 135, archers 60: 100 tiles at 60 x 8 tiles an hour take 750 s, plus 2.
+			team.generalList.Add(new General { name = w.Lord.Generals[0].name, level = 1, unitType = "archer", unitLevel = 1, unitQty = 10 });
+			string mixed = App.ProxyMgr.MarchTeamProxy.GetMarchTime(100, team, MarchType.ATTACK_MARCH, MarchSubType.PVE_MARCH);
+			Assert.Equal(TimeFormatter.FormatH2M2S2Trim(752), mixed);
+			Assert.Equal(TimeFormatter.FormatH2M2S2Trim((int)Math.Ceiling(3600.0 * 100 / (135 * 8) + 2)), cavalry);
+		}
+	}
+
+	// A wild battle (no monsters) of one attacking and one defending squad, stats as V2.Input reads them (x 10000).
+	static Battle Wild(long attackers, long defenders, int attack = 30, uint wallHp = 0)
+	{
+		var b = new Battle { id = "test", type = BattleType.BATTLE_TYPE_WILD, startedAt = 1000, attacker = new proto_structs.TroopInfo(), defender = new proto_structs.TroopInfo { wall_hp = wallHp } };
+		b.attacker.groups.Add(Squad("infantry", attackers, 0, attack));
+		if (defenders > 0) b.defender.groups.Add(Squad("infantry", defenders, 0, attack));
+		return b;
+	}
+
+	static UnitGroupInfo Squad(string troop, long qty, int pos, int attack)
+	{
+		return new UnitGroupInfo { unit_name = troop, unit_level = 1, unit_qty = qty, pos = pos, attack = attack * 10000, defense = 40 * 10000, life = 150 * 10000,
+			range = 100 * 10000, move_speed = 90 * 10000, attack_speed = 700 * 10000, hero_name = "Adeline", hero_level = 1 };
+	}
+
+	// Runs the engine to its end; the stages it went through.
+	static List<V2.Engine.Stage> Play(V2.Engine e, Battle b)
+	{
+		var cfg = new V2.BattleConfig();
+		cfg.squadMinionCount = GameState.SquadMinions;
+		e.Launch(b.id, V2.Input.CreateInstance(b, cfg));
+		var stages = new List<V2.Engine.Stage> { e.EngineStage };
+		for (int i = 0; e.IsRunning && i < 20000; i++)
+		{
+			e.Update();
+			if (stages.Last() != e.EngineStage) stages.Add(e.EngineStage);
+		}
+		return stages;
+	}
+
+	[Fact]
+	public void BattleRunsItsStagesAndTheSideLeftStandingWins()
+	{
+		var e = new V2.Engine();
+		List<V2.Engine.Stage> stages = Play(e, Wild(1000, 20));
+		Assert.Equal(new[] { V2.Engine.Stage.Approaching, V2.Engine.Stage.Fighting, V2.Engine.Stage.Cheering, V2.Engine.Stage.Ended }, stages);
+		Assert.Equal(new V2.BattleConfig().attackerFactionId, e.WinnerFactionId);
+		// Rounds: 2 s of approach (120 ticks), the fight, then the winners' 100 ticks of cheering.
+		Assert.Equal(120 + e.BattleTickCount + 100 + 1, e.TotalTicks);
+		Assert.InRange(e.BattleTickCount, 1, V2.Engine.MAX_BATTLE_TICKS);
+
+		var e2 = new V2.Engine();
+		Play(e2, Wild(20, 1000));
+		Assert.Equal(new V2.BattleConfig().defenderFactionId, e2.WinnerFactionId);
+	}
+
+	[Fact]
+	public void BattleNobodyWinsInTimeGoesToTheDefender()
+	{
+		// Squads that deal no damage fight until the time is up.
+		var e = new V2.Engine();
+		Play(e, Wild(100, 100, 0));
+		Assert.Equal(V2.Engine.MAX_BATTLE_TICKS + 1, e.BattleTickCount);
+		Assert.Equal(new V2.BattleConfig().defenderFactionId, e.WinnerFactionId);
+	}
+
+	[Fact]
+	public void WallStandingAfterTheDefendersFallIsBesiegedBeforeTheWin()
+	{
+		var e = new V2.Engine();
+		List<V2.Engine.Stage> stages = Play(e, Wild(1000, 0, 30, 2000));
+		Assert.Contains(V2.Engine.Stage.Sieging, stages);
+		Assert.True(stages.IndexOf(V2.Engine.Stage.Sieging) < stages.IndexOf(V2.Engine.Stage.Cheering));
+	}
+
+	[Fact]
+	public void DamageIsAttackTimesUnitsLessTheDefenceShareForTheTick()
+	{
+		var f = new V2.ProductBattleFormula();
+		// 10 attack x 20 units; defence 30 at general level 10 takes 30 / (40 + 5 + 50) = 0.3158 off; 1 attack a
+		// second for a 30th of a second.
+		double d = f.CalculateDamage(10, 1, 2000, 100, 30, 10, 1.0 / 30, 1, 1);
+		Assert.Equal(200 * (1 - 0.3158) / 30, d, 9);
+		// Counters and the random factor scale it; more defence takes more off.
+		Assert.Equal(d * 1.5 * 0.8, f.CalculateDamage(10, 1, 2000, 100, 30, 10, 1.0 / 30, 1.5, 0.8), 9);
+		Assert.True(f.CalculateDamage(10, 1, 2000, 100, 60, 10, 1.0 / 30, 1, 1) < d);
+	}
+
+	[Fact]
+	public void MarchOfASquadWithoutTroopsIsRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			foreach (General g in team.generalList) g.unitQty = 0;
+			w.Connect();
+			MarchTeam shown = App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId);
+			// The client's own check (errors.marchteam_is_empty), and the server's if it is asked anyway.
+			Assert.Equal(-2, App.ProxyMgr.MarchTeamProxy.CanMarch(shown));
+			MapTileVO tile = NearestPve(new Coord((int)w.Lord.City.X, (int)w.Lord.City.Y), 1);
+			Assert.Equal("That squad has no troops.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
+		}
+	}
+
+	[Fact]
+	public void MarchOrBookmarkOutOfTheMapIsRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			Assert.Null(App.ProxyMgr.MapProxy.GetTile(2000, 5));
+			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(new Coord(2000, 5), team.marchTeamId)));
+			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.BookmarkProxy.CreateBookmark(new Bookmark { x = 2000, y = 5, desc = "far" })));
+			Assert.Empty(w.State.Marches);
+			Assert.Empty(w.Lord.Bookmarks);
+		}
+	}
+
+	[Fact]
+	public void BookmarksAreAddedEditedAndRemovedByTheirTile()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			BookmarkProxy proxy = App.ProxyMgr.BookmarkProxy;
+			Sent(w, () => proxy.CreateBookmark(new Bookmark { x = 500, y = 700, category = proto_structs.BookmarkCategory.FAVOR, desc = "camp" }), () => proxy.Favorites().Count == 1);
+			Sent(w, () => proxy.UpdateBookmark(new Bookmark { x = 500, y = 700, category = proto_structs.BookmarkCategory.ENEMY, desc = "foe" }), () => proxy.Enemies().Count == 1);
+			Assert.Empty(proxy.Favorites());
+			Assert.Equal("foe", proxy.Enemies()[0].desc);
+			Assert.Equal("There is a bookmark there already.", w.Refusal(() => proxy.CreateBookmark(new Bookmark { x = 500, y = 700 })));
+			Sent(w, () => proxy.RmBookmark(500, 700), () => proxy.Enemies().Count == 0);
+			Assert.Empty(w.Lord.Bookmarks);
+		}
+	}
+}

@@ -1,0 +1,632 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using common;
+using GameServerStandIn;
+using NetKit;
+using proto_structs;
+using Xunit;
+
+/// <summary>
+/// The game with its GDS tables read and the quest, activity and payment proxies initialised, and a fresh game server
+/// stand-in with one lord. Show() hands the game what the login sends, built by the stand-in from its state; Connect()
+/// links the game's socket to the stand-in, so the proxies' requests are answered by it.
+/// </summary>
+sealed class QuestWorld : IDisposable
+{
+	public readonly GameState State;
+	public readonly Handlers Handlers;
+	public readonly Player Lord;
+	Session m_Session;
+	TcpListener m_Listener;
+	readonly EventLog m_Errors;
+	static bool s_Ready;
+
+	static void EnsureGds()
+	{
+		TestEnv.EnsureGui();
+		if (s_Ready)
+			return;
+		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
+		{
+			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
+			if (t == null)
+				continue;
+			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
+			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
+		}
+		// PaymentProxy reads the store's products at init: a signed-in platform whose store sells nothing, as the
+		// platform stand-in answers.
+		if (UnityEngine.AndroidJavaObject.Native == null)
+			UnityEngine.AndroidJavaObject.Native = (m, a) => m == "gaeaplatformGetPurchaseItemListJSON" ? "{}" : null;
+		if (WELTEVELPlatformDelegate.platformData == null)
+			WELTEVELPlatformDelegate.platformData = new WELTEVELPlatformDelegate.PlatformUserData();
+		FieldInfo inited = typeof(Proxy).GetField("isInited", BindingFlags.NonPublic | BindingFlags.Instance);
+		ProxyMgr m = App.ProxyMgr;
+		foreach (Proxy proxy in new Proxy[] { m.BuffDataProxy, m.OuterCityProxy, m.CityProxy, m.TroopProxy, m.RequirementProxy,
+			m.SkillGDSProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy, m.QuestProxy, m.PaymentProxy, m.ActivityLevelGiftProxy })
+			if (!(bool)inited.GetValue(proxy))
+				proxy.Init();
+		s_Ready = true;
+	}
+
+	public QuestWorld()
+	{
+		EnsureGds();
+		State = new GameState(new Gds(Path.Combine(TestEnv.BaseDir, "data")));
+		Handlers = new Handlers(State);
+		bool created;
+		Lord = State.Register("quests:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+		m_Errors = new EventLog(App.EventMgr, EventId.RpErrorReceived);
+		App.ProxyMgr.ApplicationProxy.SetServerTimeMS(GameState.NowMs);
+		App.ProxyMgr.ApplicationProxy.SetNewDayTimeSecond(Messages.NextRefresh());
+	}
+
+	public static long Now { get { return GameState.Now; } }
+
+	/// <summary>Hands the game a message as if the stand-in had pushed it.</summary>
+	public void Give(ResponseId id, object msg) { App.SocketMgr.FakeDispatch(id, msg); }
+
+	/// <summary>What the login sends: the lord, his city and lists, and the activities (built from the state).</summary>
+	public QuestWorld Show()
+	{
+		var msgs = new List<KeyValuePair<ResponseId, object>>();
+		lock (State.Lock)
+		{
+			long now = Now;
+			State.RecordLogin(Lord, now);
+			Action<ResponseId, object> add = (id, m) => msgs.Add(new KeyValuePair<ResponseId, object>(id, m));
+			add(ResponseId.PLAYER, Messages.Player(State, Lord));
+			add(ResponseId.CITY, Messages.City(Lord.City));
+			add(ResponseId.BUILDING_LIST, Messages.Buildings(Lord.City));
+			add(ResponseId.RES_BUILDING_LIST, Messages.ResBuildings(Lord.City));
+			add(ResponseId.JOB_INFO_LIST, Messages.Jobs(Lord));
+			add(ResponseId.UNIT_LIST, Messages.Units(Lord));
+			add(ResponseId.GENERAL_LIST, Messages.Generals(Lord));
+			add(ResponseId.RESEARCH_LIST, Messages.Research(Lord));
+			add(ResponseId.PLAYER_ITEM_LIST, Messages.Items(Lord));
+			add(ResponseId.QUESTS, Messages.Quests(State, Lord));
+			add(ResponseId.PAYMENT_STATUS, State.PaymentStatus(Lord, now));
+			add(ResponseId.DAILY_QUESTS, State.SevenDays(Lord, now));
+			add(ResponseId.ACC_REWARDS, State.AccRewards(Lord, now));
+			add(ResponseId.CUSTOM_ACTIVITY_INFO, State.CustomActivity());
+			add(ResponseId.SUM_RECHARGE_ACTIVITY_LIST, State.SumRecharge(Lord, now));
+			add(ResponseId.CONTINUOUS_RECHARGE_QUEST, State.ContinuousRecharge(Lord, now));
+			add(ResponseId.LUCKY_DRAW_RECORDS, State.DrawRecords(Lord, now));
+			add(ResponseId.ACTIVITY_QUESTS, State.ActivityQuests(Lord, now));
+			add(ResponseId.DAILY_KINGDOM_QUEST_LIST, State.KingdomQuests(Lord, now));
+			add(ResponseId.UPGRADE_LEVEL_QUEST, State.LevelGifts(Lord, now));
+			add(ResponseId.GROWTH_FUND_QUEST, State.GrowthFund(Lord, now));
+		}
+		foreach (var kv in msgs)
+			Give(kv.Key, kv.Value);
+		return this;
+	}
+
+	void Serve()
+	{
+		var buf = new byte[1 << 16];
+		int len = 0, n;
+		try
+		{
+			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
+			{
+				len += n;
+				while (true)
+				{
+					int used = 0;
+					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
+					if (used == 0) break;
+					len -= used;
+					Array.Copy(buf, used, buf, 0, len);
+					if (sd == null) continue;
+					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
+					lock (State.Lock)
+					{
+						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
+						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
+						if (!reply.Finished) reply.Done();
+					}
+				}
+			}
+		}
+		catch (Exception) { }
+	}
+
+	/// <summary>Connects the game's socket to the stand-in, logged in as the lord, then shows the login data.</summary>
+	public QuestWorld Connect()
+	{
+		m_Listener = new TcpListener(IPAddress.Loopback, 0);
+		m_Listener.Start();
+		var accepted = new ManualResetEventSlim();
+		new Thread(() =>
+		{
+			TcpClient client;
+			try { client = m_Listener.AcceptTcpClient(); }
+			catch (Exception) { return; }
+			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
+			accepted.Set();
+			Serve();
+		}) { IsBackground = true }.Start();
+		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
+		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
+		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
+		connected.Stop();
+		Assert.True(accepted.Wait(5000));
+		App.SocketMgr.SessionAvailable = true;
+		return Show();
+	}
+
+	/// <summary>Runs frames until cond holds (the answer to a request the game sent has been handled).</summary>
+	public bool Until(Func<bool> cond) { return TestEnv.FramesUntil(cond, 600, 5); }
+
+	/// <summary>Sends a request through action and waits for its refusal; the message the game was given.</summary>
+	public string Refusal(Action send)
+	{
+		int before = m_Errors.Got.Count;
+		send();
+		Assert.True(Until(() => m_Errors.Got.Count > before), "no refusal came");
+		return ((RpError)m_Errors.Got.Last().Value).message;
+	}
+
+	/// <summary>Sends a request whose success callback is given as the argument, and waits for it.</summary>
+	public void Succeeds(Action<SocketMgr.SuccessCallback> send)
+	{
+		bool done = false;
+		int before = m_Errors.Got.Count;
+		send(() => done = true);
+		Assert.True(Until(() => done || m_Errors.Got.Count > before), "no answer came");
+		Assert.True(done, m_Errors.Got.Count > before ? ((RpError)m_Errors.Got.Last().Value).message : "");
+	}
+
+	public string Refused(Action<GameState> rule)
+	{
+		lock (State.Lock)
+			return Assert.Throws<RuleException>(() => rule(State)).Message;
+	}
+
+	public void Dispose()
+	{
+		m_Errors.Stop();
+		if (m_Listener != null)
+		{
+			App.SocketMgr.Close();
+			m_Listener.Stop();
+		}
+		// The refusals' message boxes.
+		TestEnv.CloseDialogsLeftOpen();
+	}
+}
+
+public class QuestsTests
+{
+	static long Now { get { return QuestWorld.Now; } }
+
+	[Fact]
+	public void FinishedQuestIsClaimedOnceAndAnOpenOneIsRefused()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.Lord.City.Slots.Values.First(s => s.Name == "farm").Level = 1;
+			w.Connect();
+			QuestProxy quests = App.ProxyMgr.QuestProxy;
+			Quest first = quests.GetQuestInMenu();
+			Assert.Equal(1u, first.questId);
+			Assert.True(first.isCompleted);
+			ulong silver = App.ProxyMgr.CityProxy.city.silver;
+
+			w.Succeeds(ok => quests.ClaimReward(1, ok));
+			Assert.Equal(0, quests.GetCompletedQuestsCount());
+			Assert.Equal(silver + 500, App.ProxyMgr.CityProxy.city.silver);
+			Assert.Equal("That quest is not done yet.", w.Refusal(() => quests.ClaimReward(1)));
+			// Quest 2 (a residence) is open now that quest 1 is claimed, and not done.
+			Assert.Contains(quests.GetAllQuests(), q => q.questId == 2 && !q.isCompleted);
+			Assert.Equal("That quest is not done yet.", w.Refusal(() => quests.ClaimReward(2)));
+		}
+	}
+
+	[Fact]
+	public void DailyChestOpensOnceItsScoreIsReached()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			DailyActivityData data = DailyActivityData.GetInstance();
+			// A building upgrade started counts once: 4 points.
+			uint quarter = w.Lord.City.Slots.Values.First(s => s.Name == "officerquarter").Id;
+			App.ProxyMgr.CityProxy.UpgradeBuilding(quarter);
+			Assert.True(w.Until(() => data.CurrentScore == 4), "the upgrade was not counted");
+			Assert.Equal(DailyActivityData.RewardState.UNFINISH, data.GetRewardState("dailyactivity_reward_level_1"));
+			Assert.Equal("That chest needs 20 activity points.",
+				w.Refusal(() => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", null)));
+
+			lock (w.State.Lock)
+				w.State.Count(w.Lord, "build", 4, Now);
+			App.ProxyMgr.DailyActivityProxy.RequestActivityQuestList();
+			Assert.True(w.Until(() => data.CurrentScore == 20));
+			Assert.Equal(DailyActivityData.RewardState.FINISH, data.GetRewardState("dailyactivity_reward_level_1"));
+			w.Succeeds(ok => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", ok));
+			Assert.Equal(DailyActivityData.RewardState.COLLECTED, data.GetRewardState("dailyactivity_reward_level_1"));
+			Assert.Equal("That chest has been opened already today.",
+				w.Refusal(() => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", null)));
+		}
+	}
+
+	[Fact]
+	public void ActivityScoresEachActionUpToItsDailyMaximum()
+	{
+		using (var w = new QuestWorld())
+		{
+			lock (w.State.Lock)
+			{
+				w.State.Count(w.Lord, "build", 7, Now);
+				w.State.Count(w.Lord, "train", 1, Now);
+			}
+			w.Show();
+			DailyActivityData data = DailyActivityData.GetInstance();
+			// Building: 5 times at most, 4 points each; training: once, 4 points.
+			Assert.Equal(24, data.CurrentScore);
+			Assert.True(data.IsQuestComplete("dailyactivity_build"));
+			Assert.False(data.IsQuestComplete("dailyactivity_train"));
+			Assert.Equal(1, data.GetQuestProgress("dailyactivity_train"));
+		}
+	}
+
+	[Fact]
+	public void KingdomQuestIsClaimableOnlyOnceItsJobHasEnded()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.Lord.Level = 5;
+			w.Connect();
+			DailyKingdomQuestProxy kq = App.ProxyMgr.DailyKingdomQuestProxy;
+			DailyKingdomQuest q = kq.GetKingdomQuestInfoByIndex(0);
+			Assert.Equal(DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_NONE, q.status);
+
+			kq.AcceptDailyKingdomQuest(q.questId, 0);
+			Assert.True(w.Until(() => kq.GetKingdomQuestInfoByIndex(0).status == DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_UNFINISHED));
+			string jobId = kq.GetKingdomQuestInfoByIndex(0).jobId;
+			Assert.True(w.Until(() => App.ProxyMgr.JobProxy.GetJobByJobID(jobId) != null), "the quest's job did not reach the game");
+			Assert.Equal(1, kq.GetKingdomQuestAcceptedCount());
+			Assert.Equal("That daily quest is not finished yet.", w.Refusal(() => kq.ClaimDailyKingdomQuest(q.questId, 0, null)));
+
+			// Finished for gold: the quest is done and claimable.
+			App.ProxyMgr.JobProxy.RequestInstantJob(jobId);
+			Assert.True(w.Until(() => kq.GetKingdomQuestInfoByIndex(0).status == DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_COMPLETED));
+			long exp = App.ProxyMgr.PlayerProxy.player.shareExp, growth = App.ProxyMgr.PlayerProxy.player.growthPoint;
+			w.Succeeds(ok => kq.ClaimDailyKingdomQuest(q.questId, 0, ok));
+			Assert.Equal(GDSKit.daily_quest_quality.GetInstance((int)q.quality).quest_stars, kq.GetKingdomQuestAcquireStar());
+			Assert.True(App.ProxyMgr.PlayerProxy.player.shareExp > exp || App.ProxyMgr.PlayerProxy.player.growthPoint > growth);
+			// A new quest is offered in the slot.
+			Assert.Equal(DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_NONE, kq.GetKingdomQuestInfoByIndex(0).status);
+		}
+	}
+
+	[Fact]
+	public void KingdomQuestsOpenAtTheUnlockLevelAndTenStartADay()
+	{
+		using (var w = new QuestWorld())
+		{
+			string id = w.State.KingdomQuests(w.Lord, Now).quests[0].questId;
+			Assert.Equal("Daily quests open at lord level 5.", w.Refused(st => st.TakeKingdom(w.Lord, id, 0, Now)));
+			w.Lord.Level = 5;
+			w.State.Book(w.Lord, Now).Taken = GameState.KingdomMaxTaken;
+			Assert.Equal("No more daily quests can be started today.", w.Refused(st => st.TakeKingdom(w.Lord, id, 0, Now)));
+		}
+	}
+
+	[Fact]
+	public void StarChestNeedsItsStarsAndOpensOnce()
+	{
+		using (var w = new QuestWorld())
+		{
+			DailyKingdomQuestProxy kq = App.ProxyMgr.DailyKingdomQuestProxy;
+			w.State.Book(w.Lord, Now).Stars = 4;
+			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.UNFINISH, kq.GetRewardState("stars_5"));
+			Assert.Equal("That chest needs 5 stars.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "stars_5", Now)));
+
+			w.State.Book(w.Lord, Now).Stars = 5;
+			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.FINISH, kq.GetRewardState("stars_5"));
+			w.State.ClaimKingdomStars(w.Lord, "stars_5", Now);
+			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.COLLECTED, kq.GetRewardState("stars_5"));
+			Assert.Equal("That star chest has been opened already today.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "stars_5", Now)));
+		}
+	}
+
+	[Fact]
+	public void SevenDayRewardNeedsThatManyLoginDays()
+	{
+		using (var w = new QuestWorld().Show())
+		{
+			LoginRewardProxy login = App.ProxyMgr.LoginRewardProxy;
+			Assert.Equal(DailyQuestStatus.STATUS_COMPLTED, login.GetRewardById(1).status);
+			Assert.Equal(DailyQuestStatus.STATUS_UNFINISHED, login.GetRewardById(2).status);
+			Assert.Equal("The reward of day 2 needs 2 days of login.", w.Refused(st => st.ClaimSevenDay(w.Lord, 2, Now)));
+
+			w.State.ClaimSevenDay(w.Lord, 1, Now);
+			w.Give(ResponseId.DAILY_QUESTS, w.State.SevenDays(w.Lord, Now));
+			Assert.False(login.CanClaimedReward());
+			Assert.Equal("The reward of day 1 has been claimed already.", w.Refused(st => st.ClaimSevenDay(w.Lord, 1, Now)));
+
+			w.State.RecordLogin(w.Lord, Now + 86400);
+			w.Give(ResponseId.DAILY_QUESTS, w.State.SevenDays(w.Lord, Now + 86400));
+			Assert.Equal(DailyQuestStatus.STATUS_COMPLTED, login.GetRewardById(2).status);
+			Assert.True(login.CanClaimedReward());
+		}
+	}
+
+	[Fact]
+	public void SignInRewardIsClaimedOnceADay()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			ActivityLoginProxy signIn = App.ProxyMgr.ActivityLoginProxy;
+			Assert.True(signIn.IsRewardCanCliaimedToday(0));
+			ulong silver = App.ProxyMgr.CityProxy.city.silver;
+
+			w.Succeeds(ok => signIn.ClaimReward(ok));
+			Assert.True(signIn.IsTodayClaimed());
+			Assert.Equal(1u, App.ProxyMgr.PlayerProxy.player.accCounts);
+			Assert.True(signIn.IsRewardClaimed(0));
+			Assert.False(signIn.IsRewardCanCliaimedToday(0));
+			Assert.False(signIn.IsRewardClaimed(1));
+			Assert.Equal(silver + 1000, App.ProxyMgr.CityProxy.city.silver);
+			Assert.Equal("Today's sign-in reward has been claimed already.", w.Refusal(() => signIn.ClaimReward()));
+			// The next day's claim gives the month's second reward.
+			lock (w.State.Lock)
+				Assert.Equal("acc_2", w.State.ClaimAcc(w.Lord, Now + 86400).rewardId);
+		}
+	}
+
+	[Fact]
+	public void LevelGiftNeedsTheLevelAndIsClaimedOnce()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			var gifts = App.ProxyMgr.ActivityLevelGiftProxy;
+			Assert.False(gifts.CanClaimUpgradeQuest());
+			Assert.Equal("The gift of level 2 needs lord level 2.", w.Refusal(() => gifts.ReqSendClaimedLevelQuestAward(2, null, null)));
+
+			lock (w.State.Lock)
+				w.Lord.Level = 3;
+			w.Show();
+			Assert.True(gifts.CanClaimUpgradeQuest());
+			w.Succeeds(ok => gifts.ReqSendClaimedLevelQuestAward(2, ok, null));
+			Assert.Equal(UpgradeLevelQuestStatus.LEVEL_QUEST_STATUS_CLAIMED, gifts.UpgradeLevelQuest.quests.First(q => q.questId == 2).status);
+			Assert.Equal(UpgradeLevelQuestStatus.LEVEL_QUEST_STATUS_COMPLTED, gifts.UpgradeLevelQuest.quests.First(q => q.questId == 3).status);
+			Assert.Equal("The gift of level 2 has been claimed already.", w.Refusal(() => gifts.ReqSendClaimedLevelQuestAward(2, null, null)));
+		}
+	}
+
+	[Fact]
+	public void GrowthFundNeedsVipAndPaysAReachedStepOnce()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.Lord.Gold = 1000;
+			w.Connect();
+			var fund = App.ProxyMgr.ActivityLevelGiftProxy;
+			Assert.Equal("The growth fund needs VIP level 2.", w.Refusal(() => fund.ReqActiveGrowthFund(null, null)));
+
+			lock (w.State.Lock)
+				w.Lord.VipExp = 400;
+			w.Show();
+			w.Succeeds(ok => fund.ReqActiveGrowthFund(ok, null));
+			Assert.True(fund.IsFundQuestActive());
+			Assert.Equal(500ul, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.Equal("That step needs fortress level 3.", w.Refusal(() => fund.ReqClaimGrowthFundQuest(3, null, null)));
+
+			lock (w.State.Lock)
+				w.Lord.City.Slots.Values.First(s => s.Name == "fortress").Level = 3;
+			w.Show();
+			Assert.True(fund.CanClaimGrowthFundQuest());
+			w.Succeeds(ok => fund.ReqClaimGrowthFundQuest(3, ok, null));
+			Assert.Equal(800ul, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.Equal("That growth fund step has been claimed already.", w.Refusal(() => fund.ReqClaimGrowthFundQuest(3, null, null)));
+		}
+	}
+
+	[Fact]
+	public void StoreAnswersUnpaidAndOnlyARecordedPurchaseOpensTheFirstRechargeGift()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			PaymentProxy pay = App.ProxyMgr.PaymentProxy;
+			RpRechargeCompleted result = null;
+			Action<object> got = o => result = (RpRechargeCompleted)o;
+			App.SocketMgr.AddListener(ResponseId.RECHARGE_COMPLETED, got);
+			try
+			{
+				pay.DebugBuyProduct("gold_pack_3", 1);
+				Assert.True(w.Until(() => result != null));
+			}
+			finally { App.SocketMgr.RmListener(ResponseId.RECHARGE_COMPLETED, got); }
+			Assert.False(result.rechargeOK);
+			Assert.Equal(500ul, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.Equal(FirstRechargeStatusType.NOT_EXISTS, pay.GetFirstChargeState());
+			Assert.Equal("The first recharge gift needs a recharge first.", w.Refusal(() => pay.ClaimFirstRechargeGift("firstrecharge")));
+
+			// The test's own purchase: 980 gold, 150 extra and 980 for the first buy.
+			lock (w.State.Lock)
+				w.State.Purchase(w.Lord, "gold_pack_3", Now);
+			w.Show();
+			Assert.Equal(FirstRechargeStatusType.NOT_CLAIMED, pay.GetFirstChargeState());
+			Assert.Equal(500ul + 980 + 150 + 980, App.ProxyMgr.PlayerProxy.player.gold);
+			w.Succeeds(ok => pay.ClaimFirstRechargeGift("firstrecharge", ok));
+			Assert.Equal(FirstRechargeStatusType.CLAIMED, pay.GetFirstChargeState());
+			Assert.Contains(App.ProxyMgr.GeneralProxy.GeneralList.generalList, g => g.name == "Cedric");
+			Assert.Equal("The first recharge gift has been claimed already.", w.Refusal(() => pay.ClaimFirstRechargeGift("firstrecharge")));
+		}
+	}
+
+	[Fact]
+	public void MonthlyCardPaysOnceADayWhileItLasts()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.Show();
+			PaymentGoldMineRec card = App.ProxyMgr.PaymentProxy.GetGoldmine("gold_pack_1");
+			Assert.True(PaymentProxy.CanClaimGoldmine(card));
+			Assert.Equal(30ul, PaymentProxy.GetGoldmineRemainTimes(card));
+
+			ulong gold = w.Lord.Gold;
+			w.State.ClaimGoldMine(w.Lord, "gold_pack_1", Now);
+			Assert.Equal(gold + 100, w.Lord.Gold);
+			w.Give(ResponseId.PAYMENT_STATUS, w.State.PaymentStatus(w.Lord, Now));
+			card = App.ProxyMgr.PaymentProxy.GetGoldmine("gold_pack_1");
+			Assert.False(PaymentProxy.CanClaimGoldmine(card));
+			Assert.Equal(29ul, PaymentProxy.GetGoldmineRemainTimes(card));
+			Assert.Equal("Today's gold of that card has been claimed already.", w.Refused(st => st.ClaimGoldMine(w.Lord, "gold_pack_1", Now)));
+			Assert.Equal("That card has run out.", w.Refused(st => st.ClaimGoldMine(w.Lord, "gold_pack_1", Now + 31 * 86400)));
+		}
+	}
+
+	[Fact]
+	public void VipLevelCountsTheThresholdsReached()
+	{
+		using (var w = new QuestWorld().Show())
+		{
+			foreach (ulong exp in new ulong[] { 0, 99, 100, 399, 400, 2500, 14399, 14400, 99999 })
+			{
+				w.Lord.VipExp = exp;
+				Assert.Equal(w.State.VipLevel(w.Lord), App.ProxyMgr.VIPProxy.VIPLevel(exp));
+			}
+			Assert.Equal(1, App.ProxyMgr.VIPProxy.VIPLevel(100));
+			Assert.Equal(12, App.ProxyMgr.VIPProxy.VIPLevel(99999));
+			// A purchase adds its gold to the VIP experience.
+			w.Lord.VipExp = 0;
+			w.State.Purchase(w.Lord, "gold_pack_2", Now);
+			Assert.Equal(300ul, w.Lord.VipExp);
+			Assert.Equal(1, w.State.VipLevel(w.Lord));
+		}
+	}
+
+	[Fact]
+	public void RechargeTotalTierIsEarnedByTheGoldRechargedInTheEvent()
+	{
+		using (var w = new QuestWorld().Show())
+		{
+			ActivitySumRechargeProxy sum = App.ProxyMgr.ActivitySumRechargeProxy;
+			Assert.True(sum.IsActivityShow());
+			Assert.Equal(ActivitySumRechargeProxy.RewardState.CannotClaim, sum.GetRewardStateByRank(0));
+			Assert.Equal("That reward needs 60 gold recharged.", w.Refused(st => st.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now)));
+
+			w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.Give(ResponseId.SUM_RECHARGE_ACTIVITY_LIST, w.State.SumRecharge(w.Lord, Now));
+			Assert.Equal(ActivitySumRechargeProxy.RewardState.CanClaim, sum.GetRewardStateByRank(0));
+			Assert.Equal(ActivitySumRechargeProxy.RewardState.CannotClaim, sum.GetRewardStateByRank(1));
+			w.State.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now);
+			w.Give(ResponseId.SUM_RECHARGE_ACTIVITY_LIST, w.State.SumRecharge(w.Lord, Now));
+			Assert.Equal(ActivitySumRechargeProxy.RewardState.Claimed, sum.GetRewardStateByRank(0));
+			Assert.Equal("That reward has been claimed already.", w.Refused(st => st.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now)));
+		}
+	}
+
+	[Fact]
+	public void ContinuousRechargeDayIsEarnedByThatDaysRecharge()
+	{
+		using (var w = new QuestWorld().Show())
+		{
+			PaymentProxy pay = App.ProxyMgr.PaymentProxy;
+			Assert.True((bool)pay.GetContinuousChargeInfo("IsValid"));
+			Assert.Equal("NeedCharge", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
+			Assert.Equal("Wait", pay.GetContinuousChargeInfo("GetClaimStateByDay", 2));
+			Assert.Equal("That day needs 60 gold recharged.", w.Refused(st => st.ClaimContinuous(w.Lord, 1, Now)));
+
+			w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.Give(ResponseId.CONTINUOUS_RECHARGE_QUEST, w.State.ContinuousRecharge(w.Lord, Now));
+			Assert.Equal("CanClaim", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
+			Assert.Equal(1, pay.GetContinuousChargeInfo("ContinuousChargedDays"));
+			Assert.Equal("CantClaim", pay.GetContinuousChargeInfo("SpecialRewardClaimState"));
+			w.State.ClaimContinuous(w.Lord, 1, Now);
+			w.Give(ResponseId.CONTINUOUS_RECHARGE_QUEST, w.State.ContinuousRecharge(w.Lord, Now));
+			Assert.Equal("Claimed", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
+			Assert.Equal("That reward needs 5 days of recharge in a row.", w.Refused(st => st.ClaimContinuous(w.Lord, 0, Now)));
+		}
+	}
+
+	[Fact]
+	public void FreeDrawWaitsForItsCountdownAndTenDrawsCostNinetyPercent()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.Lord.Gold = 2000;
+			w.Connect();
+			LuckyDrawProxy draws = App.ProxyMgr.LuckyDrawProxy;
+			LuckyDraw silver = draws.GetDrawData().First(d => d.drawName == "silverluckydraw");
+			silver.DecideIsFree();
+			Assert.True(silver.isFree);
+
+			int arrived = 0;
+			var results = new EventLog(App.EventMgr, EventId.LuckyDrawResultArrived);
+			draws.Draw("silverluckydraw", 1, true);
+			Assert.True(w.Until(() => results.Got.Count > arrived));
+			arrived = results.Got.Count;
+			Assert.Single(draws.LastResult);
+			silver.DecideIsFree();
+			Assert.False(silver.isFree);
+			Assert.Equal(4, silver.GetFreeTimeToday());
+			Assert.Equal("No free draw now.", w.Refusal(() => draws.Draw("silverluckydraw", 1, true)));
+
+			// Ten gold draws: 10 x 200 at 90 %; the tenth comes from the special pond, a general.
+			Assert.Equal(1800, draws.GetRealGoldCost(200, 10));
+			draws.Draw("goldluckydraw", 10, false);
+			Assert.True(w.Until(() => results.Got.Count > arrived));
+			results.Stop();
+			Assert.Equal(200ul, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.Equal(10, draws.LastResult.Count);
+			Assert.Equal(ItemType.ITEM_GENERAL, draws.LastResult[9].type);
+		}
+	}
+
+	[Fact]
+	public void VipDrawOpensAtItsVipLevel()
+	{
+		using (var w = new QuestWorld())
+		{
+			w.Lord.Gold = 1000;
+			w.Lord.VipExp = 1600;
+			w.Show();
+			LuckyDraw vip = App.ProxyMgr.LuckyDrawProxy.GetDrawData().First(d => d.drawName == "vipluckydraw");
+			Assert.False(vip.IsOpen());
+			Assert.Equal("That draw needs VIP level 5.", w.Refused(st => st.Draw(w.Lord, "vipluckydraw", 1, false, Now)));
+
+			w.Lord.VipExp = 2500;
+			w.Show();
+			Assert.True(vip.IsOpen());
+			lock (w.State.Lock)
+				Assert.Single(w.State.Draw(w.Lord, "vipluckydraw", 1, false, Now));
+			Assert.Equal(500ul, w.Lord.Gold);
+		}
+	}
+
+	[Fact]
+	public void ActivityListShowsTheRunningEventsAndTheFirstRechargeUntilClaimed()
+	{
+		using (var w = new QuestWorld().Show())
+		{
+			Func<List<ActivityDataManager.ActivityType>> shown = () => ActivityDataManager.GetInstance().activityList.Select(a => a.type).ToList();
+			List<ActivityDataManager.ActivityType> list = shown();
+			foreach (var t in new[] { ActivityDataManager.ActivityType.FirstPay, ActivityDataManager.ActivityType.ContinuousCharge,
+				ActivityDataManager.ActivityType.SumRecharge, ActivityDataManager.ActivityType.LevelAward, ActivityDataManager.ActivityType.SevenDay,
+				ActivityDataManager.ActivityType.LoginReward, ActivityDataManager.ActivityType.PlainText })
+				Assert.Contains(t, list);
+			Assert.Equal(DI18n.T("event.plain_text.title"), App.ProxyMgr.ActivityLevelGiftProxy.CustomInfo.title);
+			// Today's sign-in is unclaimed: the events button shows its hint.
+			Assert.True(ActivityDataManager.GetInstance().HasNotifyHint());
+
+			w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.State.ClaimFirstRecharge(w.Lord, Now);
+			w.Give(ResponseId.PAYMENT_STATUS, w.State.PaymentStatus(w.Lord, Now));
+			Assert.DoesNotContain(ActivityDataManager.ActivityType.FirstPay, shown());
+		}
+	}
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+/// <summary>
+/// The start as the README runs it: the game server stand-in and the player host in their own
+/// processes (so the engine's static state of this test run plays no part), the player on a fresh
+/// data folder, driven by typed commands: StartUp, DownLoad, Load, Login (DefaultRealm dialog), Playing.
+/// </summary>
+public class StartupTests
+{
+	// LoginProxy.connectPort: the client always asks 127.0.0.1:1901 for /get_server.
+	const int ConnectPort = 1901;
+	static readonly TimeSpan Limit = TimeSpan.FromSeconds(180);
+
+	[Fact]
+	public void StartUpLogsInAndShowsTheCityWithItsHud()
+	{
+		string bin = AppContext.BaseDirectory;
+		string work = Path.Combine(TestEnv.BaseDir, "startup-run");
+		if (Directory.Exists(work))
+			Directory.Delete(work, true);
+		CopyDir(Path.Combine(TestEnv.RepoDir, "data"), Path.Combine(work, "data"));
+		DateTime deadline = DateTime.UtcNow + Limit;
+
+		var server = new Child();
+		var player = new Child();
+		try
+		{
+			StartServer(server, Path.Combine(bin, "GameServer.dll"), Path.Combine(TestEnv.RepoDir, "data"), deadline);
+
+			player.Start(Path.Combine(bin, "UnityPlayer.dll"), work);
+			player.Proc.StandardInput.AutoFlush = true;
+
+			// Login: the DefaultRealm dialog shows its start button.
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			Assert.Contains("clicked btnStartGame", player.Command("click btnStartGame", "btnStartGame", deadline));
+
+			// Playing: the city view and the HUD's main chrome.
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*CityView\b", RegexOptions.Multiline)
+				&& Regex.IsMatch(t, @"^\s*MainChrome\b", RegexOptions.Multiline), deadline, server);
+
+			// The server answered the login with the first data push, through to LOGIN_COMPLETE.
+			Assert.Matches(new Regex(@"H_USER_LOGIN\b.*->.*\bLOGIN_COMPLETE\b"), server.Text);
+			Assert.Contains("/get_server", server.Text);
+			Assert.Contains("/get_resource", server.Text);
+
+			player.Proc.StandardInput.WriteLine("quit");
+			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
+		}
+		finally
+		{
+			player.Kill();
+			server.Kill();
+		}
+	}
+
+	// Starts the server stand-in on 127.0.0.1:1901 and a free game port; waits (bounded) while
+	// another run holds 1901 and fails clearly if it stays taken.
+	static void StartServer(Child server, string dll, string data, DateTime deadline)
+	{
+		DateTime portDeadline = DateTime.UtcNow.AddSeconds(60);
+		while (true)
+		{
+			if (PortFree(ConnectPort))
+			{
+				server.Start(dll, null, "--data", data, "--http-port", ConnectPort.ToString(), "--game-port", FreePort().ToString());
+				if (server.WaitFor(t => t.Contains("game socket "), DateTime.UtcNow.AddSeconds(30)))
+					return;
+				server.Kill();
+			}
+			if (DateTime.UtcNow > portDeadline || DateTime.UtcNow > deadline)
+				Assert.Fail("127.0.0.1:" + ConnectPort + " (LoginProxy.connectPort) stays taken or the server stand-in "
+					+ "does not start: is a game server left running? Stop it and run again.\n" + server.Tail());
+			Thread.Sleep(500);
+		}
+	}
+
+	// Sends `tree` (and `wait 1`, whose answer ends the tree) until the tree matches; returns it.
+	static string TreeUntil(Child player, Func<string, bool> match, DateTime deadline, Child server)
+	{
+		string tree = "";
+		while (DateTime.UtcNow < deadline && !player.Proc.HasExited)
+		{
+			tree = player.Command("tree\nwait 1", "waiting 1 frames", deadline);
+			if (match(tree))
+				return tree;
+			Thread.Sleep(500);
+		}
+		Assert.Fail("the player's tree never showed what was awaited\nlast tree:\n" + tree
+			+ "\nplayer:\n" + player.Tail() + "\nserver:\n" + server.Tail());
+		return null;
+	}
+
+	static bool PortFree(int port)
+	{
+		var l = new TcpListener(IPAddress.Loopback, port);
+		try { l.Start(); return true; }
+		catch (SocketException) { return false; }
+		finally { l.Stop(); }
+	}
+
+	static int FreePort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	static void CopyDir(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from))
+			File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from))
+			CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	// A `dotnet X.dll` child process whose output (standard output and error) is gathered as it comes.
+	sealed class Child
+	{
+		public Process Proc;
+		readonly StringBuilder m_Out = new StringBuilder();
+
+		public string Text { get { lock (m_Out) return m_Out.ToString(); } }
+
+		public void Start(string dll, string workDir, params string[] args)
+		{
+			if (!File.Exists(dll))
+				Assert.Fail("not built beside the tests: " + dll);
+			var psi = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet");
+			psi.ArgumentList.Add(dll);
+			foreach (string a in args)
+				psi.ArgumentList.Add(a);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			psi.RedirectStandardError = true;
+			psi.RedirectStandardInput = true;
+			if (workDir != null)
+			{
+				psi.WorkingDirectory = workDir;
+				psi.Environment["GAME_DATA_DIR"] = workDir;
+			}
+			psi.Environment["GAME_SERVER"] = "127.0.0.1";
+			Proc = new Process { StartInfo = psi };
+			Proc.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_Out) m_Out.AppendLine(e.Data); };
+			Proc.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_Out) m_Out.AppendLine(e.Data); };
+			Proc.Start();
+			Proc.BeginOutputReadLine();
+			Proc.BeginErrorReadLine();
+		}
+
+		// Polls the gathered output until cond holds; false if the process ended or time ran out first.
+		public bool WaitFor(Func<string, bool> cond, DateTime deadline)
+		{
+			while (DateTime.UtcNow < deadline)
+			{
+				if (cond(Text))
+					return true;
+				if (Proc.HasExited)
+				{
+					Proc.WaitForExit();
+					return cond(Text);
+				}
+				Thread.Sleep(100);
+			}
+			return false;
+		}
+
+		// Types the lines and returns what came out after them, up to and with the line holding `until`.
+		public string Command(string lines, string until, DateTime deadline)
+		{
+			int from;
+			lock (m_Out) from = m_Out.Length;
+			Proc.StandardInput.WriteLine(lines);
+			string since = "";
+			WaitFor(t => { since = t.Substring(from); return since.Contains(until); }, deadline);
+			return since;
+		}
+
+		public string Tail()
+		{
+			string t = Text;
+			return t.Length > 4000 ? "..." + t.Substring(t.Length - 4000) : t;
+		}
+
+		public void Kill()
+		{
+			if (Proc == null)
+				return;
+			try
+			{
+				if (!Proc.HasExited)
+				{
+					Proc.Kill(true);
+					Proc.WaitForExit(5000);
+				}
+			}
+			catch (InvalidOperationException) { }
+			Proc.Dispose();
+			Proc = null;
+		}
+	}
+}

@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+// The engine stand-in and App keep static state: the tests of this assembly run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One data folder for the whole test run (GAME_DATA_DIR: a temp folder holding a copy of data/, and
+/// persistent/ for what the game writes), set before anything reads Application paths; the frame
+/// loop; and App.Init run once for the tests that need the managers.
+/// </summary>
+static class TestEnv
+{
+	public static string BaseDir;
+	public static string RepoDir;
+
+	[ModuleInitializer]
+	internal static void Init()
+	{
+		RepoDir = Path.GetFullPath(Path.Combine(ThisDir(), "..", ".."));
+		BaseDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+		RemoveStaleDirs();
+		CopyDir(Path.Combine(RepoDir, "data"), Path.Combine(BaseDir, "data"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", BaseDir);
+		// The hosts the code names (connect server, log server) are this machine in tests.
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
+			Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
+	}
+
+	// Removes the folders of earlier runs whose process is gone, and an old one under this id
+	// (PlayerPrefs writes its file at exit, so a run can't remove its own).
+	static void RemoveStaleDirs()
+	{
+		foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), "game-tests-*"))
+		{
+			int pid;
+			if (!int.TryParse(Path.GetFileName(dir).Substring("game-tests-".Length), out pid))
+				continue;
+			if (pid != Environment.ProcessId && Running(pid))
+				continue;
+			try { Directory.Delete(dir, true); }
+			catch (IOException) { }
+		}
+	}
+
+	static bool Running(int pid)
+	{
+		try { using (System.Diagnostics.Process.GetProcessById(pid)) return true; }
+		catch (ArgumentException) { return false; }
+	}
+
+	static string ThisDir([CallerFilePath] string path = "") { return Path.GetDirectoryName(path); }
+
+	static void CopyDir(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from))
+			File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from))
+			CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	/// <summary>
+	/// Runs frames until cond holds, at most maxFrames; sleepMs of wall time between frames lets
+	/// other threads (the socket worker) move.
+	/// </summary>
+	public static bool FramesUntil(Func<bool> cond, int maxFrames = 300, int sleepMs = 0)
+	{
+		for (int i = 0; i < maxFrames; ++i)
+		{
+			if (cond())
+				return true;
+			PlayerLoop.RunFrame();
+			if (sleepMs > 0)
+				System.Threading.Thread.Sleep(sleepMs);
+		}
+		return cond();
+	}
+
+	public static void Frames(int n)
+	{
+		for (int i = 0; i < n; ++i)
+			PlayerLoop.RunFrame();
+	}
+
+	/// <summary>
+	/// App.Init in the order Startup runs it, once: GStatusMgr.Instant first (its Init makes
+	/// App.EventMgr; Main's Update reaches it each frame), then App.Init. The first-launch report (an
+	/// HTTP post to the maker's log host) is marked as sent first, so no test reaches out of the machine.
+	/// </summary>
+	public static void EnsureApp()
+	{
+		if (App.MainGo != null)
+			return;
+		PlayerPrefs.SetString("first_launch", "true");
+		GStatusMgr mgr = GStatusMgr.Instant;
+		App.Init();
+		App.FileDepInit();
+	}
+
+	static GUIMgr s_Gui;
+
+	/// <summary>
+	/// The GUI as StartUp and Load build it: InitGUITask.InitGUIMgr (the "GUIMgr" prefab, a
+	/// placeholder here), then InitGUITask.Exec (templates, dialogs, views, battle UI, HUD). A restart
+	/// (App.Restart: a test's "poor connection" dialog closed) makes a new GUIMgr without
+	/// registrations, as the game does until Load: Exec then runs again on it.
+	/// </summary>
+	public static void EnsureGui()
+	{
+		EnsureApp();
+		if (App.GUIMgr != null && App.GUIMgr == s_Gui)
+			return;
+		var done = new EventLog(App.EventMgr, EventId.GuiMgrInitFinish, EventId.GuiMgrReInitFinish);
+		if (App.GUIMgr == null)
+		{
+			App.TaskMgr.Exec(new InitGUITask().InitGUIMgr());
+			if (!FramesUntil(() => done.Has(EventId.GuiMgrInitFinish), 30))
+				throw new Exception("InitGUIMgr did not finish");
+		}
+		App.TaskMgr.Exec(new InitGUITask().Exec());
+		if (!FramesUntil(() => done.Has(EventId.GuiMgrReInitFinish), 30))
+			throw new Exception("InitGUITask.Exec did not finish");
+		done.Stop();
+		s_Gui = App.GUIMgr;
+	}
+
+	/// <summary>
+	/// Closes the dialogs that earlier tests left open (and what their queues open after them), so
+	/// a test starts with none. Their close callbacks don't run: a "poor connection" box would
+	/// restart the game (App.Restart tears every manager down).
+	/// </summary>
+	public static void CloseDialogsLeftOpen()
+	{
+		for (int i = 0; i < 10 && App.GUIMgr != null && App.GUIMgr.GetDialogs().Count > 0; ++i)
+		{
+			foreach (GUIMgr.GUIDialogItem item in App.GUIMgr.GetDialogs().ToArray())
+				App.GUIMgr.CloseDialog(new GUIMgr.GUIDialogCloseRequest
+				{
+					dialogId = item.dialogId,
+					ignoreCloseCallback = true,
+					playAnim = false,
+					waitOption = GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly,
+				});
+			Frames(5);
+		}
+		if (App.GUIMgr != null && App.GUIMgr.GetDialogs().Count > 0)
+			throw new Exception("dialogs left open: " + App.GUIMgr.GetDialogs().Count);
+	}
+}
+
+/// <summary>
+/// Records the events posted to an EventMgr under the given ids, as a listener of the game would.
+/// </summary>
+class EventLog : EventKit.IEventListener
+{
+	readonly EventKit.EventMgr m_Mgr;
+	readonly EventId[] m_Ids;
+	public readonly System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<EventId, object>> Got =
+		new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<EventId, object>>();
+
+	public EventLog(EventKit.EventMgr mgr, params EventId[] ids)
+	{
+		m_Mgr = mgr;
+		m_Ids = ids;
+		foreach (EventId id in ids)
+			mgr.Register(id, this);
+	}
+
+	public void OnEvent(EventId eventId, object param)
+	{
+		Got.Add(new System.Collections.Generic.KeyValuePair<EventId, object>(eventId, param));
+	}
+
+	public bool Has(EventId id) { return Got.Exists(kv => kv.Key == id); }
+
+	public void Stop()
+	{
+		foreach (EventId id in m_Ids)
+			m_Mgr.Remove(id, this);
+	}
+}
