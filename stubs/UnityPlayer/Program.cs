@@ -1,6 +1,9 @@
 // Stand-in for the Unity player host: creates the start object with Startup and Main on it and runs the
 // frame loop. Typed commands on standard input stand in for the touch screen:
 //   tree | click PATH | type PATH TEXT (sets the input and submits it, as Enter does) | wait N | quit
+// A click on a scene object (one with a collider, under a root with a camera and no UICamera) is a tap at
+// its screen point through Input (press one frame, release the next), for the scene's own raycasts.
+// In a path, "name#N" is the N-th child of that name (list items are clones of one template).
 using System;
 using System.Collections.Concurrent;
 using System.Text;
@@ -11,6 +14,7 @@ public static class Program
 {
 	static readonly BlockingCollection<string> s_Lines = new BlockingCollection<string>();
 	static int s_Wait;
+	static bool s_TapHeld;
 
 	public static int Main(string[] args)
 	{
@@ -33,6 +37,7 @@ public static class Program
 
 	static void BetweenFrames()
 	{
+		if (s_TapHeld) { s_TapHeld = false; Input.SetMouseButton(0, false); }
 		if (s_Wait > 0) { s_Wait--; return; }
 		string line;
 		while (s_Wait == 0 && !PlayerLoop.QuitRequested && s_Lines.TryTake(out line))
@@ -53,8 +58,8 @@ public static class Program
 				return sb.ToString();
 			case "click":
 				if (go == null) return "no object " + (parts.Length > 1 ? parts[1] : "");
-				UICamera.Click(go);
-				return "clicked " + go.name;
+				if (SceneTap(go)) return "tapped " + go.name;
+				return (UICamera.Click(go) ? "clicked " : "click refused by ") + go.name;
 			case "type":
 				UIInput input = go == null ? null : go.GetComponentInChildren<UIInput>();
 				if (input == null) return "no input " + (parts.Length > 1 ? parts[1] : "");
@@ -72,7 +77,25 @@ public static class Program
 		return "commands: tree, click PATH, type PATH TEXT, wait N, quit";
 	}
 
-	// A path from a root ("UI Root/LoginView/Btn"), or else the first active object of that name.
+	// Presses at the screen point of the object's collider, seen by its root's camera (not a UI root).
+	static bool SceneTap(GameObject go)
+	{
+		Collider[] cols = go.GetComponentsInChildren<Collider>();
+		Transform root = go.transform.root;
+		if (cols.Length == 0 || root.GetComponentsInChildren<UICamera>(true).Length > 0) return false;
+		foreach (Camera cam in root.GetComponentsInChildren<Camera>())
+		{
+			Input.mousePosition = cam.WorldToScreenPoint(cols[0].transform.position);
+			Input.SetMouseButton(0, true);
+			s_TapHeld = true;
+			s_Wait = 1;
+			return true;
+		}
+		return false;
+	}
+
+	// A path from a root ("UI Root/LoginView/Btn", a step "name#N" for the N-th so named), or else the
+	// first active object of that name.
 	static GameObject Find(string path)
 	{
 		foreach (var root in PlayerLoop.RootObjects())
@@ -80,11 +103,23 @@ public static class Program
 			if (path == root.name) return root;
 			if (path.StartsWith(root.name + "/"))
 			{
-				Transform t = root.transform.Find(path.Substring(root.name.Length + 1));
+				Transform t = root.transform;
+				foreach (string seg in path.Substring(root.name.Length + 1).Split('/'))
+					if (t != null) t = Child(t, seg);
 				if (t != null) return t.gameObject;
 			}
 		}
 		return GameObject.Find(path);
+	}
+
+	// A child by name; "name#N" is the N-th (from 0) of the children so named (list items are clones).
+	static Transform Child(Transform t, string seg)
+	{
+		int hash = seg.LastIndexOf('#'), n;
+		if (hash <= 0 || !int.TryParse(seg.Substring(hash + 1), out n)) return t.Find(seg);
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).name == seg.Substring(0, hash) && n-- == 0) return t.GetChild(i);
+		return null;
 	}
 
 	static void Tree(Transform t, int depth, StringBuilder sb)
@@ -93,7 +128,8 @@ public static class Program
 		sb.Append(' ', depth * 2).Append(t.name);
 		// GetComponents, not GetComponent: on a placeholder that would add the component.
 		foreach (UILabel label in t.GetComponents<UILabel>()) sb.Append("  \"").Append(label.text).Append('"');
-		if (t.GetComponents<UIButton>().Length > 0) sb.Append("  [button]");
+		UIButton[] buttons = t.GetComponents<UIButton>();
+		if (buttons.Length > 0) sb.Append(buttons[0].isEnabled ? "  [button]" : "  [button off]");
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++) Tree(t.GetChild(i), depth + 1, sb);
 	}

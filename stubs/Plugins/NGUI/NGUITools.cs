@@ -42,13 +42,14 @@ public static class NGUITools
 
 	public static T FindInParents<T>(Transform trans) where T : Component
 	{
-		// Walks up whether the objects are active or not.
+		// Walks up whether the objects are active or not; looks only, so a placeholder on the way makes up
+		// nothing that would hide a real one above it (a placeholder start still makes one up if none is found).
 		for (Transform t = trans; t != null; t = t.parent)
 		{
-			T comp = t.GetComponent<T>();
-			if (comp != null) return comp;
+			T[] comps = t.GetComponents<T>();
+			if (comps.Length > 0) return comps[0];
 		}
-		return null;
+		return trans != null ? trans.GetComponent<T>() : null;
 	}
 
 	// Destroys at the end of the frame, but takes a game object out of its parent at once so that
