@@ -130,6 +130,8 @@ public static class Program
 		foreach (UILabel label in t.GetComponents<UILabel>()) sb.Append("  \"").Append(label.text).Append('"');
 		UIButton[] buttons = t.GetComponents<UIButton>();
 		if (buttons.Length > 0) sb.Append(buttons[0].isEnabled ? "  [button]" : "  [button off]");
+		UIToggle[] toggles = t.GetComponents<UIToggle>();
+		if (toggles.Length > 0) sb.Append(toggles[0].value ? "  [on]" : "  [off]");
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++) Tree(t.GetChild(i), depth + 1, sb);
 	}
