@@ -15,4 +15,17 @@ public static class GameObjectExtension
         for (int i = 0; i < t.childCount; ++i)
             SetLayerRec(t.GetChild(i).gameObject, layer);
     }
+
+    /// <summary>
+    /// The object's component of type T, added first when it has none.
+    /// </summary>
+    public static T GetOrAddComponent<T>(this GameObject go) where T : Component
+    {
+        T c = go.GetComponent<T>();
+        if (c == null)
+        {
+            c = go.AddComponent<T>();
+        }
+        return c;
+    }
 }
