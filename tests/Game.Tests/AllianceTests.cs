@@ -164,7 +164,7 @@ sealed class AllianceWorld : IDisposable
 	public void Dispose()
 	{
 		Log.Stop();
-		App.SocketMgr.Close();
+		TestEnv.CloseSocket();
 		if (m_Listener != null) m_Listener.Stop();
 	}
 }

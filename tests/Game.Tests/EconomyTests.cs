@@ -206,7 +206,7 @@ sealed class EcoWorld : IDisposable
 	{
 		m_Errors.Stop();
 		App.SocketMgr.RmListener(ResponseId.RC, m_OnRc);
-		App.SocketMgr.Close();
+		TestEnv.CloseSocket();
 		if (m_Listener != null) m_Listener.Stop();
 	}
 }

@@ -132,7 +132,7 @@ sealed class MailWorld : IDisposable
 			// later test, and the game then asks to restart.
 			var waiting = (System.Collections.ICollection)typeof(SocketMgr).GetField("timeoutCounters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(App.SocketMgr);
 			TestEnv.FramesUntil(() => waiting.Count == 0, 500, 5);
-			App.SocketMgr.Close();
+			TestEnv.CloseSocket();
 			listener.Stop();
 		}));
 		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);

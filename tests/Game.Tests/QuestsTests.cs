@@ -195,7 +195,7 @@ sealed class QuestWorld : IDisposable
 		m_Errors.Stop();
 		if (m_Listener != null)
 		{
-			App.SocketMgr.Close();
+			TestEnv.CloseSocket();
 			m_Listener.Stop();
 		}
 		// The refusals' message boxes.

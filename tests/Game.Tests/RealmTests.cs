@@ -178,7 +178,7 @@ sealed class RealmWorld : IDisposable
 	public void Dispose()
 	{
 		m_Errors.Stop();
-		App.SocketMgr.Close();
+		TestEnv.CloseSocket();
 		if (m_Listener != null) m_Listener.Stop();
 	}
 }

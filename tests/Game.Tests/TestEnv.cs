@@ -63,6 +63,17 @@ static class TestEnv
 	}
 
 	/// <summary>
+	/// Closes the game's socket and forgets the requests still waiting on it: one left waiting would time
+	/// out in a later test, and its error would be taken for that test's answer.
+	/// </summary>
+	public static void CloseSocket()
+	{
+		App.SocketMgr.Close();
+		foreach (string name in new[] { "successCallbacks", "failCallbacks", "timeoutCounters" })
+			((System.Collections.IDictionary)typeof(SocketMgr).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(App.SocketMgr)).Clear();
+	}
+
+	/// <summary>
 	/// Runs frames until cond holds, at most maxFrames; sleepMs of wall time between frames lets
 	/// other threads (the socket worker) move.
 	/// </summary>
