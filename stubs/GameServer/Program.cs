@@ -105,7 +105,9 @@ namespace GameServerStandIn
 
 	public class Settings
 	{
-		public const string Host = "127.0.0.1";
+		// This machine: GAME_SERVER (the address the client is pointed at, a 127.x.x.x one), else 127.0.0.1.
+		public static readonly string Host = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER"))
+			? "127.0.0.1" : Environment.GetEnvironmentVariable("GAME_SERVER");
 		public string DataDir;
 		public int HttpPort;
 		public int GamePort;

@@ -100,7 +100,7 @@ public class StartupTests
 
 	static bool PortFree(int port)
 	{
-		var l = new TcpListener(IPAddress.Loopback, port);
+		var l = new TcpListener(IPAddress.Parse(Environment.GetEnvironmentVariable("GAME_SERVER")), port);
 		try { l.Start(); return true; }
 		catch (SocketException) { return false; }
 		finally { l.Stop(); }
@@ -149,7 +149,7 @@ public class StartupTests
 				psi.WorkingDirectory = workDir;
 				psi.Environment["GAME_DATA_DIR"] = workDir;
 			}
-			psi.Environment["GAME_SERVER"] = "127.0.0.1";
+			psi.Environment["GAME_SERVER"] = Environment.GetEnvironmentVariable("GAME_SERVER");
 			Proc = new Process { StartInfo = psi };
 			Proc.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_Out) m_Out.AppendLine(e.Data); };
 			Proc.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (m_Out) m_Out.AppendLine(e.Data); };
