@@ -200,13 +200,14 @@ namespace UnityEngine
 				PlayerLoop.ReportError("SendMessage " + methodName + " has no receiver on " + name);
 		}
 
-		// --- destroy: OnDisable, then OnDestroy, for the whole hierarchy ---
+		// --- destroy: OnDisable, then OnDestroy, for the whole hierarchy, the parent before its children
+		// (which are still there while the parent's OnDestroy runs) ---
 		internal override void DestroyNow()
 		{
 			if (m_Destroyed) return;
-			foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyNow();
 			foreach (var c in m_Components.ToArray())
 				if (c != m_Transform && !c.m_Destroyed) RemoveComponent(c);
+			foreach (var child in m_Transform.m_Children.ToArray()) child.m_GameObject.DestroyNow();
 			if (m_Transform.m_Parent != null) m_Transform.m_Parent.m_Children.Remove(m_Transform);
 			m_Transform.m_Parent = null;
 			m_Destroyed = true;

@@ -103,7 +103,8 @@ public class MapTests
 				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
 				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
 			}
-			Refresh(w, city, () => App.ProxyMgr.MarchProxy.Marches.Count == 0);
+			// The raid records come after the march list in the same push.
+			Refresh(w, city, () => App.ProxyMgr.MarchProxy.Marches.Count == 0 && App.ProxyMgr.RaidRecordProxy.RaidProcess == (won ? 1 : 0));
 			MarchTeam back = App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId);
 			Assert.Equal(MarchTeamStatus.TEAM_IDLE, back.status);
 			Assert.Equal(left, back.generalList.Sum(g => (long)g.unitQty));

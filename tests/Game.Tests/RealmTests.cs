@@ -625,13 +625,17 @@ public class RealmTests
 				Call(fte, "SendFteEventLog", FTE_Event_Log_ID.NPC_Show_Kind_Daimon, 3, true);
 				Call(fte, "SendFteEventLog", FTE_Event_Log_ID.City_Battle_Show, 3, true);
 				Call(fte, "SendFteEventLog", FTE_Event_Log_ID.FTE_Build_Farm, 0, true);
-				Assert.True(TestEnv.FramesUntil(() => log.Count >= 3, 600, 5));
+				// Other parts of the running game may log too (statistics, loading): only the FTE logs count here.
+				Func<List<KeyValuePair<string, Dictionary<string, string>>>> fteLogs = () =>
+				{
+					lock (log.Posts) return log.Posts.Where(p => p.Value.GetValueOrDefault("LogType") == "fte_event_log").ToList();
+				};
+				Assert.True(TestEnv.FramesUntil(() => fteLogs().Count >= 3, 600, 5));
 				TestEnv.Frames(20);
-				var steps = log.Posts.Select(p => p.Value["step"]).ToList();
+				var steps = fteLogs().Select(p => p.Value["step"]).ToList();
 				steps.Sort(StringComparer.Ordinal);
 				Assert.Equal(new[] { "5-2", "5-3", "6" }, steps.ToArray());
-				Assert.All(log.Posts, p => Assert.Equal("/log", p.Key));
-				Assert.All(log.Posts, p => Assert.Equal("fte_event_log", p.Value["LogType"]));
+				Assert.All(fteLogs(), p => Assert.Equal("/log", p.Key));
 				Assert.Equal((int)FTE_Event_Log_ID.FTE_Build_Farm, PlayerPrefs.GetInt("fte-log-device:9:fte_event_log_id"));
 			}
 			finally
