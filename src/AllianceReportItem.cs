@@ -22,6 +22,6 @@ public class AllianceReportItem : MonoBehaviour
             param.Add("contribute", data.contributeDiary.contribute);
         }
         lblContent.text = DI18n.T("alliance.diary." + data.type.ToString().ToLower(), param);
-        lblTime.text = TimeFormatter.FormatForMailDisplay(data.CreatedAt);
+        lblTime.text = TimeFormatter.FormatForMailDisplay(App.ProxyMgr.ApplicationProxy.SecondsSince(data.CreatedAt));
     }
 }

@@ -509,4 +509,69 @@ public class AllianceTests
 	}
 
 	#endregion
+
+	#region the screens against the stand-in
+
+	// A subview of the alliance screen, added as AllianceMediator adds it (to a bare host view here).
+	static T Subview<T>(GUIViewId id, params object[] args) where T : GUIView
+	{
+		var host = new UnityEngine.GameObject("host").AddComponent<GUIView>();
+		T view = null;
+		App.GUIMgr.AddSubview(host, host.gameObject, id, UnityEngine.Vector3.zero, v => view = (T)v, args);
+		Assert.True(TestEnv.FramesUntil(() => view != null, 100), id + " did not open");
+		return view;
+	}
+
+	// A tap as the player host makes it, past the GUI's click interval (0.2 s).
+	static void Click(UnityEngine.Component c)
+	{
+		Thread.Sleep(250);
+		Assert.True(UICamera.Click(c.gameObject), c.name + " took no tap");
+		TestEnv.Frames(15);
+	}
+
+	[Fact]
+	public void TheCreateFormRefusesAShortNameAtItsFieldAndCreatesWithItsBanner()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			var view = Subview<AllianceCreateView>(GUIViewId.AllianceCreateView);
+			view.inpName.value = "NW";
+			view.inpTag.value = "NWT";
+			Click(view.btnCreate);
+			Assert.Equal("[FA7800]" + DI18n.T("alliance.error.alliance_name_length_too_short"), view.lblValidNameTips.text);
+			view.inpName.value = "Night Watch";
+			Click(view.btnCreate);
+			Assert.True(w.Until(() => Proxy.HasAlliance() && Proxy.allianceInfo.name == "Night Watch"), "not created");
+			Assert.Equal(view.objFlag.GetFlagStr(), Proxy.allianceInfo.flag);
+		}
+	}
+
+	[Fact]
+	public void TheTitleDialogGivesTheChosenTitle()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			TestEnv.CloseDialogsLeftOpen();
+			w.Create("Night Watch", "NWT");
+			AllianceLord applicant = w.State.FindAlliance(Proxy.allianceInfo.id).Applications[0].Key;
+			bool accepted = false;
+			Proxy.AllianceApplicationManagement(ApplicationManagementType.APPLICATION_MANAGEMENT_TYPE_ACCEPETED, new[] { applicant.Id }, () => accepted = true);
+			Assert.True(w.Until(() => accepted));
+			var info = new RpPlayerInfo { playerId = applicant.Id, allianceTitle = AllianceTitle.ALLIANCE_TITLE_MEMBER };
+			App.GUIMgr.OpenDialog(GUIDialogId.AllianceChangeTitle, info, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AlliancechangeTitleDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = UnityEngine.Object.FindObjectOfType<AlliancechangeTitleDialog>()) != null));
+			TestEnv.Frames(30);
+			var items = dlg.titleGrid.GetComponentsInChildren<AllianceTitleItem>();
+			// The leader may hand on his own title; the titles below it are open while they have room.
+			Assert.Equal(new[] { true, true, true, true, true }, items.Select(i => i.btnSelect.isEnabled));
+			items.Single(i => i.name == AllianceTitle.ALLIANCE_TITLE_OFFICER.ToString()).togSelect.value = true;
+			Click(dlg.btnConfirm);
+			Assert.True(w.Until(() => applicant.Title == AllianceTitle.ALLIANCE_TITLE_OFFICER), "the title did not change");
+			Assert.True(w.Until(() => App.GUIMgr.GetDialog(GUIDialogId.AllianceChangeTitle) == null), "the dialog did not close");
+		}
+	}
+
+	#endregion
 }
