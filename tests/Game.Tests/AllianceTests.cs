@@ -573,5 +573,33 @@ public class AllianceTests
 		}
 	}
 
+	[Fact]
+	public void TheContributionFormTakesWholeBundlesOfWhatTheLordHoldsAndDonatesThem()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.City.Food = 50000;
+			w.Connect();
+			w.JoinOpenAlliance();
+			var view = Subview<AllianceContributionView>(GUIViewId.AllianceContributionView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.lblDailyLimit.text == "15"), "no donation points came");
+			// Food is the second row: 10000 a bundle, 10 points each, so 50000 holds five and the day takes 15 points.
+			UIInput food = view.iptArray[1];
+			food.value = "9";
+			food.Submit();
+			Assert.Equal("5", food.value);
+			Assert.Equal("+15", view.lblCurDonate.text);
+			food.value = "1";
+			food.Submit();
+			Assert.Equal("+10", view.lblCurDonate.text);
+			ulong fund = Proxy.allianceInfo.gold;
+			Click(view.btnDonate);
+			Assert.True(w.Until(() => view.lblDailyDonate.text == "10" && Proxy.allianceInfo.gold == fund + 100), "not donated");
+			Assert.Equal(40000ul, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
 	#endregion
 }
