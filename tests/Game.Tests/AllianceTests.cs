@@ -601,5 +601,32 @@ public class AllianceTests
 		}
 	}
 
+	[Fact]
+	public void TheMoveDialogListsTheOtherMembersAndHandsOnTheOneChosen()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			TestEnv.CloseDialogsLeftOpen();
+			w.JoinOpenAlliance();
+			string chosen = null;
+			App.GUIMgr.OpenDialog(GUIDialogId.AllianceMoveCityDialog, (Action<string>)(id => chosen = id), null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AllianceMoveCityDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = UnityEngine.Object.FindObjectOfType<AllianceMoveCityDialog>()) != null
+				&& dlg.listView.GetComponentsInChildren<AllianceMoveCityMemberItem>().Length == 4), "the other four members are not listed");
+			TestEnv.Frames(30);
+			Assert.False(dlg.MoveCityBtn.isEnabled);
+			AllianceLord leader = w.State.FindAlliance(AllianceWorld.OpenAlliance).Leader;
+			Click(dlg.listView.GetComponentsInChildren<AllianceMoveCityMemberItem>().Single(i => i.GeneralName.text == leader.Name));
+			Assert.True(dlg.MoveCityBtn.isEnabled);
+			Click(dlg.MoveCityBtn);
+			DoubleConfirmDialogTemp confirm = null;
+			Assert.True(w.Until(() => (confirm = UnityEngine.Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null), "no confirmation");
+			TestEnv.Frames(30);
+			Click(confirm.transform.Find("btnConfirm"));
+			Assert.True(w.Until(() => chosen != null));
+			Assert.Equal(leader.Id, chosen);
+		}
+	}
+
 	#endregion
 }
