@@ -522,6 +522,13 @@ public class AllianceTests
 		return view;
 	}
 
+	// Removes a subview and its host, with the mediator's listeners, as AllianceMediator's removal does.
+	static void Drop(GUIView view)
+	{
+		view.GetComponent<IShowHideMediator>().OnRemove();
+		UnityEngine.Object.Destroy(view.transform.parent.gameObject);
+	}
+
 	// A tap as the player host makes it, past the GUI's click interval (0.2 s).
 	static void Click(UnityEngine.Component c)
 	{
@@ -544,6 +551,7 @@ public class AllianceTests
 			Click(view.btnCreate);
 			Assert.True(w.Until(() => Proxy.HasAlliance() && Proxy.allianceInfo.name == "Night Watch"), "not created");
 			Assert.Equal(view.objFlag.GetFlagStr(), Proxy.allianceInfo.flag);
+			Drop(view);
 		}
 	}
 
@@ -598,6 +606,7 @@ public class AllianceTests
 			Click(view.btnDonate);
 			Assert.True(w.Until(() => view.lblDailyDonate.text == "10" && Proxy.allianceInfo.gold == fund + 100), "not donated");
 			Assert.Equal(40000ul, App.ProxyMgr.CityProxy.city.food);
+			Drop(view);
 		}
 	}
 
@@ -625,6 +634,34 @@ public class AllianceTests
 			Click(confirm.transform.Find("btnConfirm"));
 			Assert.True(w.Until(() => chosen != null));
 			Assert.Equal(leader.Id, chosen);
+		}
+	}
+
+	[Fact]
+	public void TheInfoPageOffersTheAnnouncementForEditingOnlyToTitlesWithTheRight()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			var view = Subview<AllianceInfoView>(GUIViewId.AllianceInfoView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.lblAnnouncementOut.text == Proxy.allianceInfo.desc && view.lblAnnouncementOut.text != ""), "no alliance info");
+			Assert.True(view.lblAnnouncementOut.gameObject.activeSelf);
+			Assert.False(view.inpAnnouncementOut.gameObject.activeSelf);
+			Drop(view);
+		}
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.Create("Night Watch", "NWT");
+			var view = Subview<AllianceInfoView>(GUIViewId.AllianceInfoView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.inpAnnouncementOut.gameObject.activeSelf), "the leader may not edit");
+			view.inpAnnouncementOut.value = "Lords of the north\nwelcome";
+			view.inpAnnouncementOut.Submit();
+			Assert.True(w.Until(() => Proxy.allianceInfo.desc == "Lords of the north welcome"), "not saved");
+			Drop(view);
 		}
 	}
 
