@@ -509,4 +509,161 @@ public class AllianceTests
 	}
 
 	#endregion
+
+	#region the screens against the stand-in
+
+	// A subview of the alliance screen, added as AllianceMediator adds it (to a bare host view here).
+	static T Subview<T>(GUIViewId id, params object[] args) where T : GUIView
+	{
+		var host = new UnityEngine.GameObject("host").AddComponent<GUIView>();
+		T view = null;
+		App.GUIMgr.AddSubview(host, host.gameObject, id, UnityEngine.Vector3.zero, v => view = (T)v, args);
+		Assert.True(TestEnv.FramesUntil(() => view != null, 100), id + " did not open");
+		return view;
+	}
+
+	// Removes a subview and its host, with the mediator's listeners, as AllianceMediator's removal does.
+	static void Drop(GUIView view)
+	{
+		view.GetComponent<IShowHideMediator>().OnRemove();
+		UnityEngine.Object.Destroy(view.transform.parent.gameObject);
+	}
+
+	// A tap as the player host makes it, past the GUI's click interval (0.2 s).
+	static void Click(UnityEngine.Component c)
+	{
+		Thread.Sleep(250);
+		Assert.True(UICamera.Click(c.gameObject), c.name + " took no tap");
+		TestEnv.Frames(15);
+	}
+
+	[Fact]
+	public void TheCreateFormRefusesAShortNameAtItsFieldAndCreatesWithItsBanner()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			var view = Subview<AllianceCreateView>(GUIViewId.AllianceCreateView);
+			view.inpName.value = "NW";
+			view.inpTag.value = "NWT";
+			Click(view.btnCreate);
+			Assert.Equal("[FA7800]" + DI18n.T("alliance.error.alliance_name_length_too_short"), view.lblValidNameTips.text);
+			view.inpName.value = "Night Watch";
+			Click(view.btnCreate);
+			Assert.True(w.Until(() => Proxy.HasAlliance() && Proxy.allianceInfo.name == "Night Watch"), "not created");
+			Assert.Equal(view.objFlag.GetFlagStr(), Proxy.allianceInfo.flag);
+			Drop(view);
+		}
+	}
+
+	[Fact]
+	public void TheTitleDialogGivesTheChosenTitle()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			TestEnv.CloseDialogsLeftOpen();
+			w.Create("Night Watch", "NWT");
+			AllianceLord applicant = w.State.FindAlliance(Proxy.allianceInfo.id).Applications[0].Key;
+			bool accepted = false;
+			Proxy.AllianceApplicationManagement(ApplicationManagementType.APPLICATION_MANAGEMENT_TYPE_ACCEPETED, new[] { applicant.Id }, () => accepted = true);
+			Assert.True(w.Until(() => accepted));
+			var info = new RpPlayerInfo { playerId = applicant.Id, allianceTitle = AllianceTitle.ALLIANCE_TITLE_MEMBER };
+			App.GUIMgr.OpenDialog(GUIDialogId.AllianceChangeTitle, info, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AlliancechangeTitleDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = UnityEngine.Object.FindObjectOfType<AlliancechangeTitleDialog>()) != null));
+			TestEnv.Frames(30);
+			var items = dlg.titleGrid.GetComponentsInChildren<AllianceTitleItem>();
+			// The leader may hand on his own title; the titles below it are open while they have room.
+			Assert.Equal(new[] { true, true, true, true, true }, items.Select(i => i.btnSelect.isEnabled));
+			items.Single(i => i.name == AllianceTitle.ALLIANCE_TITLE_OFFICER.ToString()).togSelect.value = true;
+			Click(dlg.btnConfirm);
+			Assert.True(w.Until(() => applicant.Title == AllianceTitle.ALLIANCE_TITLE_OFFICER), "the title did not change");
+			Assert.True(w.Until(() => App.GUIMgr.GetDialog(GUIDialogId.AllianceChangeTitle) == null), "the dialog did not close");
+		}
+	}
+
+	[Fact]
+	public void TheContributionFormTakesWholeBundlesOfWhatTheLordHoldsAndDonatesThem()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.City.Food = 50000;
+			w.Connect();
+			w.JoinOpenAlliance();
+			var view = Subview<AllianceContributionView>(GUIViewId.AllianceContributionView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.lblDailyLimit.text == "15"), "no donation points came");
+			// Food is the second row: 10000 a bundle, 10 points each, so 50000 holds five and the day takes 15 points.
+			UIInput food = view.iptArray[1];
+			food.value = "9";
+			food.Submit();
+			Assert.Equal("5", food.value);
+			Assert.Equal("+15", view.lblCurDonate.text);
+			food.value = "1";
+			food.Submit();
+			Assert.Equal("+10", view.lblCurDonate.text);
+			ulong fund = Proxy.allianceInfo.gold;
+			Click(view.btnDonate);
+			Assert.True(w.Until(() => view.lblDailyDonate.text == "10" && Proxy.allianceInfo.gold == fund + 100), "not donated");
+			Assert.Equal(40000ul, App.ProxyMgr.CityProxy.city.food);
+			Drop(view);
+		}
+	}
+
+	[Fact]
+	public void TheMoveDialogListsTheOtherMembersAndHandsOnTheOneChosen()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			TestEnv.CloseDialogsLeftOpen();
+			w.JoinOpenAlliance();
+			string chosen = null;
+			App.GUIMgr.OpenDialog(GUIDialogId.AllianceMoveCityDialog, (Action<string>)(id => chosen = id), null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AllianceMoveCityDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = UnityEngine.Object.FindObjectOfType<AllianceMoveCityDialog>()) != null
+				&& dlg.listView.GetComponentsInChildren<AllianceMoveCityMemberItem>().Length == 4), "the other four members are not listed");
+			TestEnv.Frames(30);
+			Assert.False(dlg.MoveCityBtn.isEnabled);
+			AllianceLord leader = w.State.FindAlliance(AllianceWorld.OpenAlliance).Leader;
+			Click(dlg.listView.GetComponentsInChildren<AllianceMoveCityMemberItem>().Single(i => i.GeneralName.text == leader.Name));
+			Assert.True(dlg.MoveCityBtn.isEnabled);
+			Click(dlg.MoveCityBtn);
+			DoubleConfirmDialogTemp confirm = null;
+			Assert.True(w.Until(() => (confirm = UnityEngine.Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null), "no confirmation");
+			TestEnv.Frames(30);
+			Click(confirm.transform.Find("btnConfirm"));
+			Assert.True(w.Until(() => chosen != null));
+			Assert.Equal(leader.Id, chosen);
+		}
+	}
+
+	[Fact]
+	public void TheInfoPageOffersTheAnnouncementForEditingOnlyToTitlesWithTheRight()
+	{
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.JoinOpenAlliance();
+			var view = Subview<AllianceInfoView>(GUIViewId.AllianceInfoView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.lblAnnouncementOut.text == Proxy.allianceInfo.desc && view.lblAnnouncementOut.text != ""), "no alliance info");
+			Assert.True(view.lblAnnouncementOut.gameObject.activeSelf);
+			Assert.False(view.inpAnnouncementOut.gameObject.activeSelf);
+			Drop(view);
+		}
+		using (var w = new AllianceWorld().Connect())
+		{
+			w.Create("Night Watch", "NWT");
+			var view = Subview<AllianceInfoView>(GUIViewId.AllianceInfoView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.inpAnnouncementOut.gameObject.activeSelf), "the leader may not edit");
+			view.inpAnnouncementOut.value = "Lords of the north\nwelcome";
+			view.inpAnnouncementOut.Submit();
+			Assert.True(w.Until(() => Proxy.allianceInfo.desc == "Lords of the north welcome"), "not saved");
+			Drop(view);
+		}
+	}
+
+	#endregion
 }
