@@ -158,7 +158,7 @@ public class ReportboxView : GUIView
 		ri.SetData(reports[index]);
 		// Rows built while editing keep their selection from prepare2Delete and skip the slide
 		// animation.
-		if (curState == MailboxViewState.EDIT_OUT) {
+		if (curState == MailboxViewState.EDIT_IN) {
 			ri.tglSelect.value = prepare2Delete.Contains(reports[index]);
 			ri.ChangeToEditImmediately();
 		} else {

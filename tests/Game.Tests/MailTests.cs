@@ -426,6 +426,47 @@ public class MailTests
 		}
 	}
 
+	// The report box (its prefab file) with its mediator, as the console's report tab opens it.
+	static ReportboxMediator Reportbox()
+	{
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ReportboxView"));
+		var med = go.AddComponent<ReportboxMediator>();
+		med.OnRegister();
+		med.OnOpen(null);
+		Assert.True(Until(() => go.GetComponentsInChildren<ReportItem>().Length > 0), "no report row");
+		return med;
+	}
+
+	[Fact]
+	public void SpyReportOpensFromTheReportboxAndShowsWhatTheSpiesSaw()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			aldo.City.Slots[7].Level = 1;
+			berta.City.DefenseUntil = 0;
+			berta.City.Silver = 1234;
+			lock (w.State.Lock) w.State.Spy(aldo, berta.City.X, berta.City.Y, GameState.Now);
+			w.ConnectClient(aldo);
+			ReportboxMediator box = Reportbox();
+			try
+			{
+				ReportItem row = box.GetComponentInChildren<ReportItem>();
+				Assert.Equal("Spy report on Berta", row.lblTitle.text);
+				// Opened as the box opens it (its chrome hiding left out: there is no chrome here).
+				MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+				App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = row.VO.id });
+
+				SpyReportView view = Dialog<SpyReportView>();
+				Assert.True(Until(() => view.lblHeaderSubject.text == "Spy report on Berta"), "the report did not show");
+				Assert.EndsWith("Berta", view.lblHeaderSpyAt.text);
+				Assert.True(Until(() => w.State.Mailbox(aldo)[0].Summary.readAt != 0), "the server was not told it was read");
+				Close(GUIDialogId.Report);
+			}
+			finally { box.OnRemove(); UnityEngine.Object.Destroy(box.gameObject); }
+		}
+	}
+
 	[Fact]
 	public void MailPagesHoldTenNewestFirst()
 	{
@@ -689,12 +730,6 @@ public class ChatTests
 		App.ProxyMgr.ChatProxy.SetChannelFilter(7);
 		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChatSettingDialog"));
 		ChatSettingDialog view = go.GetComponent<ChatSettingDialog>();
-		foreach (string name in new[] { "CH_REALM", "CH_CAMP", "CH_ALLIANCE" })
-		{
-			var t = new GameObject(name).AddComponent<UIToggle>();
-			t.transform.parent = go.transform;
-			view.channels.Add(t);
-		}
 		var med = go.AddComponent<ChatSettingMediator>();
 		med.OnRegister();
 		var updated = new EventLog(App.EventMgr, EventId.ChatFilterUpdated);
