@@ -443,10 +443,7 @@ public class MailTests
 		using (var w = new MailWorld())
 		{
 			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
-			aldo.City.Slots[7].Level = 1;
-			berta.City.DefenseUntil = 0;
-			berta.City.Silver = 1234;
-			lock (w.State.Lock) w.State.Spy(aldo, berta.City.X, berta.City.Y, GameState.Now);
+			Spy(w, aldo, berta);
 			w.ConnectClient(aldo);
 			ReportboxMediator box = Reportbox();
 			try
@@ -464,6 +461,118 @@ public class MailTests
 				Close(GUIDialogId.Report);
 			}
 			finally { box.OnRemove(); UnityEngine.Object.Destroy(box.gameObject); }
+		}
+	}
+
+	// The stand-in's own jobs file the reports: the first lord's spies look at the second's city (a sentry of the first
+	// lord's, the second out of protection).
+	static void Spy(MailWorld w, Player spy, Player target)
+	{
+		spy.City.Slots[7].Level = 1;
+		target.City.DefenseUntil = 0;
+		lock (w.State.Lock) w.State.Spy(spy, target.City.X, target.City.Y, GameState.Now);
+	}
+
+	// A monster point of level 1 swept by a squad of the lord's first general (a point won before, a sweep ticket).
+	static void Sweep(MailWorld w, Player p, uint x, uint y)
+	{
+		p.Units["infantry|1"] = 100;
+		p.Raids[GameState.MapKey(x, y)] = new RaidRecord { x = x, y = y, level = 1 };
+		p.Items["sweep_ticket"] = 1;
+		lock (w.State.Lock)
+		{
+			MarchTeam team = w.State.CreateTeam(p, 0, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = p.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
+			});
+			w.State.Sweep(p, team.marchTeamId, x, y, GameState.Now);
+		}
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		T v = null;
+		Assert.True(Until(() => (v = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " is not shown");
+		return v;
+	}
+
+	[Fact]
+	public void EachReportShowsInItsOwnViewAndTheDialogStepsToTheOlderOne()
+	{
+		using (var w = new MailWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			Spy(w, aldo, berta);
+			w.State.Mailbox(aldo)[0].Summary.createdAt -= 60;
+			Sweep(w, aldo, 42, 6);
+			w.ConnectClient(aldo);
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			Assert.Equal(new[] { MailType.PVE_BATTLE_REPORT, MailType.SPY_MAIL }, list.GetMailList().ConvertAll(m => m.mailType));
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(0).id });
+			ReportDialog dlg = Dialog<ReportDialog>();
+			BattleReportView battle = Shown<BattleReportView>();
+			Assert.True(Until(() => battle.lblHeaderSubject.text.EndsWith("at (42, 6)")), "the battle did not show");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<SpyReportView>());
+			Assert.False(dlg.btnLast.gameObject.activeSelf);
+
+			Click(dlg.btnNext);
+			Assert.Equal("Spy report on Berta", Shown<SpyReportView>().lblHeaderSubject.text);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<BattleReportView>());
+			Assert.False(dlg.btnNext.gameObject.activeSelf);
+			Close(GUIDialogId.Report);
+		}
+	}
+
+	[Fact]
+	public void ReportDialogStepsFromTheLastRowOfThePageOntoTheNextPage()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			for (int i = 0; i < 11; i++) Spy(w, aldo, berta);
+			w.ConnectClient(berta);
+			ReportboxMediator box = Reportbox();
+			try
+			{
+				var list = (MailList)typeof(ReportboxMediator).GetField("_mailList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+				Assert.Equal(10, list.GetCount());
+				Assert.Equal(2, list.totalPage);
+				App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(9).id });
+				ReportDialog dlg = Dialog<ReportDialog>();
+				Shown<SpiedReportView>();
+				Assert.True(dlg.btnNext.gameObject.activeSelf);
+
+				Click(dlg.btnNext);
+				Assert.Equal(11, list.GetCount());
+				Assert.Equal(2, list.currentPage);
+				Assert.False(dlg.btnNext.gameObject.activeSelf);
+				string last = list.GetMailVoByIndex(10).id;
+				Assert.True(Until(() => w.State.FindMail(berta, last).Summary.readAt != 0), "the report of page 2 was not read");
+				Close(GUIDialogId.Report);
+			}
+			finally { box.OnRemove(); UnityEngine.Object.Destroy(box.gameObject); }
+		}
+	}
+
+	[Fact]
+	public void ReportDeletedInTheDialogLeavesTheServerAndTheBox()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			Spy(w, aldo, berta);
+			w.ConnectClient(berta);
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(0).id });
+			ReportDialog dlg = Dialog<ReportDialog>();
+			Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<SpiedReportView>() != null), "the spied report did not show");
+
+			Click(dlg.btnRemove);
+			Assert.True(Until(() => App.GUIMgr.GetDialog(GUIDialogId.Report) == null), "the dialog stayed open");
+			Assert.Empty(w.State.Mailbox(berta));
+			Assert.Empty(Box(MailCategory.MAIL_CATEGORY_REPORTS));
 		}
 	}
 
@@ -569,11 +678,10 @@ public class ChatTests
 {
 	static bool Until(Func<bool> cond) { return TestEnv.FramesUntil(cond, 500, 5); }
 
-	// The full chat panel (its prefab a placeholder) with its mediator, opened as the chrome opens it.
+	// The full chat panel (its prefab file, as the chrome's) with its mediator, opened as the chrome opens it.
 	static ChatFullMenuMediator FullChat()
 	{
-		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChatFullMenu"));
-		go.GetComponent<ChatFullMenu>();
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/ChatFullMenu"));
 		var med = go.AddComponent<ChatFullMenuMediator>();
 		med.OnRegister();
 		med.OnOpen(null);
@@ -618,6 +726,37 @@ public class ChatTests
 				Assert.Equal("Berta", heard.playerInfo.playerName);
 				Assert.Equal("1", heard.chatChannel);
 				Assert.Empty(atCarlo.Pushed());
+			}
+			finally { med.OnRemove(); UnityEngine.Object.Destroy(med.gameObject); }
+		}
+	}
+
+	[Fact]
+	public void AllianceChatReachesTheAllianceOnly()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta"), carlo = w.NewLord("Carlo");
+			lock (w.State.Lock)
+			{
+				AllianceData a = w.State.CreateAlliance(aldo, "Wolves", "WLF", "1-1-1-1-1-1", GameState.Now, new List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				Assert.True(w.State.Apply(berta, a.Id, GameState.Now));
+			}
+			MailPeer atAldo = w.Connect(aldo), atCarlo = w.Connect(carlo);
+			w.ConnectClient(berta);
+			ChatFullMenuMediator med = FullChat();
+			try
+			{
+				TestEnv.Frames(2);
+				med.View.channels.Find(t => t.name == "CH_ALLIANCE").value = true;
+				Submit(med, "Wolves, gather");
+
+				Assert.True(Until(() => med.View.msgs.Exists(m => m.vo.chatMessage == "Wolves, gather" && m.isSuccess)), "it did not come back");
+				RpChatMessage heard = Assert.Single(atAldo.Pushed().FindAll(kv => kv.Key == ResponseId.CHAT_MSG)).Value as RpChatMessage;
+				Assert.Equal(ChatChannelType.CH_ALLIANCE, heard.chatChannelType);
+				Assert.Empty(atCarlo.Pushed());
+				Assert.Empty(App.ProxyMgr.ChatProxy.GetMsgByChannel(ChatChannelType.CH_REALM));
 			}
 			finally { med.OnRemove(); UnityEngine.Object.Destroy(med.gameObject); }
 		}
