@@ -473,20 +473,26 @@ public class MailTests
 		lock (w.State.Lock) w.State.Spy(spy, target.City.X, target.City.Y, GameState.Now);
 	}
 
-	// A monster point of level 1 swept by a squad of the lord's first general (a point won before, a sweep ticket).
+	// A squad of the lord's first (or second) general with 50 infantry, made as the squad center makes it.
+	static MarchTeam Squad(MailWorld w, Player p, uint position)
+	{
+		p.City.Slots[4].Level = 2;
+		if (p.Generals.Count <= position) p.Generals.Add(new General { id = "g" + p.Id + position, cityId = p.City.Id, name = p.Generals[0].name, level = 1, unitType = "", teamPosition = -1 });
+		p.Units["infantry|1"] = 100;
+		lock (w.State.Lock)
+			return w.State.CreateTeam(p, position, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = p.Generals[(int)position].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
+			});
+	}
+
+	// A monster point of level 1 swept (a point won before, a sweep ticket).
 	static void Sweep(MailWorld w, Player p, uint x, uint y)
 	{
-		p.Units["infantry|1"] = 100;
+		MarchTeam team = Squad(w, p, 0);
 		p.Raids[GameState.MapKey(x, y)] = new RaidRecord { x = x, y = y, level = 1 };
 		p.Items["sweep_ticket"] = 1;
-		lock (w.State.Lock)
-		{
-			MarchTeam team = w.State.CreateTeam(p, 0, new List<GeneralInMarchTeam>
-			{
-				new GeneralInMarchTeam { generalId = p.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
-			});
-			w.State.Sweep(p, team.marchTeamId, x, y, GameState.Now);
-		}
+		lock (w.State.Lock) w.State.Sweep(p, team.marchTeamId, x, y, GameState.Now);
 	}
 
 	static T Shown<T>() where T : Component
@@ -501,12 +507,12 @@ public class MailTests
 	{
 		using (var w = new MailWorld())
 		{
-			App.ProxyMgr.MapProxy.Init();
 			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
 			Spy(w, aldo, berta);
 			w.State.Mailbox(aldo)[0].Summary.createdAt -= 60;
 			Sweep(w, aldo, 42, 6);
 			w.ConnectClient(aldo);
+			App.ProxyMgr.MapProxy.Init();
 			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
 			Assert.Equal(new[] { MailType.PVE_BATTLE_REPORT, MailType.SPY_MAIL }, list.GetMailList().ConvertAll(m => m.mailType));
 
@@ -521,6 +527,50 @@ public class MailTests
 			Assert.Equal("Spy report on Berta", Shown<SpyReportView>().lblHeaderSubject.text);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<BattleReportView>());
 			Assert.False(dlg.btnNext.gameObject.activeSelf);
+			Close(GUIDialogId.Report);
+		}
+	}
+
+	[Fact]
+	public void GatherAndReinforceReportsShowInTheirOwnViews()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			long now = GameState.Now;
+			lock (w.State.Lock)
+			{
+				AllianceData a = w.State.CreateAlliance(berta, "Wolves", "WLF", "1-1-1-1-1-1", now, new List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				w.State.Apply(aldo, a.Id, now);
+			}
+			MarchTeam gatherers = Squad(w, aldo, 0), helpers = Squad(w, aldo, 1);
+			lock (w.State.Lock)
+			{
+				uint fx = (aldo.City.X / 12 + 1) * 12, fy = aldo.City.Y / 12 * 12;
+				while (w.State.FieldAt(fx, fy, now) == null) fx += 12;
+				March gather = w.State.StartMarch(aldo, gatherers, MarchType.MINING_MARCH, MarchSubType.RES_GATHER_MARCH, fx, fy, null, now);
+				w.State.StartMarch(aldo, helpers, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, berta.City.X, berta.City.Y, berta, now);
+				w.State.AdvanceMarches(now + 3600);
+				w.State.Recall(aldo, gatherers.marchTeamId, now + 3600 + 60);
+			}
+			w.ConnectClient(aldo);
+			App.ProxyMgr.MapProxy.Init();
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			MailVo gathered = list.GetMailList().Find(m => m.mailType == MailType.GATHER_REPORT);
+			MailVo reinforced = list.GetMailList().Find(m => m.mailType == MailType.REINFORCE);
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = gathered.id });
+			Dialog<ReportDialog>();
+			ResourceReportView res = Shown<ResourceReportView>();
+			Assert.True(Until(() => res.lblPlayerName.text == "[WLF]Aldo"), "the gathering did not show");
+			Close(GUIDialogId.Report);
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = reinforced.id });
+			Dialog<ReportDialog>();
+			ReinforceReportView rein = Shown<ReinforceReportView>();
+			Assert.True(Until(() => rein.lblAt.text.StartsWith("Berta")), "the reinforcement did not show");
+			Assert.Equal(helpers.power.ToString(), rein.lblTeamPower.text);
 			Close(GUIDialogId.Report);
 		}
 	}
