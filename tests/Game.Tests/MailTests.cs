@@ -426,6 +426,206 @@ public class MailTests
 		}
 	}
 
+	// The report box (its prefab file) with its mediator, as the console's report tab opens it.
+	static ReportboxMediator Reportbox()
+	{
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ReportboxView"));
+		var med = go.AddComponent<ReportboxMediator>();
+		med.OnRegister();
+		med.OnOpen(null);
+		Assert.True(Until(() => go.GetComponentsInChildren<ReportItem>().Length > 0), "no report row");
+		return med;
+	}
+
+	[Fact]
+	public void SpyReportOpensFromTheReportboxAndShowsWhatTheSpiesSaw()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			Spy(w, aldo, berta);
+			w.ConnectClient(aldo);
+			ReportboxMediator box = Reportbox();
+			try
+			{
+				ReportItem row = box.GetComponentInChildren<ReportItem>();
+				Assert.Equal("Spy report on Berta", row.lblTitle.text);
+				// Opened as the box opens it (its chrome hiding left out: there is no chrome here).
+				MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+				App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = row.VO.id });
+
+				SpyReportView view = Dialog<SpyReportView>();
+				Assert.True(Until(() => view.lblHeaderSubject.text == "Spy report on Berta"), "the report did not show");
+				Assert.EndsWith("Berta", view.lblHeaderSpyAt.text);
+				Assert.True(Until(() => w.State.Mailbox(aldo)[0].Summary.readAt != 0), "the server was not told it was read");
+				Close(GUIDialogId.Report);
+			}
+			finally { box.OnRemove(); UnityEngine.Object.Destroy(box.gameObject); }
+		}
+	}
+
+	// The stand-in's own jobs file the reports: the first lord's spies look at the second's city (a sentry of the first
+	// lord's, the second out of protection).
+	static void Spy(MailWorld w, Player spy, Player target)
+	{
+		spy.City.Slots[7].Level = 1;
+		target.City.DefenseUntil = 0;
+		lock (w.State.Lock) w.State.Spy(spy, target.City.X, target.City.Y, GameState.Now);
+	}
+
+	// A squad of the lord's first (or second) general with 50 infantry, made as the squad center makes it.
+	static MarchTeam Squad(MailWorld w, Player p, uint position)
+	{
+		p.City.Slots[4].Level = 2;
+		if (p.Generals.Count <= position) p.Generals.Add(new General { id = "g" + p.Id + position, cityId = p.City.Id, name = p.Generals[0].name, level = 1, unitType = "", teamPosition = -1 });
+		p.Units["infantry|1"] = 100;
+		lock (w.State.Lock)
+			return w.State.CreateTeam(p, position, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = p.Generals[(int)position].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
+			});
+	}
+
+	// A monster point of level 1 swept (a point won before, a sweep ticket).
+	static void Sweep(MailWorld w, Player p, uint x, uint y)
+	{
+		MarchTeam team = Squad(w, p, 0);
+		p.Raids[GameState.MapKey(x, y)] = new RaidRecord { x = x, y = y, level = 1 };
+		p.Items["sweep_ticket"] = 1;
+		lock (w.State.Lock) w.State.Sweep(p, team.marchTeamId, x, y, GameState.Now);
+	}
+
+	static T Shown<T>() where T : Component
+	{
+		T v = null;
+		Assert.True(Until(() => (v = UnityEngine.Object.FindObjectOfType<T>()) != null), typeof(T).Name + " is not shown");
+		return v;
+	}
+
+	[Fact]
+	public void EachReportShowsInItsOwnViewAndTheDialogStepsToTheOlderOne()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			Spy(w, aldo, berta);
+			w.State.Mailbox(aldo)[0].Summary.createdAt -= 60;
+			Sweep(w, aldo, 42, 6);
+			w.ConnectClient(aldo);
+			App.ProxyMgr.MapProxy.Init();
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			Assert.Equal(new[] { MailType.PVE_BATTLE_REPORT, MailType.SPY_MAIL }, list.GetMailList().ConvertAll(m => m.mailType));
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(0).id });
+			ReportDialog dlg = Dialog<ReportDialog>();
+			BattleReportView battle = Shown<BattleReportView>();
+			Assert.True(Until(() => battle.lblHeaderSubject.text.EndsWith("at (42, 6)")), "the battle did not show");
+			Assert.Null(UnityEngine.Object.FindObjectOfType<SpyReportView>());
+			Assert.False(dlg.btnLast.gameObject.activeSelf);
+
+			Click(dlg.btnNext);
+			Assert.Equal("Spy report on Berta", Shown<SpyReportView>().lblHeaderSubject.text);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<BattleReportView>());
+			Assert.False(dlg.btnNext.gameObject.activeSelf);
+			Close(GUIDialogId.Report);
+		}
+	}
+
+	[Fact]
+	public void GatherAndReinforceReportsShowInTheirOwnViews()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			long now = GameState.Now;
+			lock (w.State.Lock)
+			{
+				AllianceData a = w.State.CreateAlliance(berta, "Wolves", "WLF", "1-1-1-1-1-1", now, new List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				w.State.Apply(aldo, a.Id, now);
+			}
+			MarchTeam gatherers = Squad(w, aldo, 0), helpers = Squad(w, aldo, 1);
+			lock (w.State.Lock)
+			{
+				uint fx = (aldo.City.X / 12 + 1) * 12, fy = aldo.City.Y / 12 * 12;
+				while (w.State.FieldAt(fx, fy, now) == null) fx += 12;
+				March gather = w.State.StartMarch(aldo, gatherers, MarchType.MINING_MARCH, MarchSubType.RES_GATHER_MARCH, fx, fy, null, now);
+				w.State.StartMarch(aldo, helpers, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, berta.City.X, berta.City.Y, berta, now);
+				w.State.AdvanceMarches(now + 3600);
+				w.State.Recall(aldo, gatherers.marchTeamId, now + 3600 + 60);
+			}
+			w.ConnectClient(aldo);
+			App.ProxyMgr.MapProxy.Init();
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			MailVo gathered = list.GetMailList().Find(m => m.mailType == MailType.GATHER_REPORT);
+			MailVo reinforced = list.GetMailList().Find(m => m.mailType == MailType.REINFORCE);
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = gathered.id });
+			Dialog<ReportDialog>();
+			ResourceReportView res = Shown<ResourceReportView>();
+			Assert.True(Until(() => res.lblPlayerName.text == "[WLF]Aldo"), "the gathering did not show");
+			Close(GUIDialogId.Report);
+
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = reinforced.id });
+			Dialog<ReportDialog>();
+			ReinforceReportView rein = Shown<ReinforceReportView>();
+			Assert.True(Until(() => rein.lblAt.text.StartsWith("Berta")), "the reinforcement did not show");
+			Assert.Equal(helpers.power.ToString(), rein.lblTeamPower.text);
+			Close(GUIDialogId.Report);
+		}
+	}
+
+	[Fact]
+	public void ReportDialogStepsFromTheLastRowOfThePageOntoTheNextPage()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			for (int i = 0; i < 11; i++) Spy(w, aldo, berta);
+			w.ConnectClient(berta);
+			ReportboxMediator box = Reportbox();
+			try
+			{
+				var list = (MailList)typeof(ReportboxMediator).GetField("_mailList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+				Assert.Equal(10, list.GetCount());
+				Assert.Equal(2, list.totalPage);
+				App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(9).id });
+				ReportDialog dlg = Dialog<ReportDialog>();
+				Shown<SpiedReportView>();
+				Assert.True(dlg.btnNext.gameObject.activeSelf);
+
+				Click(dlg.btnNext);
+				Assert.Equal(11, list.GetCount());
+				Assert.Equal(2, list.currentPage);
+				Assert.False(dlg.btnNext.gameObject.activeSelf);
+				string last = list.GetMailVoByIndex(10).id;
+				Assert.True(Until(() => w.State.FindMail(berta, last).Summary.readAt != 0), "the report of page 2 was not read");
+				Close(GUIDialogId.Report);
+			}
+			finally { box.OnRemove(); UnityEngine.Object.Destroy(box.gameObject); }
+		}
+	}
+
+	[Fact]
+	public void ReportDeletedInTheDialogLeavesTheServerAndTheBox()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			Spy(w, aldo, berta);
+			w.ConnectClient(berta);
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = list.GetMailVoByIndex(0).id });
+			ReportDialog dlg = Dialog<ReportDialog>();
+			Assert.True(Until(() => UnityEngine.Object.FindObjectOfType<SpiedReportView>() != null), "the spied report did not show");
+
+			Click(dlg.btnRemove);
+			Assert.True(Until(() => App.GUIMgr.GetDialog(GUIDialogId.Report) == null), "the dialog stayed open");
+			Assert.Empty(w.State.Mailbox(berta));
+			Assert.Empty(Box(MailCategory.MAIL_CATEGORY_REPORTS));
+		}
+	}
+
 	[Fact]
 	public void MailPagesHoldTenNewestFirst()
 	{
@@ -528,11 +728,10 @@ public class ChatTests
 {
 	static bool Until(Func<bool> cond) { return TestEnv.FramesUntil(cond, 500, 5); }
 
-	// The full chat panel (its prefab a placeholder) with its mediator, opened as the chrome opens it.
+	// The full chat panel (its prefab file, as the chrome's) with its mediator, opened as the chrome opens it.
 	static ChatFullMenuMediator FullChat()
 	{
-		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChatFullMenu"));
-		go.GetComponent<ChatFullMenu>();
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/ChatFullMenu"));
 		var med = go.AddComponent<ChatFullMenuMediator>();
 		med.OnRegister();
 		med.OnOpen(null);
@@ -577,6 +776,37 @@ public class ChatTests
 				Assert.Equal("Berta", heard.playerInfo.playerName);
 				Assert.Equal("1", heard.chatChannel);
 				Assert.Empty(atCarlo.Pushed());
+			}
+			finally { med.OnRemove(); UnityEngine.Object.Destroy(med.gameObject); }
+		}
+	}
+
+	[Fact]
+	public void AllianceChatReachesTheAllianceOnly()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta"), carlo = w.NewLord("Carlo");
+			lock (w.State.Lock)
+			{
+				AllianceData a = w.State.CreateAlliance(aldo, "Wolves", "WLF", "1-1-1-1-1-1", GameState.Now, new List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				Assert.True(w.State.Apply(berta, a.Id, GameState.Now));
+			}
+			MailPeer atAldo = w.Connect(aldo), atCarlo = w.Connect(carlo);
+			w.ConnectClient(berta);
+			ChatFullMenuMediator med = FullChat();
+			try
+			{
+				TestEnv.Frames(2);
+				med.View.channels.Find(t => t.name == "CH_ALLIANCE").value = true;
+				Submit(med, "Wolves, gather");
+
+				Assert.True(Until(() => med.View.msgs.Exists(m => m.vo.chatMessage == "Wolves, gather" && m.isSuccess)), "it did not come back");
+				RpChatMessage heard = Assert.Single(atAldo.Pushed().FindAll(kv => kv.Key == ResponseId.CHAT_MSG)).Value as RpChatMessage;
+				Assert.Equal(ChatChannelType.CH_ALLIANCE, heard.chatChannelType);
+				Assert.Empty(atCarlo.Pushed());
+				Assert.Empty(App.ProxyMgr.ChatProxy.GetMsgByChannel(ChatChannelType.CH_REALM));
 			}
 			finally { med.OnRemove(); UnityEngine.Object.Destroy(med.gameObject); }
 		}
@@ -689,12 +919,6 @@ public class ChatTests
 		App.ProxyMgr.ChatProxy.SetChannelFilter(7);
 		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("ChatSettingDialog"));
 		ChatSettingDialog view = go.GetComponent<ChatSettingDialog>();
-		foreach (string name in new[] { "CH_REALM", "CH_CAMP", "CH_ALLIANCE" })
-		{
-			var t = new GameObject(name).AddComponent<UIToggle>();
-			t.transform.parent = go.transform;
-			view.channels.Add(t);
-		}
 		var med = go.AddComponent<ChatSettingMediator>();
 		med.OnRegister();
 		var updated = new EventLog(App.EventMgr, EventId.ChatFilterUpdated);
