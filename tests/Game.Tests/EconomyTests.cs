@@ -393,7 +393,7 @@ public class EconomyTests
 			w.Lord.Level = 5;
 			General g = w.Lord.Generals[0];
 			g.level = 3; g.curexp = 50; g.enhanseTimes = 1;
-			g.skillInfos.Find(s => s.pos == 1).level = 2;
+			g.skillInfos.Find(s => s.pos == 0).level = 2;
 			w.Connect();
 			GeneralProxy.RebornInfo promised = App.ProxyMgr.GeneralProxy.GetRebornCompensation(g.name);
 			long exp = w.Lord.ShareExp, growth = w.Lord.GrowthPoint;
@@ -493,8 +493,8 @@ public class EconomyTests
 			Assert.Equal(3, cap);
 			Assert.Equal(2, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
 			ulong silver = w.Lord.City.Silver;
-			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralSkill(g.id, new Dictionary<uint, uint> { { 1, 1 } })));
-			Assert.Equal(2u, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).skillInfos.Find(s => s.pos == 1).level);
+			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralSkill(g.id, new Dictionary<uint, uint> { { 0, 1 } })));
+			Assert.Equal(2u, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).skillInfos.Find(s => s.pos == 0).level);
 			// general_skill level 2: 2 points and 1000 silver; the part of a cooldown already run is kept.
 			Assert.Equal(0, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
 			Assert.Equal(silver - 1000, App.ProxyMgr.CityProxy.city.silver);

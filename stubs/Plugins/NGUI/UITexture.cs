@@ -39,8 +39,10 @@ public class UITexture : UIBasicSprite
 	{
 		get
 		{
-			if (mShader != null) return mShader;
-			return mMat != null ? mMat.shader : null;
+			// As NGUI's: the material's shader, else the default one.
+			if (mMat != null) return mMat.shader;
+			if (mShader == null) mShader = Shader.Find("Unlit/Transparent Colored");
+			return mShader;
 		}
 		set
 		{
