@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The general screens (generals and their skills, fragments, decompose, illustrations) from their prefab files with
+/// the mediators the GUI manager gives them, against the server stand-in (EcoWorld).
+/// </summary>
+public class GeneralsTests
+{
+	// A view from its prefab with its mediator, opened as the GUI manager opens it.
+	static M Open<M>(string prefab, object param = null) where M : Module
+	{
+		var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>(prefab));
+		var med = go.AddComponent<M>();
+		med.OnRegister();
+		((IMediator)med).OnOpen(param);
+		TestEnv.Frames(2);
+		return med;
+	}
+
+	static void Close(Module med)
+	{
+		med.OnRemove();
+		UnityEngine.Object.DestroyImmediate(med.gameObject);
+	}
+
+	// The dialog's view once the GUI manager has opened it (its mediator has run OnOpen).
+	static T Dialog<T>(GUIDialogId id) where T : Component
+	{
+		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(id) != null && App.GUIMgr.GetDialog(id).mediator != null, 60), id + " did not open");
+		TestEnv.Frames(2);
+		return App.GUIMgr.GetDialog(id).dialog.GetComponent<T>();
+	}
+
+	static string Confirmation()
+	{
+		return Dialog<ConfirmationDialog>(GUIDialogId.Confirmation).lblMessage.text;
+	}
+
+	[Fact]
+	public void GeneralScreenShowsTheLordsGeneralAndLevelsItUpFromTheExpPool()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 3;
+			w.Lord.ShareExp = 1000;
+			w.Connect();
+			var med = Open<GeneralManageMediator>("GeneralManageView");
+			GeneralManageView v = med.View;
+			Assert.Equal(new[] { w.Lord.Generals[0].id }, v.generalGrid.activeItems.Keys);
+			Assert.Equal(DI18n.T("general.Adeline.name"), v.lblGeneralName.text);
+			Assert.True(w.Until(() => v.generalInfo.levelUpItem.lblExp.text == "0 / 100"));
+
+			Assert.True(w.Send(() => v.generalInfo.levelUpItem.OnLevelUpClick()));
+			Assert.True(w.Until(() => v.lblGeneralLevel.text == "3"));
+			Assert.True(w.Until(() => v.generalInfo.levelUpItem.lblExpInPoolNumber.text == "600"));
+			Close(med);
+		}
+	}
+
+	[Fact]
+	public void SkillPageIsLockedBelowItsLordLevelAndASkillStopsAtItsGeneralsLevel()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Connect();
+			var med = Open<GeneralManageMediator>("GeneralManageView");
+			// function_unlock general_skill: lord level 4.
+			Assert.False(med.View.tglSkill.enabled);
+			med.View.OnBtnSkillLockClicked();
+			Assert.Equal(DI18n.T("popup.general_skill.unlock_level", new Dictionary<string, object> { { "player_level", 4L } }), Confirmation());
+			TestEnv.CloseDialogsLeftOpen();
+			Close(med);
+
+			lock (w.State.Lock) w.Lord.Level = 4;
+			w.Pushed();
+			med = Open<GeneralManageMediator>("GeneralManageView");
+			med.View.tglSkill.value = true;
+			GeneralSkillItem skill = null;
+			Assert.True(w.Until(() => (skill = med.View.generalSkills.generalSkillList.GetItem(0)) != null));
+			Assert.Equal("Lv 1", skill.lblSkillLevel.text);
+			// The general is at level 1: the skill can't rise above it, and nothing is sent.
+			int errors = w.ErrorCount;
+			skill.OnLevelUpClick();
+			Assert.Equal(DI18n.T("popup.generalskill.level.toohigh"), Confirmation());
+			Assert.Equal(1u, w.Lord.Generals[0].skillInfos.Find(s => s.pos == 0).level);
+			Assert.Equal(errors, w.ErrorCount);
+			TestEnv.CloseDialogsLeftOpen();
+			Close(med);
+		}
+	}
+
+	[Fact]
+	public void FragmentScreenCombinesAGeneralOnlyWithTheFragmentsItNeeds()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Fragments["Borin_fragment"] = 19;
+			w.Connect();
+			var med = Open<FragmentManageMediator>("FragmentManageView");
+			FragmentComposite c = med.View.fragmentComposite;
+			// general_fragment_state: Borin takes 20.
+			Assert.False(c.btnComposite.isEnabled);
+			Assert.Equal("[c4b596]19[-][f0c067]/20[-]", c.lblFragmentNumber.text);
+
+			lock (w.State.Lock) w.Lord.Fragments["Borin_fragment"] = 20;
+			w.Pushed();
+			Assert.True(c.btnComposite.isEnabled);
+			Assert.Equal("20/20", c.lblFragmentNumber.text);
+			Assert.True(w.Send(() => c.OnCompositeClick()));
+			Assert.NotNull(App.ProxyMgr.GeneralProxy.GetGeneralByName("Borin"));
+			Assert.True(w.Lord.Generals.Exists(g => g.name == "Borin"));
+			Assert.False(w.Lord.Fragments.ContainsKey("Borin_fragment") && w.Lord.Fragments["Borin_fragment"] > 0);
+			Close(med);
+		}
+	}
+
+	[Fact]
+	public void DecomposeDialogTurnsTheChosenUnitsIntoTheGrowthPointsItShows()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Fragments["Borin_fragment"] = 7;
+			w.Connect();
+			var d = Dialog<FragmentDecomposeDialog>(Opened(GUIDialogId.FragmentDecompose));
+			// Adeline (quality 3) and Borin's fragments (quality 2): auto select takes only those below quality 3.
+			Assert.Equal(2, d.unitGrid.unitsList.Count);
+			d.OnAutoSelectClicked();
+			Assert.Equal("70", d.lblResultPoint.text);
+			Assert.True(w.Send(() => d.OnDecomposeClicked()));
+			Assert.Equal(70, w.Lord.GrowthPoint);
+			Assert.Equal(70, App.ProxyMgr.PlayerProxy.player.growthPoint);
+			Assert.Single(d.unitGrid.unitsList);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void DecomposeDialogWithNothingToDecomposeSaysSoAndTurnsItsButtonsOff()
+	{
+		using (var w = new EcoWorld())
+		{
+			// A general above level 1 is not offered.
+			w.Lord.Generals[0].level = 2;
+			w.Connect();
+			var d = Dialog<FragmentDecomposeDialog>(Opened(GUIDialogId.FragmentDecompose));
+			Assert.True(d.lblNoFragments.gameObject.activeSelf);
+			Assert.False(d.decomposableUnits.activeSelf);
+			Assert.All(d.buttonGroup.GetComponentsInChildren<UIButton>(), b => Assert.False(b.isEnabled));
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	static GUIDialogId Opened(GUIDialogId id)
+	{
+		App.GUIMgr.OpenDialog(id);
+		return id;
+	}
+
+	[Fact]
+	public void IllustrationsCountTheCollectedGeneralsAndShowAGeneralsDetails()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Connect();
+			var med = Open<IllustrationMediator>("IllustrationView");
+			// general_stats: four generals of type 1, the lord has one.
+			Assert.Equal("[c4b596]1[-][f0c067]/4[-]", med.View.lblBonusTip.text);
+			var items = new List<IllustrationGeneralItem>(med.View.griGeneral.GetComponentsInChildren<IllustrationGeneralItem>());
+			IllustrationGeneralItem borin = items.Find(i => i.lblGeneralName.text == DI18n.T("general.Borin.name"));
+			Assert.Equal(4, items.Count);
+			Assert.Equal(new Color(0.5f, 0.5f, 0.5f), borin.generalTexture.color);
+
+			borin.OnBtnDetailClicked();
+			var detail = Dialog<GeneralDetailDialog>(GUIDialogId.GeneralDetail);
+			Assert.Equal(DI18n.T("general.borin.name"), detail.generalName.text);
+			Assert.Equal("140", detail.attr.lbvalue3.text);
+			TestEnv.CloseDialogsLeftOpen();
+			Close(med);
+		}
+	}
+}
