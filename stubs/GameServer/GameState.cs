@@ -507,7 +507,7 @@ namespace GameServerStandIn
 					case ItemType.ITEM_GOLD: p.Gold += (ulong)qty; break;
 					case ItemType.ITEM_GENERAL_FRAGMENTS: AddFragments(p, d[1], qty); break;
 					case ItemType.ITEM_GENERAL:
-						if (p.Generals.Exists(g => g.name == d[1])) break;
+						if (p.Generals.Exists(g => g.name == d[1])) { GiveOwnedGeneral(p, d[1]); break; }
 						GdsRow stats = Gds["general_stats"].By("general_name", d[1]);
 						if (stats != null) p.Generals.Add(NewGeneral(p, stats));
 						break;

@@ -153,6 +153,7 @@ namespace GameServerStandIn
 			m_St.Give(p, q.Structs("drop_content"));
 			m_St.AddExp(p, (ulong)q.Int("quest_reward_exp"));
 			if (p.Generals.Count != generals) r.Push(ResponseId.GENERAL_LIST, Messages.Generals(p));
+			r.Push(ResponseId.GENERAL_FRAGMENT_LIST, EcoMessages.Fragments(p));
 			PushAfter(r, p, false, false, false);
 			r.Done();
 			return "quest " + rq.id + ": " + q.Int("quest_reward_exp") + " exp, " + q.Str("drop_content");

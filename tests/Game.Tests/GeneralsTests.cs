@@ -120,6 +120,23 @@ public class GeneralsTests
 	}
 
 	[Fact]
+	public void AGeneralRewardOfAGeneralAlreadyOwnedComesAsItsFragments()
+	{
+		using (var w = new EcoWorld())
+		{
+			// Quest 5 (20 infantry trained) gives Borin; the lord has him already.
+			w.State.Give(w.Lord, new List<string[]> { new[] { "2", "Borin", "1" } });
+			foreach (uint q in new uint[] { 1, 2, 3, 4 }) w.Lord.ClaimedQuests.Add(q);
+			w.Lord.Trained["infantry|1"] = 20;
+			w.Connect();
+			Assert.True(w.Send(() => App.ProxyMgr.QuestProxy.ClaimReward(5)));
+			Assert.Equal(2, App.ProxyMgr.GeneralProxy.GetGeneralCount());
+			// general_fragment_state: Borin's exchange count.
+			Assert.Equal(20, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Borin_fragment"));
+		}
+	}
+
+	[Fact]
 	public void DecomposeDialogTurnsTheChosenUnitsIntoTheGrowthPointsItShows()
 	{
 		using (var w = new EcoWorld())
