@@ -95,6 +95,31 @@ public class GeneralsTests
 	}
 
 	[Fact]
+	public void SkillRowRaisesItsSkillWithTheSkillPointsOfThePool()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 4;
+			w.Built("officerquarter", 3);
+			w.Lord.Generals[0].level = 3;
+			w.Lord.SkillPointAt = GameState.Now - 2 * w.State.SkillPointCooldown - 30;
+			w.Connect();
+			var med = Open<GeneralManageMediator>("GeneralManageView");
+			med.View.tglSkill.value = true;
+			GeneralSkillItem skill = null;
+			Assert.True(w.Until(() => (skill = med.View.generalSkills.generalSkillList.GetItem(0)) != null));
+			Assert.Equal("2", med.View.generalSkills.generalSkillPoints.lblSkillPoint.text);
+			ulong silver = w.Lord.City.Silver;
+
+			Assert.True(w.Send(() => skill.OnLevelUpClick()));
+			Assert.True(w.Until(() => med.View.generalSkills.generalSkillList.GetItem(0).lblSkillLevel.text == "Lv 2"));
+			Assert.True(w.Until(() => med.View.generalSkills.generalSkillPoints.lblSkillPoint.text == "0"));
+			Assert.Equal(silver - 1000, w.Lord.City.Silver);
+			Close(med);
+		}
+	}
+
+	[Fact]
 	public void FragmentScreenCombinesAGeneralOnlyWithTheFragmentsItNeeds()
 	{
 		using (var w = new EcoWorld())
