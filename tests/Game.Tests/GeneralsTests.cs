@@ -120,6 +120,43 @@ public class GeneralsTests
 	}
 
 	[Fact]
+	public void SkillPointsShortOpenTheirPurchaseAsManyTimesADayAsTheVipLevelAllows()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 4;
+			w.Built("officerquarter", 3);
+			w.Lord.Generals[0].level = 3;
+			w.Lord.SkillPointAt = GameState.Now;
+			w.Connect();
+			var med = Open<GeneralManageMediator>("GeneralManageView");
+			med.View.tglSkill.value = true;
+			GeneralSkillItem skill = null;
+			Assert.True(w.Until(() => (skill = med.View.generalSkills.generalSkillList.GetItem(0)) != null));
+			// VIP level 0 buys once a day, for general_skill_buy's first price; the pool fills up.
+			Assert.True(w.Send(() => skill.OnLevelUpClick()));
+			var d = Dialog<SkillPointDialog>(GUIDialogId.SkillPoint);
+			Assert.Equal("1/1", d.lblBuyTimes.text);
+			Assert.Equal("10", d.lblGold.text);
+			ulong gold = w.Lord.Gold;
+			Assert.True(w.Send(() => UIEventListener.Get(d.btnBuy.gameObject).onClick(d.btnBuy.gameObject)));
+			Assert.Equal(gold - 10, w.Lord.Gold);
+			Assert.True(w.Until(() => med.View.generalSkills.generalSkillPoints.lblSkillPoint.text == "3"));
+			TestEnv.CloseDialogsLeftOpen();
+
+			// Spent again, the pool is short and no purchase is left today.
+			lock (w.State.Lock) { w.Lord.SkillPoints = 0; w.Lord.SkillPointAt = GameState.Now; }
+			w.Pushed();
+			Assert.True(w.Send(() => skill.OnLevelUpClick()));
+			d = Dialog<SkillPointDialog>(GUIDialogId.SkillPoint);
+			Assert.Equal("0/1", d.lblBuyTimes.text);
+			Assert.False(d.btnBuy.isEnabled);
+			TestEnv.CloseDialogsLeftOpen();
+			Close(med);
+		}
+	}
+
+	[Fact]
 	public void FragmentScreenCombinesAGeneralOnlyWithTheFragmentsItNeeds()
 	{
 		using (var w = new EcoWorld())
