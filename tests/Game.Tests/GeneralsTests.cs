@@ -157,6 +157,38 @@ public class GeneralsTests
 	}
 
 	[Fact]
+	public void EnhancePageSpendsGrowthPointsThenAsksForTheEvolvesFragments()
+	{
+		using (var w = new EcoWorld())
+		{
+			// function_unlock general_enhance: lord level 6.
+			w.Lord.Level = 6;
+			w.Lord.GrowthPoint = 1000;
+			w.Lord.Fragments["Adeline_fragment"] = 14;
+			w.Lord.Items["growth_point_10"] = 1;
+			w.Connect();
+			var med = Open<GeneralManageMediator>("GeneralManageView");
+			med.View.tglEnhance.value = true;
+			GeneralEnhancement e = med.View.generalEnhancement;
+			Assert.True(w.Until(() => e.enhanceArea.activeSelf));
+			Assert.True(e.btnEnhance.isEnabled);
+			Assert.True(w.Send(() => UIEventListener.Get(e.btnEnhance.gameObject).onClick(e.btnEnhance.gameObject)));
+			Assert.Equal(1, w.Lord.Generals[0].enhanseTimes);
+			Assert.Equal(1000 - long.Parse(e.needEnhanceValue.text), w.Lord.GrowthPoint);
+
+			// general_evolve: the first evolve of a quality 3 general takes one enhance and 15 of its fragments.
+			Assert.True(w.Until(() => e.evolveArea.activeSelf));
+			Assert.False(e.btnEvolve.isEnabled);
+			lock (w.State.Lock) w.Lord.Fragments["Adeline_fragment"] = 15;
+			w.Pushed();
+			Assert.True(w.Until(() => e.btnEvolve.isEnabled));
+			Assert.True(w.Send(() => UIEventListener.Get(e.btnEvolve.gameObject).onClick(e.btnEvolve.gameObject)));
+			Assert.Equal(1, w.Lord.Generals[0].evolveTimes);
+			Close(med);
+		}
+	}
+
+	[Fact]
 	public void FragmentScreenCombinesAGeneralOnlyWithTheFragmentsItNeeds()
 	{
 		using (var w = new EcoWorld())
