@@ -186,8 +186,6 @@ public class ListView : MonoBehaviour
         Utils.AddChildAndReset(gameObject, item, true, true);
         if (followPanel)
             FollowPanel(item);
-        if (afterAddItemHandler != null)
-            afterAddItemHandler(item, index);
     }
 
     /// <summary>
@@ -238,10 +236,13 @@ public class ListView : MonoBehaviour
             if (!currentItems.ContainsKey(index))
             {
                 var item = getItemHandler(index);
-                // Parent, then data, then position, since AddChild resets the transform.
+                // Parent, then data, then position, since AddChild resets the transform; the added row is
+                // handed on with its data.
                 AddChild(item, index);
                 if (updateItemDataHandler != null)
                     updateItemDataHandler(item, index);
+                if (afterAddItemHandler != null)
+                    afterAddItemHandler(item, index);
                 PositionItem(item, index);
                 currentItems.Add(index, item);
             }

@@ -58,6 +58,7 @@ public class MapOpenSpaceInfoView : GUIView, ICityInfoView {
 			}
 			res.Add (new CityInfoMenu.CityInfoMenuItemInfo ("button.relocate", "icon_btn_teleport", hdlRelocateClicked, "MoveCityButton", isEnabled, null, hint));
 		}
+		res.Add (new CityInfoMenu.CityInfoMenuItemInfo ("button.bookmark", "icon_btn_bookmark", hdlBookmarkHandler));
 
 		return res;
 	}

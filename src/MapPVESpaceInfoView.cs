@@ -34,6 +34,7 @@ public class MapPVESpaceInfoView : GUIView, ICityInfoView
 	{
 		List<CityInfoMenu.CityInfoMenuItemInfo> res = new List<CityInfoMenu.CityInfoMenuItemInfo>();
 		res.Add (new CityInfoMenu.CityInfoMenuItemInfo ("button.attack", "icon_btn_attack", squadInfoHandler, "MapPVESpaceInfoViewAttackButton"));
+		res.Add (new CityInfoMenu.CityInfoMenuItemInfo ("button.bookmark", "icon_btn_bookmark", bookmarkHandler));
 		return res;
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using GameServerStandIn;
 using proto_structs;
 using Xunit;
@@ -56,6 +57,19 @@ public class MapTests
 		App.ProxyMgr.MapProxy.SetVisibleBlocks(new List<uint> { MapBlockData.TileCoord2BlockId(at.x, at.y) }, true);
 		Assert.True(w.Until(cond), "the map state did not arrive");
 	}
+
+	// A dialog the GUI manager opened, once past its opening animation; a tap on a button of it as the player's is
+	// (taps closer than the game's click interval are refused: the next frames try again).
+	static T Dialog<T>(EcoWorld w) where T : Component
+	{
+		T found = null;
+		w.Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy);
+		Assert.True(found != null, typeof(T).Name + " did not open");
+		TestEnv.Frames(30);
+		return found;
+	}
+
+	static void Tap(Component dlg, string button) { Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.transform.Find(button).gameObject), 60, 5), button); }
 
 	[Fact]
 	public void MonsterPointAttackMarchesForTheClientsTimeFightsAndComesHome()
@@ -302,6 +316,43 @@ public class MapTests
 			Assert.Equal("There is a bookmark there already.", w.Refusal(() => proxy.CreateBookmark(new Bookmark { x = 500, y = 700 })));
 			Sent(w, () => proxy.RmBookmark(500, 700), () => proxy.Enemies().Count == 0);
 			Assert.Empty(w.Lord.Bookmarks);
+		}
+	}
+
+	[Fact]
+	public void BookmarkWrittenInTheEditDialogIsKeptForItsTile()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			App.GUIMgr.OpenDialog(GUIDialogId.BookmarkEdit, new Coord(402, 798));
+			BookmarkEditView dlg = Dialog<BookmarkEditView>(w);
+			dlg.transform.Find("inpDesc").GetComponent<UIInput>().value = "bandits";
+			dlg.transform.Find("inpCategory").GetComponent<UIInput>().value = "2";
+			Tap(dlg, "btnAdd");
+			Assert.True(w.Until(() => App.ProxyMgr.BookmarkProxy.Enemies().Count == 1), "no bookmark came back");
+			Bookmark b = App.ProxyMgr.BookmarkProxy.Enemies()[0];
+			Assert.Equal(new[] { 402u, 798u }, new[] { b.x, b.y });
+			Assert.Equal("bandits", b.desc);
+			lock (w.State.Lock) Assert.Equal("bandits", Assert.Single(w.Lord.Bookmarks).desc);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void AttackFromTheSquadDialogWithoutASquadIsRefusedThere()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MapTileVO tile = NearestPve(new Coord((int)w.Lord.City.X, (int)w.Lord.City.Y), 1);
+			App.GUIMgr.OpenDialog(GUIDialogId.PVESquadInfo, new object[] { "pve", App.ProxyMgr.MarchTeamProxy.GetAvailableTeam(), tile });
+			PVESquadInfoDialog dlg = Dialog<PVESquadInfoDialog>(w);
+			Tap(dlg, "btnAttack");
+			ConfirmationDialog said = Dialog<ConfirmationDialog>(w);
+			Assert.Equal(DI18n.T("popup.player-have-no-marchteam"), said.lblMessage.text);
+			Assert.Empty(w.State.Marches);
+			TestEnv.CloseDialogsLeftOpen();
 		}
 	}
 }
