@@ -183,7 +183,7 @@ namespace GameServerStandIn
 		public const int BattleExtraTurns = 220;   // approach and cheer ticks around the fight (BattleProxy)
 		public const double HijackShare = 0.5;     // of each resource of a beaten city, up to the team's load
 		// JobVO.JobType of the marches' jobs.
-		public const JobKind MarchJob = (JobKind)7, RetreatJob = (JobKind)3, MiningJob = (JobKind)8;
+		public const JobKind MarchJob = (JobKind)7, RetreatJob = (JobKind)3, MiningJob = (JobKind)8, TransportJob = (JobKind)11;
 		public const BattleStatus BattleRunning = (BattleStatus)2;
 
 		WorldMap m_Map;
@@ -519,6 +519,13 @@ namespace GameServerStandIn
 					else { m.Target = f.Miner.Owner; m.Field = f; Fight(m, FieldBattle(m, f, now), now); }
 					break;
 				}
+				case MarchType.TRANSPORT_MARCH:
+				{
+					Player target = CityAt(m.Owner.RealmId, x, y);
+					if (target != null) Deliver(m, target);
+					Retreat(m, m.Seconds, now);
+					break;
+				}
 				case MarchType.REINFORCE_MARCH:
 				{
 					Player target = CityAt(m.Owner.RealmId, x, y);
@@ -593,6 +600,51 @@ namespace GameServerStandIn
 			}
 			Touch(m);
 			return m;
+		}
+
+		#endregion
+
+		#region transport
+
+		// AllianceTransportMediator: to an ally's city, with a market: no more than its level's
+		// max_resource_transportation a trip, squad_count trips out at once, from what the city holds. The caravan goes at
+		// the transport speed (MarchTeamProxy: 50); its job is named by the march (JobVO.MarchId) and shows the target.
+		public March StartTransport(Player p, uint x, uint y, ulong silver, ulong food, ulong wood, long now)
+		{
+			OpenTile(x, y);
+			Player target = CityAt(p.RealmId, x, y);
+			if (target == null) throw new RuleException("There is no city at (" + x + ", " + y + ").");
+			if (!Allies(p, target)) throw new RuleException("Resources go only to an ally's city.");
+			uint market = MaxLevel(p, "market");
+			GdsRow row = market > 0 ? Gds["building_market"].By("market_lv", market.ToString(CultureInfo.InvariantCulture)) : null;
+			if (row == null) throw new RuleException("Build a market first.");
+			ulong total = silver + food + wood;
+			if (total == 0) throw new RuleException("Choose what to send.");
+			if (total > (ulong)row.Int("max_resource_transportation")) throw new RuleException("A caravan carries no more than " + row.Int("max_resource_transportation") + ".");
+			int caravans = 0;
+			foreach (March x1 in Marches.Values) if (x1.Owner == p && x1.Info.marchType == MarchType.TRANSPORT_MARCH) caravans++;
+			if (caravans >= row.Int("squad_count")) throw new RuleException("All your caravans are out.");
+			Pay(p.City, food, wood, silver);
+			March m = StartMarch(p, new MarchTeam { marchTeamId = "", speed = 50 }, MarchType.TRANSPORT_MARCH, MarchSubType.RES_GATHER_MARCH, x, y, target, now);
+			p.Jobs.Remove(m.Job.Id);
+			m.Job.Id = m.Info.id; m.Job.Kind = TransportJob; m.Job.Args = target.Name;
+			p.Jobs[m.Job.Id] = m.Job;
+			// tax_rate in 10000ths is taken off on the way.
+			double keep = 1 - row.Int("tax_rate") / 10000.0;
+			m.Silver = (ulong)(silver * keep); m.Food = (ulong)(food * keep); m.Wood = (ulong)(wood * keep);
+			return m;
+		}
+
+		// The load into the ally's city, and the report of it to both.
+		void Deliver(March m, Player target)
+		{
+			City c = target.City;
+			c.Food += m.Food; c.Wood += m.Wood; c.Silver += m.Silver;
+			var tc = new TransportReportContent { food = m.Food, wood = m.Wood, silver = m.Silver, fromX = m.Owner.City.X, fromY = m.Owner.City.Y,
+				toX = c.X, toY = c.Y, fromPlayer = PlayerInfo(m.Owner), toPlayer = PlayerInfo(target) };
+			m.Food = m.Wood = m.Silver = 0;
+			FileReport(m.Owner, target, MailType.TRANSPORT_REPORT, "Resources delivered to " + target.Name, MailVo.SummaryType.Transport, new ReportContent { transportContent = tc });
+			FileReport(target, m.Owner, MailType.TRANSPORT_REPORT, m.Owner.Name + " sent you resources", MailVo.SummaryType.Transport, new ReportContent { transportContent = tc });
 		}
 
 		#endregion

@@ -1,5 +1,6 @@
 // Game server stand-in: the world map requests. The map's blocks (cities, resource fields, raid records), bookmarks,
-// marches (attack a monster point or a city, gather on a field, reinforce an ally; call a squad back), the sweep of a
+// marches (attack a monster point or a city, gather on a field, reinforce an ally, carry resources to one; call a squad
+// back), the sweep of a
 // monster point, spying, the battles' details and the squads reinforcing the lord's city. Marches move on by the clock:
 // each second the ones whose phase is over go on (arrive and fight or gather, come home), and every lord they touch is
 // told of his marches, squads, jobs, battles, raid records, city and new reports (on the connections that asked for
@@ -29,6 +30,7 @@ namespace GameServerStandIn
 			On(RequestId.H_POST_MINING_MARCH, MiningMarch);
 			On(RequestId.H_PUT_REINFORCE_MARCH, ReinforceMarch);
 			On(RequestId.H_RECALL_MARCH_TEAM, RecallMarchTeam);
+			On(RequestId.H_PUT_TRANSPORT_MARCH, TransportMarch);
 			On(RequestId.H_PUT_SWEEP_MONSTER, SweepMonster);
 			On(RequestId.H_GET_SPY_INFO, SpyInfo);
 			On(RequestId.H_GET_BATTLE_INFO, BattleInfo);
@@ -263,6 +265,14 @@ namespace GameServerStandIn
 			March m = m_St.StartMarch(p, team, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, rq.toX, rq.toY, target, now);
 			MapOnline(r);
 			return Changed(r, m.Info.id + " to reinforce " + target.Name + ", " + m.Seconds + " s");
+		}
+
+		string TransportMarch(Reply r, object o)
+		{
+			var rq = (RqTransportMarch)o;
+			March m = m_St.StartTransport(r.Player, rq.toX, rq.toY, rq.silver, rq.food, rq.wood, GameState.Now);
+			MapOnline(r);
+			return Changed(r, m.Info.id + " carries " + (rq.silver + rq.food + rq.wood) + " to " + m.Target.Name + ", " + m.Seconds + " s");
 		}
 
 		string RecallMarchTeam(Reply r, object o)

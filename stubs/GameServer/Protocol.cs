@@ -120,6 +120,7 @@ namespace GameServerStandIn
 			{ RequestId.H_POST_MINING_MARCH, typeof(RqMiningMarch) },
 			{ RequestId.H_PUT_REINFORCE_MARCH, typeof(RqReinforceMarch) },
 			{ RequestId.H_RECALL_MARCH_TEAM, typeof(RqRecallMarchTeam) },
+			{ RequestId.H_PUT_TRANSPORT_MARCH, typeof(RqTransportMarch) },
 			{ RequestId.H_PUT_SWEEP_MONSTER, typeof(RqSweepMonster) },
 			{ RequestId.H_GET_SPY_INFO, typeof(RqSpy) },
 			{ RequestId.H_GET_BATTLE_INFO, typeof(RqBattle) },

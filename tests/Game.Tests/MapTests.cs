@@ -58,6 +58,24 @@ public class MapTests
 		Assert.True(w.Until(cond), "the map state did not arrive");
 	}
 
+	// A second lord of the realm, in one alliance with the first.
+	static Player Ally(EcoWorld w)
+	{
+		bool created;
+		Player ally = w.State.Register("ally:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+		lock (w.State.Lock)
+		{
+			w.Lord.Level = 30;
+			w.Lord.Gold = 100000;
+			AllianceData a = w.State.CreateAlliance(w.Lord, "Caravan Guild", "CRV", "1-2-3-4-5-6", GameState.Now, new List<AllianceValidateField>());
+			a.OpenEnrollment = true;
+			Assert.True(w.State.Apply(ally, a.Id, GameState.Now));
+		}
+		return ally;
+	}
+
+	static Coord CityOf(Player p) { return new Coord((int)p.City.X, (int)p.City.Y); }
+
 	// A dialog the GUI manager opened, once past its opening animation; a tap on a button of it as the player's is
 	// (taps closer than the game's click interval are refused: the next frames try again).
 	static T Dialog<T>(EcoWorld w) where T : Component
@@ -353,6 +371,128 @@ public class MapTests
 			Assert.Equal(DI18n.T("popup.player-have-no-marchteam"), said.lblMessage.text);
 			Assert.Empty(w.State.Marches);
 			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void CaravanBringsTheLoadLessTheMarketsTaxToAnAllyAndComesBackEmpty()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			w.Built("market", 1);
+			Player ally = Ally(w);
+			w.Connect();
+			ulong silver = w.Lord.City.Silver, allySilver = ally.City.Silver;
+			Sent(w, () => App.ProxyMgr.AllianceProxy.RequestTransport(CityOf(w.Lord), CityOf(ally), 1000, 0, 0), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
+			Assert.Equal(MarchType.TRANSPORT_MARCH, march.MarchInfo.marchType);
+			Assert.Single(App.ProxyMgr.JobProxy.GetJobsByType(JobVO.JobType.Transport));
+			// The time the dialog showed (CityProxy.getTransportTime: the route at the caravan's speed).
+			List<Coord> path = ClientPath(w, CityOf(w.Lord), CityOf(ally));
+			string shown = App.ProxyMgr.MarchTeamProxy.GetMarchTime(path.Count, new MarchTeam { speed = 50 }, MarchType.TRANSPORT_MARCH, MarchSubType.RES_GATHER_MARCH, true);
+			Assert.Equal(shown, TimeFormatter.FormatH2M2S2Trim((int)march.MarchInfo.jobParams.duration));
+			lock (w.State.Lock)
+			{
+				Assert.Equal(silver - 1000, w.Lord.City.Silver);
+				March m = w.State.Marches[march.MarchInfo.id];
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				// building_market level 1: tax_rate 27 in 10000ths.
+				Assert.Equal(allySilver + 997, ally.City.Silver);
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Empty(w.State.Marches);
+				Assert.Equal(silver - 1000, w.Lord.City.Silver);
+				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.TRANSPORT_REPORT);
+			}
+		}
+	}
+
+	[Fact]
+	public void CaravanGoesOnlyToAnAllyFromAMarketWithinItsLoadAndCaravans()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player ally = Ally(w);
+			bool created;
+			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Connect();
+			AllianceProxy proxy = App.ProxyMgr.AllianceProxy;
+			Coord home = CityOf(w.Lord);
+			Assert.Equal("Build a market first.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			w.Built("market", 1);
+			Assert.Equal("Resources go only to an ally's city.", w.Refusal(() => proxy.RequestTransport(home, CityOf(stranger), 1000, 0, 0)));
+			Assert.Equal("A caravan carries no more than 10000.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 4000, 4000, 4000)));
+			Assert.Null(w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			// building_market level 1 has one caravan.
+			Assert.Equal("All your caravans are out.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			Assert.Single(w.State.Marches);
+		}
+	}
+
+	[Fact]
+	public void GatherMarchFillsTheSquadsLoadFromTheFieldAndBringsItHome()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Lord.Level = 30;
+			w.Connect();
+			ResourceField f = null;
+			lock (w.State.Lock)
+				for (uint y = w.Lord.City.Y / 12 * 12 - 36; f == null && y <= w.Lord.City.Y + 36; y += 12)
+					for (uint x = w.Lord.City.X / 12 * 12 - 36; f == null && x <= w.Lord.City.X + 36; x += 12)
+					{
+						ResourceField c = w.State.FieldAt(x, y, GameState.Now);
+						if (c != null && c.Type == ResourceType.RES_WOOD) f = c;
+					}
+			Assert.NotNull(f);
+			ulong wood = w.Lord.City.Wood, remain = f.Remain;
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_MINING, m.Info.marchStatus);
+				Assert.Same(m, f.Miner);
+				// resource_tile: collect_speed a minute, until the squad carries its load.
+				ulong load = Math.Min(remain, m.Team.load);
+				double perMinute = w.State.FieldRow(f.Type, f.Level).Num("collect_speed");
+				Assert.Equal((uint)Math.Ceiling(load / (perMinute / 60)), m.Info.jobParams.duration);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				Assert.Equal(remain - load, f.Remain);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(wood + load, w.Lord.City.Wood);
+				Assert.Equal(MarchTeamStatus.TEAM_IDLE, team.status);
+			}
+		}
+	}
+
+	[Fact]
+	public void ReinforcementsEncampOnlyAtAnAllysCity()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			Player ally = Ally(w);
+			bool created;
+			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Connect();
+			Assert.Equal("Only an ally's city can be reinforced.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestReinforceMarch(CityOf(stranger), team.marchTeamId)));
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestReinforceMarch(CityOf(ally), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				Assert.Equal(MarchType.REINFORCE_MARCH, m.Info.marchType);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_ENCAMP, m.Info.marchStatus);
+				Assert.Equal(MarchTeamStatus.TEAM_REINFORCE, team.status);
+				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.REINFORCE);
+			}
 		}
 	}
 }
