@@ -577,11 +577,12 @@ namespace GameServerStandIn
 		}
 
 		// MarchProxy.RequestRecall: a march on its way turns back (as long as it has gone), one gathering or
-		// reinforcing comes home with what it has.
+		// reinforcing comes home with what it has. The lord a squad reinforces may send it home (ReinforceHallMediator).
 		public March Recall(Player p, string teamId, long now)
 		{
 			March m = null;
-			foreach (March x in Marches.Values) if (x.Owner == p && x.Team.marchTeamId == teamId) m = x;
+			foreach (March x in Marches.Values)
+				if (x.Team.marchTeamId == teamId && (x.Owner == p || (x.Target == p && x.Info.marchStatus == MarchStatus.MARCH_STATUS_ENCAMP))) m = x;
 			if (m == null) throw new RuleException("That squad is not out.");
 			switch (m.Info.marchStatus)
 			{

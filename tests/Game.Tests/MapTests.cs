@@ -74,6 +74,20 @@ public class MapTests
 		return ally;
 	}
 
+	// A squad of another lord (his first general, 100 infantry), made on the server.
+	static MarchTeam TeamOf(EcoWorld w, Player p)
+	{
+		lock (w.State.Lock)
+		{
+			p.City.Slots.Values.First(s => s.Name == "hallofwar").Level = 1;
+			p.Units["infantry|1"] = 100;
+			return w.State.CreateTeam(p, 0, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = p.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 100, teamPosition = 2 },
+			});
+		}
+	}
+
 	static Coord CityOf(Player p) { return new Coord((int)p.City.X, (int)p.City.Y); }
 
 	// A dialog the GUI manager opened, once past its opening animation; a tap on a button of it as the player's is
@@ -493,6 +507,85 @@ public class MapTests
 				Assert.Equal(MarchTeamStatus.TEAM_REINFORCE, team.status);
 				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.REINFORCE);
 			}
+		}
+	}
+
+	[Fact]
+	public void ReinforcementsAreListedInTheHallAndSentHomeByTheirHost()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player ally = Ally(w);
+			MarchTeam team = TeamOf(w, ally);
+			March m;
+			lock (w.State.Lock)
+			{
+				m = w.State.StartMarch(ally, team, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+			}
+			w.Connect();
+			// ReinforceHallMediator: the squads in the lord's city, then one sent home.
+			Sent(w, () => App.ProxyMgr.MarchProxy.GetReinforceMarches(), () => App.ProxyMgr.MarchProxy.ReinforceTeams.Count == 1);
+			RpReinforceTeam there = App.ProxyMgr.MarchProxy.ReinforceTeams[0];
+			Assert.Equal(ally.Name, there.player.playerName);
+			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(there.team.marchTeamId)));
+			lock (w.State.Lock) Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+			Sent(w, () => App.ProxyMgr.MarchProxy.GetReinforceMarches(), () => App.ProxyMgr.MarchProxy.ReinforceTeams.Count == 0);
+		}
+	}
+
+	[Fact]
+	public void RecalledMarchTurnsBackForTheTimeItHadGoneAndASquadAtHomeCantBe()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			Assert.Equal("That squad is not out.", w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(team.marchTeamId)));
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 1);
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			March m;
+			lock (w.State.Lock)
+			{
+				m = w.State.Marches.Values.First();
+				// Seven seconds on its way.
+				m.Info.jobParams.startAt -= 7;
+			}
+			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(team.marchTeamId)));
+			lock (w.State.Lock)
+			{
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				Assert.InRange(m.Info.jobParams.duration, 7u, 8u);
+				Assert.Equal(new[] { w.Lord.City.X, w.Lord.City.Y }, new[] { m.Info.to.x, m.Info.to.y });
+			}
+		}
+	}
+
+	[Fact]
+	public void CityUnderProtectionIsNotAttackedAndAnAttackComingShowsOnTheSentrysList()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			bool created;
+			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			MarchTeam foes = TeamOf(w, foe);
+			w.Built("sentry", 1);
+			// The lord's own protection over (else the client asks first: popup.cancel_protection).
+			w.Lord.City.DefenseUntil = 0;
+			w.Connect();
+			Assert.Equal("That city is under protection.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackCityMarch(CityOf(foe), team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
+
+			// The foe's squad on its way to the lord's city: told at the next map request, listed as the sentry (building_sentry
+			// warning_level 1) warns (MarchProxy.VisibleAttackersMarches, the attackers menu's list).
+			lock (w.State.Lock) w.State.StartMarch(foe, foes, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
+			Refresh(w, CityOf(w.Lord), () => App.ProxyMgr.MarchProxy.AttackerMarches.Count == 1);
+			MarchVO coming = Assert.Single(App.ProxyMgr.MarchProxy.VisibleAttackersMarches()).Value;
+			Assert.Equal(foe.Name, coming.MarchInfo.playerInfo.rpPlayerInfo.playerName);
 		}
 	}
 }
