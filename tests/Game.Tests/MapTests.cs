@@ -530,7 +530,7 @@ public class MapTests
 			RpReinforceTeam there = App.ProxyMgr.MarchProxy.ReinforceTeams[0];
 			Assert.Equal(ally.Name, there.player.playerName);
 			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(there.team.marchTeamId)));
-			lock (w.State.Lock) Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+			Assert.True(w.Until(() => { lock (w.State.Lock) return m.Info.marchStatus == MarchStatus.MARCH_STATUS_RETREAT; }), "not sent home");
 			Sent(w, () => App.ProxyMgr.MarchProxy.GetReinforceMarches(), () => App.ProxyMgr.MarchProxy.ReinforceTeams.Count == 0);
 		}
 	}
@@ -554,9 +554,9 @@ public class MapTests
 				m.Info.jobParams.startAt -= 7;
 			}
 			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(team.marchTeamId)));
+			Assert.True(w.Until(() => { lock (w.State.Lock) return m.Info.marchStatus == MarchStatus.MARCH_STATUS_RETREAT; }), "not called back");
 			lock (w.State.Lock)
 			{
-				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
 				Assert.InRange(m.Info.jobParams.duration, 7u, 8u);
 				Assert.Equal(new[] { w.Lord.City.X, w.Lord.City.Y }, new[] { m.Info.to.x, m.Info.to.y });
 			}
@@ -586,6 +586,40 @@ public class MapTests
 			Refresh(w, CityOf(w.Lord), () => App.ProxyMgr.MarchProxy.AttackerMarches.Count == 1);
 			MarchVO coming = Assert.Single(App.ProxyMgr.MarchProxy.VisibleAttackersMarches()).Value;
 			Assert.Equal(foe.Name, coming.MarchInfo.playerInfo.rpPlayerInfo.playerName);
+		}
+	}
+
+	[Fact]
+	public void ScoutingPaysTheCostTheMenuShowsAndSkipsAProtectedCity()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			bool created;
+			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Built("sentry", 1);
+			w.Connect();
+			MarchProxy proxy = App.ProxyMgr.MarchProxy;
+			Coord c = CityOf(foe);
+			Assert.Equal("That city is under protection.", w.Refusal(() => proxy.RequestSpy((uint)c.x, (uint)c.y, foe.Id)));
+			// The scout item's hint (MapCityInfoMediator).
+			Refresh(w, c, () => App.ProxyMgr.MapProxy.GetTileData(c) != null && App.ProxyMgr.MapProxy.GetTileData(c).cityData != null);
+			Assert.Equal(DI18n.T("spy.cannot_spy_protected_city"), proxy.AbleToSpy((uint)c.x, (uint)c.y));
+
+			lock (w.State.Lock) foe.City.DefenseUntil = 0;
+			Refresh(w, c, () => App.ProxyMgr.MapProxy.GetTileData(c).cityData.defenseUntil == 0);
+			Assert.Null(proxy.AbleToSpy((uint)c.x, (uint)c.y));
+			int cost = proxy.GetSpyCost((uint)c.x, (uint)c.y);
+			ulong silver;
+			lock (w.State.Lock) silver = w.Lord.City.Silver;
+			proxy.RequestSpy((uint)c.x, (uint)c.y, foe.Id);
+			Assert.True(w.Until(() => !proxy.Spying), "the spies did not come back");
+			lock (w.State.Lock)
+			{
+				Assert.Equal(silver - (ulong)cost, w.Lord.City.Silver);
+				Assert.Contains(w.State.Mailbox(w.Lord), x => x.Summary.mailType == MailType.SPY_MAIL);
+				Assert.Contains(w.State.Mailbox(foe), x => x.Summary.mailType == MailType.SPYED_MAIL);
+			}
 		}
 	}
 }
