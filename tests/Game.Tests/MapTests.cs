@@ -622,4 +622,27 @@ public class MapTests
 			}
 		}
 	}
+
+	[Fact]
+	public void MarchInfoShowsTheMarchsTargetAndTimeLeft()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 1);
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
+			// MapMediator.OpenMarchInfo, as a tap on the march line opens it.
+			App.GUIMgr.OpenDialog(GUIDialogId.MarchInfo, march, null, null, GUIMgr.GUIDialogWaitOption.Inherited);
+			MarchInfoDialog dlg = Dialog<MarchInfoDialog>(w);
+			Assert.Equal(tile.coord.ToString(), dlg.coord.text);
+			Assert.Equal(w.Lord.Name, dlg.playerName.text);
+			int left = (int)(march.MarchInfo.jobParams.endAt - App.ProxyMgr.ApplicationProxy.CurrentServerTime);
+			Assert.Contains(dlg.time.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
+			Assert.True(dlg.btnRecall.gameObject.activeSelf);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
 }
