@@ -573,19 +573,25 @@ public class MapTests
 			bool created;
 			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
 			MarchTeam foes = TeamOf(w, foe);
-			w.Built("sentry", 1);
+			w.Built("sentry", 3);
 			// The lord's own protection over (else the client asks first: popup.cancel_protection).
 			w.Lord.City.DefenseUntil = 0;
 			w.Connect();
 			Assert.Equal("That city is under protection.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackCityMarch(CityOf(foe), team.marchTeamId)));
 			Assert.Empty(w.State.Marches);
 
-			// The foe's squad on its way to the lord's city: told at the next map request, listed as the sentry (building_sentry
-			// warning_level 1) warns (MarchProxy.VisibleAttackersMarches, the attackers menu's list).
+			// The foe's squad on its way to the lord's city: told at the next map request, listed as the sentry warns
+			// (MarchProxy.VisibleAttackersMarches, the attackers menu's list); at building_sentry warning_level 3 the detail
+			// shows when it comes.
 			lock (w.State.Lock) w.State.StartMarch(foe, foes, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
 			Refresh(w, CityOf(w.Lord), () => App.ProxyMgr.MarchProxy.AttackerMarches.Count == 1);
 			MarchVO coming = Assert.Single(App.ProxyMgr.MarchProxy.VisibleAttackersMarches()).Value;
 			Assert.Equal(foe.Name, coming.MarchInfo.playerInfo.rpPlayerInfo.playerName);
+			App.GUIMgr.OpenDialog(GUIDialogId.AttackersDetail, coming.MarchInfo);
+			AttackersDetailDialog detail = Dialog<AttackersDetailDialog>(w);
+			int left = (int)(coming.MarchInfo.jobParams.endAt - App.ProxyMgr.ApplicationProxy.CurrentServerTime);
+			Assert.Contains(detail.lblTime.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
+			TestEnv.CloseDialogsLeftOpen();
 		}
 	}
 
