@@ -88,6 +88,20 @@ public class MapTests
 		}
 	}
 
+	// A resource field of the type within three fields of the lord's city.
+	static ResourceField FieldNear(EcoWorld w, ResourceType type)
+	{
+		lock (w.State.Lock)
+			for (uint y = w.Lord.City.Y / 12 * 12 - 36; y <= w.Lord.City.Y + 36; y += 12)
+				for (uint x = w.Lord.City.X / 12 * 12 - 36; x <= w.Lord.City.X + 36; x += 12)
+				{
+					ResourceField c = w.State.FieldAt(x, y, GameState.Now);
+					if (c != null && c.Type == type) return c;
+				}
+		Assert.Fail("no " + type + " field near the city");
+		return null;
+	}
+
 	static Coord CityOf(Player p) { return new Coord((int)p.City.X, (int)p.City.Y); }
 
 	// A dialog the GUI manager opened, once past its opening animation; a tap on a button of it as the player's is
@@ -454,15 +468,7 @@ public class MapTests
 			MarchTeam team = Squad(w, "infantry", 400);
 			w.Lord.Level = 30;
 			w.Connect();
-			ResourceField f = null;
-			lock (w.State.Lock)
-				for (uint y = w.Lord.City.Y / 12 * 12 - 36; f == null && y <= w.Lord.City.Y + 36; y += 12)
-					for (uint x = w.Lord.City.X / 12 * 12 - 36; f == null && x <= w.Lord.City.X + 36; x += 12)
-					{
-						ResourceField c = w.State.FieldAt(x, y, GameState.Now);
-						if (c != null && c.Type == ResourceType.RES_WOOD) f = c;
-					}
-			Assert.NotNull(f);
+			ResourceField f = FieldNear(w, ResourceType.RES_WOOD);
 			ulong wood = w.Lord.City.Wood, remain = f.Remain;
 			Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
 			lock (w.State.Lock)
@@ -649,6 +655,23 @@ public class MapTests
 			Assert.Contains(dlg.time.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
 			Assert.True(dlg.btnRecall.gameObject.activeSelf);
 			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void GatheringAboveTheLordsLevelOrOffAFieldIsRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			// resource_tile gold: need_playerlv 10 and up.
+			ResourceField gold = FieldNear(w, ResourceType.RES_GOLD);
+			int need = (int)App.GDSMgr.Getresource_tile("gold", (int)gold.Level).need_playerlv;
+			Assert.Equal("Gathering there needs lord level " + need + ".", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)gold.X, (int)gold.Y), team.marchTeamId)));
+			Assert.Equal("There is no resource field at (" + (gold.X + 1) + ", " + gold.Y + ").", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)gold.X + 1, (int)gold.Y), team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
 		}
 	}
 }
