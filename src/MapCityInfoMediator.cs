@@ -165,6 +165,7 @@ public class MapCityInfoMediator : Mediator<MapCityInfoView>
         {
             menuInfoList.Add(new CityInfoMenu.CityInfoMenuItemInfo("button.enter", "icon_btn_entercity", OnEnterCityClicked, null, true));
         }
+        menuInfoList.Add(new CityInfoMenu.CityInfoMenuItemInfo("button.bookmark", "icon_btn_bookmark", OnBookmarkClicked));
 
         View.SetInfo(c.ToString(), mapCity.cityLevel, mapCity, isSelf, menuInfoList);
     }
