@@ -333,7 +333,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void MarchOrBookmarkOutOfTheMapIsRefused()
+	public void MarchOrBookmarkOutOfTheMapOrOnBlockLandIsRefused()
 	{
 		using (var w = new EcoWorld())
 		{
@@ -343,6 +343,9 @@ public class MapTests
 			Assert.Null(App.ProxyMgr.MapProxy.GetTile(2000, 5));
 			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(new Coord(2000, 5), team.marchTeamId)));
 			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.BookmarkProxy.CreateBookmark(new Bookmark { x = 2000, y = 5, desc = "far" })));
+			// The map's border is Block land: in the map, but no march goes there.
+			Assert.Equal(MapTileType.Block, App.ProxyMgr.MapProxy.GetTile(1, 1).type);
+			Assert.Equal("(1, 1) can't be reached.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(new Coord(1, 1), team.marchTeamId)));
 			Assert.Empty(w.State.Marches);
 			Assert.Empty(w.Lord.Bookmarks);
 		}
