@@ -1,10 +1,9 @@
 // Game server stand-in: the world map requests. The map's blocks (cities, resource fields, raid records), bookmarks,
 // marches (attack a monster point or a city, gather on a field, reinforce an ally, carry resources to one; call a squad
-// back), the sweep of a
-// monster point, spying, the battles' details and the squads reinforcing the lord's city. Marches move on by the clock:
-// each second the ones whose phase is over go on (arrive and fight or gather, come home), and every lord they touch is
-// told of his marches, squads, jobs, battles, raid records, city and new reports (on the connections that asked for
-// their mails at login, see HandlersMail).
+// back), the sweep of a monster point, spying, the battles' details and the squads reinforcing the lord's city. Marches
+// move on by the clock: each second the ones whose phase is over go on (arrive and fight or gather, come home), and every
+// lord they touch is told of his marches, squads, jobs, battles, raid records, city and new reports (on the connections
+// that asked for their mails at login, see HandlersMail).
 namespace GameServerStandIn
 {
 	using System;

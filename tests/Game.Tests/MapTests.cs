@@ -7,9 +7,10 @@ using proto_structs;
 using Xunit;
 
 /// <summary>
-/// The world map, marches and battles: a march on a monster point through the game's own proxies against the server
-/// stand-in, then the rules they rest on: the path search, the march time, the battle engine's rounds, damage and win
-/// rule, and the refusals.
+/// The world map, marches and battles: a march on a monster point, gathering, reinforcing, scouting, caravans, bookmarks
+/// and the march and squad dialogs through the game's own proxies and screens against the server stand-in, then the
+/// rules they rest on: the path search, the march time, the battle engine's rounds, damage and win rule, and the
+/// refusals.
 /// </summary>
 public class MapTests
 {
