@@ -678,4 +678,24 @@ public class MapTests
 			Assert.Empty(w.State.Marches);
 		}
 	}
+
+	[Fact]
+	public void MonsterPointPastTheNextLevelIsClosedInTheDialogAndRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			// With no point beaten, level 1 is open and level 2 is not (PVESquadInfoMediator.CanAttack).
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 2);
+			App.GUIMgr.OpenDialog(GUIDialogId.PVESquadInfo, new object[] { "pve", App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId), tile });
+			PVESquadInfoDialog dlg = Dialog<PVESquadInfoDialog>(w);
+			Assert.False(dlg.btnAttack.isEnabled);
+			Assert.Equal(DI18n.T("popup.pve_level_limit", new Dictionary<string, object> { { "pve_former_level", "1" } }), dlg.lblAttackExplanation.text);
+			TestEnv.CloseDialogsLeftOpen();
+			Assert.Equal("Beat a level 1 monster point first.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
+		}
+	}
 }
