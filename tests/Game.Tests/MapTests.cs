@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using GameServerStandIn;
 using proto_structs;
 using Xunit;
 
 /// <summary>
-/// The world map, marches and battles: a march on a monster point through the game's own proxies against the server
-/// stand-in, then the rules they rest on: the path search, the march time, the battle engine's rounds, damage and win
-/// rule, and the refusals.
+/// The world map, marches and battles: a march on a monster point, gathering, reinforcing, scouting, caravans, bookmarks
+/// and the march and squad dialogs through the game's own proxies and screens against the server stand-in, then the
+/// rules they rest on: the path search, the march time, the battle engine's rounds, damage and win rule, and the
+/// refusals.
 /// </summary>
 public class MapTests
 {
@@ -56,6 +58,65 @@ public class MapTests
 		App.ProxyMgr.MapProxy.SetVisibleBlocks(new List<uint> { MapBlockData.TileCoord2BlockId(at.x, at.y) }, true);
 		Assert.True(w.Until(cond), "the map state did not arrive");
 	}
+
+	// A second lord of the realm, in one alliance with the first.
+	static Player Ally(EcoWorld w)
+	{
+		bool created;
+		Player ally = w.State.Register("ally:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+		lock (w.State.Lock)
+		{
+			w.Lord.Level = 30;
+			w.Lord.Gold = 100000;
+			AllianceData a = w.State.CreateAlliance(w.Lord, "Caravan Guild", "CRV", "1-2-3-4-5-6", GameState.Now, new List<AllianceValidateField>());
+			a.OpenEnrollment = true;
+			Assert.True(w.State.Apply(ally, a.Id, GameState.Now));
+		}
+		return ally;
+	}
+
+	// A squad of another lord (his first general, 100 infantry), made on the server.
+	static MarchTeam TeamOf(EcoWorld w, Player p)
+	{
+		lock (w.State.Lock)
+		{
+			p.City.Slots.Values.First(s => s.Name == "hallofwar").Level = 1;
+			p.Units["infantry|1"] = 100;
+			return w.State.CreateTeam(p, 0, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = p.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 100, teamPosition = 2 },
+			});
+		}
+	}
+
+	// A resource field of the type within three fields of the lord's city.
+	static ResourceField FieldNear(EcoWorld w, ResourceType type)
+	{
+		lock (w.State.Lock)
+			for (uint y = w.Lord.City.Y / 12 * 12 - 36; y <= w.Lord.City.Y + 36; y += 12)
+				for (uint x = w.Lord.City.X / 12 * 12 - 36; x <= w.Lord.City.X + 36; x += 12)
+				{
+					ResourceField c = w.State.FieldAt(x, y, GameState.Now);
+					if (c != null && c.Type == type) return c;
+				}
+		Assert.Fail("no " + type + " field near the city");
+		return null;
+	}
+
+	static Coord CityOf(Player p) { return new Coord((int)p.City.X, (int)p.City.Y); }
+
+	// A dialog the GUI manager opened, once past its opening animation; a tap on a button of it as the player's is
+	// (taps closer than the game's click interval are refused: the next frames try again).
+	static T Dialog<T>(EcoWorld w) where T : Component
+	{
+		T found = null;
+		w.Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy);
+		Assert.True(found != null, typeof(T).Name + " did not open");
+		TestEnv.Frames(30);
+		return found;
+	}
+
+	static void Tap(Component dlg, string button) { Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.transform.Find(button).gameObject), 60, 5), button); }
 
 	[Fact]
 	public void MonsterPointAttackMarchesForTheClientsTimeFightsAndComesHome()
@@ -274,7 +335,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void MarchOrBookmarkOutOfTheMapIsRefused()
+	public void MarchOrBookmarkOutOfTheMapOrOnBlockLandIsRefused()
 	{
 		using (var w = new EcoWorld())
 		{
@@ -284,6 +345,9 @@ public class MapTests
 			Assert.Null(App.ProxyMgr.MapProxy.GetTile(2000, 5));
 			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(new Coord(2000, 5), team.marchTeamId)));
 			Assert.Equal("(2000, 5) is out of the map.", w.Refusal(() => App.ProxyMgr.BookmarkProxy.CreateBookmark(new Bookmark { x = 2000, y = 5, desc = "far" })));
+			// The map's border is Block land: in the map, but no march goes there.
+			Assert.Equal(MapTileType.Block, App.ProxyMgr.MapProxy.GetTile(1, 1).type);
+			Assert.Equal("(1, 1) can't be reached.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(new Coord(1, 1), team.marchTeamId)));
 			Assert.Empty(w.State.Marches);
 			Assert.Empty(w.Lord.Bookmarks);
 		}
@@ -303,6 +367,336 @@ public class MapTests
 			Assert.Equal("There is a bookmark there already.", w.Refusal(() => proxy.CreateBookmark(new Bookmark { x = 500, y = 700 })));
 			Sent(w, () => proxy.RmBookmark(500, 700), () => proxy.Enemies().Count == 0);
 			Assert.Empty(w.Lord.Bookmarks);
+		}
+	}
+
+	[Fact]
+	public void BookmarkWrittenInTheEditDialogIsKeptForItsTile()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			App.GUIMgr.OpenDialog(GUIDialogId.BookmarkEdit, new Coord(402, 798));
+			BookmarkEditView dlg = Dialog<BookmarkEditView>(w);
+			dlg.transform.Find("inpDesc").GetComponent<UIInput>().value = "bandits";
+			dlg.transform.Find("inpCategory").GetComponent<UIInput>().value = "2";
+			Tap(dlg, "btnAdd");
+			Assert.True(w.Until(() => App.ProxyMgr.BookmarkProxy.Enemies().Count == 1), "no bookmark came back");
+			Bookmark b = App.ProxyMgr.BookmarkProxy.Enemies()[0];
+			Assert.Equal(new[] { 402u, 798u }, new[] { b.x, b.y });
+			Assert.Equal("bandits", b.desc);
+			lock (w.State.Lock) Assert.Equal("bandits", Assert.Single(w.Lord.Bookmarks).desc);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void AttackFromTheSquadDialogWithoutASquadIsRefusedThere()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MapTileVO tile = NearestPve(new Coord((int)w.Lord.City.X, (int)w.Lord.City.Y), 1);
+			App.GUIMgr.OpenDialog(GUIDialogId.PVESquadInfo, new object[] { "pve", App.ProxyMgr.MarchTeamProxy.GetAvailableTeam(), tile });
+			PVESquadInfoDialog dlg = Dialog<PVESquadInfoDialog>(w);
+			Tap(dlg, "btnAttack");
+			ConfirmationDialog said = Dialog<ConfirmationDialog>(w);
+			Assert.Equal(DI18n.T("popup.player-have-no-marchteam"), said.lblMessage.text);
+			Assert.Empty(w.State.Marches);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void CaravanBringsTheLoadLessTheMarketsTaxToAnAllyAndComesBackEmpty()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			w.Built("market", 1);
+			Player ally = Ally(w);
+			w.Connect();
+			ulong silver = w.Lord.City.Silver, allySilver = ally.City.Silver;
+			Sent(w, () => App.ProxyMgr.AllianceProxy.RequestTransport(CityOf(w.Lord), CityOf(ally), 1000, 0, 0), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
+			Assert.Equal(MarchType.TRANSPORT_MARCH, march.MarchInfo.marchType);
+			Assert.Single(App.ProxyMgr.JobProxy.GetJobsByType(JobVO.JobType.Transport));
+			// The time the dialog showed (CityProxy.getTransportTime: the route at the caravan's speed).
+			List<Coord> path = ClientPath(w, CityOf(w.Lord), CityOf(ally));
+			string shown = App.ProxyMgr.MarchTeamProxy.GetMarchTime(path.Count, new MarchTeam { speed = 50 }, MarchType.TRANSPORT_MARCH, MarchSubType.RES_GATHER_MARCH, true);
+			Assert.Equal(shown, TimeFormatter.FormatH2M2S2Trim((int)march.MarchInfo.jobParams.duration));
+			lock (w.State.Lock)
+			{
+				Assert.Equal(silver - 1000, w.Lord.City.Silver);
+				March m = w.State.Marches[march.MarchInfo.id];
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				// building_market level 1: tax_rate 27 in 10000ths.
+				Assert.Equal(allySilver + 997, ally.City.Silver);
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Empty(w.State.Marches);
+				Assert.Equal(silver - 1000, w.Lord.City.Silver);
+				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.TRANSPORT_REPORT);
+			}
+		}
+	}
+
+	[Fact]
+	public void CaravanGoesOnlyToAnAllyFromAMarketWithinItsLoadAndCaravans()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player ally = Ally(w);
+			bool created;
+			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Connect();
+			AllianceProxy proxy = App.ProxyMgr.AllianceProxy;
+			Coord home = CityOf(w.Lord);
+			Assert.Equal("Build a market first.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			w.Built("market", 1);
+			Assert.Equal("Resources go only to an ally's city.", w.Refusal(() => proxy.RequestTransport(home, CityOf(stranger), 1000, 0, 0)));
+			Assert.Equal("A caravan carries no more than 10000.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 4000, 4000, 4000)));
+			Assert.Null(w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			// building_market level 1 has one caravan.
+			Assert.Equal("All your caravans are out.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
+			Assert.Single(w.State.Marches);
+		}
+	}
+
+	[Fact]
+	public void GatherMarchFillsTheSquadsLoadFromTheFieldAndBringsItHome()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Lord.Level = 30;
+			w.Connect();
+			ResourceField f = FieldNear(w, ResourceType.RES_WOOD);
+			ulong wood = w.Lord.City.Wood, remain = f.Remain;
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_MINING, m.Info.marchStatus);
+				Assert.Same(m, f.Miner);
+				// resource_tile: collect_speed a minute, until the squad carries its load.
+				ulong load = Math.Min(remain, m.Team.load);
+				double perMinute = w.State.FieldRow(f.Type, f.Level).Num("collect_speed");
+				Assert.Equal((uint)Math.Ceiling(load / (perMinute / 60)), m.Info.jobParams.duration);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
+				Assert.Equal(remain - load, f.Remain);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(wood + load, w.Lord.City.Wood);
+				Assert.Equal(MarchTeamStatus.TEAM_IDLE, team.status);
+			}
+		}
+	}
+
+	[Fact]
+	public void ReinforcementsEncampOnlyAtAnAllysCity()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			Player ally = Ally(w);
+			bool created;
+			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Connect();
+			Assert.Equal("Only an ally's city can be reinforced.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestReinforceMarch(CityOf(stranger), team.marchTeamId)));
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestReinforceMarch(CityOf(ally), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				Assert.Equal(MarchType.REINFORCE_MARCH, m.Info.marchType);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_ENCAMP, m.Info.marchStatus);
+				Assert.Equal(MarchTeamStatus.TEAM_REINFORCE, team.status);
+				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.REINFORCE);
+			}
+		}
+	}
+
+	[Fact]
+	public void ReinforcementsAreListedInTheHallAndSentHomeByTheirHost()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player ally = Ally(w);
+			MarchTeam team = TeamOf(w, ally);
+			March m;
+			lock (w.State.Lock)
+			{
+				m = w.State.StartMarch(ally, team, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+			}
+			w.Connect();
+			// ReinforceHallMediator: the squads in the lord's city, then one sent home.
+			Sent(w, () => App.ProxyMgr.MarchProxy.GetReinforceMarches(), () => App.ProxyMgr.MarchProxy.ReinforceTeams.Count == 1);
+			RpReinforceTeam there = App.ProxyMgr.MarchProxy.ReinforceTeams[0];
+			Assert.Equal(ally.Name, there.player.playerName);
+			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(there.team.marchTeamId)));
+			Assert.True(w.Until(() => { lock (w.State.Lock) return m.Info.marchStatus == MarchStatus.MARCH_STATUS_RETREAT; }), "not sent home");
+			Sent(w, () => App.ProxyMgr.MarchProxy.GetReinforceMarches(), () => App.ProxyMgr.MarchProxy.ReinforceTeams.Count == 0);
+		}
+	}
+
+	[Fact]
+	public void RecalledMarchTurnsBackForTheTimeItHadGoneAndASquadAtHomeCantBe()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			Assert.Equal("That squad is not out.", w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(team.marchTeamId)));
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 1);
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			March m;
+			lock (w.State.Lock)
+			{
+				m = w.State.Marches.Values.First();
+				// Seven seconds on its way.
+				m.Info.jobParams.startAt -= 7;
+			}
+			Assert.Null(w.Refusal(() => App.ProxyMgr.MarchTeamProxy.RecallMarchTeam(team.marchTeamId)));
+			Assert.True(w.Until(() => { lock (w.State.Lock) return m.Info.marchStatus == MarchStatus.MARCH_STATUS_RETREAT; }), "not called back");
+			lock (w.State.Lock)
+			{
+				Assert.InRange(m.Info.jobParams.duration, 7u, 8u);
+				Assert.Equal(new[] { w.Lord.City.X, w.Lord.City.Y }, new[] { m.Info.to.x, m.Info.to.y });
+			}
+		}
+	}
+
+	[Fact]
+	public void CityUnderProtectionIsNotAttackedAndAnAttackComingShowsOnTheSentrysList()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			bool created;
+			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			MarchTeam foes = TeamOf(w, foe);
+			w.Built("sentry", 3);
+			// The lord's own protection over (else the client asks first: popup.cancel_protection).
+			w.Lord.City.DefenseUntil = 0;
+			w.Connect();
+			Assert.Equal("That city is under protection.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackCityMarch(CityOf(foe), team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
+
+			// The foe's squad on its way to the lord's city: told at the next map request, listed as the sentry warns
+			// (MarchProxy.VisibleAttackersMarches, the attackers menu's list); at building_sentry warning_level 3 the detail
+			// shows when it comes.
+			lock (w.State.Lock) w.State.StartMarch(foe, foes, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
+			Refresh(w, CityOf(w.Lord), () => App.ProxyMgr.MarchProxy.AttackerMarches.Count == 1);
+			MarchVO coming = Assert.Single(App.ProxyMgr.MarchProxy.VisibleAttackersMarches()).Value;
+			Assert.Equal(foe.Name, coming.MarchInfo.playerInfo.rpPlayerInfo.playerName);
+			App.GUIMgr.OpenDialog(GUIDialogId.AttackersDetail, coming.MarchInfo);
+			AttackersDetailDialog detail = Dialog<AttackersDetailDialog>(w);
+			int left = (int)(coming.MarchInfo.jobParams.endAt - App.ProxyMgr.ApplicationProxy.CurrentServerTime);
+			Assert.Contains(detail.lblTime.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void ScoutingPaysTheCostTheMenuShowsAndSkipsAProtectedCity()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			bool created;
+			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Built("sentry", 1);
+			w.Connect();
+			MarchProxy proxy = App.ProxyMgr.MarchProxy;
+			Coord c = CityOf(foe);
+			Assert.Equal("That city is under protection.", w.Refusal(() => proxy.RequestSpy((uint)c.x, (uint)c.y, foe.Id)));
+			// The scout item's hint (MapCityInfoMediator).
+			Refresh(w, c, () => App.ProxyMgr.MapProxy.GetTileData(c) != null && App.ProxyMgr.MapProxy.GetTileData(c).cityData != null);
+			Assert.Equal(DI18n.T("spy.cannot_spy_protected_city"), proxy.AbleToSpy((uint)c.x, (uint)c.y));
+
+			lock (w.State.Lock) foe.City.DefenseUntil = 0;
+			Refresh(w, c, () => App.ProxyMgr.MapProxy.GetTileData(c).cityData.defenseUntil == 0);
+			Assert.Null(proxy.AbleToSpy((uint)c.x, (uint)c.y));
+			int cost = proxy.GetSpyCost((uint)c.x, (uint)c.y);
+			ulong silver;
+			lock (w.State.Lock) silver = w.Lord.City.Silver;
+			proxy.RequestSpy((uint)c.x, (uint)c.y, foe.Id);
+			Assert.True(w.Until(() => !proxy.Spying), "the spies did not come back");
+			lock (w.State.Lock)
+			{
+				Assert.Equal(silver - (ulong)cost, w.Lord.City.Silver);
+				Assert.Contains(w.State.Mailbox(w.Lord), x => x.Summary.mailType == MailType.SPY_MAIL);
+				Assert.Contains(w.State.Mailbox(foe), x => x.Summary.mailType == MailType.SPYED_MAIL);
+			}
+		}
+	}
+
+	[Fact]
+	public void MarchInfoShowsTheMarchsTargetAndTimeLeft()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 1);
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
+			// MapMediator.OpenMarchInfo, as a tap on the march line opens it.
+			App.GUIMgr.OpenDialog(GUIDialogId.MarchInfo, march, null, null, GUIMgr.GUIDialogWaitOption.Inherited);
+			MarchInfoDialog dlg = Dialog<MarchInfoDialog>(w);
+			Assert.Equal(tile.coord.ToString(), dlg.coord.text);
+			Assert.Equal(w.Lord.Name, dlg.playerName.text);
+			int left = (int)(march.MarchInfo.jobParams.endAt - App.ProxyMgr.ApplicationProxy.CurrentServerTime);
+			Assert.Contains(dlg.time.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
+			Assert.True(dlg.btnRecall.gameObject.activeSelf);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void GatheringAboveTheLordsLevelOrOffAFieldIsRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			// resource_tile gold: need_playerlv 10 and up.
+			ResourceField gold = FieldNear(w, ResourceType.RES_GOLD);
+			int need = (int)App.GDSMgr.Getresource_tile("gold", (int)gold.Level).need_playerlv;
+			Assert.Equal("Gathering there needs lord level " + need + ".", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)gold.X, (int)gold.Y), team.marchTeamId)));
+			Assert.Equal("There is no resource field at (" + (gold.X + 1) + ", " + gold.Y + ").", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)gold.X + 1, (int)gold.Y), team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
+		}
+	}
+
+	[Fact]
+	public void MonsterPointPastTheNextLevelIsClosedInTheDialogAndRefused()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			// With no point beaten, level 1 is open and level 2 is not (PVESquadInfoMediator.CanAttack).
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 2);
+			App.GUIMgr.OpenDialog(GUIDialogId.PVESquadInfo, new object[] { "pve", App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId), tile });
+			PVESquadInfoDialog dlg = Dialog<PVESquadInfoDialog>(w);
+			Assert.False(dlg.btnAttack.isEnabled);
+			Assert.Equal(DI18n.T("popup.pve_level_limit", new Dictionary<string, object> { { "pve_former_level", "1" } }), dlg.lblAttackExplanation.text);
+			TestEnv.CloseDialogsLeftOpen();
+			Assert.Equal("Beat a level 1 monster point first.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId)));
+			Assert.Empty(w.State.Marches);
 		}
 	}
 }
