@@ -27,6 +27,7 @@ namespace GameServerStandIn
 			m_Settings = settings;
 			m_State = new GameState(new Gds(settings.DataDir));
 			m_Handlers = new Handlers(m_State);
+			if (!string.IsNullOrEmpty(settings.Announcement)) m_Handlers.Announcements.Add(settings.Announcement);
 		}
 
 		public void Start()

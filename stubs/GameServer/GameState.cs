@@ -477,7 +477,7 @@ namespace GameServerStandIn
 		}
 
 		// Experience raises the lord's level while the next level's total (player_level.player_exp) is reached;
-		// each new level gives its level_reward.
+		// a new level's level_reward is claimed as its level gift (ClaimLevelGift).
 		public void AddExp(Player p, ulong exp)
 		{
 			p.Exp += exp;
@@ -486,7 +486,6 @@ namespace GameServerStandIn
 				GdsRow next = Gds["player_level"].By("player_lv", p.Level + 1);
 				if (next == null || p.Exp < (ulong)next.Int("player_exp")) break;
 				p.Level++;
-				Give(p, next.Structs("level_reward"));
 			}
 		}
 

@@ -90,6 +90,8 @@ namespace UnityEngine
 			if (visited.TryGetValue(v, out var done)) return done;
 			if (v is Array a)
 			{
+				// A table of several dimensions (string[3, 3]) holds plain values: copied as it is.
+				if (a.Rank > 1) return visited[v] = a.Clone();
 				var arr = Array.CreateInstance(t.GetElementType(), a.Length);
 				visited[v] = arr;
 				for (int i = 0; i < a.Length; i++) { object e = Copy(a.GetValue(i), map, visited); arr.SetValue(e == Skip ? null : e, i); }

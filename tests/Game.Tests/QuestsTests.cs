@@ -10,6 +10,7 @@ using common;
 using GameServerStandIn;
 using NetKit;
 using proto_structs;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -81,6 +82,7 @@ sealed class QuestWorld : IDisposable
 			long now = Now;
 			State.RecordLogin(Lord, now);
 			Action<ResponseId, object> add = (id, m) => msgs.Add(new KeyValuePair<ResponseId, object>(id, m));
+			add(ResponseId.USER, new RpUser { user = Messages.User(Lord.Account) });
 			add(ResponseId.PLAYER, Messages.Player(State, Lord));
 			add(ResponseId.CITY, Messages.City(Lord.City));
 			add(ResponseId.BUILDING_LIST, Messages.Buildings(Lord.City));
@@ -91,6 +93,9 @@ sealed class QuestWorld : IDisposable
 			add(ResponseId.RESEARCH_LIST, Messages.Research(Lord));
 			add(ResponseId.PLAYER_ITEM_LIST, Messages.Items(Lord));
 			add(ResponseId.QUESTS, Messages.Quests(State, Lord));
+			var fte = new RpTriggerFteLog();
+			fte.steps.AddRange(Lord.Account.FteSteps);
+			add(ResponseId.GET_TRIGGER_FTE, fte);
 			add(ResponseId.PAYMENT_STATUS, State.PaymentStatus(Lord, now));
 			add(ResponseId.DAILY_QUESTS, State.SevenDays(Lord, now));
 			add(ResponseId.ACC_REWARDS, State.AccRewards(Lord, now));
@@ -182,6 +187,28 @@ sealed class QuestWorld : IDisposable
 		send(() => done = true);
 		Assert.True(Until(() => done || m_Errors.Got.Count > before), "no answer came");
 		Assert.True(done, m_Errors.Got.Count > before ? ((RpError)m_Errors.Got.Last().Value).message : "");
+	}
+
+	/// <summary>Opens a dialog as its menu button does and returns its view once past the opening animation.</summary>
+	public T Open<T>(GUIDialogId id, object param = null) where T : Component
+	{
+		App.GUIMgr.OpenDialog(id, param, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+		return Shown<T>();
+	}
+
+	/// <summary>The view of that type once it is showing.</summary>
+	public T Shown<T>() where T : Component
+	{
+		T found = null;
+		Assert.True(Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy), typeof(T).Name + " did not show");
+		TestEnv.Frames(30);
+		return found;
+	}
+
+	public void Close(GUIDialogId id)
+	{
+		App.GUIMgr.CloseDialog(id);
+		Assert.True(Until(() => App.GUIMgr.GetDialog(id) == null), id + " did not close");
 	}
 
 	public string Refused(Action<GameState> rule)
@@ -327,16 +354,16 @@ public class QuestsTests
 			DailyKingdomQuestProxy kq = App.ProxyMgr.DailyKingdomQuestProxy;
 			w.State.Book(w.Lord, Now).Stars = 4;
 			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
-			Assert.Equal(DailyKingdomQuestProxy.RewardState.UNFINISH, kq.GetRewardState("stars_5"));
-			Assert.Equal("That chest needs 5 stars.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "stars_5", Now)));
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.UNFINISH, kq.GetRewardState("queststars_reward_level_1"));
+			Assert.Equal("That chest needs 5 stars.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now)));
 
 			w.State.Book(w.Lord, Now).Stars = 5;
 			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
-			Assert.Equal(DailyKingdomQuestProxy.RewardState.FINISH, kq.GetRewardState("stars_5"));
-			w.State.ClaimKingdomStars(w.Lord, "stars_5", Now);
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.FINISH, kq.GetRewardState("queststars_reward_level_1"));
+			w.State.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now);
 			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
-			Assert.Equal(DailyKingdomQuestProxy.RewardState.COLLECTED, kq.GetRewardState("stars_5"));
-			Assert.Equal("That star chest has been opened already today.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "stars_5", Now)));
+			Assert.Equal(DailyKingdomQuestProxy.RewardState.COLLECTED, kq.GetRewardState("queststars_reward_level_1"));
+			Assert.Equal("That star chest has been opened already today.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now)));
 		}
 	}
 
@@ -627,6 +654,96 @@ public class QuestsTests
 			w.State.ClaimFirstRecharge(w.Lord, Now);
 			w.Give(ResponseId.PAYMENT_STATUS, w.State.PaymentStatus(w.Lord, Now));
 			Assert.DoesNotContain(ActivityDataManager.ActivityType.FirstPay, shown());
+		}
+	}
+
+	[Fact]
+	public void SevenDayTabClaimsTodaysRewardAndKeepsTomorrowsShut()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			w.Open<ActivityDialog>(GUIDialogId.ActivityDialog).OnToggleChange(ActivityDataManager.ActivityType.SevenDay);
+			ActivitySevenDayListItem[] days = w.Shown<ActivitySevenDayView>().GetComponentsInChildren<ActivitySevenDayListItem>();
+			Assert.Equal(DI18n.T("dialog.login_reward.day_1"), days[0].lblTitle.text);
+			Assert.True(UICamera.Click(days[0].btnClaim.gameObject));
+			Assert.True(w.Until(() => days[0].lblClaim.text == DI18n.T("button.claimed")), "day 1 was not claimed");
+			Assert.Equal(DailyQuestStatus.STATUS_CLAIMED, App.ProxyMgr.LoginRewardProxy.GetRewardById(1).status);
+			// Day 2 needs a second day of login: its button takes no tap.
+			Assert.Equal(DI18n.T("button.can_not_claim"), days[1].lblClaim.text);
+			Assert.False(UICamera.Click(days[1].btnClaim.gameObject));
+		}
+	}
+
+	[Fact]
+	public void DailyChestOpensFromItsCollectDialogOnceTheScoreIsReached()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			DailyActivityDialog dlg = w.Open<DailyActivityDialog>(GUIDialogId.DailyActivity);
+			DailyActivityRewardItem chest = dlg.activeView.boxRoot.GetComponentsInChildren<DailyActivityRewardItem>()[0];
+			Assert.Equal("20", chest.lblScore.text);
+			chest.OnClickReward(chest.gameObject);
+			DailyActivityColloectDialog collect = w.Shown<DailyActivityColloectDialog>();
+			Assert.False(collect.btnClickButton.isEnabled);
+			w.Close(GUIDialogId.DailyActivityCollect);
+
+			lock (w.State.Lock)
+				w.State.Count(w.Lord, "build", 5, Now);
+			App.ProxyMgr.DailyActivityProxy.RequestActivityQuestList();
+			Assert.True(w.Until(() => dlg.activeView.lblCurrentScore.text == "20"), "the score did not show");
+			chest.OnClickReward(chest.gameObject);
+			collect = w.Shown<DailyActivityColloectDialog>();
+			Assert.True(UICamera.Click(collect.btnClickButton.gameObject));
+			Assert.True(w.Until(() => DailyActivityData.GetInstance().GetRewardState("dailyactivity_reward_level_1") == DailyActivityData.RewardState.COLLECTED));
+		}
+	}
+
+	[Fact]
+	public void KingdomQuestTabIsLockedBelowItsLevelThenStartsAQuest()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			DailyActivityDialog dlg = w.Open<DailyActivityDialog>(GUIDialogId.DailyActivity, "kingdom");
+			Assert.True(dlg.btnLock.gameObject.activeSelf);
+
+			lock (w.State.Lock)
+				w.Lord.Level = 5;
+			w.Show();
+			dlg.InitAllSubView("kingdom");
+			Assert.False(dlg.btnLock.gameObject.activeSelf);
+			DailyKingdomQuestItem first = dlg.questView.quest[0];
+			Assert.True(UICamera.Click(first.btnAcceptQuest.gameObject));
+			Assert.True(w.Until(() => first.btnSpeedUp.gameObject.activeSelf), "the quest did not start");
+			Assert.Equal(DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_UNFINISHED, App.ProxyMgr.DailyKingdomQuestProxy.GetKingdomQuestInfoByIndex(0).status);
+			Assert.Equal("1/10", dlg.questView.lblAccetedQuest.text);
+		}
+	}
+
+	[Fact]
+	public void ContinuousRechargeChestShowsItsRewardsShutUntilTheStreak()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			w.Open<ActivityDialog>(GUIDialogId.ActivityDialog).OnToggleChange(ActivityDataManager.ActivityType.ContinuousCharge);
+			ActivityContinuousChargeView view = w.Shown<ActivityContinuousChargeView>();
+			view.OnSpecialRewardClicked();
+			CommonRewardCollectDialog chest = w.Shown<CommonRewardCollectDialog>();
+			Assert.False(chest.btnClickButton.isEnabled);
+			Assert.Equal(DI18n.T("button.claim"), chest.lblButtonText.text);
+		}
+	}
+
+	[Fact]
+	public void LevelUpLeavesTheLevelRewardToTheLevelGift()
+	{
+		using (var w = new QuestWorld())
+		{
+			ulong silver = w.Lord.City.Silver;
+			w.State.AddExp(w.Lord, (ulong)GDSKit.player_level.GetInstance(2).player_exp);
+			Assert.Equal(2u, w.Lord.Level);
+			Assert.Equal(silver, w.Lord.City.Silver);
+			w.State.ClaimLevelGift(w.Lord, 2, Now);
+			Assert.Equal(silver + 2000, w.Lord.City.Silver);
 		}
 	}
 }
