@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The screens around the start (intro video, announcement, the stream confirmations) and the logs the game posts
+/// to the log server.
+/// </summary>
+public class StartScreensTests
+{
+	static T Opened<T>() where T : Component
+	{
+		T found = null;
+		Assert.True(TestEnv.FramesUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy, 300, 5),
+			typeof(T).Name + " did not open");
+		TestEnv.Frames(30);
+		return found;
+	}
+
+	[Fact]
+	public void IntroVideoShowsTheSkipTipOnTheFirstTapAndClosesOnTheSecond()
+	{
+		TestEnv.EnsureGui();
+		var log = new EventLog(App.EventMgr, EventId.IntroVideoPreloadLoadScene, EventId.IntroVideoClose);
+		try
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.IntroVideoDialog, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			IntroVideoDialog dlg = Opened<IntroVideoDialog>();
+			dlg.VideoMgr.GetComponent<MediaPlayerCtrl>().Stop();
+			dlg.OnClick();
+			Assert.Equal(DI18n.T("cg.skip_intro"), dlg.TipsLabel.GetComponent<UILabel>().text);
+			Assert.True(log.Has(EventId.IntroVideoPreloadLoadScene));
+			Assert.False(log.Has(EventId.IntroVideoClose));
+
+			dlg.OnClick();
+			Assert.True(TestEnv.FramesUntil(() => log.Has(EventId.IntroVideoClose), 600, 5), "the video did not close");
+			Assert.Null(App.GUIMgr.GetDialog(GUIDialogId.IntroVideoDialog));
+		}
+		finally
+		{
+			log.Stop();
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void IntroVideoClosesByItselfWhenTheVideoEnds()
+	{
+		TestEnv.EnsureGui();
+		var log = new EventLog(App.EventMgr, EventId.IntroVideoClose);
+		try
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.IntroVideoDialog, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			Assert.True(TestEnv.FramesUntil(() => log.Has(EventId.IntroVideoClose), 600, 5), "the video did not close");
+			Assert.Null(App.GUIMgr.GetDialog(GUIDialogId.IntroVideoDialog));
+		}
+		finally
+		{
+			log.Stop();
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void AnnouncementShowsTheNoticeAndItsConfirmLetsTheLoginGoOn()
+	{
+		TestEnv.EnsureGui();
+		var log = new EventLog(App.EventMgr, EventId.OnAnnounceOkClick);
+		try
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.Announcement, new Announcement { content = "Maintenance at noon." }, null, null,
+				GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AnnouncementDialog dlg = Opened<AnnouncementDialog>();
+			Assert.Equal("  Maintenance at noon.", dlg.lblStyle1Content.text);
+			Assert.Equal(DI18n.T("dialog.notice.title"), dlg.lblDialogTitle.text);
+			Assert.True(UICamera.Click(dlg.transform.Find("btnConfirm").gameObject));
+			Assert.True(log.Has(EventId.OnAnnounceOkClick));
+			Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Announcement) == null, 300, 5));
+		}
+		finally
+		{
+			log.Stop();
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void StreamConfirmRunsItsActionWhenTappedAndTheDoubleConfirmItsChoice()
+	{
+		TestEnv.EnsureGui();
+		bool confirmed = false, cancelled = false;
+		App.GUIMgr.OpenStreamConfirm(DI18n.T("popup.poor_connection"), () => confirmed = true);
+		StreamConfirmView one = Opened<StreamConfirmView>();
+		Assert.Equal(DI18n.T("popup.poor_connection"), one.lblConfirm.text);
+		Assert.True(UICamera.Click(one.sprMask));
+		Assert.True(confirmed);
+		Assert.True(TestEnv.FramesUntil(() => one == null, 30, 5), "the confirmation stayed");
+
+		var choice = new Tupple<string, Action, Action> { Item1 = "Download 3 MB?", Item2 = () => confirmed = false, Item3 = () => cancelled = true };
+		App.GUIMgr.OpenStreamDoubleConfirm(choice);
+		StreamDoubleConfirmView two = Opened<StreamDoubleConfirmView>();
+		Assert.Equal(DI18n.T("button.cancel"), two.lblCancel.text);
+		EventDelegate.Execute(two.btnCancel.onClick);
+		Assert.True(cancelled);
+		Assert.True(confirmed);
+		Assert.True(TestEnv.FramesUntil(() => two == null, 30, 5), "the double confirmation stayed");
+	}
+
+	[Fact]
+	public void FteStepsAndRequestTimesArePostedToTheLogServer()
+	{
+		TestEnv.EnsureApp();
+		var listener = new TcpListener(IPAddress.Parse(Settings.Host), 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		var http = new HttpServer(new Settings { DataDir = Path.Combine(TestEnv.RepoDir, "data"), HttpPort = port });
+		var console = new StringWriter();
+		TextWriter was = Console.Out;
+		string oldLogServer = App.ProxyMgr.ApplicationProxy.LogServerIp;
+		http.Start();
+		Console.SetOut(console);
+		try
+		{
+			App.ProxyMgr.ApplicationProxy.LogServerIp = Settings.Host + ":" + port;
+			App.ProxyMgr.LoadingLogProxy.PostFTEBILog("d41d8cd98f00b204e9800998ecf8427e", "7", LoadingLogProxy.LogType.fte_event_log);
+			var agent = new StatisticsAgent { deviceModel = "test" };
+			agent.AddRequestSample(new[] { "H_GET_CITY", "Requests" }, 40);
+			agent.CheckPost();
+			Assert.True(TestEnv.FramesUntil(() => console.ToString().Contains("POST /post_relics") && console.ToString().Contains("step=7"), 600, 5),
+				"the logs did not reach the server:\n" + console);
+			string text = console.ToString();
+			Assert.Contains("LogType=fte_event_log", text);
+			Assert.Contains("deviceId_MD5=d41d8cd98f00b204e9800998ecf8427e", text);
+			Assert.Contains("\"name\":\"Req\"", text);
+			Assert.Contains("H_GET_CITY", text);
+		}
+		finally
+		{
+			Console.SetOut(was);
+			App.ProxyMgr.ApplicationProxy.LogServerIp = oldLogServer;
+			http.Stop();
+		}
+	}
+}
