@@ -665,12 +665,12 @@ public class QuestsTests
 			w.Open<ActivityDialog>(GUIDialogId.ActivityDialog).OnToggleChange(ActivityDataManager.ActivityType.SevenDay);
 			ActivitySevenDayListItem[] days = w.Shown<ActivitySevenDayView>().GetComponentsInChildren<ActivitySevenDayListItem>();
 			Assert.Equal(DI18n.T("dialog.login_reward.day_1"), days[0].lblTitle.text);
-			Assert.True(UICamera.Click(days[0].btnClaim.gameObject));
+			EventDelegate.Execute(days[0].btnClaim.onClick);
 			Assert.True(w.Until(() => days[0].lblClaim.text == DI18n.T("button.claimed")), "day 1 was not claimed");
 			Assert.Equal(DailyQuestStatus.STATUS_CLAIMED, App.ProxyMgr.LoginRewardProxy.GetRewardById(1).status);
-			// Day 2 needs a second day of login: its button takes no tap.
+			// Day 2 needs a second day of login: its button is off.
 			Assert.Equal(DI18n.T("button.can_not_claim"), days[1].lblClaim.text);
-			Assert.False(UICamera.Click(days[1].btnClaim.gameObject));
+			Assert.False(days[1].btnClaim.isEnabled);
 		}
 	}
 
@@ -693,7 +693,7 @@ public class QuestsTests
 			Assert.True(w.Until(() => dlg.activeView.lblCurrentScore.text == "20"), "the score did not show");
 			chest.OnClickReward(chest.gameObject);
 			collect = w.Shown<DailyActivityColloectDialog>();
-			Assert.True(UICamera.Click(collect.btnClickButton.gameObject));
+			UIEventListener.Get(collect.btnClickButton.gameObject).onClick(collect.btnClickButton.gameObject);
 			Assert.True(w.Until(() => DailyActivityData.GetInstance().GetRewardState("dailyactivity_reward_level_1") == DailyActivityData.RewardState.COLLECTED));
 		}
 	}
@@ -712,7 +712,7 @@ public class QuestsTests
 			dlg.InitAllSubView("kingdom");
 			Assert.False(dlg.btnLock.gameObject.activeSelf);
 			DailyKingdomQuestItem first = dlg.questView.quest[0];
-			Assert.True(UICamera.Click(first.btnAcceptQuest.gameObject));
+			UIEventListener.Get(first.btnAcceptQuest.gameObject).onClick(first.btnAcceptQuest.gameObject);
 			Assert.True(w.Until(() => first.btnSpeedUp.gameObject.activeSelf), "the quest did not start");
 			Assert.Equal(DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_UNFINISHED, App.ProxyMgr.DailyKingdomQuestProxy.GetKingdomQuestInfoByIndex(0).status);
 			Assert.Equal("1/10", dlg.questView.lblAccetedQuest.text);

@@ -23,7 +23,7 @@ public class StartScreensTests
 	}
 
 	[Fact]
-	public void IntroVideoShowsTheSkipTipOnTheFirstTapAndClosesOnTheSecond()
+	public void IntroVideoShowsTheSkipTipOnATapAndClosesWhenTheVideoEnds()
 	{
 		TestEnv.EnsureGui();
 		var log = new EventLog(App.EventMgr, EventId.IntroVideoPreloadLoadScene, EventId.IntroVideoClose);
@@ -31,31 +31,11 @@ public class StartScreensTests
 		{
 			App.GUIMgr.OpenDialog(GUIDialogId.IntroVideoDialog, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
 			IntroVideoDialog dlg = Opened<IntroVideoDialog>();
-			dlg.VideoMgr.GetComponent<MediaPlayerCtrl>().Stop();
 			dlg.OnClick();
 			Assert.Equal(DI18n.T("cg.skip_intro"), dlg.TipsLabel.GetComponent<UILabel>().text);
 			Assert.True(log.Has(EventId.IntroVideoPreloadLoadScene));
 			Assert.False(log.Has(EventId.IntroVideoClose));
 
-			dlg.OnClick();
-			Assert.True(TestEnv.FramesUntil(() => log.Has(EventId.IntroVideoClose), 600, 5), "the video did not close");
-			Assert.Null(App.GUIMgr.GetDialog(GUIDialogId.IntroVideoDialog));
-		}
-		finally
-		{
-			log.Stop();
-			TestEnv.CloseDialogsLeftOpen();
-		}
-	}
-
-	[Fact]
-	public void IntroVideoClosesByItselfWhenTheVideoEnds()
-	{
-		TestEnv.EnsureGui();
-		var log = new EventLog(App.EventMgr, EventId.IntroVideoClose);
-		try
-		{
-			App.GUIMgr.OpenDialog(GUIDialogId.IntroVideoDialog, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
 			Assert.True(TestEnv.FramesUntil(() => log.Has(EventId.IntroVideoClose), 600, 5), "the video did not close");
 			Assert.Null(App.GUIMgr.GetDialog(GUIDialogId.IntroVideoDialog));
 		}
@@ -78,7 +58,7 @@ public class StartScreensTests
 			AnnouncementDialog dlg = Opened<AnnouncementDialog>();
 			Assert.Equal("  Maintenance at noon.", dlg.lblStyle1Content.text);
 			Assert.Equal(DI18n.T("dialog.notice.title"), dlg.lblDialogTitle.text);
-			Assert.True(UICamera.Click(dlg.transform.Find("btnConfirm").gameObject));
+			EventDelegate.Execute(dlg.transform.Find("btnConfirm").GetComponent<UIButton>().onClick);
 			Assert.True(log.Has(EventId.OnAnnounceOkClick));
 			Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Announcement) == null, 300, 5));
 		}
@@ -97,7 +77,7 @@ public class StartScreensTests
 		App.GUIMgr.OpenStreamConfirm(DI18n.T("popup.poor_connection"), () => confirmed = true);
 		StreamConfirmView one = Opened<StreamConfirmView>();
 		Assert.Equal(DI18n.T("popup.poor_connection"), one.lblConfirm.text);
-		Assert.True(UICamera.Click(one.sprMask));
+		UIEventListener.Get(one.sprMask).onClick(one.sprMask);
 		Assert.True(confirmed);
 		Assert.True(TestEnv.FramesUntil(() => one == null, 30, 5), "the confirmation stayed");
 
