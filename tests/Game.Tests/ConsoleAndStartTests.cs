@@ -8,10 +8,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The screens around the start (intro video, announcement, the stream confirmations) and the logs the game posts
-/// to the log server.
+/// The console menu of the main chrome, the screens around the start (intro video, announcement, the stream
+/// confirmations) and the logs the game posts to the log server.
 /// </summary>
-public class StartScreensTests
+public class ConsoleAndStartTests
 {
 	static T Opened<T>() where T : Component
 	{
@@ -20,6 +20,49 @@ public class StartScreensTests
 			typeof(T).Name + " did not open");
 		TestEnv.Frames(30);
 		return found;
+	}
+
+	[Fact]
+	public void ConsoleMenuOpensTheReportBoxFromItsChatTabsAndRefusesALockedSquad()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo");
+			w.ConnectClient(aldo);
+			// The squads, as the login pushes them.
+			App.SocketMgr.FakeDispatch(common.ResponseId.MARCH_TEAM_LIST, EcoMessages.Teams(w.State, aldo));
+			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/ConsoleMenu"));
+			Utils.AddChildAndReset(App.GUIMgr.uiContainer, go, false);
+			var menu = go.GetComponent<ConsoleMenu>();
+			try
+			{
+				menu.InitMenu(null);
+				App.Game.AttachMediator<ConsoleMenuMediator>(go);
+				EventDelegate.Execute(menu.rightButton.GetComponent<UIButton>().onClick);
+				Assert.Equal(ConsoleMenu.ConsoleMenuState.Chat, menu.State);
+				Assert.False(menu.marchTeamMenu.gameObject.activeSelf);
+				Assert.Equal(DI18n.T("button.reports"), menu.chatMenu.items[1].GetComponent<ConsoleNavigationChatMenuItem>().lblName.text);
+
+				menu.chatMenu.items[1].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.True(TestEnv.FramesUntil(() => menu.contentRoot.activeSelf && menu.contentRoot.GetComponentInChildren<ReportboxView>() != null, 300, 5),
+					"the report box did not open");
+				Assert.False(menu.Folded);
+
+				// Back to the squads: the second one waits for the Hall of War.
+				EventDelegate.Execute(menu.leftButton.GetComponent<UIButton>().onClick);
+				Assert.True(menu.Folded);
+				menu.marchTeamMenu.items[1].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				ConfirmationDialog box = Opened<ConfirmationDialog>();
+				var need = new System.Collections.Generic.Dictionary<string, object> { { "hallofwar_level", App.ProxyMgr.MarchTeamProxy.GetUnlockSquadBuildingLv(2) } };
+				Assert.Equal(DI18n.T("popup.march-team-locked", need), box.lblMessage.text);
+			}
+			finally
+			{
+				App.Game.RemoveMediator(go);
+				UnityEngine.Object.Destroy(go);
+				TestEnv.CloseDialogsLeftOpen();
+			}
+		}
 	}
 
 	[Fact]
