@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The console menu of the main chrome, the screens around the start (intro video, announcement, the stream
+/// confirmations) and the logs the game posts to the log server.
+/// </summary>
+public class ConsoleAndStartTests
+{
+	static T Opened<T>() where T : Component
+	{
+		T found = null;
+		Assert.True(TestEnv.FramesUntil(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy, 300, 5),
+			typeof(T).Name + " did not open");
+		TestEnv.Frames(30);
+		return found;
+	}
+
+	[Fact]
+	public void ConsoleMenuOpensTheReportBoxFromItsChatTabsAndRefusesALockedSquad()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo");
+			w.ConnectClient(aldo);
+			// The squads, as the login pushes them.
+			App.SocketMgr.FakeDispatch(common.ResponseId.MARCH_TEAM_LIST, EcoMessages.Teams(w.State, aldo));
+			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/ConsoleMenu"));
+			Utils.AddChildAndReset(App.GUIMgr.uiContainer, go, false);
+			var menu = go.GetComponent<ConsoleMenu>();
+			try
+			{
+				menu.InitMenu(null);
+				App.Game.AttachMediator<ConsoleMenuMediator>(go);
+				EventDelegate.Execute(menu.rightButton.GetComponent<UIButton>().onClick);
+				Assert.Equal(ConsoleMenu.ConsoleMenuState.Chat, menu.State);
+				Assert.False(menu.marchTeamMenu.gameObject.activeSelf);
+				Assert.Equal(DI18n.T("button.reports"), menu.chatMenu.items[1].GetComponent<ConsoleNavigationChatMenuItem>().lblName.text);
+
+				menu.chatMenu.items[1].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.True(TestEnv.FramesUntil(() => menu.contentRoot.activeSelf && menu.contentRoot.GetComponentInChildren<ReportboxView>() != null, 300, 5),
+					"the report box did not open");
+				Assert.False(menu.Folded);
+
+				// Back to the squads: the second one waits for the Hall of War.
+				EventDelegate.Execute(menu.leftButton.GetComponent<UIButton>().onClick);
+				Assert.True(menu.Folded);
+				menu.marchTeamMenu.items[1].SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				ConfirmationDialog box = Opened<ConfirmationDialog>();
+				var need = new System.Collections.Generic.Dictionary<string, object> { { "hallofwar_level", App.ProxyMgr.MarchTeamProxy.GetUnlockSquadBuildingLv(2) } };
+				Assert.Equal(DI18n.T("popup.march-team-locked", need), box.lblMessage.text);
+			}
+			finally
+			{
+				App.Game.RemoveMediator(go);
+				UnityEngine.Object.Destroy(go);
+				TestEnv.CloseDialogsLeftOpen();
+			}
+		}
+	}
+
+	[Fact]
+	public void IntroVideoShowsTheSkipTipOnATapAndClosesWhenTheVideoEnds()
+	{
+		TestEnv.EnsureGui();
+		var log = new EventLog(App.EventMgr, EventId.IntroVideoPreloadLoadScene, EventId.IntroVideoClose);
+		try
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.IntroVideoDialog, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			IntroVideoDialog dlg = Opened<IntroVideoDialog>();
+			dlg.OnClick();
+			Assert.Equal(DI18n.T("cg.skip_intro"), dlg.TipsLabel.GetComponent<UILabel>().text);
+			Assert.True(log.Has(EventId.IntroVideoPreloadLoadScene));
+			Assert.False(log.Has(EventId.IntroVideoClose));
+
+			Assert.True(TestEnv.FramesUntil(() => log.Has(EventId.IntroVideoClose), 600, 5), "the video did not close");
+			Assert.Null(App.GUIMgr.GetDialog(GUIDialogId.IntroVideoDialog));
+		}
+		finally
+		{
+			log.Stop();
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void AnnouncementShowsTheNoticeAndItsConfirmLetsTheLoginGoOn()
+	{
+		TestEnv.EnsureGui();
+		var log = new EventLog(App.EventMgr, EventId.OnAnnounceOkClick);
+		try
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.Announcement, new Announcement { content = "Maintenance at noon." }, null, null,
+				GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			AnnouncementDialog dlg = Opened<AnnouncementDialog>();
+			Assert.Equal("  Maintenance at noon.", dlg.lblStyle1Content.text);
+			Assert.Equal(DI18n.T("dialog.notice.title"), dlg.lblDialogTitle.text);
+			EventDelegate.Execute(dlg.transform.Find("btnConfirm").GetComponent<UIButton>().onClick);
+			Assert.True(log.Has(EventId.OnAnnounceOkClick));
+			Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Announcement) == null, 300, 5));
+		}
+		finally
+		{
+			log.Stop();
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void StreamConfirmRunsItsActionWhenTappedAndTheDoubleConfirmItsChoice()
+	{
+		TestEnv.EnsureGui();
+		bool confirmed = false, cancelled = false;
+		App.GUIMgr.OpenStreamConfirm(DI18n.T("popup.poor_connection"), () => confirmed = true);
+		StreamConfirmView one = Opened<StreamConfirmView>();
+		Assert.Equal(DI18n.T("popup.poor_connection"), one.lblConfirm.text);
+		UIEventListener.Get(one.sprMask).onClick(one.sprMask);
+		Assert.True(confirmed);
+		Assert.True(TestEnv.FramesUntil(() => one == null, 30, 5), "the confirmation stayed");
+
+		var choice = new Tupple<string, Action, Action> { Item1 = "Download 3 MB?", Item2 = () => confirmed = false, Item3 = () => cancelled = true };
+		App.GUIMgr.OpenStreamDoubleConfirm(choice);
+		StreamDoubleConfirmView two = Opened<StreamDoubleConfirmView>();
+		Assert.Equal(DI18n.T("button.cancel"), two.lblCancel.text);
+		EventDelegate.Execute(two.btnCancel.onClick);
+		Assert.True(cancelled);
+		Assert.True(confirmed);
+		Assert.True(TestEnv.FramesUntil(() => two == null, 30, 5), "the double confirmation stayed");
+	}
+
+	[Fact]
+	public void FteStepsAndRequestTimesArePostedToTheLogServer()
+	{
+		TestEnv.EnsureApp();
+		var listener = new TcpListener(IPAddress.Parse(Settings.Host), 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		var http = new HttpServer(new Settings { DataDir = Path.Combine(TestEnv.RepoDir, "data"), HttpPort = port });
+		var console = new StringWriter();
+		TextWriter was = Console.Out;
+		string oldLogServer = App.ProxyMgr.ApplicationProxy.LogServerIp;
+		http.Start();
+		Console.SetOut(console);
+		try
+		{
+			App.ProxyMgr.ApplicationProxy.LogServerIp = Settings.Host + ":" + port;
+			App.ProxyMgr.LoadingLogProxy.PostFTEBILog("d41d8cd98f00b204e9800998ecf8427e", "7", LoadingLogProxy.LogType.fte_event_log);
+			var agent = new StatisticsAgent { deviceModel = "test" };
+			agent.AddRequestSample(new[] { "H_GET_CITY", "Requests" }, 40);
+			agent.CheckPost();
+			Assert.True(TestEnv.FramesUntil(() => console.ToString().Contains("POST /post_relics") && console.ToString().Contains("step=7"), 600, 5),
+				"the logs did not reach the server:\n" + console);
+			string text = console.ToString();
+			Assert.Contains("LogType=fte_event_log", text);
+			Assert.Contains("deviceId_MD5=d41d8cd98f00b204e9800998ecf8427e", text);
+			Assert.Contains("\"name\":\"Req\"", text);
+			Assert.Contains("H_GET_CITY", text);
+		}
+		finally
+		{
+			Console.SetOut(was);
+			App.ProxyMgr.ApplicationProxy.LogServerIp = oldLogServer;
+			http.Stop();
+		}
+	}
+}
