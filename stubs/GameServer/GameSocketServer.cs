@@ -26,7 +26,7 @@ namespace GameServerStandIn
 		{
 			m_Settings = settings;
 			m_State = new GameState(new Gds(settings.DataDir));
-			m_Handlers = new Handlers(m_State);
+			m_Handlers = new Handlers(m_State) { LordOnRegister = !settings.Fte };
 		}
 
 		public void Start()

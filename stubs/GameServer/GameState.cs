@@ -117,8 +117,9 @@ namespace GameServerStandIn
 
 		#region accounts
 
-		// The account of a device: made on first registration, with a player in the first realm so the device can play at once.
-		public Account Register(string deviceKey, out bool created)
+		// The account of a device: made on first registration; withLord gives it a player in the first realm at once, else
+		// its first login chooses a camp and plays the first-time tutorial.
+		public Account Register(string deviceKey, out bool created, bool withLord = true)
 		{
 			Account a;
 			created = !m_ByDevice.TryGetValue(deviceKey, out a);
@@ -128,7 +129,7 @@ namespace GameServerStandIn
 				m_ByDevice[deviceKey] = a;
 				m_ByUser[a.UserId] = a;
 				uint realm = Realms[0].Id;
-				CreatePlayer(a, realm, RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
+				if (withLord) CreatePlayer(a, realm, RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
 			}
 			a.Token = Guid.NewGuid().ToString("N");
 			return a;

@@ -16,6 +16,10 @@ namespace GameServerStandIn
 		static RSA s_Rsa;
 		static readonly Random s_Random = new Random();
 
+		// A new device has a lord in the first realm at once; without, its first login chooses a camp and plays the
+		// first-time tutorial (GStatusLogin: the first realm's hasPlayer).
+		public bool LordOnRegister = true;
+
 		// Shown before the realm list; none unless the server is given some.
 		public readonly List<string> Announcements = new List<string>();
 
@@ -88,7 +92,7 @@ namespace GameServerStandIn
 			string device = mobileId.Length > 0 ? "mobile:" + mobileId : "device:" + rq.deviceId;
 			if (mobileId.Length == 0 && string.IsNullOrEmpty(rq.deviceId)) throw new RuleException("Device registration refused: no device id.");
 			bool created;
-			Account a = m_St.Register(device, out created);
+			Account a = m_St.Register(device, out created, LordOnRegister);
 			r.Session.Account = a;
 			r.Push(ResponseId.DEVICE_REG, new RpDeviceReg { token = a.Token, user = Messages.User(a) });
 			r.Done();

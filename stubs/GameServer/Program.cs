@@ -8,12 +8,14 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string Usage =
-			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...]\n" +
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--fte]\n" +
 			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
 			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
 			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
 			"  --clear-token cache version sent as clear_token (empty: clients keep their caches); env GAME_SERVER_CLEAR_TOKEN\n" +
-			"  --hidden      function ids sent as hidden (none); env GAME_SERVER_HIDDEN";
+			"  --hidden      function ids sent as hidden (none); env GAME_SERVER_HIDDEN\n" +
+			"  --fte         a new device gets no lord at registration: its first login chooses a camp and plays the\n" +
+			"                first-time tutorial (else it has a lord in realm 1 at once); env GAME_SERVER_FTE=1";
 
 		public static int Main(string[] args)
 		{
@@ -23,6 +25,7 @@ namespace GameServerStandIn
 			settings.GamePort = ParsePort(Environment.GetEnvironmentVariable("GAME_SERVER_GAME_PORT"), 1902);
 			settings.ClearToken = Environment.GetEnvironmentVariable("GAME_SERVER_CLEAR_TOKEN") ?? "";
 			settings.Hidden = ParseIds(Environment.GetEnvironmentVariable("GAME_SERVER_HIDDEN"));
+			settings.Fte = Environment.GetEnvironmentVariable("GAME_SERVER_FTE") == "1";
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -35,6 +38,7 @@ namespace GameServerStandIn
 					case "--game-port": settings.GamePort = ParsePort(v, -1); i++; break;
 					case "--clear-token": settings.ClearToken = v ?? ""; i++; break;
 					case "--hidden": settings.Hidden = ParseIds(v); i++; break;
+					case "--fte": settings.Fte = true; break;
 					case "-h":
 					case "--help": Console.WriteLine(Usage); return 0;
 					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
@@ -113,6 +117,7 @@ namespace GameServerStandIn
 		public int GamePort;
 		public string ClearToken;
 		public int[] Hidden;
+		public bool Fte;
 
 		public string HttpAddr { get { return Host + ":" + HttpPort; } }
 		public string GameAddr { get { return Host + ":" + GamePort; } }

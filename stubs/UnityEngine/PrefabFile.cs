@@ -5,7 +5,8 @@
 //     "children": [ node, ... ] }
 // A member is a field (any access) or a settable property of the component. Values, by the member's type:
 // numbers, bools, strings, enums by name; structs (Color, Vector3...) as an array of numbers (their
-// constructor) or an object of members; arrays and List<T> as JSON arrays; an Object (GameObject,
+// constructor) or an object of members; a blank asset (a Material) as the array of its constructor's
+// arguments ([null]: no shader); arrays and List<T> as JSON arrays; an Object (GameObject,
 // Transform, a component) as "@path" or "@path:TypeName", a path of child names below the root ("@" is
 // the root itself), or as "path", another asset by its Resources path (a prefab: the member's component
 // of it; a prefab missing on disk is a placeholder); other classes (EventDelegate...) as an object of
@@ -103,7 +104,7 @@ namespace UnityEngine
 		static object Convert(JsonElement v, Type type, GameObject root)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return null;
-			if (typeof(Object).IsAssignableFrom(type)) return Reference(v.GetString(), type, root);
+			if (typeof(Object).IsAssignableFrom(type) && v.ValueKind != JsonValueKind.Array) return Reference(v.GetString(), type, root);
 			if (type == typeof(string)) return v.GetString();
 			if (type == typeof(bool)) return v.GetBoolean();
 			if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt64());

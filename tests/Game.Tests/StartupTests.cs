@@ -61,16 +61,65 @@ public class StartupTests
 		}
 	}
 
+	[Fact]
+	public void ANewDevicesFirstLoginChoosesACampAndPlaysTheFirstTimeTutorial()
+	{
+		string bin = AppContext.BaseDirectory;
+		string work = Path.Combine(TestEnv.BaseDir, "fte-run");
+		if (Directory.Exists(work))
+			Directory.Delete(work, true);
+		CopyDir(Path.Combine(TestEnv.RepoDir, "data"), Path.Combine(work, "data"));
+		DateTime deadline = DateTime.UtcNow + Limit;
+
+		var server = new Child();
+		var player = new Child();
+		try
+		{
+			StartServer(server, Path.Combine(bin, "GameServer.dll"), Path.Combine(TestEnv.RepoDir, "data"), deadline, "--fte");
+			player.Start(Path.Combine(bin, "UnityPlayer.dll"), work);
+			player.Proc.StandardInput.AutoFlush = true;
+
+			// No lord in the first realm: Start asks for the camps and shows the choice.
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			player.Command("click btnStartGame", "btnStartGame", deadline);
+			TreeUntil(player, t => t.Contains("ChooseCampDialog(Clone)") && t.Contains("lblCampName  \"North\""), deadline, server);
+			Assert.Matches(new Regex(@"H_CAMP_STATUS_LIST \(realm 1\)"), server.Text);
+
+			// The random camp: the tutorial starts offline (the socket closed, no lord made yet) with its first lines.
+			Assert.Contains("clicked btnRandom", player.Command("click btnRandom", "btnRandom", deadline));
+			TreeUntil(player, t => t.Contains("FTEModule") && t.Contains("\"" + Line("fte.dialog.event1") + "\""), deadline, server);
+			player.Command("click fteCollider", "fteCollider", deadline);
+			TreeUntil(player, t => t.Contains("\"" + Line("fte.dialog.event2") + "\""), deadline, server);
+			Assert.DoesNotContain("H_CREATE_USER", server.Text);
+
+			player.Proc.StandardInput.WriteLine("quit");
+			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
+		}
+		finally
+		{
+			player.Kill();
+			server.Kill();
+		}
+	}
+
+	static string Line(string key)
+	{
+		var locale = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(TestEnv.RepoDir, "data", "locale", "EN.json")));
+		return (string)locale[key];
+	}
+
 	// Starts the server stand-in on 127.0.0.1:1901 and a free game port; waits (bounded) while
 	// another run holds 1901 and fails clearly if it stays taken.
-	static void StartServer(Child server, string dll, string data, DateTime deadline)
+	static void StartServer(Child server, string dll, string data, DateTime deadline, params string[] more)
 	{
 		DateTime portDeadline = DateTime.UtcNow.AddSeconds(60);
 		while (true)
 		{
 			if (PortFree(ConnectPort))
 			{
-				server.Start(dll, null, "--data", data, "--http-port", ConnectPort.ToString(), "--game-port", FreePort().ToString());
+				var args = new System.Collections.Generic.List<string> { "--data", data, "--http-port", ConnectPort.ToString(), "--game-port", FreePort().ToString() };
+				args.AddRange(more);
+				server.Start(dll, null, args.ToArray());
 				if (server.WaitFor(t => t.Contains("game socket "), DateTime.UtcNow.AddSeconds(30)))
 					return;
 				server.Kill();
