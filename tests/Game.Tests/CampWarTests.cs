@@ -1,0 +1,107 @@
+using System.Linq;
+using common;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The camp war: its dialog (war and score tabs, rank rewards), its chrome icon's hint, and the fortress battle
+/// dialog, as the game opens them, against the game server stand-in (RealmWorld).
+/// </summary>
+public class CampWarTests
+{
+	static T Find<T>(RealmWorld w) where T : Object
+	{
+		T found = null;
+		Assert.True(w.Until(() => (found = Object.FindObjectOfType<T>()) != null), typeof(T).Name + " did not open");
+		return found;
+	}
+
+	[Fact]
+	public void CampWarDialogShowsTheCampsTwoFortressesTheScoreAndTheRankRewards()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.CampWar, true);
+			CampWarDialog dlg = Find<CampWarDialog>(w);
+			// The lord is of the north: the fortresses it shares with the east and the west, their war state asked.
+			Assert.True(w.Until(() => dlg.battleView.fortress1.lbFortressName.text == DI18n.T("border_fortress.fortress_north_east.name")));
+			Assert.Equal(DI18n.T("border_fortress.fortress_north_west.name"), dlg.battleView.fortress2.lbFortressName.text);
+			Assert.True(w.Until(() => w.AskedCount(RequestId.H_GET_FRONTIER_FORTRESS_WARFARE_INFO) == 1 && App.ProxyMgr.BorderFortressProxy.GetLastWarInfo() != null));
+			Assert.Equal(2, App.ProxyMgr.BorderFortressProxy.GetLastWarInfo().frontierFortress.Count);
+			Assert.True(App.ProxyMgr.BorderFortressProxy.CheckHasOpenUI());
+
+			lock (w.State.Lock) w.State.AddFortressScore(w.Lord, "occupy", 2);
+			dlg.tglScore.value = true;
+			Assert.True(w.Until(() => dlg.scoreInfoView.lbScoreValue.text == "200"));
+			Assert.Equal(DI18n.T("border_fortress.quest.title"), dlg.lbTitle.text);
+
+			UIEventListener.Get(dlg.scoreInfoView.btnRankWard.gameObject).onClick(dlg.scoreInfoView.btnRankWard.gameObject);
+			CampWarRankRewardDialog ranks = Find<CampWarRankRewardDialog>(w);
+			Assert.True(w.Until(() => ranks.GetComponentsInChildren<CampWarRankRewardListItem>().Length == 2));
+			Assert.Equal(new[] { DI18n.T("common.order") + " 1", DI18n.T("common.order") + " 2-10" }, ranks.GetComponentsInChildren<CampWarRankRewardListItem>().Select(i => i.lbTitle.text).ToArray());
+			App.GUIMgr.CloseDialog(GUIDialogId.CampWarRankReward);
+			App.GUIMgr.CloseDialog(GUIDialogId.CampWar);
+			TestEnv.Frames(20);
+		}
+	}
+
+	[Fact]
+	public void CampWarIconHintsOnlyWhileARoundRunsOrIsAboutToStartUntilTheDialogIsOpened()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			var go = new GameObject("CampWarMenu");
+			go.AddComponent<UIPanel>();
+			CampWarMenu menu = go.AddComponent<CampWarMenu>();
+			menu.updateHintHandle = new GameObject("hint").AddComponent<UpgradeHintFlag>();
+			menu.nameLb = go.AddComponent<UILabel>();
+			menu.InitMenu(null);
+			var med = go.AddComponent<CampWarMenuMediator>();
+			med.OnRegister();
+			// What OnOpen reads (fortress_opening_time) without its layout, which needs the main chrome.
+			typeof(CampWarMenuMediator).GetField("openingDuration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(med, ulong.Parse(GDSKit.parameter.GetInstance("fortress_opening_time").parameter_value));
+			App.ProxyMgr.BorderFortressProxy.SetUIOpenRecord(false);
+			menu.hasOpenedUI = false;
+
+			ulong now = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+			// fortress_opening_time: 1200 s before the start.
+			foreach (var c in new[] { new { begun = false, at = now + 1300, hint = false }, new { begun = false, at = now + 1100, hint = true }, new { begun = true, at = now + 1800, hint = true } })
+			{
+				var rp = new RpFrontierFortressSimpleInfo();
+				rp.simpleInfo.Add(new FrontierFortressSimple { ffPos = new FFortressPos { x = 800, y = 800 }, takenBy = CampType.CAMP_TYPE_NEUTRAL, roundBegin = c.begun, roundTime = c.at });
+				w.Push(ResponseId.FFORTRESS_SIMPLE_STATUS, rp);
+				Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetSimpleFortressInfo() != null && App.ProxyMgr.BorderFortressProxy.GetSimpleFortressInfo().simpleInfo[0].roundTime == c.at));
+				TestEnv.Frames(2);
+				Assert.Equal(c.hint, menu.updateHintHandle.hdlActive());
+			}
+
+			// Once the dialog was opened (today), the hint stays off.
+			App.ProxyMgr.BorderFortressProxy.SetUIOpenRecord(true);
+			App.ProxyMgr.BorderFortressProxy.OnOPenedUI();
+			App.EventMgr.Post(EventId.FortressSimpleInfoRecv, null);
+			Assert.False(menu.updateHintHandle.hdlActive());
+			Object.Destroy(go);
+		}
+	}
+
+	[Fact]
+	public void FortressBattleDialogShowsTheFortressCampsAndAsksForItsDetailsAndLogs()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.FortressBattleDialog, "fortress_north_east");
+			FortressBattleDialog dlg = Find<FortressBattleDialog>(w);
+			Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetFortressDetail("fortress_north_east") != null
+				&& App.ProxyMgr.BorderFortressProxy.GetFortressLogs("fortress_north_east") != null));
+			Assert.True(w.Until(() => dlg.lblTitle.text == DI18n.T("border_fortress.spectator.title")));
+			// The lord's camp on the left; the other camp of the fortress with the count of its squads there (none yet).
+			Assert.True(w.Until(() => dlg.goEnemyCampList.lblCampName.text == DI18n.T("common.camp1") + "(0)"));
+			Assert.Equal(DI18n.T("common.camp0"), dlg.goMyCampList.lblCampName.text);
+			App.GUIMgr.CloseDialog(GUIDialogId.FortressBattleDialog);
+			TestEnv.Frames(20);
+		}
+	}
+}
