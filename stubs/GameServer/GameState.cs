@@ -199,14 +199,14 @@ namespace GameServerStandIn
 
 		City NewCity(Player p, CampType camp, long now)
 		{
-			// Each camp has its home quarter of the map; players of a camp line up in it.
+			// Each camp has its home quarter of the map (N above, E right, S below, W left); players of a camp line up in it.
 			int c = (int)camp < 0 ? 0 : (int)camp;
 			uint n = (uint)PlayersInCamp(p.RealmId, camp);
 			var city = new City
 			{
 				Id = NewId("c"),
-				X = (uint)(new[] { 400, 60, 800, 500 }[c % 4] + (n % 20) * 3),
-				Y = (uint)(new[] { 800, 400, 540, 180 }[c % 4] + (n / 20) * 3),
+				X = (uint)(new[] { 400, 800, 500, 60 }[c % 4] + (n % 20) * 3),
+				Y = (uint)(new[] { 800, 540, 180, 400 }[c % 4] + (n / 20) * 3),
 				Food = 5000, Wood = 5000, Silver = 5000,
 			};
 			GdsRow prot = Gds["parameter"].By("parameter_name", "new_player_protection_time");

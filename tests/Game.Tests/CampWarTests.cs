@@ -105,3 +105,35 @@ public class CampWarTests
 		}
 	}
 }
+
+/// <summary>The outer city: its creation dialog as the city's outer-city slot opens it.</summary>
+public class OuterCityTests
+{
+	[Fact]
+	public void OuterCityCreateDialogBuildsTheChosenKindOnceConfirmed()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			lock (w.State.Lock)
+			{
+				w.Lord.Level = 8;
+				w.Lord.Items["rebuild_secondary_city"] = 1;
+			}
+			w.PushLord();
+			App.GUIMgr.OpenDialog(GUIDialogId.OuterCityCreate, 1);
+			OuterCityCreateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<OuterCityCreateDialog>()) != null && dlg.outerCityIndex == 1));
+			Assert.Equal(SatelliteCityType.CITY_TYPE_ECONOMY, dlg.outerCityType);
+			TestEnv.Frames(30);
+			UIEventListener.Get(dlg.frame2).onClick(dlg.frame2);
+			UIEventListener.Get(dlg.btnCreate.gameObject).onClick(dlg.btnCreate.gameObject);
+			TestEnv.Frames(30);
+			DoubleConfirmDialogTemp confirm = null;
+			Assert.True(w.Until(() => (confirm = Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null));
+			confirm.OnBtnConfirmClicked();
+			Assert.True(w.Until(() => App.ProxyMgr.OuterCityProxy.GetOuterCityState(1) == OuterCityProxy.OuterCityState.Created));
+			Assert.Equal(SatelliteCityType.CITY_TYPE_MILITARY, App.ProxyMgr.OuterCityProxy.GetCityType(1));
+			TestEnv.Frames(20);
+		}
+	}
+}
