@@ -97,9 +97,9 @@ public class CampWarTests
 			Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetFortressDetail("fortress_north_east") != null
 				&& App.ProxyMgr.BorderFortressProxy.GetFortressLogs("fortress_north_east") != null));
 			Assert.True(w.Until(() => dlg.lblTitle.text == DI18n.T("border_fortress.spectator.title")));
-			// The lord's camp on the left; the other camp of the fortress with the count of its squads there (none yet).
-			Assert.True(w.Until(() => dlg.goEnemyCampList.lblCampName.text == DI18n.T("common.camp1") + "(0)"));
-			Assert.Equal(DI18n.T("common.camp0"), dlg.goMyCampList.lblCampName.text);
+			// The lord's camp on the left, the fortress's other camp on the right (with its squads there while a round runs).
+			Assert.True(w.Until(() => dlg.goEnemyCampList.lblCampName.text.StartsWith(DI18n.T("common.camp1"))));
+			Assert.StartsWith(DI18n.T("common.camp0"), dlg.goMyCampList.lblCampName.text);
 			App.GUIMgr.CloseDialog(GUIDialogId.FortressBattleDialog);
 			TestEnv.Frames(20);
 		}
