@@ -137,3 +137,48 @@ public class OuterCityTests
 		}
 	}
 }
+
+/// <summary>The tournament's rewards and alliance ranks as its view opens them.</summary>
+public class TournamentRewardsTests
+{
+	[Fact]
+	public void TournamentRewardDialogsShowEachRankRangeAndEachMilestonesRewards()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			TournamentInfo t = App.ProxyMgr.TournamentProxy.Tournaments.Values.First(x => x.tierList.Count > 0 && x.tierList[0].scoreRewards.Count > 0);
+			App.GUIMgr.OpenDialog(GUIDialogId.TournamentRewards, t.tierList[0].rankRewards);
+			TournamentRankRewardDialog ranks = null;
+			Assert.True(w.Until(() => (ranks = Object.FindObjectOfType<TournamentRankRewardDialog>()) != null
+				&& ranks.GetComponentsInChildren<TournamentRankRewardListItem>().Length == t.tierList[0].rankRewards.Count));
+			TournamentRankRewardListItem first = ranks.GetComponentsInChildren<TournamentRankRewardListItem>()[0];
+			Assert.Equal(t.tierList[0].rankRewards[0].rewards.Count, first.trScrapRoot.childCount);
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentRewards);
+			TestEnv.Frames(30);
+
+			TournamentScoreReword milestone = t.tierList[0].scoreRewards[0];
+			App.GUIMgr.OpenDialog(GUIDialogId.TournamentScoreReward, milestone.rewards);
+			TournamentScoreRewardDialog chest = null;
+			Assert.True(w.Until(() => (chest = Object.FindObjectOfType<TournamentScoreRewardDialog>()) != null
+				&& chest.GetComponentsInChildren<TournamentRewardScrap>().Length == milestone.rewards.Count));
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentScoreReward);
+			TestEnv.Frames(30);
+		}
+	}
+
+	[Fact]
+	public void AllianceRanksLeaveALordWithoutAllianceUnrankedAndMemberRanksAreRefusedHim()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			string id = App.ProxyMgr.TournamentProxy.Tournaments.Keys.First();
+			RpTournamentAllianceRankList alliances = null;
+			App.ProxyMgr.TournamentProxy.RequestTournamentTotalRankAlliance(id, o => alliances = (RpTournamentAllianceRankList)o);
+			Assert.True(w.Until(() => alliances != null));
+			Assert.Equal(0, alliances.myRank);
+			int errors = w.ErrorCount;
+			App.ProxyMgr.TournamentProxy.RequestTournamentMemberRank(id, null);
+			Assert.Equal("You are in no alliance.", w.Refusal(errors));
+		}
+	}
+}
