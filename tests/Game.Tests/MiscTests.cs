@@ -182,3 +182,53 @@ public class TournamentRewardsTests
 		}
 	}
 }
+
+/// <summary>The actions offered on another lord (PlayerOperate), as the rank list, mail and alliance screens open them.</summary>
+public class PlayerOperateTests
+{
+	[Fact]
+	public void AnotherLordOutsideTheAllianceOffersHisInfoAndAMailOnly()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_E);
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.PlayerOperate, berta.Id);
+			PlayerOperateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<PlayerOperateDialog>()) != null && dlg.objBtnParent.transform.childCount == 2));
+			TestEnv.Frames(5);
+			Assert.Equal("Berta", dlg.lblPlayerName.text);
+			Assert.Equal(new[] { DI18n.T("button.player_info"), DI18n.T("button.mail") },
+				dlg.objBtnParent.GetComponentsInChildren<PlayerOperateFuncBtn>().Select(b => b.lblBtnName.text).ToArray());
+			Assert.Equal(1, w.AskedCount(RequestId.H_GET_PLAYER_SIMPLE_INFO));
+			App.GUIMgr.CloseDialog(GUIDialogId.PlayerOperate);
+			TestEnv.Frames(20);
+		}
+	}
+
+	[Fact]
+	public void TheLeaderMayAlsoRetitleExpelReinforceAndSupplyAMemberOfHisAlliance()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_N);
+			lock (w.State.Lock)
+			{
+				w.Lord.Level = berta.Level = 10;
+				w.Lord.Gold = 100000;
+				AllianceData a = w.State.CreateAlliance(w.Lord, "Oak Guard", "OAK", "4-4-4-4-4-4", GameState.Now, new System.Collections.Generic.List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				Assert.True(w.State.Apply(berta, a.Id, GameState.Now));
+			}
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.PlayerOperate, berta.Id);
+			PlayerOperateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<PlayerOperateDialog>()) != null && dlg.objBtnParent.transform.childCount == 6));
+			Assert.Equal("[OAK]Berta", dlg.lblPlayerName.text);
+			Assert.Equal(new[] { "button.player_info", "button.mail", "button.change_rank", "button.kick_off_alliance", "button.reinforcement", "button.transport" }.Select(k => DI18n.T(k)).ToArray(),
+				dlg.objBtnParent.GetComponentsInChildren<PlayerOperateFuncBtn>().Select(b => b.lblBtnName.text).ToArray());
+			App.GUIMgr.CloseDialog(GUIDialogId.PlayerOperate);
+			TestEnv.Frames(20);
+		}
+	}
+}
