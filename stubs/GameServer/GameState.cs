@@ -117,8 +117,9 @@ namespace GameServerStandIn
 
 		#region accounts
 
-		// The account of a device: made on first registration, with a player in the first realm so the device can play at once.
-		public Account Register(string deviceKey, out bool created)
+		// The account of a device: made on first registration; withLord gives it a player in the first realm at once, else
+		// its first login chooses a camp and plays the first-time tutorial.
+		public Account Register(string deviceKey, out bool created, bool withLord = true)
 		{
 			Account a;
 			created = !m_ByDevice.TryGetValue(deviceKey, out a);
@@ -128,7 +129,7 @@ namespace GameServerStandIn
 				m_ByDevice[deviceKey] = a;
 				m_ByUser[a.UserId] = a;
 				uint realm = Realms[0].Id;
-				CreatePlayer(a, realm, RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
+				if (withLord) CreatePlayer(a, realm, RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
 			}
 			a.Token = Guid.NewGuid().ToString("N");
 			return a;
@@ -198,14 +199,14 @@ namespace GameServerStandIn
 
 		City NewCity(Player p, CampType camp, long now)
 		{
-			// Each camp has its home quarter of the map; players of a camp line up in it.
+			// Each camp has its home quarter of the map (N above, E right, S below, W left); players of a camp line up in it.
 			int c = (int)camp < 0 ? 0 : (int)camp;
 			uint n = (uint)PlayersInCamp(p.RealmId, camp);
 			var city = new City
 			{
 				Id = NewId("c"),
-				X = (uint)(new[] { 400, 60, 800, 500 }[c % 4] + (n % 20) * 3),
-				Y = (uint)(new[] { 800, 400, 540, 180 }[c % 4] + (n / 20) * 3),
+				X = (uint)(new[] { 400, 800, 500, 60 }[c % 4] + (n % 20) * 3),
+				Y = (uint)(new[] { 800, 540, 180, 400 }[c % 4] + (n / 20) * 3),
 				Food = 5000, Wood = 5000, Silver = 5000,
 			};
 			GdsRow prot = Gds["parameter"].By("parameter_name", "new_player_protection_time");

@@ -8,13 +8,15 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string Usage =
-			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT]\n" +
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte]\n" +
 			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
 			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
 			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
 			"  --clear-token cache version sent as clear_token (empty: clients keep their caches); env GAME_SERVER_CLEAR_TOKEN\n" +
 			"  --hidden      function ids sent as hidden (none); env GAME_SERVER_HIDDEN\n" +
-			"  --announcement a notice shown before the realm list (none); env GAME_SERVER_ANNOUNCEMENT";
+			"  --announcement a notice shown before the realm list (none); env GAME_SERVER_ANNOUNCEMENT\n" +
+			"  --fte         a new device gets no lord at registration: its first login chooses a camp and plays the\n" +
+			"                first-time tutorial (else it has a lord in realm 1 at once); env GAME_SERVER_FTE=1";
 
 		public static int Main(string[] args)
 		{
@@ -25,6 +27,7 @@ namespace GameServerStandIn
 			settings.ClearToken = Environment.GetEnvironmentVariable("GAME_SERVER_CLEAR_TOKEN") ?? "";
 			settings.Hidden = ParseIds(Environment.GetEnvironmentVariable("GAME_SERVER_HIDDEN"));
 			settings.Announcement = Environment.GetEnvironmentVariable("GAME_SERVER_ANNOUNCEMENT");
+			settings.Fte = Environment.GetEnvironmentVariable("GAME_SERVER_FTE") == "1";
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -38,6 +41,7 @@ namespace GameServerStandIn
 					case "--clear-token": settings.ClearToken = v ?? ""; i++; break;
 					case "--hidden": settings.Hidden = ParseIds(v); i++; break;
 					case "--announcement": settings.Announcement = v; i++; break;
+					case "--fte": settings.Fte = true; break;
 					case "-h":
 					case "--help": Console.WriteLine(Usage); return 0;
 					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
@@ -117,6 +121,7 @@ namespace GameServerStandIn
 		public string ClearToken;
 		public int[] Hidden;
 		public string Announcement;
+		public bool Fte;
 
 		public string HttpAddr { get { return Host + ":" + HttpPort; } }
 		public string GameAddr { get { return Host + ":" + GamePort; } }

@@ -1,0 +1,234 @@
+using System.Linq;
+using common;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The camp war: its dialog (war and score tabs, rank rewards), its chrome icon's hint, and the fortress battle
+/// dialog, as the game opens them, against the game server stand-in (RealmWorld).
+/// </summary>
+public class CampWarTests
+{
+	static T Find<T>(RealmWorld w) where T : Object
+	{
+		T found = null;
+		Assert.True(w.Until(() => (found = Object.FindObjectOfType<T>()) != null), typeof(T).Name + " did not open");
+		return found;
+	}
+
+	[Fact]
+	public void CampWarDialogShowsTheCampsTwoFortressesTheScoreAndTheRankRewards()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.CampWar, true);
+			CampWarDialog dlg = Find<CampWarDialog>(w);
+			// The lord is of the north: the fortresses it shares with the east and the west, their war state asked.
+			Assert.True(w.Until(() => dlg.battleView.fortress1.lbFortressName.text == DI18n.T("border_fortress.fortress_north_east.name")));
+			Assert.Equal(DI18n.T("border_fortress.fortress_north_west.name"), dlg.battleView.fortress2.lbFortressName.text);
+			Assert.True(w.Until(() => w.AskedCount(RequestId.H_GET_FRONTIER_FORTRESS_WARFARE_INFO) == 1 && App.ProxyMgr.BorderFortressProxy.GetLastWarInfo() != null));
+			Assert.Equal(2, App.ProxyMgr.BorderFortressProxy.GetLastWarInfo().frontierFortress.Count);
+			Assert.True(App.ProxyMgr.BorderFortressProxy.CheckHasOpenUI());
+
+			lock (w.State.Lock) w.State.AddFortressScore(w.Lord, "occupy", 2);
+			dlg.tglScore.value = true;
+			Assert.True(w.Until(() => dlg.scoreInfoView.lbScoreValue.text == "200"));
+			Assert.Equal(DI18n.T("border_fortress.quest.title"), dlg.lbTitle.text);
+
+			UIEventListener.Get(dlg.scoreInfoView.btnRankWard.gameObject).onClick(dlg.scoreInfoView.btnRankWard.gameObject);
+			CampWarRankRewardDialog ranks = Find<CampWarRankRewardDialog>(w);
+			Assert.True(w.Until(() => ranks.GetComponentsInChildren<CampWarRankRewardListItem>().Length == 2));
+			Assert.Equal(new[] { DI18n.T("common.order") + " 1", DI18n.T("common.order") + " 2-10" }, ranks.GetComponentsInChildren<CampWarRankRewardListItem>().Select(i => i.lbTitle.text).ToArray());
+			App.GUIMgr.CloseDialog(GUIDialogId.CampWarRankReward);
+			App.GUIMgr.CloseDialog(GUIDialogId.CampWar);
+			TestEnv.Frames(20);
+		}
+	}
+
+	[Fact]
+	public void CampWarIconHintsOnlyWhileARoundRunsOrIsAboutToStartUntilTheDialogIsOpened()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			var go = new GameObject("CampWarMenu");
+			go.AddComponent<UIPanel>();
+			CampWarMenu menu = go.AddComponent<CampWarMenu>();
+			menu.updateHintHandle = new GameObject("hint").AddComponent<UpgradeHintFlag>();
+			menu.nameLb = go.AddComponent<UILabel>();
+			menu.InitMenu(null);
+			var med = go.AddComponent<CampWarMenuMediator>();
+			med.OnRegister();
+			// What OnOpen reads (fortress_opening_time) without its layout, which needs the main chrome.
+			typeof(CampWarMenuMediator).GetField("openingDuration", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(med, ulong.Parse(GDSKit.parameter.GetInstance("fortress_opening_time").parameter_value));
+			App.ProxyMgr.BorderFortressProxy.SetUIOpenRecord(false);
+			menu.hasOpenedUI = false;
+
+			ulong now = App.ProxyMgr.ApplicationProxy.CurrentServerTime;
+			// fortress_opening_time: 1200 s before the start.
+			foreach (var c in new[] { new { begun = false, at = now + 1300, hint = false }, new { begun = false, at = now + 1100, hint = true }, new { begun = true, at = now + 1800, hint = true } })
+			{
+				var rp = new RpFrontierFortressSimpleInfo();
+				rp.simpleInfo.Add(new FrontierFortressSimple { ffPos = new FFortressPos { x = 800, y = 800 }, takenBy = CampType.CAMP_TYPE_NEUTRAL, roundBegin = c.begun, roundTime = c.at });
+				w.Push(ResponseId.FFORTRESS_SIMPLE_STATUS, rp);
+				Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetSimpleFortressInfo() != null && App.ProxyMgr.BorderFortressProxy.GetSimpleFortressInfo().simpleInfo[0].roundTime == c.at));
+				TestEnv.Frames(2);
+				Assert.Equal(c.hint, menu.updateHintHandle.hdlActive());
+			}
+
+			// Once the dialog was opened (today), the hint stays off.
+			App.ProxyMgr.BorderFortressProxy.SetUIOpenRecord(true);
+			App.ProxyMgr.BorderFortressProxy.OnOPenedUI();
+			App.EventMgr.Post(EventId.FortressSimpleInfoRecv, null);
+			Assert.False(menu.updateHintHandle.hdlActive());
+			Object.Destroy(go);
+		}
+	}
+
+	[Fact]
+	public void FortressBattleDialogShowsTheFortressCampsAndAsksForItsDetailsAndLogs()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			App.GUIMgr.OpenDialog(GUIDialogId.FortressBattleDialog, "fortress_north_east");
+			FortressBattleDialog dlg = Find<FortressBattleDialog>(w);
+			Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetFortressDetail("fortress_north_east") != null
+				&& App.ProxyMgr.BorderFortressProxy.GetFortressLogs("fortress_north_east") != null));
+			Assert.True(w.Until(() => dlg.lblTitle.text == DI18n.T("border_fortress.spectator.title")));
+			// The lord's camp on the left, the fortress's other camp on the right (with its squads there while a round runs).
+			Assert.True(w.Until(() => dlg.goEnemyCampList.lblCampName.text.StartsWith(DI18n.T("common.camp1"))));
+			Assert.StartsWith(DI18n.T("common.camp0"), dlg.goMyCampList.lblCampName.text);
+			App.GUIMgr.CloseDialog(GUIDialogId.FortressBattleDialog);
+			TestEnv.Frames(20);
+		}
+	}
+}
+
+/// <summary>The outer city: its creation dialog as the city's outer-city slot opens it.</summary>
+public class OuterCityTests
+{
+	[Fact]
+	public void OuterCityCreateDialogBuildsTheChosenKindOnceConfirmed()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			lock (w.State.Lock)
+			{
+				w.Lord.Level = 8;
+				w.Lord.Items["rebuild_secondary_city"] = 1;
+			}
+			w.PushLord();
+			App.GUIMgr.OpenDialog(GUIDialogId.OuterCityCreate, 1);
+			OuterCityCreateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<OuterCityCreateDialog>()) != null && dlg.outerCityIndex == 1));
+			Assert.Equal(SatelliteCityType.CITY_TYPE_ECONOMY, dlg.outerCityType);
+			TestEnv.Frames(30);
+			UIEventListener.Get(dlg.frame2).onClick(dlg.frame2);
+			UIEventListener.Get(dlg.btnCreate.gameObject).onClick(dlg.btnCreate.gameObject);
+			TestEnv.Frames(30);
+			DoubleConfirmDialogTemp confirm = null;
+			Assert.True(w.Until(() => (confirm = Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null));
+			confirm.OnBtnConfirmClicked();
+			Assert.True(w.Until(() => App.ProxyMgr.OuterCityProxy.GetOuterCityState(1) == OuterCityProxy.OuterCityState.Created));
+			Assert.Equal(SatelliteCityType.CITY_TYPE_MILITARY, App.ProxyMgr.OuterCityProxy.GetCityType(1));
+			TestEnv.Frames(20);
+		}
+	}
+}
+
+/// <summary>The tournament's rewards and alliance ranks as its view opens them.</summary>
+public class TournamentRewardsTests
+{
+	[Fact]
+	public void TournamentRewardDialogsShowEachRankRangeAndEachMilestonesRewards()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			TournamentInfo t = App.ProxyMgr.TournamentProxy.Tournaments.Values.First(x => x.tierList.Count > 0 && x.tierList[0].scoreRewards.Count > 0);
+			App.GUIMgr.OpenDialog(GUIDialogId.TournamentRewards, t.tierList[0].rankRewards);
+			TournamentRankRewardDialog ranks = null;
+			Assert.True(w.Until(() => (ranks = Object.FindObjectOfType<TournamentRankRewardDialog>()) != null
+				&& ranks.GetComponentsInChildren<TournamentRankRewardListItem>().Length == t.tierList[0].rankRewards.Count));
+			TournamentRankRewardListItem first = ranks.GetComponentsInChildren<TournamentRankRewardListItem>()[0];
+			Assert.Equal(t.tierList[0].rankRewards[0].rewards.Count, first.trScrapRoot.childCount);
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentRewards);
+			TestEnv.Frames(30);
+
+			TournamentScoreReword milestone = t.tierList[0].scoreRewards[0];
+			App.GUIMgr.OpenDialog(GUIDialogId.TournamentScoreReward, milestone.rewards);
+			TournamentScoreRewardDialog chest = null;
+			Assert.True(w.Until(() => (chest = Object.FindObjectOfType<TournamentScoreRewardDialog>()) != null
+				&& chest.GetComponentsInChildren<TournamentRewardScrap>().Length == milestone.rewards.Count));
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentScoreReward);
+			TestEnv.Frames(30);
+		}
+	}
+
+	[Fact]
+	public void AllianceRanksLeaveALordWithoutAllianceUnrankedAndMemberRanksAreRefusedHim()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			string id = App.ProxyMgr.TournamentProxy.Tournaments.Keys.First();
+			RpTournamentAllianceRankList alliances = null;
+			App.ProxyMgr.TournamentProxy.RequestTournamentTotalRankAlliance(id, o => alliances = (RpTournamentAllianceRankList)o);
+			Assert.True(w.Until(() => alliances != null));
+			Assert.Equal(0, alliances.myRank);
+			int errors = w.ErrorCount;
+			App.ProxyMgr.TournamentProxy.RequestTournamentMemberRank(id, null);
+			Assert.Equal("You are in no alliance.", w.Refusal(errors));
+		}
+	}
+}
+
+/// <summary>The actions offered on another lord (PlayerOperate), as the rank list, mail and alliance screens open them.</summary>
+public class PlayerOperateTests
+{
+	[Fact]
+	public void AnotherLordOutsideTheAllianceOffersHisInfoAndAMailOnly()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_E);
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.PlayerOperate, berta.Id);
+			PlayerOperateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<PlayerOperateDialog>()) != null && dlg.objBtnParent.transform.childCount == 2));
+			TestEnv.Frames(5);
+			Assert.Equal("Berta", dlg.lblPlayerName.text);
+			Assert.Equal(new[] { DI18n.T("button.player_info"), DI18n.T("button.mail") },
+				dlg.objBtnParent.GetComponentsInChildren<PlayerOperateFuncBtn>().Select(b => b.lblBtnName.text).ToArray());
+			Assert.Equal(1, w.AskedCount(RequestId.H_GET_PLAYER_SIMPLE_INFO));
+			App.GUIMgr.CloseDialog(GUIDialogId.PlayerOperate);
+			TestEnv.Frames(20);
+		}
+	}
+
+	[Fact]
+	public void TheLeaderMayAlsoRetitleExpelReinforceAndSupplyAMemberOfHisAlliance()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_N);
+			lock (w.State.Lock)
+			{
+				w.Lord.Level = berta.Level = 10;
+				w.Lord.Gold = 100000;
+				AllianceData a = w.State.CreateAlliance(w.Lord, "Oak Guard", "OAK", "4-4-4-4-4-4", GameState.Now, new System.Collections.Generic.List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				Assert.True(w.State.Apply(berta, a.Id, GameState.Now));
+			}
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.PlayerOperate, berta.Id);
+			PlayerOperateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<PlayerOperateDialog>()) != null && dlg.objBtnParent.transform.childCount == 6));
+			Assert.Equal("[OAK]Berta", dlg.lblPlayerName.text);
+			Assert.Equal(new[] { "button.player_info", "button.mail", "button.change_rank", "button.kick_off_alliance", "button.reinforcement", "button.transport" }.Select(k => DI18n.T(k)).ToArray(),
+				dlg.objBtnParent.GetComponentsInChildren<PlayerOperateFuncBtn>().Select(b => b.lblBtnName.text).ToArray());
+			App.GUIMgr.CloseDialog(GUIDialogId.PlayerOperate);
+			TestEnv.Frames(20);
+		}
+	}
+}
