@@ -37,6 +37,8 @@ public class CampWarTests
 			Assert.True(w.Until(() => dlg.scoreInfoView.lbScoreValue.text == "200"));
 			Assert.Equal(DI18n.T("border_fortress.quest.title"), dlg.lbTitle.text);
 
+			// The rank rewards open only once the camp war dialog's opening has ended (IfFailIgnore).
+			TestEnv.Frames(60);
 			UIEventListener.Get(dlg.scoreInfoView.btnRankWard.gameObject).onClick(dlg.scoreInfoView.btnRankWard.gameObject);
 			CampWarRankRewardDialog ranks = Find<CampWarRankRewardDialog>(w);
 			Assert.True(w.Until(() => ranks.GetComponentsInChildren<CampWarRankRewardListItem>().Length == 2));
