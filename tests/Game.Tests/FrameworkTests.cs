@@ -160,4 +160,19 @@ public class GuiTests
 		Assert.True(dialogGo == null, "the dialog's objects are destroyed");
 		log.Stop();
 	}
+
+	[Fact]
+	public void ConfirmationButtonClosesTheDialogThenRunsItsAction()
+	{
+		TestEnv.EnsureGui();
+		bool ran = false;
+		App.GUIMgr.OpenDialog(GUIDialogId.Confirmation, new Tupple<string, string, System.Action>("Go to the shop?", "Go", () => ran = true));
+		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Confirmation) != null && App.GUIMgr.GetDialog(GUIDialogId.Confirmation).mediator != null, 60));
+		TestEnv.Frames(30);
+		var dlg = App.GUIMgr.GetDialog(GUIDialogId.Confirmation).dialog.GetComponent<ConfirmationDialog>();
+		Assert.Equal("Go", dlg.lblConfirm.text);
+		Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.transform.Find("btnConfirm").gameObject), 30, 5));
+		Assert.True(ran);
+		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Confirmation) == null, 200, 5), "the dialog closes");
+	}
 }
