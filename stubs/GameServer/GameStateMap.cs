@@ -332,7 +332,9 @@ namespace GameServerStandIn
 			OpenTile(x, y);
 			if (FindBookmark(p, x, y) != null) throw new RuleException("There is a bookmark there already.");
 			if (p.Bookmarks.Count >= MaxBookmarks) throw new RuleException("No more than " + MaxBookmarks + " bookmarks.");
-			var b = new Bookmark { id = NewId("bm"), x = x, y = y, category = category, desc = desc ?? "" };
+			// The title names what stands on the tile: the lord whose city it is (none on open land).
+			Player lord = CityAt(p.RealmId, x, y);
+			var b = new Bookmark { id = NewId("bm"), x = x, y = y, category = category, desc = desc ?? "", title = lord == null ? "" : lord.Name };
 			p.Bookmarks.Add(b);
 			return b;
 		}
