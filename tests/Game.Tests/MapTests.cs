@@ -371,6 +371,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void BookmarkOnACityIsTitledWithItsLordsName()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			bool created;
+			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Connect();
+			BookmarkProxy proxy = App.ProxyMgr.BookmarkProxy;
+			Sent(w, () => proxy.CreateBookmark(new Bookmark { x = stranger.City.X, y = stranger.City.Y, desc = "rich" }), () => proxy.Favorites().Count == 1);
+			Assert.Equal(stranger.Name, proxy.Favorites()[0].title);
+		}
+	}
+
+	[Fact]
 	public void BookmarkWrittenInTheEditDialogIsKeptForItsTile()
 	{
 		using (var w = new EcoWorld().Connect())
@@ -403,6 +418,23 @@ public class MapTests
 			ConfirmationDialog said = Dialog<ConfirmationDialog>(w);
 			Assert.Equal(DI18n.T("popup.player-have-no-marchteam"), said.lblMessage.text);
 			Assert.Empty(w.State.Marches);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void TransportDialogOfALordWithoutAMarketCarriesNothing()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			Player ally = Ally(w);
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.AllianceTransport, new RpPlayerInfo { playerName = ally.Name, cityX = ally.City.X, cityY = ally.City.Y });
+			AllianceTransportDialog dlg = Dialog<AllianceTransportDialog>(w);
+			// building_market level 0: no load.
+			Assert.Equal("[fff8ca]0 [f0c067]/ 0", dlg.lblLoadTotalCount.text);
+			Assert.False(dlg.btnTransport.isEnabled);
 			TestEnv.CloseDialogsLeftOpen();
 		}
 	}
