@@ -309,7 +309,7 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void TrainingMoreThanTheCampsBatchIsRefused()
+	public void ACampTrainsOneBatchAtATimeNoLargerThanItsSize()
 	{
 		using (var w = new EcoWorld())
 		{
@@ -317,6 +317,10 @@ public class EconomyTests
 			w.Connect();
 			Assert.Equal("The camp trains at most 20 at a time.", w.Refusal(() => App.ProxyMgr.TroopProxy.TrainUnit("infantry", 1, 21)));
 			Assert.Empty(w.Lord.Jobs);
+			// One batch at a time in a camp.
+			Assert.True(w.Send(() => App.ProxyMgr.TroopProxy.TrainUnit("infantry", 1, 5)));
+			Assert.Equal("The infantrycamp is already training.", w.Refusal(() => App.ProxyMgr.TroopProxy.TrainUnit("infantry", 1, 5)));
+			Assert.Single(w.Lord.Jobs);
 		}
 	}
 
@@ -528,18 +532,140 @@ public class EconomyTests
 		}
 	}
 
+	/// <summary>Opens a dialog as the screens do and returns its view once it is past its opening animation.</summary>
+	static T Open<T>(EcoWorld w, GUIDialogId id, object param) where T : UnityEngine.Component
+	{
+		App.GUIMgr.OpenDialog(id, param, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+		T found = null;
+		Assert.True(w.Until(() => (found = UnityEngine.Object.FindObjectOfType<T>()) != null && found.gameObject.activeInHierarchy), id + " did not open");
+		TestEnv.Frames(30);
+		return found;
+	}
+
 	[Fact]
-	public void ShopItemBoughtWithGoldIsThenUsedFromTheBag()
+	public void ShopItemBoughtInTheItemDialogIsThenUsedFromTheBag()
 	{
 		using (var w = new EcoWorld().Connect())
 		{
 			ulong gold = w.Lord.Gold, food = w.Lord.City.Food;
-			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyItem("food_1k", 2)));
+			// ItemShopMediator's buy button: the item with its shop row.
+			var item = new ItemVO { item = GDSKit.item.GetInstance("food_1k"), shop = GDSKit.shop.GetInstance("food_1k") };
+			ItemOperationDialog dlg = Open<ItemOperationDialog>(w, GUIDialogId.ItemOperation, new ItemOperationRequest { opType = ItemOperationType.Buy, item = item });
+			dlg.OnAddClick();
+			Assert.Equal("[ffffff]40", dlg.lblPrice.text);
+			Assert.True(w.Send(dlg.OnBtnBuyClick));
 			Assert.Equal(2, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
 			Assert.Equal(gold - 2 * 20, App.ProxyMgr.PlayerProxy.player.gold);
-			Assert.True(w.Send(() => ItemUseFunc.UseResourceItem(GDSKit.item.GetInstance("food_1k"), 2)));
+			Assert.True(w.Until(() => App.GUIMgr.GetDialog(GUIDialogId.ItemOperation) == null));
+
+			// The bag's use button: both at once (is_usable_all).
+			item.ownCnt = 2;
+			dlg = Open<ItemOperationDialog>(w, GUIDialogId.ItemOperation, new ItemOperationRequest { opType = ItemOperationType.Use, item = item });
+			Assert.Equal("2", dlg.lblCount.text);
+			Assert.True(w.Send(dlg.OnBtnUseClick));
 			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
 			Assert.Equal(food + 2000, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
+	[Fact]
+	public void ShopPricesAreTheDiscountedOnesAndGoldShortOfThemBuysNothing()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			// speedup_1h: 100 marked down to 80, as the dialog charges (off_price times the count).
+			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyItem("speedup_1h", 2)));
+			Assert.Equal(500ul - 160, w.Lord.Gold);
+			// advancedmovecity costs 1000: the shop sends the lord to the payment screen, and the server refuses it.
+			Assert.Equal("Not enough gold.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyItem("advancedmovecity", 1)));
+			Assert.Equal(500ul - 160, w.Lord.Gold);
+			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("advancedmovecity"));
+			Assert.Equal("alliance_badge is not sold.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyItem("alliance_badge", 1)));
+		}
+	}
+
+	[Fact]
+	public void TroopsDismissedFromTheMilitaryOverviewGiveBackHalfTheirFood()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 20;
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			ulong food = w.Lord.City.Food;
+			MilitaryOverviewDialog overview = Open<MilitaryOverviewDialog>(w, GUIDialogId.MilitaryOverview, null);
+			Assert.Equal("20 / 500", overview.totalTroop.text);
+			TroopOverviewItem row = overview.troopList.GetComponentInChildren<TroopOverviewItem>();
+			Assert.Equal("20", row.ownCount.text);
+			row.OnClickDismiss();
+			TroopDismissDialog dismiss = null;
+			Assert.True(w.Until(() => (dismiss = UnityEngine.Object.FindObjectOfType<TroopDismissDialog>()) != null));
+			TestEnv.Frames(30);
+			for (int i = 0; i < 4; i++) dismiss.OnAddCount();
+			Assert.Equal("50", dismiss.lblResourceCount.text);
+			dismiss.OnConfirmDismiss();
+			DoubleConfirmDialogTemp confirm = null;
+			Assert.True(w.Until(() => (confirm = UnityEngine.Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null));
+			TestEnv.Frames(30);
+			Assert.True(w.Send(confirm.OnBtnConfirmClicked));
+			Assert.Equal(15ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+			Assert.Equal(food + 50, App.ProxyMgr.CityProxy.city.food);
+		}
+	}
+
+	[Fact]
+	public void OnlyTheTroopsInTheCampsCanBeDismissed()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 300;
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			General g = w.Lord.Generals[0];
+			var vo = new MarchTeamVO { cityId = w.Lord.City.Id, position = 0, teamConfiguration = new List<MarchTeamVO.TeamConfiguration>
+				{ new MarchTeamVO.TeamConfiguration { generalId = g.id, unitType = "infantry", unitLevel = 1, unitQty = 100, teamPosition = 0 } } };
+			Assert.True(w.Send(() => App.ProxyMgr.MarchTeamProxy.CreateMarchTeam(vo)));
+			// The dismiss dialog's limit: the 200 left in the camps, not the 100 in the squad.
+			Assert.Equal(200ul, App.ProxyMgr.TroopProxy.GetMaxCanDismissTroopCount("infantry", 1));
+			Assert.Equal("You have 200 of those.", w.Refusal(() => App.ProxyMgr.TroopProxy.DismissUnit("infantry", 1, 201, null)));
+			Assert.Equal("You have 0 of those.", w.Refusal(() => App.ProxyMgr.TroopProxy.DismissUnit("cavalry", 1, 1, null)));
+			Assert.Equal(300ul, App.ProxyMgr.TroopProxy.OwnedAllTroopCount);
+		}
+	}
+
+	[Theory]
+	[InlineData(2, 600)]
+	[InlineData(20, 3000)]
+	public void AFarmYieldsItsHourlyRateUpToItsCollectLimit(int hours, int food)
+	{
+		using (var w = new EcoWorld())
+		{
+			// building_farm level 1: 300 food an hour, at most 3000 kept.
+			Slot farm = w.Built("farm", 1);
+			farm.ResUpdatedAt = GameState.Now - hours * 3600;
+			w.Connect();
+			Assert.Equal(food, App.ProxyMgr.CityProxy.GetResCollectable(farm.Id));
+			ulong before = App.ProxyMgr.CityProxy.city.food;
+			Assert.True(w.Send(() => App.ProxyMgr.CityProxy.CollectRes(farm.Id, null)));
+			Assert.Equal(before + (ulong)food, App.ProxyMgr.CityProxy.city.food);
+			Assert.Equal(0, App.ProxyMgr.CityProxy.GetResCollectable(farm.Id));
+		}
+	}
+
+	[Fact]
+	public void BuildingDetailShowsTheMissingFoodAndKeepsItsBuildButtonOff()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.City.Food = 50;
+			w.Connect();
+			Slot quarter = w.SlotOf("officerquarter");
+			BuildingDetailView detail = Open<BuildingDetailView>(w, GUIDialogId.BuildingDetail, new Tupple<uint, bool> { Item1 = quarter.Id, Item2 = false });
+			Assert.False(detail.btnBuild.isEnabled);
+			RequirementViewItem food = Array.Find(detail.GetComponentsInChildren<RequirementViewItem>(), i => i.sprIcon.spriteName == "icon_food");
+			Assert.Equal("com_icon_false", food.sprIsOK.spriteName);
+			Assert.Equal(" 100", food.lblName.text);
+			App.GUIMgr.CloseDialog(GUIDialogId.BuildingDetail);
 		}
 	}
 
