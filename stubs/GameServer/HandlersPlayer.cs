@@ -81,6 +81,9 @@ namespace GameServerStandIn
 						else rp.Push(ResponseId.JOB_INFO, Messages.Job(j));
 					};
 				}
+				case 3:
+				case 4:
+					return RelocateItemUse(p, qty, row.Int("item_type"), args);
 				default:
 					return EconomyItemUse(p, row, qty);
 			}

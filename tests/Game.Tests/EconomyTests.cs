@@ -669,6 +669,62 @@ public class EconomyTests
 		}
 	}
 
+	/// <summary>The first tile right of the lord's city that passes the test.</summary>
+	static MapTileVO TileBy(EcoWorld w, Func<MapTileVO, bool> ok)
+	{
+		for (int x = (int)w.Lord.City.X + 1; x < 1024; x++)
+			for (int y = (int)w.Lord.City.Y; y < 1024; y++)
+			{
+				MapTileVO t = w.State.Map.Tile(x, y);
+				if (t != null && t.type == MapTileType.Camp && ok(t)) return t;
+			}
+		return null;
+	}
+
+	[Fact]
+	public void TheRelocationItemBoughtAndUsedInItsDialogMovesTheCity()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Gold = 1500;
+			w.Connect();
+			MapTileVO site = TileBy(w, t => t.level == 0 && t.IsSameCamp(w.Lord.Camp));
+			// MapOpenSpaceInfoMediator's relocate button on a free tile of the lord's camp.
+			ItemConsumeDialog dlg = Open<ItemConsumeDialog>(w, GUIDialogId.ItemConsumeDialog, site.coord);
+			Assert.Equal("1000", dlg.lblPrice.text);
+			Assert.True(w.Send(dlg.OnBtnUseAndBuy));
+			Assert.Equal((uint)site.coord.x, App.ProxyMgr.CityProxy.city.x);
+			Assert.Equal((uint)site.coord.y, App.ProxyMgr.CityProxy.city.y);
+			Assert.Equal(500ul, App.ProxyMgr.PlayerProxy.player.gold);
+			App.GUIMgr.CloseDialog(GUIDialogId.ItemConsumeDialog);
+		}
+	}
+
+	[Fact]
+	public void ACityMovesOnlyToAFreeTileOfItsCampThatTheLordsLevelOpens()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Items["advancedmovecity"] = 1;
+			w.Lord.Items["randommovecity"] = 1;
+			w.Connect();
+			Func<MapTileVO, string> moveTo = t => w.Refusal(() => ItemUseFunc.DoRelocateCity((uint)t.coord.x, (uint)t.coord.y, false, null, null));
+			Assert.Equal("That land belongs to another camp.", moveTo(TileBy(w, t => !t.IsSameCamp(w.Lord.Camp) && !t.IsSameCamp(CampType.CAMP_TYPE_NEUTRAL))));
+			Assert.Equal("Unlocked at lord level 12.", moveTo(TileBy(w, t => t.level == 1 && t.IsSameCamp(w.Lord.Camp))));
+			Player other = w.State.Register("eco:" + Guid.NewGuid().ToString("N"), out bool created).Players.Values.First();
+			MapTileVO taken = TileBy(w, t => t.level == 0 && t.IsSameCamp(w.Lord.Camp));
+			lock (w.State.Lock) { other.Camp = w.Lord.Camp; other.City.X = (uint)taken.coord.x; other.City.Y = (uint)taken.coord.y; }
+			Assert.StartsWith("There is a city at", moveTo(taken));
+			Assert.Equal(1, App.ProxyMgr.PlayerItemProxy.GetItemCount("advancedmovecity"));
+
+			// The random move: somewhere free in the outer land of the lord's camp.
+			Assert.True(w.Send(() => ItemUseFunc.DoRandomRelocateCity(null)));
+			MapTileVO now = w.State.Map.Tile((int)App.ProxyMgr.CityProxy.city.x, (int)App.ProxyMgr.CityProxy.city.y);
+			Assert.True(now.type == MapTileType.Camp && now.level == 0 && now.IsSameCamp(w.Lord.Camp));
+			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("randommovecity"));
+		}
+	}
+
 	[Fact]
 	public void ResearchNeedsItsCenterAndRunsOneAtATime()
 	{
