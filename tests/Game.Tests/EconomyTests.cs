@@ -569,6 +569,31 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ABlackMarketWareIsBoughtInTheItemDialogUpToWhatTheGrowthPointsPayFor()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Level = 8;
+			w.Lord.GrowthPoint = 400;
+			w.Connect();
+			var got = new EventLog(App.EventMgr, EventId.GetBlackMarketItems);
+			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.GetMysteryShopItem(null)));
+			var list = (RpBlackMarketList)got.Got.Last().Value;
+			got.Stop();
+			// BlackMarketShopItem's buy: food_1k, 3 in stock at 150 growth points; 400 pay for 2.
+			int pos = list.items.FindIndex(i => i.key == "3");
+			var ware = new BlackMarketItemVO(list.items[pos]) { position = pos };
+			ItemOperationDialog dlg = Open<ItemOperationDialog>(w, GUIDialogId.ItemOperation, new ItemOperationRequest { opType = ItemOperationType.MysteryBuy, mysteryItemVO = ware });
+			dlg.OnAddClick();
+			dlg.OnAddClick();
+			Assert.Equal("2", dlg.lblCount.text);
+			Assert.True(w.Send(dlg.OnBtnBuyClick));
+			Assert.Equal(2, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
+			Assert.Equal(100, App.ProxyMgr.PlayerProxy.player.growthPoint);
+		}
+	}
+
+	[Fact]
 	public void ShopPricesAreTheDiscountedOnesAndGoldShortOfThemBuysNothing()
 	{
 		using (var w = new EcoWorld().Connect())
