@@ -128,7 +128,7 @@ public class BattleProxy : Proxy
 		// Entries for which the predicate returns true are passed to Utils.RemoveAll.
 		Utils.RemoveAll<string, EngineSlot>(this.engineCache, delegate(EngineSlot obj)
 		                                    {
-			return obj.removeAtMS >= now;
+			return obj.removeAtMS < now;
 		});
 	}
 

@@ -73,7 +73,6 @@ public enum GUIDialogId
     CampWarRankReward,
     CommonInfoTip,
     AllianceMemberInfo,
-    BattleSummaryDialog,
     CityView,
     MainChromCore,
     MePlayerInfo,
@@ -82,4 +81,6 @@ public enum GUIDialogId
     OtherPlayerSelfInfo,
     PlayerInfoOther,
     PlayerInfoSelf,
+    // BattleView opens its result under this name: the dialog InitGUITask registers as BattleResult.
+    BattleSummaryDialog = BattleResult,
 }
