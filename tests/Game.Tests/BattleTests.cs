@@ -71,6 +71,171 @@ public class BattleTests
 			Assert.Equal(won ? engine.ctx.cfg.attackerFactionId : engine.ctx.cfg.defenderFactionId, engine.WinnerFactionId);
 			BattleResultDialog dialog = shown();
 			Assert.Equal(won ? DI18n.T("common.win") : DI18n.T("common.lose"), won ? dialog.resultTitleWin.text : dialog.resultTitleLose.text);
+
+			// Closed, it leaves the battle for the scene it was watched from.
+			App.GUIMgr.CloseDialog(GUIDialogId.BattleResult);
+			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInCityScene, 600, 5), "still in " + App.SceneMgr.CurrentSceneId);
 		}
 	}
+
+	// A wild battle of one squad a side, stats as V2.Input reads them (x 10000), both sides alike but their troop.
+	static Battle Duel(string attacker, string defender, long qty = 200, uint wallHp = 0)
+	{
+		var b = new Battle { id = "duel", type = BattleType.BATTLE_TYPE_WILD, startedAt = (ulong)GameState.Now, attacker = new proto_structs.TroopInfo(), defender = new proto_structs.TroopInfo { wall_hp = wallHp } };
+		foreach (var side in new[] { Tuple.Create(b.attacker, attacker), Tuple.Create(b.defender, defender) })
+			side.Item1.groups.Add(new UnitGroupInfo { unit_name = side.Item2, unit_level = 1, unit_qty = qty, pos = 1, attack = 300000, defense = 400000,
+				life = 1500000, range = 1000000, move_speed = 900000, attack_speed = 7000000, hero_name = "Adeline", hero_level = 1 });
+		return b;
+	}
+
+	static V2.Engine Launch(Battle b)
+	{
+		var cfg = new V2.BattleConfig();
+		cfg.squadMinionCount = GameState.SquadMinions;
+		var e = new V2.Engine();
+		e.Launch(b.id, V2.Input.CreateInstance(b, cfg));
+		return e;
+	}
+
+	static V2.Engine PlayOut(Battle b)
+	{
+		V2.Engine e = Launch(b);
+		for (int i = 0; e.IsRunning && i < 20000; i++) e.Update();
+		return e;
+	}
+
+	[Fact]
+	public void CountersDecideBetweenEqualSquadsAndTheTutorialHasItsOwn()
+	{
+		// Cavalry rides down infantry (1.2 against 0.83), whichever side it is on.
+		Assert.Equal(new V2.BattleConfig().attackerFactionId, PlayOut(Duel("cavalry", "infantry")).WinnerFactionId);
+		Assert.Equal(new V2.BattleConfig().defenderFactionId, PlayOut(Duel("infantry", "cavalry")).WinnerFactionId);
+		V2.Engine live = Launch(Duel("cavalry", "archer"));
+		Assert.Equal(0.91f, live.ctx.cfg.conterRestrictionMap["cavalry-archer"]);
+		Assert.IsType<V2.ProductBattleFormula>(live.ctx.Formula);
+		// The tutorial's battle (no server data, started on the server's clock) has its own table and formula.
+		TestEnv.EnsureApp();
+		var tutorial = new V2.Engine();
+		tutorial.Launch("", V2.Input.CreateInstance(null, new V2.BattleConfig()));
+		Assert.Equal(0.6f, tutorial.ctx.cfg.conterRestrictionMap["cavalry-archer"]);
+		Assert.IsType<V2.FTEBattleFormula>(tutorial.ctx.Formula);
+	}
+
+	[Fact]
+	public void MeleeSkillStrikesOnceAtTheEndOfItsSwingThenCoolsDown()
+	{
+		V2.Engine e = Launch(Duel("infantry", "infantry"));
+		V2.TroopUnit me = ((V2.TroopSquad)e.ctx.squadDict[2]).minions[0];
+		V2.TroopUnit foe = ((V2.TroopSquad)e.ctx.squadDict[102]).minions[0];
+		V2.SkillData swing = me.BaseData.skillDataList[0];
+		var skill = new V2.SkillExecuter(new V2.Skill(swing, me));
+		int hits = 0, ticks = 0;
+		skill.onExecute = () => hits++;
+		skill.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		while (skill.IsExecuting && ticks < 100)
+		{
+			Assert.Equal(0, hits);
+			skill.Update(V2.Engine.TICK_INTERVAL);
+			ticks++;
+		}
+		// The infantry's swing lasts 0.857 s (26 ticks); the blow lands as it ends.
+		Assert.Equal((int)Math.Ceiling(swing.performTime / V2.Engine.TICK_INTERVAL), ticks);
+		Assert.Equal(1, hits);
+		Assert.Equal(1, foe.DamageCount);
+		// Then half a second before the next.
+		Assert.False(skill.IsUseable);
+		skill.UpdateCooldownTime(0.49f);
+		Assert.False(skill.IsUseable);
+		skill.UpdateCooldownTime(0.02f);
+		Assert.True(skill.IsUseable);
+
+		// A skill with a cast and no swing strikes when the cast ends; one with neither at once.
+		var cast = new V2.SkillData { targetType = V2.SkillData.TargetType.SINGLE_UNIT, castTime = 0.1f, effectDataList = swing.effectDataList };
+		var spell = new V2.SkillExecuter(new V2.Skill(cast, me));
+		spell.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		spell.Update(0.05f);
+		Assert.Equal(1, foe.DamageCount);
+		spell.Update(0.05f);
+		Assert.Equal(2, foe.DamageCount);
+		var instant = new V2.SkillExecuter(new V2.Skill(new V2.SkillData { targetType = V2.SkillData.TargetType.SINGLE_UNIT, effectDataList = swing.effectDataList }, me));
+		instant.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		Assert.Equal(3, foe.DamageCount);
+		Assert.False(instant.IsExecuting);
+	}
+
+	[Fact]
+	public void SquadsGoForTroopsBeforeTheWallAndSiegeEnginesLeaveTroopsAlone()
+	{
+		V2.Engine e = Launch(Duel("infantry", "infantry", 200, 5000));
+		V2.BaseSquad mine = e.ctx.squadDict[2], theirs = e.ctx.squadDict[102], wall = e.ctx.squadDict[10000];
+		Assert.True(V2.Rule.AttackPriority(mine, theirs) > V2.Rule.AttackPriority(mine, wall));
+		Assert.True(V2.Rule.WillAttack(mine, wall));
+		for (int i = 0; i < 200 && e.EngineStage != V2.Engine.Stage.Fighting; i++) e.Update();
+		e.Update();
+		Assert.Same(theirs, ((V2.TroopSquadAI)mine.AI).TargetSquad);
+	}
+
+	[Fact]
+	public void WatchedBattleCatchesUpWithTheServersClockThenPlaysThirtyTicksASecond()
+	{
+		TestEnv.EnsureApp();
+		Battle b = Duel("infantry", "infantry");
+		V2.Engine e = Launch(b);
+		var view = new GameObject("battle").AddComponent<BattleView>();
+		var ready = new EventLog(App.EventMgr, EventId.RealtimeBattleReadyToPlay);
+		try
+		{
+			var runner = new RealtimeEngineRunner(view, e, 100);
+			ulong start = b.startedAt * 1000;
+			// Ten seconds in: 300 ticks behind, made up 100 a frame; the battle is ready once a frame needs fewer.
+			view.LastUpdateServerTimeMS = start + 10000;
+			runner.Update();
+			Assert.Equal(100, e.TotalTicks);
+			Assert.False(ready.Has(EventId.RealtimeBattleReadyToPlay));
+			runner.Update();
+			runner.Update();
+			Assert.Equal(300, e.TotalTicks);
+			runner.Update();
+			Assert.Equal(300, e.TotalTicks);
+			Assert.True(ready.Has(EventId.RealtimeBattleReadyToPlay));
+			// Then as the clock goes: 34 ms is a tick, 100 ms three.
+			view.LastUpdateServerTimeMS += 34;
+			runner.Update();
+			Assert.Equal(301, e.TotalTicks);
+			view.LastUpdateServerTimeMS = e.CurrentTimeMS + 100;
+			runner.Update();
+			Assert.Equal(304, e.TotalTicks);
+			Assert.Single(ready.Got);
+		}
+		finally
+		{
+			ready.Stop();
+			UnityEngine.Object.DestroyImmediate(view.gameObject);
+		}
+	}
+
+	[Fact]
+	public void BattleClosedNotStartedOrPastItsTurnsIsNoLongerWatched()
+	{
+		TestEnv.EnsureApp();
+		Battle b = Duel("infantry", "infantry");
+		b.status = GameState.BattleRunning;
+		b.result = new BattleResultInfo { total_turns = 600 };
+		// 600 turns and 320 more at 30 a second: 30.7 s.
+		ulong now = App.ProxyMgr.ApplicationProxy.CurrentServerTimeMS / 1000;
+		b.startedAt = now - 29;
+		Assert.False(BattleProxy.IsBattleExpired(b));
+		b.startedAt = now - 32;
+		Assert.True(BattleProxy.IsBattleExpired(b));
+		b.startedAt = now;
+		foreach (BattleStatus closed in new[] { BattleStatus.BATTLE_STATUS_CLOSED, BattleStatus.BATTLE_STATUS_NOT_STARTED })
+		{
+			b.status = closed;
+			Assert.True(BattleProxy.IsBattleExpired(b));
+		}
+		b.status = GameState.BattleRunning;
+		b.result = null;
+		Assert.True(BattleProxy.IsBattleExpired(b));
+	}
 }
+
