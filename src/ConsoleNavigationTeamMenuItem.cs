@@ -222,9 +222,11 @@ public class ConsoleNavigationTeamMenuItem : MonoBehaviour
         HideSubMenusImmediately(notifySelect);
     }
 
+    // Closing the menus at once (a tap elsewhere, a squad's state changed) keeps the squad chosen: the squad dialog
+    // still marches it once the menus are closed. Only tapping the squad again lets it go.
     public void HideSubMenusImmediately()
     {
-        HideSubMenusImmediately(true);
+        HideSubMenusImmediately(false);
     }
 
     private void HideSubMenusImmediately(bool notifySelect)

@@ -54,6 +54,7 @@ public class SceneMap : Scene
 
         // SceneLoaded is posted before the camera animation ends.
         App.EventMgr.Post( EventId.SceneLoaded, SceneId.scn_map );
+        App.EventMgr.Post( EventId.MapViewUncoverCloud, null );
         yield return MapView.Current.CameraHeightMoveAnim(MapView.CameraHeightNormal, 0.2f, 60);
     }
 

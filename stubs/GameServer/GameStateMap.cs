@@ -952,7 +952,7 @@ namespace GameServerStandIn
 					loot.food = (ulong)cfg.Int("food_bonus"); loot.wood = (ulong)cfg.Int("wood_bonus"); loot.silver = (ulong)cfg.Int("silver_bonus");
 					AddExp(m.Owner, loot.exp);
 					foreach (string id in cfg.Str("drop_pve").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
-						loot.itemList.AddRange(Drop(m.Owner, id));
+						foreach (Reward r in Drop(m.Owner, id)) AddSpoil(loot, r);
 				}
 				long key = MapKey(b.x, b.y);
 				RaidRecord rec;
@@ -982,8 +982,8 @@ namespace GameServerStandIn
 			List<string[]> contents = row.Structs("drop_content").FindAll(c => c.Length >= 3);
 			if (contents.Count == 0) return got;
 			string[] c1 = Weighted(contents, c => c.Length > 3 ? int.Parse(c[3], CultureInfo.InvariantCulture) : 0);
-			Give(p, new List<string[]> { c1 });
 			got.Add(new Reward { type = (ItemType)int.Parse(c1[0], CultureInfo.InvariantCulture), name = c1[1], num = uint.Parse(c1[2], CultureInfo.InvariantCulture) });
+			if (!CarriedHome(got[0])) Give(p, new List<string[]> { c1 });
 			return got;
 		}
 

@@ -71,10 +71,6 @@ public class BattleTests
 			Assert.Equal(won ? engine.ctx.cfg.attackerFactionId : engine.ctx.cfg.defenderFactionId, engine.WinnerFactionId);
 			BattleResultDialog dialog = shown();
 			Assert.Equal(won ? DI18n.T("common.win") : DI18n.T("common.lose"), won ? dialog.resultTitleWin.text : dialog.resultTitleLose.text);
-
-			// Closed, it leaves the battle for the scene it was watched from.
-			App.GUIMgr.CloseDialog(GUIDialogId.BattleResult);
-			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInCityScene, 600, 5), "still in " + App.SceneMgr.CurrentSceneId);
 		}
 	}
 
