@@ -8,8 +8,8 @@
 // constructor) or an object of members; arrays and List<T> as JSON arrays; an Object (GameObject,
 // Transform, a component) as "@path" or "@path:TypeName", a path of child names below the root ("@" is
 // the root itself), or as "path", another asset by its Resources path (a prefab: the member's component
-// of it; a prefab missing on disk is a placeholder), an asset that is neither (an animator's controller)
-// also as an object of members; other classes (EventDelegate...) as an object of members, set the same way.
+// of it; a prefab missing on disk is a placeholder); an asset that is neither also as an object of members
+// (an animator's controller and its clips); other classes (EventDelegate...) as an object of members, set the same way.
 // What the file does not give follows the placeholder rules (see Resources): the built objects are placeholders
 // (a member the file sets to null stays null).
 // A scene (Application.LoadLevel) is <data>/Scenes/<scene>.scene.json: a JSON array of such root nodes.
@@ -103,8 +103,7 @@ namespace UnityEngine
 		static object Convert(JsonElement v, Type type, GameObject root)
 		{
 			if (v.ValueKind == JsonValueKind.Null) return null;
-			if (typeof(Object).IsAssignableFrom(type) && (v.ValueKind == JsonValueKind.String || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
-				return Reference(v.GetString(), type, root);
+			if (typeof(Object).IsAssignableFrom(type) && v.ValueKind == JsonValueKind.String) return Reference(v.GetString(), type, root);
 			if (type == typeof(string)) return v.GetString();
 			if (type == typeof(bool)) return v.GetBoolean();
 			if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt64());
