@@ -8,8 +8,9 @@ using Xunit;
 
 /// <summary>
 /// Battles: a monster point's battle watched on the game's engine (BattleSpectatorModule, ScenePvE, BattleView) against
-/// the server stand-in, to its result dialog; then the rules the engine rests on: skills, the troops' counters and the
-/// targets a squad picks.
+/// the server stand-in, to its result dialog; then the rules the engine rests on: the troops' counters, a skill's swing
+/// and cooldown, the targets a squad picks, the watched battle's ticks against the server's clock, and when a battle is no
+/// longer watched. (Its rounds, damage and win rule: MapTests.)
 /// </summary>
 public class BattleTests
 {
