@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServerStandIn;
+using proto_structs;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Battles: a monster point's battle watched on the game's engine (BattleSpectatorModule, ScenePvE, BattleView) against
+/// the server stand-in, to its result dialog; then the rules the engine rests on: the troops' counters, a skill's swing
+/// and cooldown, the targets a squad picks, the watched battle's ticks against the server's clock, and when a battle is no
+/// longer watched. (Its rounds, damage and win rule: MapTests.)
+/// </summary>
+public class BattleTests
+{
+	[Fact]
+	public void MonsterPointBattleIsWatchedOnTheEngineToItsResult()
+	{
+		using (var w = new EcoWorld())
+		{
+			// The cloud that covers a scene switch, made after the download in the game.
+			App.CreateCloudMask();
+			App.ProxyMgr.MapProxy.Init();
+			w.Built("hallofwar", 1);
+			w.Lord.Units["infantry|1"] = 400;
+			General g = w.Lord.Generals[0];
+			MarchTeam team;
+			lock (w.State.Lock)
+				team = w.State.CreateTeam(w.Lord, 0, new List<GeneralInMarchTeam>
+				{
+					new GeneralInMarchTeam { generalId = g.id, unitType = "infantry", unitLevel = 1, unitQty = Math.Min(400ul, w.State.Leadership(g)), teamPosition = 2 },
+				});
+			w.Connect();
+			Coord city = new Coord((int)w.Lord.City.X, (int)w.Lord.City.Y);
+			MapTileVO tile = App.ProxyMgr.MapProxy.SearchTileVO(city, 30, t => t.type == MapTileType.PVE && t.pveLevel == 1,
+				(a, b) => Math.Abs(a.coord.x - city.x) + Math.Abs(a.coord.y - city.y) - Math.Abs(b.coord.x - city.x) - Math.Abs(b.coord.y - city.y));
+			Assert.True(w.Send(() => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId)), w.LastError);
+
+			// The march arrives and the server fights; the battle is watched when its last seconds are playing.
+			Battle fought;
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				fought = m.Battle;
+				fought.startedAt = (ulong)(GameState.Now - (fought.result.total_turns + 120) / V2.Engine.FRAME_RATE);
+			}
+			RpBattleInfo info = null;
+			App.ProxyMgr.BattleProxy.GetBattleInfoByMarchTeamId(team.marchTeamId, () => { }, bi => info = bi);
+			Assert.True(w.Until(() => info != null));
+			GameUtils.SwitchToRealtimeBattleScene(info.info);
+			Assert.True(TestEnv.FramesUntil(() => BattleView.Current != null && BattleView.Current.IsBattlePlaying, 300, 5), "the battle did not start");
+			Assert.Equal(SceneId.scn_pve_wild, App.SceneMgr.CurrentSceneId);
+			Assert.Equal(BattleView.WatchType.PVE_WILD, BattleView.Current.CurWatchType);
+			// The battle screen names the sides and shows their strength.
+			BattleStatusUI status = App.GUIMgr.uiContainer.GetComponentInChildren<BattleUIView>().status;
+			Assert.Equal(w.Lord.Name, status.lblAttackerName.text);
+			Assert.Equal(DI18n.T("pvetile.pvetile1.name"), status.lblDefenderName.text);
+			Assert.InRange(status.pbAttackerTotalHp.value, 0.01f, 1f);
+
+			// The engine plays the fight to the end the server found; the result is shown.
+			Func<BattleResultDialog> shown = () =>
+			{
+				GUIMgr.GUIDialogItem item = App.GUIMgr.GetDialog(GUIDialogId.BattleResult);
+				return item != null ? ((BattleResultMediator)item.mediator).View : null;
+			};
+			Assert.True(TestEnv.FramesUntil(() => shown() != null, 2000, 5), "no result shown");
+			V2.Engine engine = App.ProxyMgr.BattleProxy.GetCachedEngine(fought);
+			Assert.Equal(fought.result.total_turns, engine.BattleTickCount);
+			bool won = fought.result.winner_faction_id == 0;
+			Assert.Equal(won ? engine.ctx.cfg.attackerFactionId : engine.ctx.cfg.defenderFactionId, engine.WinnerFactionId);
+			BattleResultDialog dialog = shown();
+			Assert.Equal(won ? DI18n.T("common.win") : DI18n.T("common.lose"), won ? dialog.resultTitleWin.text : dialog.resultTitleLose.text);
+		}
+	}
+
+	// A wild battle of one squad a side, stats as V2.Input reads them (x 10000), both sides alike but their troop.
+	static Battle Duel(string attacker, string defender, long qty = 200, uint wallHp = 0)
+	{
+		var b = new Battle { id = "duel", type = BattleType.BATTLE_TYPE_WILD, startedAt = (ulong)GameState.Now, attacker = new proto_structs.TroopInfo(), defender = new proto_structs.TroopInfo { wall_hp = wallHp } };
+		foreach (var side in new[] { Tuple.Create(b.attacker, attacker), Tuple.Create(b.defender, defender) })
+			side.Item1.groups.Add(new UnitGroupInfo { unit_name = side.Item2, unit_level = 1, unit_qty = qty, pos = 1, attack = 300000, defense = 400000,
+				life = 1500000, range = 1000000, move_speed = 900000, attack_speed = 7000000, hero_name = "Adeline", hero_level = 1 });
+		return b;
+	}
+
+	static V2.Engine Launch(Battle b)
+	{
+		var cfg = new V2.BattleConfig();
+		cfg.squadMinionCount = GameState.SquadMinions;
+		var e = new V2.Engine();
+		e.Launch(b.id, V2.Input.CreateInstance(b, cfg));
+		return e;
+	}
+
+	static V2.Engine PlayOut(Battle b)
+	{
+		V2.Engine e = Launch(b);
+		for (int i = 0; e.IsRunning && i < 20000; i++) e.Update();
+		return e;
+	}
+
+	[Fact]
+	public void CountersDecideBetweenEqualSquadsAndTheTutorialHasItsOwn()
+	{
+		// Cavalry rides down infantry (1.2 against 0.83), whichever side it is on.
+		Assert.Equal(new V2.BattleConfig().attackerFactionId, PlayOut(Duel("cavalry", "infantry")).WinnerFactionId);
+		Assert.Equal(new V2.BattleConfig().defenderFactionId, PlayOut(Duel("infantry", "cavalry")).WinnerFactionId);
+		V2.Engine live = Launch(Duel("cavalry", "archer"));
+		Assert.Equal(0.91f, live.ctx.cfg.conterRestrictionMap["cavalry-archer"]);
+		Assert.IsType<V2.ProductBattleFormula>(live.ctx.Formula);
+		// The tutorial's battle (no server data, started on the server's clock) has its own table and formula.
+		TestEnv.EnsureApp();
+		var tutorial = new V2.Engine();
+		tutorial.Launch("", V2.Input.CreateInstance(null, new V2.BattleConfig()));
+		Assert.Equal(0.6f, tutorial.ctx.cfg.conterRestrictionMap["cavalry-archer"]);
+		Assert.IsType<V2.FTEBattleFormula>(tutorial.ctx.Formula);
+	}
+
+	[Fact]
+	public void MeleeSkillStrikesOnceAtTheEndOfItsSwingThenCoolsDown()
+	{
+		V2.Engine e = Launch(Duel("infantry", "infantry"));
+		V2.TroopUnit me = ((V2.TroopSquad)e.ctx.squadDict[2]).minions[0];
+		V2.TroopUnit foe = ((V2.TroopSquad)e.ctx.squadDict[102]).minions[0];
+		V2.SkillData swing = me.BaseData.skillDataList[0];
+		var skill = new V2.SkillExecuter(new V2.Skill(swing, me));
+		int hits = 0, ticks = 0;
+		skill.onExecute = () => hits++;
+		skill.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		while (skill.IsExecuting && ticks < 100)
+		{
+			Assert.Equal(0, hits);
+			skill.Update(V2.Engine.TICK_INTERVAL);
+			ticks++;
+		}
+		// The infantry's swing lasts 0.857 s (26 ticks); the blow lands as it ends.
+		Assert.Equal((int)Math.Ceiling(swing.performTime / V2.Engine.TICK_INTERVAL), ticks);
+		Assert.Equal(1, hits);
+		Assert.Equal(1, foe.DamageCount);
+		// Then half a second before the next.
+		Assert.False(skill.IsUseable);
+		skill.UpdateCooldownTime(0.49f);
+		Assert.False(skill.IsUseable);
+		skill.UpdateCooldownTime(0.02f);
+		Assert.True(skill.IsUseable);
+
+		// A skill with a cast and no swing strikes when the cast ends; one with neither at once.
+		var cast = new V2.SkillData { targetType = V2.SkillData.TargetType.SINGLE_UNIT, castTime = 0.1f, effectDataList = swing.effectDataList };
+		var spell = new V2.SkillExecuter(new V2.Skill(cast, me));
+		spell.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		spell.Update(0.05f);
+		Assert.Equal(1, foe.DamageCount);
+		spell.Update(0.05f);
+		Assert.Equal(2, foe.DamageCount);
+		var instant = new V2.SkillExecuter(new V2.Skill(new V2.SkillData { targetType = V2.SkillData.TargetType.SINGLE_UNIT, effectDataList = swing.effectDataList }, me));
+		instant.StartToUse(new V2.TargetingData(V2.SkillData.TargetType.SINGLE_UNIT) { targetUnit = foe });
+		Assert.Equal(3, foe.DamageCount);
+		Assert.False(instant.IsExecuting);
+	}
+
+	[Fact]
+	public void SquadsGoForTroopsBeforeTheWallAndSiegeEnginesLeaveTroopsAlone()
+	{
+		V2.Engine e = Launch(Duel("infantry", "infantry", 200, 5000));
+		V2.BaseSquad mine = e.ctx.squadDict[2], theirs = e.ctx.squadDict[102], wall = e.ctx.squadDict[10000];
+		Assert.True(V2.Rule.AttackPriority(mine, theirs) > V2.Rule.AttackPriority(mine, wall));
+		Assert.True(V2.Rule.WillAttack(mine, wall));
+		for (int i = 0; i < 200 && e.EngineStage != V2.Engine.Stage.Fighting; i++) e.Update();
+		e.Update();
+		Assert.Same(theirs, ((V2.TroopSquadAI)mine.AI).TargetSquad);
+	}
+
+	[Fact]
+	public void WatchedBattleCatchesUpWithTheServersClockThenPlaysThirtyTicksASecond()
+	{
+		TestEnv.EnsureApp();
+		Battle b = Duel("infantry", "infantry");
+		V2.Engine e = Launch(b);
+		var view = new GameObject("battle").AddComponent<BattleView>();
+		var ready = new EventLog(App.EventMgr, EventId.RealtimeBattleReadyToPlay);
+		try
+		{
+			var runner = new RealtimeEngineRunner(view, e, 100);
+			ulong start = b.startedAt * 1000;
+			// Ten seconds in: 300 ticks behind, made up 100 a frame; the battle is ready once a frame needs fewer.
+			view.LastUpdateServerTimeMS = start + 10000;
+			runner.Update();
+			Assert.Equal(100, e.TotalTicks);
+			Assert.False(ready.Has(EventId.RealtimeBattleReadyToPlay));
+			runner.Update();
+			runner.Update();
+			Assert.Equal(300, e.TotalTicks);
+			runner.Update();
+			Assert.Equal(300, e.TotalTicks);
+			Assert.True(ready.Has(EventId.RealtimeBattleReadyToPlay));
+			// Then as the clock goes: 34 ms is a tick, 100 ms three.
+			view.LastUpdateServerTimeMS += 34;
+			runner.Update();
+			Assert.Equal(301, e.TotalTicks);
+			view.LastUpdateServerTimeMS = e.CurrentTimeMS + 100;
+			runner.Update();
+			Assert.Equal(304, e.TotalTicks);
+			Assert.Single(ready.Got);
+		}
+		finally
+		{
+			ready.Stop();
+			UnityEngine.Object.DestroyImmediate(view.gameObject);
+		}
+	}
+
+	[Fact]
+	public void BattleClosedNotStartedOrPastItsTurnsIsNoLongerWatched()
+	{
+		TestEnv.EnsureApp();
+		Battle b = Duel("infantry", "infantry");
+		b.status = GameState.BattleRunning;
+		b.result = new BattleResultInfo { total_turns = 600 };
+		// 600 turns and 320 more at 30 a second: 30.7 s.
+		ulong now = App.ProxyMgr.ApplicationProxy.CurrentServerTimeMS / 1000;
+		b.startedAt = now - 29;
+		Assert.False(BattleProxy.IsBattleExpired(b));
+		b.startedAt = now - 32;
+		Assert.True(BattleProxy.IsBattleExpired(b));
+		b.startedAt = now;
+		foreach (BattleStatus closed in new[] { BattleStatus.BATTLE_STATUS_CLOSED, BattleStatus.BATTLE_STATUS_NOT_STARTED })
+		{
+			b.status = closed;
+			Assert.True(BattleProxy.IsBattleExpired(b));
+		}
+		b.status = GameState.BattleRunning;
+		b.result = null;
+		Assert.True(BattleProxy.IsBattleExpired(b));
+	}
+}
+
