@@ -165,6 +165,7 @@ public class GuiTests
 	public void ConfirmationButtonClosesTheDialogThenRunsItsAction()
 	{
 		TestEnv.EnsureGui();
+		TestEnv.CloseDialogsLeftOpen();
 		bool ran = false;
 		App.GUIMgr.OpenDialog(GUIDialogId.Confirmation, new Tupple<string, string, System.Action>("Go to the shop?", "Go", () => ran = true));
 		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Confirmation) != null && App.GUIMgr.GetDialog(GUIDialogId.Confirmation).mediator != null, 60));

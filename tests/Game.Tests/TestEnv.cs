@@ -69,6 +69,11 @@ static class TestEnv
 	public static void CloseSocket()
 	{
 		App.SocketMgr.Close();
+		// The next test's session starts with none of this one's marches, battles or dialogs, as a new login would.
+		App.SocketMgr.FakeDispatch(common.ResponseId.MARCHES, new proto_structs.RpMarches());
+		App.SocketMgr.FakeDispatch(common.ResponseId.TARGET_MARCH_LIST, new proto_structs.RpTargetMarchList());
+		App.SocketMgr.FakeDispatch(common.ResponseId.BATTLE_LIST, new proto_structs.RpBattleList());
+		CloseDialogsLeftOpen();
 		foreach (string name in new[] { "successCallbacks", "failCallbacks", "timeoutCounters" })
 			((System.Collections.IDictionary)typeof(SocketMgr).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(App.SocketMgr)).Clear();
 	}
