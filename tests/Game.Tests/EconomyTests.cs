@@ -77,34 +77,11 @@ sealed class EcoWorld : IDisposable
 	// The server end of the game's socket, answering as GameSocketServer does.
 	void Serve(TcpClient client)
 	{
-		var buf = new byte[1 << 16];
-		int len = 0, n;
-		try
+		TestEnv.Serve(m_Session, State, Handlers, (id, reply) =>
 		{
-			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
-			{
-				len += n;
-				while (true)
-				{
-					int used = 0;
-					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
-					if (used == 0) break;
-					len -= used;
-					Array.Copy(buf, used, buf, 0, len);
-					if (sd == null) continue;
-					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
-					if ((RequestId)sd.handleId != RequestId.HEART_BEAT)
-						m_Answered[reply.SeqNum.Value] = true;
-					lock (State.Lock)
-					{
-						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
-						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
-						if (!reply.Finished) reply.Done();
-					}
-				}
-			}
-		}
-		catch (Exception) { }
+			if (id != RequestId.HEART_BEAT)
+				m_Answered[reply.SeqNum.Value] = true;
+		});
 	}
 
 	/// <summary>Connects the game's socket and pushes what the login sends (the lists of the lord and his city).</summary>

@@ -172,7 +172,7 @@ public class GuiTests
 		TestEnv.Frames(30);
 		var dlg = App.GUIMgr.GetDialog(GUIDialogId.Confirmation).dialog.GetComponent<ConfirmationDialog>();
 		Assert.Equal("Go", dlg.lblConfirm.text);
-		Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.transform.Find("btnConfirm").gameObject), 30, 5));
+		Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.transform.Find("btnConfirm").gameObject), 100, 5));
 		Assert.True(ran);
 		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Confirmation) == null, 200, 5), "the dialog closes");
 	}

@@ -113,35 +113,7 @@ sealed class QuestWorld : IDisposable
 		return this;
 	}
 
-	void Serve()
-	{
-		var buf = new byte[1 << 16];
-		int len = 0, n;
-		try
-		{
-			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
-			{
-				len += n;
-				while (true)
-				{
-					int used = 0;
-					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
-					if (used == 0) break;
-					len -= used;
-					Array.Copy(buf, used, buf, 0, len);
-					if (sd == null) continue;
-					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
-					lock (State.Lock)
-					{
-						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
-						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
-						if (!reply.Finished) reply.Done();
-					}
-				}
-			}
-		}
-		catch (Exception) { }
-	}
+	void Serve() { TestEnv.Serve(m_Session, State, Handlers); }
 
 	/// <summary>Connects the game's socket to the stand-in, logged in as the lord, then shows the login data.</summary>
 	public QuestWorld Connect()

@@ -77,36 +77,7 @@ sealed class RealmWorld : IDisposable
 		return p;
 	}
 
-	void Serve()
-	{
-		var buf = new byte[1 << 16];
-		int len = 0, n;
-		try
-		{
-			while ((n = m_Session.Stream.Read(buf, len, buf.Length - len)) > 0)
-			{
-				len += n;
-				while (true)
-				{
-					int used = 0;
-					SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
-					if (used == 0) break;
-					len -= used;
-					Array.Copy(buf, used, buf, 0, len);
-					if (sd == null) continue;
-					lock (Asked) Asked.Add((RequestId)sd.handleId);
-					var reply = new Reply(m_Session, Protocol.SeqNum(sd.data));
-					lock (State.Lock)
-					{
-						try { Handlers.Handle(reply, (RequestId)sd.handleId, sd.data); }
-						catch (RuleException e) { reply.Fail(e.Message, e.ErrorId); }
-						if (!reply.Finished) reply.Done();
-					}
-				}
-			}
-		}
-		catch (Exception) { }
-	}
+	void Serve() { TestEnv.Serve(m_Session, State, Handlers, (id, reply) => { lock (Asked) Asked.Add(id); }); }
 
 	/// <summary>Connects the game's socket and pushes what the login sends of the lord, his city and the realm.</summary>
 	public RealmWorld Connect()

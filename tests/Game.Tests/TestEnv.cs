@@ -63,6 +63,42 @@ static class TestEnv
 	}
 
 	/// <summary>
+	/// The server end of the game's socket in a test, answering as GameSocketServer does: each request handled
+	/// under the state's lock, a refusal sent as an ERROR. seen, if given, hears each request first.
+	/// </summary>
+	public static void Serve(GameServerStandIn.Session session, GameServerStandIn.GameState state, GameServerStandIn.Handlers handlers,
+		Action<common.RequestId, GameServerStandIn.Reply> seen = null)
+	{
+		var buf = new byte[1 << 16];
+		int len = 0, n;
+		try
+		{
+			while ((n = session.Stream.Read(buf, len, buf.Length - len)) > 0)
+			{
+				len += n;
+				while (true)
+				{
+					int used = 0;
+					NetKit.SocketData sd = NetKit.BytesWrapper.Unwrap(buf, ref used, len);
+					if (used == 0) break;
+					len -= used;
+					Array.Copy(buf, used, buf, 0, len);
+					if (sd == null) continue;
+					var reply = new GameServerStandIn.Reply(session, GameServerStandIn.Protocol.SeqNum(sd.data));
+					if (seen != null) seen((common.RequestId)sd.handleId, reply);
+					lock (state.Lock)
+					{
+						try { handlers.Handle(reply, (common.RequestId)sd.handleId, sd.data); }
+						catch (GameServerStandIn.RuleException e) { reply.Fail(e.Message, e.ErrorId); }
+						if (!reply.Finished) reply.Done();
+					}
+				}
+			}
+		}
+		catch (Exception) { }
+	}
+
+	/// <summary>
 	/// Closes the game's socket and forgets the requests still waiting on it: one left waiting would time
 	/// out in a later test, and its error would be taken for that test's answer.
 	/// </summary>
