@@ -691,6 +691,7 @@ namespace GameServerStandIn
 				case ResourceType.RES_SILVER: m.Silver += got; break;
 				default: m.Gold += got; break;
 			}
+			AddGathered(m.Owner, f.Type == ResourceType.RES_FOOD ? got : 0, f.Type == ResourceType.RES_WOOD ? got : 0, f.Type == ResourceType.RES_SILVER ? got : 0);
 			var gc = new GatherReportContent
 			{
 				marchTeamId = m.Team.marchTeamId, startAt = (long)m.Info.jobParams.startAt, endAt = until, duration = (uint)secs,

@@ -419,7 +419,7 @@ namespace GameServerStandIn
 			p.EnhanceSeen = enhance;
 		}
 
-		// Resources a lord's march brought back from the map (the march job calls this).
+		// Resources a lord's march gathered on the map (TakeGathered calls this).
 		public void AddGathered(Player p, ulong food, ulong wood, ulong silver)
 		{
 			Credit(p, TournamentRuleType.TOURNAMENT_RULE_TYPE_GATHERING,

@@ -15,7 +15,7 @@ using Xunit;
 public class MapTests
 {
 	// A squad of the lord's first general leading as many troops as he may, made before the game connects.
-	static MarchTeam Squad(EcoWorld w, string troop, ulong camp)
+	internal static MarchTeam Squad(EcoWorld w, string troop, ulong camp)
 	{
 		w.Built("hallofwar", 1);
 		w.Lord.Units[troop + "|1"] = camp;
@@ -90,7 +90,7 @@ public class MapTests
 	}
 
 	// A resource field of the type within three fields of the lord's city.
-	static ResourceField FieldNear(EcoWorld w, ResourceType type)
+	internal static ResourceField FieldNear(EcoWorld w, ResourceType type)
 	{
 		lock (w.State.Lock)
 			for (uint y = w.Lord.City.Y / 12 * 12 - 36; y <= w.Lord.City.Y + 36; y += 12)

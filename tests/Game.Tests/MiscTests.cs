@@ -140,7 +140,7 @@ public class OuterCityTests
 	}
 }
 
-/// <summary>The tournament's rewards and alliance ranks as its view opens them.</summary>
+/// <summary>The tournament's rewards and alliance and member ranks as its view opens them.</summary>
 public class TournamentRewardsTests
 {
 	[Fact]
@@ -164,6 +164,51 @@ public class TournamentRewardsTests
 			Assert.True(w.Until(() => (chest = Object.FindObjectOfType<TournamentScoreRewardDialog>()) != null
 				&& chest.GetComponentsInChildren<TournamentRewardScrap>().Length == milestone.rewards.Count));
 			App.GUIMgr.CloseDialog(GUIDialogId.TournamentScoreReward);
+			TestEnv.Frames(30);
+		}
+	}
+
+	[Fact]
+	public void AllianceAndMemberRanksShowWhatTheAlliancesLordGathered()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = MapTests.Squad(w, "infantry", 400);
+			w.Lord.Level = 30;
+			w.Connect();
+			var created = new EventLog(App.EventMgr, EventId.AllianceCreateSuccess);
+			Assert.True(w.Send(() => App.ProxyMgr.AllianceProxy.CreateAlliance("Night Watch", "NWT", "4-4-4-4-4-4")), w.LastError);
+			Assert.True(w.Until(() => created.Has(EventId.AllianceCreateSuccess)));
+			created.Stop();
+			// The gathering tournament (t2) scores wood 1 a unit: the squad fills its load on a wood field.
+			ResourceField f = MapTests.FieldNear(w, ResourceType.RES_WOOD);
+			Assert.True(w.Send(() => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId)), w.LastError);
+			ulong load;
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				load = m.GatherTarget;
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+			}
+
+			RpTournamentAllianceRankList alliances = null;
+			App.ProxyMgr.TournamentProxy.RequestTournamentTotalRankAlliance("t2", o => App.GUIMgr.OpenDialog(GUIDialogId.TournamentAllianceRanks, alliances = (RpTournamentAllianceRankList)o));
+			TournamentAllianceRankDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<TournamentAllianceRankDialog>()) != null && dlg.lsvAllianceRank.GetComponentsInChildren<TournamentAllianceRankListItem>().Length == 1));
+			TournamentAllianceRankListItem row = dlg.lsvAllianceRank.GetComponentsInChildren<TournamentAllianceRankListItem>()[0];
+			Assert.Equal(new[] { "[NWT]Night Watch", load.ToString() }, new[] { row.lblAllianceName.text, row.lblScore.text });
+			Assert.Equal(1, alliances.myRank);
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentAllianceRanks);
+			TestEnv.Frames(30);
+
+			App.ProxyMgr.TournamentProxy.RequestTournamentMemberRank("t2", o => App.GUIMgr.OpenDialog(GUIDialogId.TournamentMemberRanks, o));
+			TournamentMemberRankDialog members = null;
+			Assert.True(w.Until(() => (members = Object.FindObjectOfType<TournamentMemberRankDialog>()) != null && members.lsvPlayerRank.GetComponentsInChildren<TournamentMemberRankListItem>().Length == 1));
+			TournamentMemberRankListItem me = members.trSelfRankRoot.GetComponentInChildren<TournamentMemberRankListItem>();
+			Assert.Equal(new[] { w.Lord.Name, load.ToString() }, new[] { me.lblPlayerName.text, me.lblScore.text });
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentMemberRanks);
 			TestEnv.Frames(30);
 		}
 	}
