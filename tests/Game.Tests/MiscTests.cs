@@ -169,7 +169,7 @@ public class TournamentRewardsTests
 	}
 
 	[Fact]
-	public void AllianceAndMemberRanksShowWhatTheAlliancesLordGathered()
+	public void RanksOfALordInAnAllianceShowHisAllianceAndWhatItGathered()
 	{
 		using (var w = new EcoWorld())
 		{
@@ -209,6 +209,14 @@ public class TournamentRewardsTests
 			TournamentMemberRankListItem me = members.trSelfRankRoot.GetComponentInChildren<TournamentMemberRankListItem>();
 			Assert.Equal(new[] { w.Lord.Name, load.ToString() }, new[] { me.lblPlayerName.text, me.lblScore.text });
 			App.GUIMgr.CloseDialog(GUIDialogId.TournamentMemberRanks);
+			TestEnv.Frames(30);
+
+			// His own row among the lords of a player tournament carries his alliance's banner.
+			App.ProxyMgr.TournamentProxy.RequestTournamentTotalRankPlayer("t1", o => App.GUIMgr.OpenDialog(GUIDialogId.TournamentPlayerRanks, o));
+			TournamentPlayerRankListItem mine = null;
+			Assert.True(w.Until(() => (mine = Object.FindObjectOfType<TournamentPlayerRankDialog>()?.trSelfRankRoot.GetComponentInChildren<TournamentPlayerRankListItem>()) != null && mine.lblScore.text == "0"));
+			Assert.Equal("[NWT]Night Watch", mine.lblAllianceName.text);
+			App.GUIMgr.CloseDialog(GUIDialogId.TournamentPlayerRanks);
 			TestEnv.Frames(30);
 		}
 	}
