@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Switches between the registered scenes. Before the switch the current scene gets OnWillExit and
-/// SceneWillExit is posted; the Unity scene of the same name is then loaded, and a frame later the
-/// new scene gets OnEntered and SceneSwitched is posted with (id, param).
+/// SceneWillExit is posted; the Unity scene of the same name is then loaded, and once its objects
+/// have woken the new scene gets OnEntered and SceneSwitched is posted with (id, param).
 /// </summary>
 public class SceneMgr : MonoBehaviour
 {
@@ -55,20 +55,24 @@ public class SceneMgr : MonoBehaviour
 
         scene.OnBeginLoadPrefab();
         Application.LoadLevel(sceneId.ToString());
-        App.TaskMgr.Exec(EnterCo(scene, param));
+        _loading = scene;
     }
 
+    private Scene _loading = null;
+
     /// <summary>
-    /// A scene loaded with LoadLevel is in place on the next frame.
+    /// Unity sends this once the loaded scene's objects have woken, before their Start and before
+    /// any coroutine waiting for them resumes.
     /// </summary>
-    IEnumerator EnterCo(Scene scene, object param)
+    void OnLevelWasLoaded(int level)
     {
-        yield return null;
-        // A later switch made while this one was loading wins.
-        if (scene != _currentScene)
-            yield break;
-        scene.OnEntered(param);
-        App.EventMgr.Post(EventId.SceneSwitched, new Tupple<SceneId, object>(scene.Id, param));
+        Scene scene = _loading;
+        _loading = null;
+        // A later switch made while this one was loading wins; a restart drops it.
+        if (scene == null || scene != _currentScene)
+            return;
+        scene.OnEntered(_param);
+        App.EventMgr.Post(EventId.SceneSwitched, new Tupple<SceneId, object>(scene.Id, _param));
     }
 
     /// <summary>

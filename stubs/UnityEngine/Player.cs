@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's frame loop. Each RunFrame: Time advances, then Start (first frame of a
 // behaviour), FixedUpdate, Update, due Invokes, coroutines, LateUpdate, OnGUI, and finally the due
-// Destroy calls and a pending scene load. Run repeats frames until Application.Quit or a frame limit.
+// Destroy calls and a pending scene load (then OnLevelWasLoaded). Run repeats frames until Application.Quit
+// or a frame limit.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -151,6 +152,9 @@ namespace UnityEngine
 					foreach (var root in roots) root.RefreshLive();
 				}
 				SceneName = scene;
+				// As in Unity, OnLevelWasLoaded reaches the running behaviours after the new ones woke, before
+				// their Start (no build list here: the level index is 0).
+				foreach (var mb in s_Behaviours.ToArray()) if (Runs(mb)) Messages.Send(mb, "OnLevelWasLoaded", 0);
 				SceneLoaded?.Invoke(scene);
 			}
 		}
