@@ -92,6 +92,11 @@ public class StartupTests
 			TreeUntil(player, t => t.Contains("\"" + Line("fte.dialog.event2") + "\""), deadline, server);
 			Assert.DoesNotContain("H_CREATE_USER", server.Text);
 
+			// Then the city scene, entered before the tutorial prepares its battle there, and the camp's line.
+			player.Command("click fteCollider", "fteCollider", deadline);
+			TreeUntil(player, t => Regex.IsMatch(t, @"^CityView\b", RegexOptions.Multiline)
+				&& Array.Exists(new[] { 0, 1, 2, 3 }, c => t.Contains("\"" + Line("fte.dialog.event3_" + c) + "\"")), deadline, server);
+
 			player.Proc.StandardInput.WriteLine("quit");
 			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
 		}
