@@ -4,6 +4,9 @@
 using System;
 using System.Collections.Generic;
 
+// NGUI's UICamera stand-in sets the hit under a dragging finger (UICamera.lastHit).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Plugins")]
+
 namespace UnityEngine
 {
 	public class Renderer : Component

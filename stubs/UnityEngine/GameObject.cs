@@ -102,8 +102,8 @@ namespace UnityEngine
 			m_Removed.Add(c.GetType());
 		}
 
-		// Types the game took off this object: a placeholder does not make them up again.
-		readonly List<Type> m_Removed = new List<Type>();
+		// Types the game took off this object (or its prefab file says it has not): a placeholder does not make them up again.
+		internal readonly List<Type> m_Removed = new List<Type>();
 
 		// The form by Type only looks: a placeholder makes up a missing part only for GetComponent<T>,
 		// the form views use to reach their widgets (the game checks by Type before it adds a mediator).

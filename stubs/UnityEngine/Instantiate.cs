@@ -48,6 +48,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name, false) { tag = src.tag, layer = src.layer, m_Placeholder = src.m_Placeholder };
 			go.m_ActiveSelf = src.activeSelf;
+			go.m_Removed.AddRange(src.m_Removed);
 			go.transform.CopyLocal(src.transform);
 			map[src] = go;
 			map[src.transform] = go.transform;

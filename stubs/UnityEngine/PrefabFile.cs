@@ -1,7 +1,8 @@
 // Stand-in for Unity's serialized prefabs: a prefab on disk is a JSON file <Resources>/<path>.prefab.json.
 // Format: one node object for the root:
 //   { "name": "Btn", "active": false,              (a prefab's root is named like the prefab; active: default true)
-//     "components": { "TypeName": { "member": value, ... }, ... },   (a component type by name, any loaded assembly)
+//     "components": { "TypeName": { "member": value, ... }, ... },   (a component type by name, any loaded assembly;
+//                                                                    "TypeName": null: not on it, not made up either)
 //     "children": [ node, ... ] }
 // A member is a field (any access) or a settable property of the component. Values, by the member's type:
 // numbers, bools, strings, enums by name; structs (Color, Vector3...) as an array of numbers (their
@@ -77,6 +78,7 @@ namespace UnityEngine
 				{
 					Type type = FindType(c.Name);
 					if (type == null) throw new Exception("prefab " + name + ": no component type " + c.Name);
+					if (c.Value.ValueKind == JsonValueKind.Null) { go.m_Removed.Add(type); continue; }
 					// One that a RequireComponent of an earlier one added already counts.
 					Component comp = go.GetComponent(type);
 					if (comp == null || comp.GetType() != type) comp = go.AddComponent(type);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player host: creates the start object with Startup and Main on it and runs the
 // frame loop. Typed commands on standard input stand in for the touch screen:
 //   tree | click PATH | type PATH TEXT (sets the input and submits it, as Enter does) | wait N | quit
+//   | drag FROM TO (a finger pressed on FROM, moved onto TO and lifted there: NGUI's drag and drop events)
 // A click on a scene object (one with a collider, under a root with a camera and no UICamera) is a tap at
 // its screen point through Input (press one frame, release the next), for the scene's own raycasts.
 // In a path, "name#N" is the N-th child of that name (list items are clones of one template).
@@ -66,6 +67,10 @@ public static class Program
 				input.value = parts.Length > 2 ? parts[2] : string.Empty;
 				input.Submit();
 				return "typed into " + go.name;
+			case "drag":
+				GameObject to = parts.Length > 2 ? Find(parts[2]) : null;
+				if (go == null || to == null) return "no object " + (go == null ? (parts.Length > 1 ? parts[1] : "") : parts[2]);
+				return (UICamera.Drag(go, to) ? "dragged " + go.name + " to " : "drag refused by " + go.name + " to ") + to.name;
 			case "wait":
 				int n;
 				s_Wait = parts.Length > 1 && int.TryParse(parts[1], out n) ? n : 1;
@@ -74,7 +79,7 @@ public static class Program
 				Application.Quit();
 				return "quit";
 		}
-		return "commands: tree, click PATH, type PATH TEXT, wait N, quit";
+		return "commands: tree, click PATH, type PATH TEXT, drag FROM TO, wait N, quit";
 	}
 
 	// Presses at the screen point of the object's collider, seen by its root's camera (not a UI root).

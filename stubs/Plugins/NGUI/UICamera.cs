@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera: the input hub. No raycasts: Click(go) plays a tap on an object (OnPress, OnClick messages),
+// Stand-in for NGUI's UICamera: the input hub. No raycasts: Click(go) plays a tap on an object (OnPress, OnClick messages), Drag(from, to) a drag and drop,
 // filtered by the game's response checker and click interval, and every message is shown to hdlNGUIInput first.
 using System.Collections.Generic;
 using UnityEngine;
@@ -84,7 +84,7 @@ public class UICamera : MonoBehaviour
 		touch.current = go;
 		touch.pressed = go;
 		// The tap lands on the object's position on screen.
-		touch.pos = currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(go.transform.position) : Vector2.zero;
+		touch.pos = ScreenPoint(go);
 		currentTouch = touch;
 		hoveredObject = go;
 		lastTouchPosition = touch.pos;
@@ -102,5 +102,39 @@ public class UICamera : MonoBehaviour
 		touch.pressed = null;
 		currentTouch = null;
 		return true;
+	}
+
+	// A finger pressed on one object, moved onto another and lifted there, as NGUI plays it: OnPress, OnDragStart
+	// and OnDrag (the move) to the pressed object, lastHit the collider under the finger, then OnDragEnd and
+	// OnPress(false) to the pressed object and OnDrop (the dragged object) to the one under the finger.
+	public static bool Drag(GameObject from, GameObject to)
+	{
+		if (from == null || to == null || !from.activeInHierarchy || !IsResponsive(from)) return false;
+		current = list.Count > 0 ? list[0] : null;
+		currentCamera = current != null ? current.cachedCamera : null;
+		MouseOrTouch touch = mMouse;
+		touch.current = from;
+		touch.pressed = from;
+		touch.pos = ScreenPoint(from);
+		currentTouch = touch;
+		hoveredObject = from;
+		Notify(from, "OnPress", true);
+		Notify(from, "OnDragStart", null);
+		Vector2 end = ScreenPoint(to);
+		Notify(from, "OnDrag", end - touch.pos);
+		touch.pos = lastTouchPosition = end;
+		touch.current = hoveredObject = to;
+		lastHit = new RaycastHit { collider = to.GetComponentInChildren<Collider>() };
+		Notify(from, "OnDragEnd", null);
+		Notify(from, "OnPress", false);
+		Notify(to, "OnDrop", from);
+		touch.pressed = null;
+		currentTouch = null;
+		return true;
+	}
+
+	static Vector2 ScreenPoint(GameObject go)
+	{
+		return currentCamera != null ? (Vector2)currentCamera.WorldToScreenPoint(go.transform.position) : (Vector2)go.transform.position;
 	}
 }
