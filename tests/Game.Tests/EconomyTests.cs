@@ -345,6 +345,30 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void AGeneralDraggedOntoASquadUnitOfTheSquadCenterAndConfirmedFormsTheSquad()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 20;
+			w.Built("infantrycamp", 1);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			GeneralItem card = view.generalGrid.GetComponentInChildren<GeneralItem>();
+			SquadUnit unit = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			// The finger's drag and drop, as the player host's drag command plays it.
+			Assert.True(UICamera.Drag(card.gameObject, unit.gameObject));
+			Assert.Equal(SquadUnit.SquadUnitState.ALL_IN, unit.curState);
+			Assert.Equal("[000000]20[000000]/160", view.curTroopInfo.label.text);
+			Thread.Sleep(250);
+			Assert.True(w.Send(() => UICamera.Click(view.btnConfirm.gameObject)));
+			MarchTeam team = App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0);
+			Assert.Equal(w.Lord.Generals[0].id, team.generalList[0].id);
+			Assert.Equal(20ul, team.generalList[0].unitQty);
+			Assert.Equal(0ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+		}
+	}
+
+	[Fact]
 	public void GeneralLevelsUpFromTheExpPoolNoHigherThanTheLord()
 	{
 		using (var w = new EcoWorld())
