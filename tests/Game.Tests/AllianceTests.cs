@@ -35,14 +35,7 @@ sealed class AllianceWorld : IDisposable
 		TestEnv.EnsureGui();
 		if (s_Gds)
 			return;
-		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
-		{
-			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
-			if (t == null)
-				continue;
-			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
-			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
-		}
+		TestEnv.LoadGdsTables();
 		ProxyMgr m = App.ProxyMgr;
 		foreach (Proxy proxy in new Proxy[] { m.BuffDataProxy, m.CityProxy, m.TroopProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy, m.AllianceProxy })
 			proxy.Init();
@@ -62,29 +55,10 @@ sealed class AllianceWorld : IDisposable
 			EventId.AllianceDiaryList);
 	}
 
-	void Serve() { TestEnv.Serve(m_Session, State, Handlers); }
-
 	/// <summary>Connects the game's socket and pushes the lord, his city and items as the login does.</summary>
 	public AllianceWorld Connect()
 	{
-		m_Listener = new TcpListener(IPAddress.Loopback, 0);
-		m_Listener.Start();
-		var accepted = new ManualResetEventSlim();
-		new Thread(() =>
-		{
-			TcpClient client;
-			try { client = m_Listener.AcceptTcpClient(); }
-			catch (Exception) { return; }
-			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
-			accepted.Set();
-			Serve();
-		}) { IsBackground = true }.Start();
-		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
-		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
-		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
-		connected.Stop();
-		Assert.True(accepted.Wait(5000));
-		App.SocketMgr.SessionAvailable = true;
+		m_Session = TestEnv.Link(Lord, State, Handlers, null, out m_Listener);
 		lock (State.Lock)
 		{
 			var r = new Reply(m_Session, null);

@@ -39,14 +39,7 @@ sealed class EcoWorld : IDisposable
 		TestEnv.EnsureGui();
 		if (s_GdsLoaded)
 			return;
-		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
-		{
-			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
-			if (t == null)
-				continue;
-			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
-			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
-		}
+		TestEnv.LoadGdsTables();
 		// The host installs the platform SDK's stand-in before the game starts (PaymentProxy reads its store). The
 		// proxies are made once a run: another test may have initialised them already.
 		PlatformSdk.Install();
@@ -74,37 +67,14 @@ sealed class EcoWorld : IDisposable
 		App.SocketMgr.AddListener(ResponseId.RC, m_OnRc);
 	}
 
-	// The server end of the game's socket, answering as GameSocketServer does.
-	void Serve(TcpClient client)
-	{
-		TestEnv.Serve(m_Session, State, Handlers, (id, reply) =>
-		{
-			if (id != RequestId.HEART_BEAT)
-				m_Answered[reply.SeqNum.Value] = true;
-		});
-	}
-
 	/// <summary>Connects the game's socket and pushes what the login sends (the lists of the lord and his city).</summary>
 	public EcoWorld Connect()
 	{
-		m_Listener = new TcpListener(IPAddress.Loopback, 0);
-		m_Listener.Start();
-		var accepted = new ManualResetEventSlim();
-		new Thread(() =>
+		m_Session = TestEnv.Link(Lord, State, Handlers, (id, reply) =>
 		{
-			TcpClient client;
-			try { client = m_Listener.AcceptTcpClient(); }
-			catch (Exception) { return; }
-			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
-			accepted.Set();
-			Serve(client);
-		}) { IsBackground = true }.Start();
-		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
-		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
-		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
-		connected.Stop();
-		Assert.True(accepted.Wait(5000));
-		App.SocketMgr.SessionAvailable = true;
+			if (id != RequestId.HEART_BEAT)
+				m_Answered[reply.SeqNum.Value] = true;
+		}, out m_Listener);
 		Pushed();
 		return this;
 	}

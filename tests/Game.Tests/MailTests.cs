@@ -74,14 +74,7 @@ sealed class MailWorld : IDisposable
 		TestEnv.EnsureGui();
 		if (s_Gds)
 			return;
-		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
-		{
-			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
-			if (t == null)
-				continue;
-			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
-			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
-		}
+		TestEnv.LoadGdsTables();
 		App.ProxyMgr.GeneralProxy.Init();
 		s_Gds = true;
 	}

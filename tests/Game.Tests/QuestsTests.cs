@@ -33,14 +33,7 @@ sealed class QuestWorld : IDisposable
 		TestEnv.EnsureGui();
 		if (s_Ready)
 			return;
-		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
-		{
-			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
-			if (t == null)
-				continue;
-			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
-			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
-		}
+		TestEnv.LoadGdsTables();
 		// PaymentProxy reads the store's products at init: a signed-in platform whose store sells nothing, as the
 		// platform stand-in answers.
 		if (UnityEngine.AndroidJavaObject.Native == null)
@@ -113,29 +106,10 @@ sealed class QuestWorld : IDisposable
 		return this;
 	}
 
-	void Serve() { TestEnv.Serve(m_Session, State, Handlers); }
-
 	/// <summary>Connects the game's socket to the stand-in, logged in as the lord, then shows the login data.</summary>
 	public QuestWorld Connect()
 	{
-		m_Listener = new TcpListener(IPAddress.Loopback, 0);
-		m_Listener.Start();
-		var accepted = new ManualResetEventSlim();
-		new Thread(() =>
-		{
-			TcpClient client;
-			try { client = m_Listener.AcceptTcpClient(); }
-			catch (Exception) { return; }
-			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
-			accepted.Set();
-			Serve();
-		}) { IsBackground = true }.Start();
-		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
-		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
-		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
-		connected.Stop();
-		Assert.True(accepted.Wait(5000));
-		App.SocketMgr.SessionAvailable = true;
+		m_Session = TestEnv.Link(Lord, State, Handlers, null, out m_Listener);
 		return Show();
 	}
 

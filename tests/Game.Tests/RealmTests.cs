@@ -37,14 +37,7 @@ sealed class RealmWorld : IDisposable
 		TestEnv.EnsureGui();
 		if (s_Gds)
 			return;
-		foreach (string file in Directory.GetFiles(Path.Combine(TestEnv.BaseDir, "data", "gds"), "*.csv"))
-		{
-			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
-			if (t == null)
-				continue;
-			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
-			t.GetMethod("Initialize", BindingFlags.Public | BindingFlags.Static).Invoke(null, new object[] { rows });
-		}
+		TestEnv.LoadGdsTables();
 		// The host installs the platform SDK's stand-in before the game starts (PaymentProxy reads its store). Other
 		// tests may have initialised some of these proxies already: each is initialised once.
 		PlatformSdk.Install();
@@ -77,29 +70,10 @@ sealed class RealmWorld : IDisposable
 		return p;
 	}
 
-	void Serve() { TestEnv.Serve(m_Session, State, Handlers, (id, reply) => { lock (Asked) Asked.Add(id); }); }
-
 	/// <summary>Connects the game's socket and pushes what the login sends of the lord, his city and the realm.</summary>
 	public RealmWorld Connect()
 	{
-		m_Listener = new TcpListener(IPAddress.Loopback, 0);
-		m_Listener.Start();
-		var accepted = new ManualResetEventSlim();
-		new Thread(() =>
-		{
-			TcpClient client;
-			try { client = m_Listener.AcceptTcpClient(); }
-			catch (Exception) { return; }
-			m_Session = new Session(client) { Account = Lord.Account, Player = Lord };
-			accepted.Set();
-			Serve();
-		}) { IsBackground = true }.Start();
-		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
-		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)m_Listener.LocalEndpoint).Port);
-		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
-		connected.Stop();
-		Assert.True(accepted.Wait(5000));
-		App.SocketMgr.SessionAvailable = true;
+		m_Session = TestEnv.Link(Lord, State, Handlers, (id, reply) => { lock (Asked) Asked.Add(id); }, out m_Listener);
 
 		var done = new EventLog(App.EventMgr, EventId.TournamentListUpdated);
 		lock (State.Lock)

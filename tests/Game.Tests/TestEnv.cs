@@ -62,6 +62,49 @@ static class TestEnv
 			CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
 	}
 
+	/// <summary>Every table of data/gds into its GDSKit class, as GDSMgr.InitGDSData does without the SQLite hand-over.</summary>
+	public static void LoadGdsTables()
+	{
+		foreach (string file in Directory.GetFiles(Path.Combine(BaseDir, "data", "gds"), "*.csv"))
+		{
+			Type t = typeof(GDSKit.vip).Assembly.GetType("GDSKit." + Path.GetFileNameWithoutExtension(file));
+			if (t == null)
+				continue;
+			var rows = CSVParser.Parse(File.ReadAllText(file), CSVParser.OrientationMode.MirroringHorizontal).data;
+			t.GetMethod("Initialize", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { rows });
+		}
+	}
+
+	/// <summary>
+	/// Connects the game's socket to a listener on this machine whose one session is the lord's, served by
+	/// Serve; returns once the game is connected and its session available.
+	/// </summary>
+	public static GameServerStandIn.Session Link(GameServerStandIn.Player lord, GameServerStandIn.GameState state, GameServerStandIn.Handlers handlers,
+		Action<common.RequestId, GameServerStandIn.Reply> seen, out System.Net.Sockets.TcpListener listener)
+	{
+		var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		l.Start();
+		listener = l;
+		GameServerStandIn.Session session = null;
+		var accepted = new System.Threading.ManualResetEventSlim();
+		new System.Threading.Thread(() =>
+		{
+			System.Net.Sockets.TcpClient client;
+			try { client = l.AcceptTcpClient(); }
+			catch (Exception) { return; }
+			session = new GameServerStandIn.Session(client) { Account = lord.Account, Player = lord };
+			accepted.Set();
+			Serve(session, state, handlers, seen);
+		}) { IsBackground = true }.Start();
+		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
+		App.SocketMgr.Connect("127.0.0.1", ((System.Net.IPEndPoint)l.LocalEndpoint).Port);
+		Xunit.Assert.True(FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
+		connected.Stop();
+		Xunit.Assert.True(accepted.Wait(5000));
+		App.SocketMgr.SessionAvailable = true;
+		return session;
+	}
+
 	/// <summary>
 	/// The server end of the game's socket in a test, answering as GameSocketServer does: each request handled
 	/// under the state's lock, a refusal sent as an ERROR. seen, if given, hears each request first.
