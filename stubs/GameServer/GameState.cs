@@ -102,6 +102,8 @@ namespace GameServerStandIn
 		int m_NextId = 1;
 
 		public static readonly string[] TroopTypes = { "infantry", "pikeman", "cavalry", "archer" };
+		// Where the cities of each camp (CampType order) start, in its outer land.
+		public static readonly int[] HomeX = { 400, 870, 500, 60 }, HomeY = { 870, 540, 20, 400 };
 
 		public GameState(Gds gds)
 		{
@@ -199,14 +201,15 @@ namespace GameServerStandIn
 
 		City NewCity(Player p, CampType camp, long now)
 		{
-			// Each camp has its home quarter of the map (N above, E right, S below, W left); players of a camp line up in it.
+			// Each camp has its home quarter of the map (N above, E right, S below, W left); players of a camp line up in its
+			// outer land, as a city may move to the middle land only at function_unlock move_to_middle_area's level.
 			int c = (int)camp < 0 ? 0 : (int)camp;
 			uint n = (uint)PlayersInCamp(p.RealmId, camp);
 			var city = new City
 			{
 				Id = NewId("c"),
-				X = (uint)(new[] { 400, 800, 500, 60 }[c % 4] + (n % 20) * 3),
-				Y = (uint)(new[] { 800, 540, 180, 400 }[c % 4] + (n / 20) * 3),
+				X = (uint)(HomeX[c % 4] + (n % 20) * 3),
+				Y = (uint)(HomeY[c % 4] + (n / 20) * 3),
 				Food = 5000, Wood = 5000, Silver = 5000,
 			};
 			GdsRow prot = Gds["parameter"].By("parameter_name", "new_player_protection_time");

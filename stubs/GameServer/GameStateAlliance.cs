@@ -253,8 +253,8 @@ namespace GameServerStandIn
 					NpcLevel = level,
 					NpcPower = level * 1200 + (ulong)(i * 137 % 1000),
 					NpcCamp = camps[c],
-					NpcX = (uint)(new[] { 400, 800, 500, 60 }[c] + (k % 20) * 3 + 1),
-					NpcY = (uint)(new[] { 800, 540, 180, 400 }[c] + (k / 20) * 3 + 1),
+					NpcX = (uint)(HomeX[c] + (k % 20) * 3 + 1),
+					NpcY = (uint)(HomeY[c] + (k / 20) * 3 + 1),
 					NpcActiveAt = now - (i * 911 % 7200),
 				};
 				m_Lords[l.Id] = l;

@@ -665,11 +665,11 @@ public class EconomyTests
 		}
 	}
 
-	/// <summary>The first tile right of the lord's city that passes the test.</summary>
+	/// <summary>The first tile right of the lord's city (a column at a time, from the map's foot) that passes the test.</summary>
 	static MapTileVO TileBy(EcoWorld w, Func<MapTileVO, bool> ok)
 	{
 		for (int x = (int)w.Lord.City.X + 1; x < 1024; x++)
-			for (int y = (int)w.Lord.City.Y; y < 1024; y++)
+			for (int y = 0; y < 1024; y++)
 			{
 				MapTileVO t = w.State.Map.Tile(x, y);
 				if (t != null && t.type == MapTileType.Camp && ok(t)) return t;

@@ -89,18 +89,20 @@ public class MapTests
 		}
 	}
 
-	// A resource field of the type within three fields of the lord's city.
+	// The resource field of the type nearest the lord's city, within three fields.
 	internal static ResourceField FieldNear(EcoWorld w, ResourceType type)
 	{
+		ResourceField f = null;
+		Coord city = CityOf(w.Lord);
 		lock (w.State.Lock)
 			for (uint y = w.Lord.City.Y / 12 * 12 - 36; y <= w.Lord.City.Y + 36; y += 12)
 				for (uint x = w.Lord.City.X / 12 * 12 - 36; x <= w.Lord.City.X + 36; x += 12)
 				{
 					ResourceField c = w.State.FieldAt(x, y, GameState.Now);
-					if (c != null && c.Type == type) return c;
+					if (c != null && c.Type == type && (f == null || Dist(city, new Coord((int)x, (int)y)) < Dist(city, new Coord((int)f.X, (int)f.Y)))) f = c;
 				}
-		Assert.Fail("no " + type + " field near the city");
-		return null;
+		Assert.True(f != null, "no " + type + " field near the city");
+		return f;
 	}
 
 	static Coord CityOf(Player p) { return new Coord((int)p.City.X, (int)p.City.Y); }
@@ -503,9 +505,11 @@ public class MapTests
 		{
 			App.ProxyMgr.MapProxy.Init();
 			MarchTeam team = Squad(w, "infantry", 400);
-			w.Lord.Level = 30;
 			w.Connect();
+			// A new lord's city stands in the outer land of his camp, whose fields are level 1, open at lord level 1.
+			Assert.Equal(0, w.State.Map.Tile((int)w.Lord.City.X, (int)w.Lord.City.Y).level);
 			ResourceField f = FieldNear(w, ResourceType.RES_WOOD);
+			Assert.Equal(1u, f.Level);
 			ulong wood = w.Lord.City.Wood, remain = f.Remain;
 			Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
 			lock (w.State.Lock)
