@@ -611,5 +611,67 @@ public class AllianceTests
 		}
 	}
 
+	// The send-resources dialog for an ally, opened as his city's transport item on the map opens it.
+	static AllianceTransportDialog Transport(EcoWorld w, Player ally)
+	{
+		Assert.True(w.Until(() => App.GUIMgr.GetDialog(GUIDialogId.AllianceTransport) == null), "the last one did not close");
+		App.GUIMgr.OpenDialog(GUIDialogId.AllianceTransport, new RpPlayerInfo { playerName = ally.Name, cityX = ally.City.X, cityY = ally.City.Y });
+		AllianceTransportDialog dlg = null;
+		Assert.True(w.Until(() => (dlg = UnityEngine.Object.FindObjectOfType<AllianceTransportDialog>()) != null), "no transport dialog");
+		TestEnv.Frames(30);
+		return dlg;
+	}
+
+	[Fact]
+	public void TheTransportDialogSendsWhatItsSlidersSetAndRefusesAnotherWhileTheCaravanIsOut()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			w.Built("market", 1);
+			Player ally = MapTests.Ally(w);
+			w.Connect();
+			TestEnv.CloseDialogsLeftOpen();
+			AllianceTransportDialog dlg = Transport(w, ally);
+			// A tap on the middle of the silver slider: half of the 5000 silver.
+			Click(dlg.sldResource[0]);
+			Assert.Equal("2500", dlg.lblLoadCount[0].text);
+			Click(dlg.btnTransport);
+			Assert.True(w.Until(() => App.ProxyMgr.MarchProxy.Marches.Count == 1), "no caravan");
+			lock (w.State.Lock)
+				Assert.Equal(2500ul, w.Lord.City.Silver);
+			// building_market level 1 has one caravan.
+			dlg = Transport(w, ally);
+			Click(dlg.sldResource[1]);
+			Click(dlg.btnTransport);
+			ConfirmationDialog said = null;
+			Assert.True(w.Until(() => (said = UnityEngine.Object.FindObjectOfType<ConfirmationDialog>()) != null), "no refusal");
+			Assert.Equal(DI18n.T("errors.transport.team_overflow"), said.lblMessage.text);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
+	[Fact]
+	public void ASliderPastTheCaravansLoadTakesTheExcessFromTheOtherTwoByTheirShares()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			w.Built("market", 1);
+			Player ally = MapTests.Ally(w);
+			w.Lord.City.Silver = w.Lord.City.Food = w.Lord.City.Wood = 20000;
+			w.Connect();
+			TestEnv.CloseDialogsLeftOpen();
+			AllianceTransportDialog dlg = Transport(w, ally);
+			// building_market level 1 carries 10000: 3000 silver and 1000 food, then 8000 wood is 2000 over, 3:1.
+			dlg.sldResource[0].value = 0.3f;
+			dlg.sldResource[1].value = 0.1f;
+			dlg.sldResource[2].value = 0.8f;
+			Assert.Equal(new[] { "1500", "500", "8000" }, dlg.lblLoadCount.Select(l => l.text));
+			Assert.Equal("[fff8ca]10,000 [f0c067]/ 10,000", dlg.lblLoadTotalCount.text);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
 	#endregion
 }

@@ -60,7 +60,7 @@ public class MapTests
 	}
 
 	// A second lord of the realm, in one alliance with the first.
-	static Player Ally(EcoWorld w)
+	internal static Player Ally(EcoWorld w)
 	{
 		bool created;
 		Player ally = w.State.Register("ally:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
