@@ -129,7 +129,7 @@ namespace GameServerStandIn
 				m_ByDevice[deviceKey] = a;
 				m_ByUser[a.UserId] = a;
 				uint realm = Realms[0].Id;
-				if (withLord) CreatePlayer(a, realm, RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
+				if (withLord) CreatePlayer(a, realm, NewLordCamp ?? RecommendedCamp(realm), "Lord " + a.UserId.Substring(1), DefaultIcon(), "");
 			}
 			a.Token = Guid.NewGuid().ToString("N");
 			return a;
@@ -210,7 +210,8 @@ namespace GameServerStandIn
 				Food = 5000, Wood = 5000, Silver = 5000,
 			};
 			GdsRow prot = Gds["parameter"].By("parameter_name", "new_player_protection_time");
-			if (prot != null) city.DefenseUntil = now + long.Parse(prot.Str("parameter_value"), CultureInfo.InvariantCulture);
+			if (NewLordProtection >= 0) city.DefenseUntil = now + NewLordProtection;
+			else if (prot != null) city.DefenseUntil = now + long.Parse(prot.Str("parameter_value"), CultureInfo.InvariantCulture);
 			// Every block of city_block is a slot; it holds the block's first building, built at level 1 if the table says it's there by default.
 			foreach (GdsRow block in Gds["city_block"].Rows)
 			{

@@ -709,6 +709,8 @@ namespace GameServerStandIn
 		void Fight(March m, Battle b, long now)
 		{
 			PlayBattle(b);
+			// The spoils are known with the result: the client asks for them as its engine ends the fight.
+			if (b.result.winner_faction_id == 0) Spoils(m, b, now);
 			Battles[b.id] = b;
 			m.Battle = b;
 			m.Info.battleId = b.id;
@@ -949,7 +951,6 @@ namespace GameServerStandIn
 				MapDirty.Add(d);
 			}
 			m.Info.marchLineModel = won ? MarchLineModel.MARCH_LINE_ATTACK_WIN : MarchLineModel.MARCH_LINE_ATTACK_LOSS;
-			if (won) Spoils(m, b, now);
 			Report(m, b, d);
 			ResourceField field = m.Field;
 			m.Field = null;

@@ -8,7 +8,7 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string Usage =
-			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte]\n" +
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte] [--protection S] [--camp N|E|S|W]\n" +
 			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
 			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
 			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
@@ -16,7 +16,11 @@ namespace GameServerStandIn
 			"  --hidden      function ids sent as hidden (none); env GAME_SERVER_HIDDEN\n" +
 			"  --announcement a notice shown before the realm list (none); env GAME_SERVER_ANNOUNCEMENT\n" +
 			"  --fte         a new device gets no lord at registration: its first login chooses a camp and plays the\n" +
-			"                first-time tutorial (else it has a lord in realm 1 at once); env GAME_SERVER_FTE=1";
+			"                first-time tutorial (else it has a lord in realm 1 at once); env GAME_SERVER_FTE=1\n" +
+			"  --protection  a new lord's protection in seconds (0: none, so he can be scouted and attacked at once; else the\n" +
+			"                parameter table's new_player_protection_time); env GAME_SERVER_PROTECTION\n" +
+			"  --camp        the camp of the lord a new device is given (else the camp with the fewest lords), so lords of\n" +
+			"                one run are neighbours; env GAME_SERVER_CAMP";
 
 		public static int Main(string[] args)
 		{
@@ -28,6 +32,8 @@ namespace GameServerStandIn
 			settings.Hidden = ParseIds(Environment.GetEnvironmentVariable("GAME_SERVER_HIDDEN"));
 			settings.Announcement = Environment.GetEnvironmentVariable("GAME_SERVER_ANNOUNCEMENT");
 			settings.Fte = Environment.GetEnvironmentVariable("GAME_SERVER_FTE") == "1";
+			settings.Protection = ParseSeconds(Environment.GetEnvironmentVariable("GAME_SERVER_PROTECTION"));
+			settings.Camp = Environment.GetEnvironmentVariable("GAME_SERVER_CAMP");
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -42,14 +48,16 @@ namespace GameServerStandIn
 					case "--hidden": settings.Hidden = ParseIds(v); i++; break;
 					case "--announcement": settings.Announcement = v; i++; break;
 					case "--fte": settings.Fte = true; break;
+					case "--protection": settings.Protection = ParseSeconds(v ?? "x"); i++; break;
+					case "--camp": settings.Camp = v ?? "x"; i++; break;
 					case "-h":
 					case "--help": Console.WriteLine(Usage); return 0;
 					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
 				}
 			}
-			if (settings.HttpPort <= 0 || settings.GamePort <= 0)
+			if (settings.HttpPort <= 0 || settings.GamePort <= 0 || settings.Protection < -1 || (settings.Camp != null && (settings.Camp.Length != 1 || "NESW".IndexOf(settings.Camp) < 0)))
 			{
-				Console.Error.WriteLine("bad port\n" + Usage);
+				Console.Error.WriteLine("bad port, protection or camp\n" + Usage);
 				return 2;
 			}
 			settings.DataDir = FindDataDir(settings.DataDir);
@@ -81,6 +89,14 @@ namespace GameServerStandIn
 			int p;
 			if (string.IsNullOrEmpty(s)) return fallback;
 			return int.TryParse(s, out p) && p > 0 && p < 65536 ? p : -1;
+		}
+
+		// -1 (the table's) when not given, -2 when not a number of seconds.
+		static long ParseSeconds(string s)
+		{
+			long v;
+			if (string.IsNullOrEmpty(s)) return -1;
+			return long.TryParse(s, out v) && v >= 0 ? v : -2;
 		}
 
 		static int[] ParseIds(string s)
@@ -122,6 +138,8 @@ namespace GameServerStandIn
 		public int[] Hidden;
 		public string Announcement;
 		public bool Fte;
+		public long Protection = -1;
+		public string Camp;
 
 		public string HttpAddr { get { return Host + ":" + HttpPort; } }
 		public string GameAddr { get { return Host + ":" + GamePort; } }

@@ -1,0 +1,12 @@
+// Game server stand-in: lords against lords. How long a new lord's city is protected from scouting and attack, and
+// the camp new lords are given (server settings).
+namespace GameServerStandIn
+{
+	public partial class GameState
+	{
+		// s; -1: the parameter table's new_player_protection_time (a server setting, --protection).
+		public long NewLordProtection = -1;
+		// Null: the camp with the fewest lords (--camp).
+		public proto_structs.CampType? NewLordCamp;
+	}
+}
