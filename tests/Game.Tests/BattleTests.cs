@@ -8,8 +8,8 @@ using Xunit;
 
 /// <summary>
 /// Battles: a monster point's battle and one on another lord's city watched on the game's engine (BattleSpectatorModule,
-/// ScenePvE, ScenePvP_CITY, BattleView) against the server stand-in, to its result dialog; then the rules the engine rests
-/// on: the troops' counters, a skill's swing and cooldown, the targets a squad picks, the watched battle's ticks against the
+/// ScenePvE, ScenePvP_CITY, BattleView) against the server stand-in, to its result dialog and spoils, and the beaten lord's
+/// battle report; then the rules the engine rests on: the troops' counters, a skill's swing and cooldown, the targets a squad picks, the watched battle's ticks against the
 /// server's clock, and when a battle is no longer watched. (Its rounds, damage and win rule: MapTests.)
 /// </summary>
 public class BattleTests
@@ -63,6 +63,45 @@ public class BattleTests
 			BattleStatusUI status = App.GUIMgr.uiContainer.GetComponentInChildren<BattleUIView>().status;
 			Assert.Equal(new[] { w.Lord.Name, foe.Name }, new[] { status.lblAttackerName.text, status.lblDefenderName.text });
 			WatchedToItsResult(fought);
+			// The foe has no squad at home, so his city falls; what it gives up is known with the result, before the server
+			// closes the battle, and the dialog shows it.
+			Assert.Equal(0, fought.result.winner_faction_id);
+			Assert.InRange(fought.hijackInfo.silver, 1ul, 2500ul);
+			Assert.Equal("+" + fought.hijackInfo.silver, ((BattleResultMediator)App.GUIMgr.GetDialog(GUIDialogId.BattleResult).mediator).View.silverCount.text);
+		}
+	}
+
+	[Fact]
+	public void LordOfABeatenCityReadsTheBattleWithBothSidesAndTheirSquads()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			aldo.City.DefenseUntil = 0;
+			berta.Units["infantry|1"] = 50;
+			lock (w.State.Lock)
+			{
+				MarchTeam team = w.State.CreateTeam(berta, 0, new List<GeneralInMarchTeam>
+				{
+					new GeneralInMarchTeam { generalId = berta.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
+				});
+				March m = w.State.StartMarch(berta, team, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, aldo.City.X, aldo.City.Y, aldo, GameState.Now);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				w.State.AdvanceMarches(m.BattleEndsAt);
+			}
+			w.ConnectClient(aldo);
+			App.ProxyMgr.MapProxy.Init();
+			MailList list = App.ProxyMgr.MailProxy.SelectTotalMessageByTypeAndPage(MailCategory.MAIL_CATEGORY_REPORTS, 1);
+			MailVo report = Assert.Single(list.GetMailList());
+			Assert.Equal("Defeat by Berta", report.subject);
+			App.GUIMgr.OpenDialog(GUIDialogId.Report, new Tupple<MailList, string> { Item1 = list, Item2 = report.id });
+			BattleReportView view = null;
+			Assert.True(TestEnv.FramesUntil(() => (view = UnityEngine.Object.FindObjectOfType<BattleReportView>()) != null && view.lblHeaderSubject.text == report.subject, 500, 5));
+			// The attacker's side, then the defender's: each lord, and the squad that fought with what it lost.
+			BattleReportSideItem[] sides = view.GetComponentsInChildren<BattleReportSideItem>().Where(x => x.lblPlayerName.text != "").ToArray();
+			Assert.Equal(new[] { "Berta", "Aldo" }, sides.Select(x => x.lblPlayerName.text.Substring(x.lblPlayerName.text.LastIndexOf(']') + 1)).ToArray());
+			UnitGroupItem fought = sides[0].GetComponentsInChildren<UnitGroupItem>().First(g => g.lblFight.gameObject.activeSelf);
+			Assert.Equal("50", fought.lblFight.text);
 		}
 	}
 
