@@ -294,6 +294,9 @@ namespace GameServerStandIn
 		{
 			var rq = (RqSpy)o;
 			Mail report = m_St.Spy(r.Player, rq.x, rq.y, GameState.Now);
+			TellMap(r);
+			// The report itself after its entry, before the answer: the client, still spying, opens it at once.
+			r.Push(ResponseId.REPORT_CONTENT, new RpReportContent { reportNotificationId = report.Summary.id, reportContent = report.Report });
 			return Changed(r, report.Summary.subject);
 		}
 
