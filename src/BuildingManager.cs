@@ -429,6 +429,7 @@ public class BuildingManager
 		if (init)
 		{
 			App.EventMgr.Post(EventId.CityViewInitialLoadBuildingDone, this);
+			App.EventMgr.Post(EventId.SceneLoaded, SceneId.scn_city);
 		}
 
         App.EventMgr.Post(EventId.CityEndLoading, null);

@@ -1,11 +1,11 @@
 /// <summary>
 /// Slot ids of the city's fixed buildings. The wall stands in a city_block slot; the static buildings
-/// come after the last block slot (BuildingConst.MaxSlotId).
+/// follow from 100, the gacha (the tutorial's lucky draw taps slot OfflineData.luckyDrawSlotId).
 /// </summary>
 public enum BuildingSlot
 {
     City_Wall = 2,
-    Gacha = BuildingConst.MaxSlotId + 1,
+    Gacha = OfflineData.luckyDrawSlotId,
     Reinforce,
     TroopFlag,
     EventCenter,

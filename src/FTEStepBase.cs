@@ -931,6 +931,19 @@ public class FTEStepPve : FTEStepBase
     }
 
     /// <summary>
+    /// The map button was tapped before the login, so the PVE part starts on the map at the city.
+    /// </summary>
+    public override IEnumerator Exec()
+    {
+        _steps.Add(new FTEStepLoadMap(() => App.ProxyMgr.CityProxy.city.Coord()));
+        foreach (var step in _steps)
+        {
+            _curStep = step;
+            yield return _curStep.Exec();
+        }
+    }
+
+    /// <summary>
     /// The restart dialog needs input, so the mask and drag hint are removed whatever child step is
     /// running.
     /// </summary>

@@ -38,6 +38,7 @@ public class GStatusFte : GStatus {
 		AddListener (EventId.ConnectFailed, OnConnectFailed);
 		AddListener (EventId.ConnectionLost, OnConnectLost);
 		AddListener (EventId.OnRandomKeyReceive, OnRandomKeyReceived);
+		AddListener (EventId.LoginComplete, OnCreateSuccess);
 		App.SocketMgr.AddListener (ResponseId.DEVICE_REG, OnRpDeviceReg);
 	}
 	public override void OnDestroy() {

@@ -307,9 +307,9 @@ public class EconomyTests
 			Assert.Equal(140ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
 			Assert.Equal(300ul, App.ProxyMgr.TroopProxy.OwnedAllTroopCount);
 			Assert.True(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).power > 0);
-			// The troops in the squad count against the capacity the camps give (500 for an infantry camp of level 1).
-			Assert.Equal(200ul, App.ProxyMgr.TroopProxy.MaxTrainingNumber);
-			Assert.Equal(200ul, w.State.TroopCapacity(w.Lord) - w.State.TroopCount(w.Lord));
+			// The troops in the squad count against the capacity the camps give (1000 for an infantry camp of level 1).
+			Assert.Equal(700ul, App.ProxyMgr.TroopProxy.MaxTrainingNumber);
+			Assert.Equal(700ul, w.State.TroopCapacity(w.Lord) - w.State.TroopCount(w.Lord));
 			Assert.True(App.ProxyMgr.MarchTeamProxy.IsGeneralInTeam(App.ProxyMgr.GeneralProxy.GetGeneral(g.id)));
 		}
 	}
@@ -590,7 +590,7 @@ public class EconomyTests
 			w.Connect();
 			ulong food = w.Lord.City.Food;
 			MilitaryOverviewDialog overview = Open<MilitaryOverviewDialog>(w, GUIDialogId.MilitaryOverview, null);
-			Assert.Equal("20 / 500", overview.totalTroop.text);
+			Assert.Equal("20 / 1000", overview.totalTroop.text);
 			TroopOverviewItem row = overview.troopList.GetComponentInChildren<TroopOverviewItem>();
 			Assert.Equal("20", row.ownCount.text);
 			row.OnClickDismiss();
