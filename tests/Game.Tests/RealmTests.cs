@@ -32,7 +32,7 @@ sealed class RealmWorld : IDisposable
 	static bool s_Gds;
 
 	// GDSMgr.InitGDSData without the SQLite hand-over, then ProxyMgr.InitGDSDependentProxys, once a run.
-	static void EnsureGds()
+	internal static void EnsureGds()
 	{
 		TestEnv.EnsureGui();
 		if (s_Gds)
@@ -547,6 +547,17 @@ public class RealmTests
 			App.ProxyMgr.LoginProxy.FteBeginSavePoint = FTEStepSavePoint.NONE;
 			UnityEngine.Object.Destroy(go);
 		}
+	}
+
+	[Fact]
+	public void TheTutorialsLevelOneInfantryCampHoldsItsTroopsAndTheBatchItTrains()
+	{
+		RealmWorld.EnsureGds();
+		// The tutorial's city resumed at its training step: the farm and the level-1 infantry camp, and its 500 troops.
+		OfflineDataHooker.PrepareOfflineLaunch(FTEStepSavePoint.CAMP);
+		Assert.Equal(500ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+		Assert.Equal(1000ul, App.ProxyMgr.TroopProxy.TroopCapacity);
+		Assert.Equal(20, App.ProxyMgr.TroopProxy.GetMaxCanTrainingTroopIgnoreFood(GDSKit.troop_stats.GetInstance("infantry", 1)));
 	}
 
 	[Fact]
