@@ -97,6 +97,28 @@ public class StartupTests
 			TreeUntil(player, t => Regex.IsMatch(t, @"^CityView\b", RegexOptions.Multiline)
 				&& Array.Exists(new[] { 0, 1, 2, 3 }, c => t.Contains("\"" + Line("fte.dialog.event3_" + c) + "\"")), deadline, server);
 
+			// On through the farm and the camp to the training, where the level-1 infantry camp has room for the
+			// tutorial's 500 troops and its batch of 20.
+			deadline = DateTime.UtcNow.AddSeconds(420);
+			string ui = "GUIMgr(Clone)/uiContainer/", dialog = ui + "DialogMask(Clone)/";
+			foreach (string target in new[] { "btnBuild", "btnFreeSpeedUp", "btnClaim", "btnBuild", "btnFreeSpeedUp", "btnClaim",
+				ui + "MainChrome(Clone)/CityInfoMenu(Clone)/viewRoot/BaseBuildingInfoView(Clone)/BasicBuildingInfoView(Clone)/menu/menuItemTemplate(Clone)#2" })
+				Tap(player, target, deadline, server);
+			Assert.DoesNotContain(Line("dialog.train.capacity_limit_hint"), TreeUntil(player, t => t.Contains("lblTrainingCount  \"20\""), deadline, server));
+			// Then the draw of a general, the squad center, and the map button: the lord is made at the server.
+			string squad = dialog + "DialogTemplate_FadeInAndOut(Clone)/contentRoot/SquadCenterView(Clone)/squadsArea/squadUnits/squadUnit";
+			foreach (string target in new[] { "btnTrain", "btnInstantFinish", "btnInstant", "btnClaim", "draw1",
+				dialog + "DialogTemplate_Empty(Clone)/contentRoot/LuckyDrawDialog(Clone)/drawDetail/btnOne", "btnBack", "btnBack?",
+				ui + "MainChrome(Clone)/ConsoleMenu(Clone)/marchTeamMenu/itemRoot/itemTemplate(Clone)",
+				"drag GeneralItem_0_0 " + squad + "3/squadUnit3", "drag GeneralItem_0_0 " + squad + "4/squadUnit4",
+				dialog + "DialogTemplate_FadeInAndOut(Clone)/btnClose", "btnSwitchSceneMap", "btnSwitchSceneCity" })
+				Tap(player, target, deadline, server);
+			Assert.Matches(new Regex(@"H_CREATE_USER \(lord p\d+ .*camp CAMP_TYPE_N\)"), server.Text);
+			// Its end: the tutorial's module and mask are gone, the city and its chrome stay.
+			for (int i = 0; i < 4; i++) player.Command("click wgtWords0\nwait 40", "waiting 40 frames", deadline);
+			TreeUntil(player, t => !t.Contains("FTEModule") && !t.Contains("FTEMask") && t.Contains("MainChrome(Clone)")
+				&& Regex.IsMatch(t, @"^CityView\b", RegexOptions.Multiline), deadline, server);
+
 			player.Proc.StandardInput.WriteLine("quit");
 			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
 		}
@@ -105,6 +127,29 @@ public class StartupTests
 			player.Kill();
 			server.Kill();
 		}
+	}
+
+	// Taps what the tutorial points at once its arrow or drag hand shows, going through its lines before (the mask's
+	// collider, or the words when the mask is off). "X?" is skipped when it is gone; "drag A B" drags.
+	static void Tap(Child player, string target, DateTime deadline, Child server)
+	{
+		string cmd = target.StartsWith("drag ") ? target : "click " + target.TrimEnd('?');
+		string name = cmd.Split(' ')[1].Split('/')[^1].Split('#')[0];
+		while (DateTime.UtcNow < deadline && !player.Proc.HasExited)
+		{
+			string tree = player.Command("tree\nwait 1", "waiting 1 frames", deadline);
+			bool shown = Regex.IsMatch(tree, @"^\s*" + Regex.Escape(name) + @"(\s|$)", RegexOptions.Multiline);
+			if (shown && (tree.Contains("texArrow") || tree.Contains("texDragHand")))
+			{
+				string r = player.Command(cmd + "\nwait 30", "waiting 30 frames", deadline);
+				if (r.Contains("clicked ") || r.Contains("dragged "))
+					return;
+			}
+			if (!shown && target.EndsWith("?"))
+				return;
+			player.Command((tree.Contains("fteCollider") ? "click fteCollider" : "click wgtWords0") + "\nwait 30", "waiting 30 frames", deadline);
+		}
+		Assert.Fail("the tutorial never came to " + target + "\nplayer:\n" + player.Tail() + "\nserver:\n" + server.Tail());
 	}
 
 	static string Line(string key)
