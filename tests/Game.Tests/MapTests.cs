@@ -628,12 +628,27 @@ public class MapTests
 			Assert.Empty(w.State.Marches);
 
 			// The foe's squad on its way to the lord's city: told at the next map request, listed as the sentry warns
-			// (MarchProxy.VisibleAttackersMarches, the attackers menu's list); at building_sentry warning_level 3 the detail
-			// shows when it comes.
+			// (MarchProxy.VisibleAttackersMarches; the chrome's attackers menu, unfolded, lists it); at building_sentry
+			// warning_level 3 the detail shows when it comes.
 			lock (w.State.Lock) w.State.StartMarch(foe, foes, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, w.Lord.City.X, w.Lord.City.Y, w.Lord, GameState.Now);
 			Refresh(w, CityOf(w.Lord), () => App.ProxyMgr.MarchProxy.AttackerMarches.Count == 1);
 			MarchVO coming = Assert.Single(App.ProxyMgr.MarchProxy.VisibleAttackersMarches()).Value;
-			Assert.Equal(foe.Name, coming.MarchInfo.playerInfo.rpPlayerInfo.playerName);
+			var menu = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/AttackersMenu")).GetComponent<AttackersMenu>();
+			try
+			{
+				menu.InitMenu(null);
+				App.Game.AttachMediator<AttackersMenuMediator>(menu.gameObject);
+				Assert.True(w.Until(() => menu.lblMarchCount.text == "1"), "the attack is not counted");
+				EventDelegate.Execute(menu.transform.Find("btnFold").GetComponent<UIButton>().onClick);
+				AttackersMarchItem row = null;
+				Assert.True(w.Until(() => !menu.Folded && (row = menu.GetComponentInChildren<AttackersMarchItem>()) != null), "the list did not unfold");
+				Assert.Equal(foe.Name, row.lblPlayerName.text);
+			}
+			finally
+			{
+				App.Game.RemoveMediator(menu.gameObject);
+				UnityEngine.Object.Destroy(menu.gameObject);
+			}
 			App.GUIMgr.OpenDialog(GUIDialogId.AttackersDetail, coming.MarchInfo);
 			AttackersDetailDialog detail = Dialog<AttackersDetailDialog>(w);
 			int left = (int)(coming.MarchInfo.jobParams.endAt - App.ProxyMgr.ApplicationProxy.CurrentServerTime);
