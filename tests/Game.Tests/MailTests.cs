@@ -87,38 +87,8 @@ sealed class MailWorld : IDisposable
 	public void ConnectClient(Player p)
 	{
 		EnsureGds();
-		var listener = new TcpListener(IPAddress.Loopback, 0);
-		listener.Start();
-		var accepted = new ManualResetEventSlim();
-		Session session = null;
-		new Thread(() =>
-		{
-			TcpClient client;
-			try { client = listener.AcceptTcpClient(); }
-			catch (Exception) { return; }
-			session = new Session(client) { Account = p.Account, Player = p };
-			accepted.Set();
-			var buf = new byte[1 << 16];
-			int len = 0, n;
-			try
-			{
-				while ((n = session.Stream.Read(buf, len, buf.Length - len)) > 0)
-				{
-					len += n;
-					while (true)
-					{
-						int used = 0;
-						SocketData sd = BytesWrapper.Unwrap(buf, ref used, len);
-						if (used == 0) break;
-						len -= used;
-						Array.Copy(buf, used, buf, 0, len);
-						if (sd != null) Handle(session, (RequestId)sd.handleId, sd.data);
-					}
-				}
-			}
-			catch (Exception) { }
-			session.Close();
-		}) { IsBackground = true }.Start();
+		TcpListener listener;
+		Session session = TestEnv.Link(p, State, Handlers, null, out listener);
 		m_Open.Add(new Closer(() =>
 		{
 			// Every request of the game answered before its socket closes: one left waiting would time out in a
@@ -128,13 +98,6 @@ sealed class MailWorld : IDisposable
 			TestEnv.CloseSocket();
 			listener.Stop();
 		}));
-		var connected = new EventLog(App.EventMgr, EventId.ConnectSuccess);
-		App.SocketMgr.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-		Assert.True(TestEnv.FramesUntil(() => connected.Has(EventId.ConnectSuccess), 500, 5), "the game did not connect");
-		connected.Stop();
-		Assert.True(accepted.Wait(5000));
-		App.SocketMgr.SessionAvailable = true;
-
 		var seeded = new EventLog(App.EventMgr, EventId.PlayerUpdate);
 		lock (State.Lock)
 		{

@@ -22,22 +22,8 @@ public class StartupTests
 	[Fact]
 	public void StartUpLogsInAndShowsTheCityWithItsHud()
 	{
-		string bin = AppContext.BaseDirectory;
-		string work = Path.Combine(TestEnv.BaseDir, "startup-run");
-		if (Directory.Exists(work))
-			Directory.Delete(work, true);
-		CopyDir(Path.Combine(TestEnv.RepoDir, "data"), Path.Combine(work, "data"));
-		DateTime deadline = DateTime.UtcNow + Limit;
-
-		var server = new Child();
-		var player = new Child();
-		try
+		Play("startup-run", (player, server, deadline) =>
 		{
-			StartServer(server, Path.Combine(bin, "GameServer.dll"), Path.Combine(TestEnv.RepoDir, "data"), deadline);
-
-			player.Start(Path.Combine(bin, "UnityPlayer.dll"), work);
-			player.Proc.StandardInput.AutoFlush = true;
-
 			// Login: the DefaultRealm dialog shows its start button.
 			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
 			Assert.Contains("clicked btnStartGame", player.Command("click btnStartGame", "btnStartGame", deadline));
@@ -50,35 +36,14 @@ public class StartupTests
 			Assert.Matches(new Regex(@"H_USER_LOGIN\b.*->.*\bLOGIN_COMPLETE\b"), server.Text);
 			Assert.Contains("/get_server", server.Text);
 			Assert.Contains("/get_resource", server.Text);
-
-			player.Proc.StandardInput.WriteLine("quit");
-			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
-		}
-		finally
-		{
-			player.Kill();
-			server.Kill();
-		}
+		});
 	}
 
 	[Fact]
 	public void ANewDevicesFirstLoginChoosesACampAndPlaysTheFirstTimeTutorial()
 	{
-		string bin = AppContext.BaseDirectory;
-		string work = Path.Combine(TestEnv.BaseDir, "fte-run");
-		if (Directory.Exists(work))
-			Directory.Delete(work, true);
-		CopyDir(Path.Combine(TestEnv.RepoDir, "data"), Path.Combine(work, "data"));
-		DateTime deadline = DateTime.UtcNow + Limit;
-
-		var server = new Child();
-		var player = new Child();
-		try
+		Play("fte-run", (player, server, deadline) =>
 		{
-			StartServer(server, Path.Combine(bin, "GameServer.dll"), Path.Combine(TestEnv.RepoDir, "data"), deadline, "--fte");
-			player.Start(Path.Combine(bin, "UnityPlayer.dll"), work);
-			player.Proc.StandardInput.AutoFlush = true;
-
 			// No lord in the first realm: Start asks for the camps and shows the choice.
 			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
 			player.Command("click btnStartGame", "btnStartGame", deadline);
@@ -118,7 +83,27 @@ public class StartupTests
 			for (int i = 0; i < 4; i++) player.Command("click wgtWords0\nwait 40", "waiting 40 frames", deadline);
 			TreeUntil(player, t => !t.Contains("FTEModule") && !t.Contains("FTEMask") && t.Contains("MainChrome(Clone)")
 				&& Regex.IsMatch(t, @"^CityView\b", RegexOptions.Multiline), deadline, server);
+		}, "--fte");
+	}
 
+	// Runs the server stand-in (with its settings) and the player in a fresh work folder, plays the steps, then quits.
+	static void Play(string workName, Action<Child, Child, DateTime> steps, params string[] serverArgs)
+	{
+		string bin = AppContext.BaseDirectory;
+		string work = Path.Combine(TestEnv.BaseDir, workName);
+		if (Directory.Exists(work))
+			Directory.Delete(work, true);
+		CopyDir(Path.Combine(TestEnv.RepoDir, "data"), Path.Combine(work, "data"));
+		DateTime deadline = DateTime.UtcNow + Limit;
+
+		var server = new Child();
+		var player = new Child();
+		try
+		{
+			StartServer(server, Path.Combine(bin, "GameServer.dll"), Path.Combine(TestEnv.RepoDir, "data"), deadline, serverArgs);
+			player.Start(Path.Combine(bin, "UnityPlayer.dll"), work);
+			player.Proc.StandardInput.AutoFlush = true;
+			steps(player, server, deadline);
 			player.Proc.StandardInput.WriteLine("quit");
 			Assert.True(player.Proc.WaitForExit(15000), "the player did not quit\n" + player.Tail());
 		}

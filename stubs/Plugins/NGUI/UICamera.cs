@@ -78,15 +78,7 @@ public class UICamera : MonoBehaviour
 		if (clickIntervalTime > 0f && now - mLastClickTime < clickIntervalTime) return false;
 		mLastClickTime = now;
 
-		current = list.Count > 0 ? list[0] : null;
-		currentCamera = current != null ? current.cachedCamera : null;
-		MouseOrTouch touch = mMouse;
-		touch.current = go;
-		touch.pressed = go;
-		// The tap lands on the object's position on screen.
-		touch.pos = ScreenPoint(go);
-		currentTouch = touch;
-		hoveredObject = go;
+		MouseOrTouch touch = Touch(go);
 		lastTouchPosition = touch.pos;
 
 		Notify(go, "OnPress", true);
@@ -104,20 +96,27 @@ public class UICamera : MonoBehaviour
 		return true;
 	}
 
+	// The finger (the mouse's touch) put down on the object: it lands on the object's position on screen.
+	static MouseOrTouch Touch(GameObject go)
+	{
+		current = list.Count > 0 ? list[0] : null;
+		currentCamera = current != null ? current.cachedCamera : null;
+		MouseOrTouch touch = mMouse;
+		touch.current = go;
+		touch.pressed = go;
+		touch.pos = ScreenPoint(go);
+		currentTouch = touch;
+		hoveredObject = go;
+		return touch;
+	}
+
 	// A finger pressed on one object, moved onto another and lifted there, as NGUI plays it: OnPress, OnDragStart
 	// and OnDrag (the move) to the pressed object, lastHit the collider under the finger, then OnDragEnd and
 	// OnPress(false) to the pressed object and OnDrop (the dragged object) to the one under the finger.
 	public static bool Drag(GameObject from, GameObject to)
 	{
 		if (from == null || to == null || !from.activeInHierarchy || !IsResponsive(from)) return false;
-		current = list.Count > 0 ? list[0] : null;
-		currentCamera = current != null ? current.cachedCamera : null;
-		MouseOrTouch touch = mMouse;
-		touch.current = from;
-		touch.pressed = from;
-		touch.pos = ScreenPoint(from);
-		currentTouch = touch;
-		hoveredObject = from;
+		MouseOrTouch touch = Touch(from);
 		Notify(from, "OnPress", true);
 		Notify(from, "OnDragStart", null);
 		Vector2 end = ScreenPoint(to);
