@@ -25,7 +25,7 @@ namespace GameServerStandIn
 		public GameSocketServer(Settings settings)
 		{
 			m_Settings = settings;
-			m_State = new GameState(new Gds(settings.DataDir)) { NewLordProtection = settings.Protection };
+			m_State = new GameState(new Gds(settings.DataDir)) { NewLordProtection = settings.Protection, NewLordLevel = (uint)settings.Level };
 			if (settings.Camp != null) m_State.NewLordCamp = (CampType)"NESW".IndexOf(settings.Camp);
 			m_Handlers = new Handlers(m_State) { LordOnRegister = !settings.Fte };
 			if (!string.IsNullOrEmpty(settings.Announcement)) m_Handlers.Announcements.Add(settings.Announcement);

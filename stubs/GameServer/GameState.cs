@@ -189,6 +189,8 @@ namespace GameServerStandIn
 				CreateAt = now,
 				LastEnergySpawnAt = now,
 			};
+			GdsRow lv = Gds["player_level"].By("player_lv", NewLordLevel);
+			if (lv != null) { p.Level = NewLordLevel; p.Exp = (ulong)lv.Int("player_exp"); }
 			p.City = NewCity(p, camp, now);
 			p.Energy = EnergyLimit(p);
 			p.Items["speedup_5m"] = 2;

@@ -8,5 +8,7 @@ namespace GameServerStandIn
 		public long NewLordProtection = -1;
 		// Null: the camp with the fewest lords (--camp).
 		public proto_structs.CampType? NewLordCamp;
+		// The lord level a new lord starts at (--level), with that level's experience.
+		public uint NewLordLevel = 1;
 	}
 }

@@ -8,7 +8,7 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string Usage =
-			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte] [--protection S] [--camp N|E|S|W]\n" +
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte] [--protection S] [--camp N|E|S|W] [--level N]\n" +
 			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
 			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
 			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
@@ -20,7 +20,9 @@ namespace GameServerStandIn
 			"  --protection  a new lord's protection in seconds (0: none, so he can be scouted and attacked at once; else the\n" +
 			"                parameter table's new_player_protection_time); env GAME_SERVER_PROTECTION\n" +
 			"  --camp        the camp of the lord a new device is given (else the camp with the fewest lords), so lords of\n" +
-			"                one run are neighbours; env GAME_SERVER_CAMP";
+			"                one run are neighbours; env GAME_SERVER_CAMP\n" +
+			"  --level       the lord level a new lord starts at, with that level's experience (player_level; 1); env\n" +
+			"                GAME_SERVER_LEVEL";
 
 		public static int Main(string[] args)
 		{
@@ -34,6 +36,7 @@ namespace GameServerStandIn
 			settings.Fte = Environment.GetEnvironmentVariable("GAME_SERVER_FTE") == "1";
 			settings.Protection = ParseSeconds(Environment.GetEnvironmentVariable("GAME_SERVER_PROTECTION"));
 			settings.Camp = Environment.GetEnvironmentVariable("GAME_SERVER_CAMP");
+			settings.Level = ParsePort(Environment.GetEnvironmentVariable("GAME_SERVER_LEVEL"), 1);
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -50,14 +53,15 @@ namespace GameServerStandIn
 					case "--fte": settings.Fte = true; break;
 					case "--protection": settings.Protection = ParseSeconds(v ?? "x"); i++; break;
 					case "--camp": settings.Camp = v ?? "x"; i++; break;
+					case "--level": settings.Level = ParsePort(v, -1); i++; break;
 					case "-h":
 					case "--help": Console.WriteLine(Usage); return 0;
 					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
 				}
 			}
-			if (settings.HttpPort <= 0 || settings.GamePort <= 0 || settings.Protection < -1 || (settings.Camp != null && (settings.Camp.Length != 1 || "NESW".IndexOf(settings.Camp) < 0)))
+			if (settings.HttpPort <= 0 || settings.GamePort <= 0 || settings.Protection < -1 || settings.Level <= 0 || (settings.Camp != null && (settings.Camp.Length != 1 || "NESW".IndexOf(settings.Camp) < 0)))
 			{
-				Console.Error.WriteLine("bad port, protection or camp\n" + Usage);
+				Console.Error.WriteLine("bad port, protection, camp or level\n" + Usage);
 				return 2;
 			}
 			settings.DataDir = FindDataDir(settings.DataDir);
@@ -140,6 +144,7 @@ namespace GameServerStandIn
 		public bool Fte;
 		public long Protection = -1;
 		public string Camp;
+		public int Level = 1;
 
 		public string HttpAddr { get { return Host + ":" + HttpPort; } }
 		public string GameAddr { get { return Host + ":" + GamePort; } }
