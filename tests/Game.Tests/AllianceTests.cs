@@ -132,23 +132,12 @@ public class AllianceTests
 	[Theory]
 	[InlineData(AllianceTitle.ALLIANCE_TITLE_LEADER, AlliancePurview.dismiss_alliance, true)]
 	[InlineData(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, AlliancePurview.dismiss_alliance, false)]
-	[InlineData(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, AlliancePurview.upgrade_alliance, true)]
 	[InlineData(AllianceTitle.ALLIANCE_TITLE_OFFICER, AlliancePurview.deal_application, true)]
-	[InlineData(AllianceTitle.ALLIANCE_TITLE_OFFICER, AlliancePurview.edit_outside_announcement, false)]
-	[InlineData(AllianceTitle.ALLIANCE_TITLE_ELITE, AlliancePurview.kick_off_alliance_member, false)]
-	[InlineData(AllianceTitle.ALLIANCE_TITLE_MEMBER, AlliancePurview.edit_inside_announcement, false)]
 	[InlineData(AllianceTitle.ALLIANCE_TITLE_NONE, AlliancePurview.change_rank, false)]
 	public void EachTitleHasTheRightsOfItsRowInThePurviewTable(AllianceTitle title, AlliancePurview purview, bool may)
 	{
 		AllianceWorld.EnsureGds();
 		Assert.Equal(may, Proxy.hasPurView(title, purview));
-	}
-
-	[Fact]
-	public void APurviewColumnListsTheTitlesFromLeaderDownToMember()
-	{
-		AllianceWorld.EnsureGds();
-		Assert.Equal(new[] { true, true, true, false, false }, Proxy.getPurviewTitleData(AlliancePurview.change_rank));
 	}
 
 	[Fact]

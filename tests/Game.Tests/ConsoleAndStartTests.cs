@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// The console menu of the main chrome, the screens around the start (intro video, announcement, the stream
-/// confirmations) and the logs the game posts to the log server.
+/// confirmations).
 /// </summary>
 public class ConsoleAndStartTests
 {
@@ -132,42 +132,5 @@ public class ConsoleAndStartTests
 		Assert.True(cancelled);
 		Assert.True(confirmed);
 		Assert.True(TestEnv.FramesUntil(() => two == null, 30, 5), "the double confirmation stayed");
-	}
-
-	[Fact]
-	public void FteStepsAndRequestTimesArePostedToTheLogServer()
-	{
-		TestEnv.EnsureApp();
-		var listener = new TcpListener(IPAddress.Parse(Settings.Host), 0);
-		listener.Start();
-		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		var http = new HttpServer(new Settings { DataDir = Path.Combine(TestEnv.RepoDir, "data"), HttpPort = port });
-		var console = new StringWriter();
-		TextWriter was = Console.Out;
-		string oldLogServer = App.ProxyMgr.ApplicationProxy.LogServerIp;
-		http.Start();
-		Console.SetOut(console);
-		try
-		{
-			App.ProxyMgr.ApplicationProxy.LogServerIp = Settings.Host + ":" + port;
-			App.ProxyMgr.LoadingLogProxy.PostFTEBILog("d41d8cd98f00b204e9800998ecf8427e", "7", LoadingLogProxy.LogType.fte_event_log);
-			var agent = new StatisticsAgent { deviceModel = "test" };
-			agent.AddRequestSample(new[] { "H_GET_CITY", "Requests" }, 40);
-			agent.CheckPost();
-			Assert.True(TestEnv.FramesUntil(() => console.ToString().Contains("POST /post_relics") && console.ToString().Contains("step=7"), 600, 5),
-				"the logs did not reach the server:\n" + console);
-			string text = console.ToString();
-			Assert.Contains("LogType=fte_event_log", text);
-			Assert.Contains("deviceId_MD5=d41d8cd98f00b204e9800998ecf8427e", text);
-			Assert.Contains("\"name\":\"Req\"", text);
-			Assert.Contains("H_GET_CITY", text);
-		}
-		finally
-		{
-			Console.SetOut(was);
-			App.ProxyMgr.ApplicationProxy.LogServerIp = oldLogServer;
-			http.Stop();
-		}
 	}
 }

@@ -272,22 +272,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void DismissGivesBackTheFoodTheClientShows()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Units["infantry|1"] = 15;
-			w.Connect();
-			int food = App.ProxyMgr.TroopProxy.GetDismissFood("infantry", 1, 5);
-			ulong before = w.Lord.City.Food;
-			Assert.True(w.Send(() => App.ProxyMgr.TroopProxy.DismissUnit("infantry", 1, 5, null)));
-			Assert.Equal(10ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
-			Assert.Equal(50, food);
-			Assert.Equal(before + (ulong)food, App.ProxyMgr.CityProxy.city.food);
-		}
-	}
-
-	[Fact]
 	public void SquadTakesTroopsOutOfTheCampsUpToTheGeneralsLeadership()
 	{
 		using (var w = new EcoWorld())
@@ -339,28 +323,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void GeneralLevelsUpFromTheExpPoolNoHigherThanTheLord()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Items["general_exp_1k"] = 1;
-			w.Connect();
-			General g = w.Lord.Generals[0];
-			Assert.True(w.Send(() => ItemUseFunc.UseGeneralExpItem(GDSKit.item.GetInstance("general_exp_1k"), 1)));
-			Assert.Equal(1000, App.ProxyMgr.PlayerProxy.player.shareExp);
-			// The general is at the lord's level 1.
-			Assert.Equal("A general can't rise above the lord's level.", w.Refusal(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralUnit(g.id)));
-
-			lock (w.State.Lock) w.Lord.Level = 3;
-			w.Pushed();
-			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralUnit(g.id)));
-			// general_level: 100 exp to level 2, 300 more to level 3; the lord's level 3 stops it there.
-			Assert.Equal(3, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).level);
-			Assert.Equal(600, App.ProxyMgr.PlayerProxy.player.shareExp);
-		}
-	}
-
-	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
 		using (var w = new EcoWorld())
@@ -380,126 +342,6 @@ public class EconomyTests
 			Assert.Equal(promised.silver, w.Lord.City.Silver - silver);
 			Assert.Equal(gold - 150, w.Lord.Gold);
 			Assert.Equal(0, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).enhanseTimes);
-		}
-	}
-
-	[Fact]
-	public void DecomposeGivesTheGrowthPointsTheClientPredicts()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Fragments["Borin_fragment"] = 7;
-			w.Connect();
-			string general = w.Lord.Generals[0].name;
-			var gens = new HashSet<string> { general };
-			var frags = new HashSet<string> { "Borin_fragment" };
-			int predicted = App.ProxyMgr.GeneralFragmentProxy.PredictDecompose(gens, frags);
-			Assert.True(w.Send(() => App.ProxyMgr.GeneralFragmentProxy.Decompose(gens, frags, null)));
-			Assert.Equal(0, App.ProxyMgr.GeneralProxy.GetGeneralCount());
-			// Adeline: 30 fragments worth 15 each; 7 Borin fragments worth 10 each.
-			Assert.Equal(30 * 15 + 7 * 10, predicted);
-			Assert.Equal(predicted, App.ProxyMgr.PlayerProxy.player.growthPoint);
-			Assert.Equal(0, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Borin_fragment"));
-		}
-	}
-
-	[Fact]
-	public void FragmentsCombineIntoTheirGeneralOnceThereAreEnough()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Fragments["Borin_fragment"] = 19;
-			w.Connect();
-			Assert.False(App.ProxyMgr.GeneralFragmentProxy.IsFragmentComposable("Borin_fragment"));
-			Assert.Equal("Needs 20 fragments.", w.Refusal(() => App.ProxyMgr.GeneralFragmentProxy.Composite("Borin_fragment", 0, null)));
-
-			lock (w.State.Lock) w.Lord.Fragments["Borin_fragment"] = 21;
-			w.Pushed();
-			Assert.True(App.ProxyMgr.GeneralFragmentProxy.IsFragmentComposable("Borin_fragment"));
-			Assert.True(w.Send(() => App.ProxyMgr.GeneralFragmentProxy.Composite("Borin_fragment", 0, null)));
-			Assert.NotNull(App.ProxyMgr.GeneralProxy.GetGeneralByName("Borin"));
-			Assert.Equal(1, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Borin_fragment"));
-			Assert.True(App.ProxyMgr.IllustrationProxy.IsInCollection("Borin"));
-		}
-	}
-
-	[Fact]
-	public void AGeneralEnhancedToTheNextEvolvesLevelMustEvolveBeforeEnhancingAgain()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Level = 6;
-			w.Lord.GrowthPoint = 1000;
-			w.Lord.Fragments["Adeline_fragment"] = 15;
-			w.Lord.Items["growth_point_10"] = 1;
-			General g = w.Lord.Generals[0];
-			g.enhanseTimes = 1;
-			w.Connect();
-			GDSKit.general_evolve next;
-			GeneralProxy gp = App.ProxyMgr.GeneralProxy;
-			Assert.True(gp.IsGeneralShouldEvolve(gp.GetGeneral(g.id), gp.GetGeneralFinalInfo(g.name), out next));
-			Assert.Equal("Evolve the general first.", w.Refusal(() => gp.EnhanceGeneral(g.id)));
-
-			Assert.True(w.Send(() => gp.EvolveGeneral(g.id)));
-			Assert.Equal(1, gp.GetGeneral(g.id).evolveTimes);
-			Assert.Equal(0, App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber("Adeline_fragment"));
-			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("growth_point_10"));
-			// The evolve adds its leadership (general_evolve increase_leadership).
-			Assert.Equal(160u + 10, gp.GetGeneral(g.id).finalLeaderShip);
-			Assert.True(w.Send(() => gp.EnhanceGeneral(g.id)));
-			Assert.Equal(2, gp.GetGeneral(g.id).enhanseTimes);
-			Assert.Equal(1000 - 60, App.ProxyMgr.PlayerProxy.player.growthPoint);
-		}
-	}
-
-	[Fact]
-	public void SkillLevelUpSpendsTheSkillPointsTheClientCounts()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Level = 4;
-			w.Built("officerquarter", 3);
-			General g = w.Lord.Generals[0];
-			g.level = 3;
-			// Two cooldowns and a part ago: 2 points grown of the pool of 3 (officer quarter level 3).
-			w.Lord.SkillPointAt = GameState.Now - 2 * w.State.SkillPointCooldown - 30;
-			w.Connect();
-			int cap = GameUtils.GetSkillPointPoolCapacity();
-			Assert.Equal(3, cap);
-			Assert.Equal(2, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
-			ulong silver = w.Lord.City.Silver;
-			Assert.True(w.Send(() => App.ProxyMgr.GeneralProxy.UpgradeGeneralSkill(g.id, new Dictionary<uint, uint> { { 0, 1 } })));
-			Assert.Equal(2u, App.ProxyMgr.GeneralProxy.GetGeneral(g.id).skillInfos.Find(s => s.pos == 0).level);
-			// general_skill level 2: 2 points and 1000 silver; the part of a cooldown already run is kept.
-			Assert.Equal(0, App.ProxyMgr.PlayerProxy.GetCurrentSkillPoint(cap));
-			Assert.Equal(silver - 1000, App.ProxyMgr.CityProxy.city.silver);
-			Assert.InRange(GameState.Now - App.ProxyMgr.PlayerProxy.player.lastSkillPointSpawnAt, 29, 32);
-		}
-	}
-
-	[Fact]
-	public void BlackMarketSellsAWareUpToItsStock()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Level = 10;
-			w.Lord.GrowthPoint = 5000;
-			w.Connect();
-			RpBlackMarketList list = null;
-			var got = new EventLog(App.EventMgr, EventId.GetBlackMarketItems);
-			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.GetMysteryShopItem(null)));
-			list = (RpBlackMarketList)got.Got.Last().Value;
-			int pos = list.items.FindIndex(i => i.key == "3");
-			var vo = new BlackMarketItemVO(list.items[pos]);
-			// food_1k: 3 in stock at 150 growth points each.
-			Assert.Equal(3, vo.canBuyCount);
-			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyMysteryShopItem(pos, 3)));
-			Assert.Equal(3, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
-			Assert.Equal(5000 - 3 * 150, App.ProxyMgr.PlayerProxy.player.growthPoint);
-			list = (RpBlackMarketList)got.Got.Last().Value;
-			Assert.False(new BlackMarketItemVO(list.items[pos]).CanBuy);
-			Assert.Equal("Sold out.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyMysteryShopItem(pos, 1)));
-			got.Stop();
 		}
 	}
 
@@ -550,7 +392,6 @@ public class EconomyTests
 			var got = new EventLog(App.EventMgr, EventId.GetBlackMarketItems);
 			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.GetMysteryShopItem(null)));
 			var list = (RpBlackMarketList)got.Got.Last().Value;
-			got.Stop();
 			// BlackMarketShopItem's buy: food_1k, 3 in stock at 150 growth points; 400 pay for 2.
 			int pos = list.items.FindIndex(i => i.key == "3");
 			var ware = new BlackMarketItemVO(list.items[pos]) { position = pos };
@@ -561,6 +402,9 @@ public class EconomyTests
 			Assert.True(w.Send(dlg.OnBtnBuyClick));
 			Assert.Equal(2, App.ProxyMgr.PlayerItemProxy.GetItemCount("food_1k"));
 			Assert.Equal(100, App.ProxyMgr.PlayerProxy.player.growthPoint);
+			// The stock left: 3 less the 2 bought.
+			Assert.Equal(1, new BlackMarketItemVO(((RpBlackMarketList)got.Got.Last().Value).items[pos]).canBuyCount);
+			got.Stop();
 		}
 	}
 

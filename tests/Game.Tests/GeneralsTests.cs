@@ -47,8 +47,10 @@ public class GeneralsTests
 		using (var w = new EcoWorld())
 		{
 			w.Lord.Level = 3;
-			w.Lord.ShareExp = 1000;
+			w.Lord.Items["general_exp_1k"] = 1;
 			w.Connect();
+			// The exp item goes to the pool.
+			Assert.True(w.Send(() => ItemUseFunc.UseGeneralExpItem(GDSKit.item.GetInstance("general_exp_1k"), 1)));
 			var med = Open<GeneralManageMediator>("GeneralManageView");
 			GeneralManageView v = med.View;
 			Assert.Equal(new[] { w.Lord.Generals[0].id }, v.generalGrid.activeItems.Keys);
@@ -242,10 +244,14 @@ public class GeneralsTests
 			Assert.Equal(2, d.unitGrid.unitsList.Count);
 			d.OnAutoSelectClicked();
 			Assert.Equal("70", d.lblResultPoint.text);
-			Assert.True(w.Send(() => d.OnDecomposeClicked()));
-			Assert.Equal(70, w.Lord.GrowthPoint);
-			Assert.Equal(70, App.ProxyMgr.PlayerProxy.player.growthPoint);
-			Assert.Single(d.unitGrid.unitsList);
+			// Adeline too (30 fragments worth 15 each): above quality 2 asks for a second confirmation.
+			UICamera.Click(Array.Find(d.unitGrid.GetComponentsInChildren<DecomposableUnitItem>(), i => !i.lblCount.gameObject.activeSelf).gameObject);
+			Assert.Equal("520", d.lblResultPoint.text);
+			d.OnDecomposeClicked();
+			Assert.True(w.Send(Dialog<DoubleConfirmDialogTemp>(GUIDialogId.DoubleConfirm).OnBtnConfirmClicked));
+			Assert.Equal(520, w.Lord.GrowthPoint);
+			Assert.Equal(520, App.ProxyMgr.PlayerProxy.player.growthPoint);
+			Assert.True(d.lblNoFragments.gameObject.activeSelf);
 			TestEnv.CloseDialogsLeftOpen();
 		}
 	}

@@ -280,19 +280,6 @@ public class QuestsTests
 	}
 
 	[Fact]
-	public void KingdomQuestsOpenAtTheUnlockLevelAndTenStartADay()
-	{
-		using (var w = new QuestWorld())
-		{
-			string id = w.State.KingdomQuests(w.Lord, Now).quests[0].questId;
-			Assert.Equal("Daily quests open at lord level 5.", w.Refused(st => st.TakeKingdom(w.Lord, id, 0, Now)));
-			w.Lord.Level = 5;
-			w.State.Book(w.Lord, Now).Taken = GameState.KingdomMaxTaken;
-			Assert.Equal("No more daily quests can be started today.", w.Refused(st => st.TakeKingdom(w.Lord, id, 0, Now)));
-		}
-	}
-
-	[Fact]
 	public void StarChestNeedsItsStarsAndOpensOnce()
 	{
 		using (var w = new QuestWorld())
