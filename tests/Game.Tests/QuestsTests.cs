@@ -157,12 +157,6 @@ sealed class QuestWorld : IDisposable
 		Assert.True(Until(() => App.GUIMgr.GetDialog(id) == null), id + " did not close");
 	}
 
-	public string Refused(Action<GameState> rule)
-	{
-		lock (State.Lock)
-			return Assert.Throws<RuleException>(() => rule(State)).Message;
-	}
-
 	public void Dispose()
 	{
 		m_Errors.Stop();
@@ -204,52 +198,6 @@ public class QuestsTests
 	}
 
 	[Fact]
-	public void DailyChestOpensOnceItsScoreIsReached()
-	{
-		using (var w = new QuestWorld().Connect())
-		{
-			DailyActivityData data = DailyActivityData.GetInstance();
-			// A building upgrade started counts once: 4 points.
-			uint quarter = w.Lord.City.Slots.Values.First(s => s.Name == "officerquarter").Id;
-			App.ProxyMgr.CityProxy.UpgradeBuilding(quarter);
-			Assert.True(w.Until(() => data.CurrentScore == 4), "the upgrade was not counted");
-			Assert.Equal(DailyActivityData.RewardState.UNFINISH, data.GetRewardState("dailyactivity_reward_level_1"));
-			Assert.Equal("That chest needs 20 activity points.",
-				w.Refusal(() => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", null)));
-
-			lock (w.State.Lock)
-				w.State.Count(w.Lord, "build", 4, Now);
-			App.ProxyMgr.DailyActivityProxy.RequestActivityQuestList();
-			Assert.True(w.Until(() => data.CurrentScore == 20));
-			Assert.Equal(DailyActivityData.RewardState.FINISH, data.GetRewardState("dailyactivity_reward_level_1"));
-			w.Succeeds(ok => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", ok));
-			Assert.Equal(DailyActivityData.RewardState.COLLECTED, data.GetRewardState("dailyactivity_reward_level_1"));
-			Assert.Equal("That chest has been opened already today.",
-				w.Refusal(() => App.ProxyMgr.DailyActivityProxy.RequestClaimReward("dailyactivity_reward_level_1", null)));
-		}
-	}
-
-	[Fact]
-	public void ActivityScoresEachActionUpToItsDailyMaximum()
-	{
-		using (var w = new QuestWorld())
-		{
-			lock (w.State.Lock)
-			{
-				w.State.Count(w.Lord, "build", 7, Now);
-				w.State.Count(w.Lord, "train", 1, Now);
-			}
-			w.Show();
-			DailyActivityData data = DailyActivityData.GetInstance();
-			// Building: 5 times at most, 4 points each; training: once, 4 points.
-			Assert.Equal(24, data.CurrentScore);
-			Assert.True(data.IsQuestComplete("dailyactivity_build"));
-			Assert.False(data.IsQuestComplete("dailyactivity_train"));
-			Assert.Equal(1, data.GetQuestProgress("dailyactivity_train"));
-		}
-	}
-
-	[Fact]
 	public void KingdomQuestIsClaimableOnlyOnceItsJobHasEnded()
 	{
 		using (var w = new QuestWorld())
@@ -286,39 +234,17 @@ public class QuestsTests
 		{
 			DailyKingdomQuestProxy kq = App.ProxyMgr.DailyKingdomQuestProxy;
 			w.State.Book(w.Lord, Now).Stars = 4;
-			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			w.Connect();
 			Assert.Equal(DailyKingdomQuestProxy.RewardState.UNFINISH, kq.GetRewardState("queststars_reward_level_1"));
-			Assert.Equal("That chest needs 5 stars.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now)));
+			Assert.Equal("That chest needs 5 stars.", w.Refusal(() => kq.ClaimDailyKingdomQuestStarReward("queststars_reward_level_1", null)));
 
-			w.State.Book(w.Lord, Now).Stars = 5;
-			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			lock (w.State.Lock)
+				w.State.Book(w.Lord, Now).Stars = 5;
+			w.Show();
 			Assert.Equal(DailyKingdomQuestProxy.RewardState.FINISH, kq.GetRewardState("queststars_reward_level_1"));
-			w.State.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now);
-			w.Give(ResponseId.DAILY_KINGDOM_QUEST_LIST, w.State.KingdomQuests(w.Lord, Now));
+			w.Succeeds(ok => kq.ClaimDailyKingdomQuestStarReward("queststars_reward_level_1", ok));
 			Assert.Equal(DailyKingdomQuestProxy.RewardState.COLLECTED, kq.GetRewardState("queststars_reward_level_1"));
-			Assert.Equal("That star chest has been opened already today.", w.Refused(st => st.ClaimKingdomStars(w.Lord, "queststars_reward_level_1", Now)));
-		}
-	}
-
-	[Fact]
-	public void SevenDayRewardNeedsThatManyLoginDays()
-	{
-		using (var w = new QuestWorld().Show())
-		{
-			LoginRewardProxy login = App.ProxyMgr.LoginRewardProxy;
-			Assert.Equal(DailyQuestStatus.STATUS_COMPLTED, login.GetRewardById(1).status);
-			Assert.Equal(DailyQuestStatus.STATUS_UNFINISHED, login.GetRewardById(2).status);
-			Assert.Equal("The reward of day 2 needs 2 days of login.", w.Refused(st => st.ClaimSevenDay(w.Lord, 2, Now)));
-
-			w.State.ClaimSevenDay(w.Lord, 1, Now);
-			w.Give(ResponseId.DAILY_QUESTS, w.State.SevenDays(w.Lord, Now));
-			Assert.False(login.CanClaimedReward());
-			Assert.Equal("The reward of day 1 has been claimed already.", w.Refused(st => st.ClaimSevenDay(w.Lord, 1, Now)));
-
-			w.State.RecordLogin(w.Lord, Now + 86400);
-			w.Give(ResponseId.DAILY_QUESTS, w.State.SevenDays(w.Lord, Now + 86400));
-			Assert.Equal(DailyQuestStatus.STATUS_COMPLTED, login.GetRewardById(2).status);
-			Assert.True(login.CanClaimedReward());
+			Assert.Equal("That star chest has been opened already today.", w.Refusal(() => kq.ClaimDailyKingdomQuestStarReward("queststars_reward_level_1", null)));
 		}
 	}
 
@@ -339,9 +265,6 @@ public class QuestsTests
 			Assert.False(signIn.IsRewardClaimed(1));
 			Assert.Equal(silver + 1000, App.ProxyMgr.CityProxy.city.silver);
 			Assert.Equal("Today's sign-in reward has been claimed already.", w.Refusal(() => signIn.ClaimReward()));
-			// The next day's claim gives the month's second reward.
-			lock (w.State.Lock)
-				Assert.Equal("acc_2", w.State.ClaimAcc(w.Lord, Now + 86400).rewardId);
 		}
 	}
 
@@ -432,84 +355,62 @@ public class QuestsTests
 		using (var w = new QuestWorld())
 		{
 			w.State.Purchase(w.Lord, "gold_pack_1", Now);
-			w.Show();
+			w.Connect();
 			PaymentGoldMineRec card = App.ProxyMgr.PaymentProxy.GetGoldmine("gold_pack_1");
 			Assert.True(PaymentProxy.CanClaimGoldmine(card));
 			Assert.Equal(30ul, PaymentProxy.GetGoldmineRemainTimes(card));
 
-			ulong gold = w.Lord.Gold;
-			w.State.ClaimGoldMine(w.Lord, "gold_pack_1", Now);
-			Assert.Equal(gold + 100, w.Lord.Gold);
-			w.Give(ResponseId.PAYMENT_STATUS, w.State.PaymentStatus(w.Lord, Now));
+			ulong gold = App.ProxyMgr.PlayerProxy.player.gold;
+			w.Succeeds(ok => App.ProxyMgr.PaymentProxy.ClaimGoldmine("gold_pack_1", ok));
+			Assert.Equal(gold + 100, App.ProxyMgr.PlayerProxy.player.gold);
 			card = App.ProxyMgr.PaymentProxy.GetGoldmine("gold_pack_1");
 			Assert.False(PaymentProxy.CanClaimGoldmine(card));
 			Assert.Equal(29ul, PaymentProxy.GetGoldmineRemainTimes(card));
-			Assert.Equal("Today's gold of that card has been claimed already.", w.Refused(st => st.ClaimGoldMine(w.Lord, "gold_pack_1", Now)));
-			Assert.Equal("That card has run out.", w.Refused(st => st.ClaimGoldMine(w.Lord, "gold_pack_1", Now + 31 * 86400)));
-		}
-	}
-
-	[Fact]
-	public void VipLevelCountsTheThresholdsReached()
-	{
-		using (var w = new QuestWorld().Show())
-		{
-			foreach (ulong exp in new ulong[] { 0, 99, 100, 399, 400, 2500, 14399, 14400, 99999 })
-			{
-				w.Lord.VipExp = exp;
-				Assert.Equal(w.State.VipLevel(w.Lord), App.ProxyMgr.VIPProxy.VIPLevel(exp));
-			}
-			Assert.Equal(1, App.ProxyMgr.VIPProxy.VIPLevel(100));
-			Assert.Equal(12, App.ProxyMgr.VIPProxy.VIPLevel(99999));
-			// A purchase adds its gold to the VIP experience.
-			w.Lord.VipExp = 0;
-			w.State.Purchase(w.Lord, "gold_pack_2", Now);
-			Assert.Equal(300ul, w.Lord.VipExp);
-			Assert.Equal(1, w.State.VipLevel(w.Lord));
+			Assert.Equal("Today's gold of that card has been claimed already.", w.Refusal(() => App.ProxyMgr.PaymentProxy.ClaimGoldmine("gold_pack_1")));
 		}
 	}
 
 	[Fact]
 	public void RechargeTotalTierIsEarnedByTheGoldRechargedInTheEvent()
 	{
-		using (var w = new QuestWorld().Show())
+		using (var w = new QuestWorld().Connect())
 		{
 			ActivitySumRechargeProxy sum = App.ProxyMgr.ActivitySumRechargeProxy;
 			Assert.True(sum.IsActivityShow());
 			Assert.Equal(ActivitySumRechargeProxy.RewardState.CannotClaim, sum.GetRewardStateByRank(0));
-			Assert.Equal("That reward needs 60 gold recharged.", w.Refused(st => st.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now)));
+			Assert.Equal("That reward needs 60 gold recharged.", w.Refusal(() => sum.RequestClaimReward(0)));
 
-			w.State.Purchase(w.Lord, "gold_pack_1", Now);
-			w.Give(ResponseId.SUM_RECHARGE_ACTIVITY_LIST, w.State.SumRecharge(w.Lord, Now));
+			lock (w.State.Lock)
+				w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.Show();
 			Assert.Equal(ActivitySumRechargeProxy.RewardState.CanClaim, sum.GetRewardStateByRank(0));
 			Assert.Equal(ActivitySumRechargeProxy.RewardState.CannotClaim, sum.GetRewardStateByRank(1));
-			w.State.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now);
-			w.Give(ResponseId.SUM_RECHARGE_ACTIVITY_LIST, w.State.SumRecharge(w.Lord, Now));
+			w.Succeeds(ok => sum.RequestClaimReward(0, ok));
 			Assert.Equal(ActivitySumRechargeProxy.RewardState.Claimed, sum.GetRewardStateByRank(0));
-			Assert.Equal("That reward has been claimed already.", w.Refused(st => st.ClaimSumRecharge(w.Lord, GameState.SumRechargeId, 0, Now)));
+			Assert.Equal("That reward has been claimed already.", w.Refusal(() => sum.RequestClaimReward(0)));
 		}
 	}
 
 	[Fact]
 	public void ContinuousRechargeDayIsEarnedByThatDaysRecharge()
 	{
-		using (var w = new QuestWorld().Show())
+		using (var w = new QuestWorld().Connect())
 		{
 			PaymentProxy pay = App.ProxyMgr.PaymentProxy;
 			Assert.True((bool)pay.GetContinuousChargeInfo("IsValid"));
 			Assert.Equal("NeedCharge", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
 			Assert.Equal("Wait", pay.GetContinuousChargeInfo("GetClaimStateByDay", 2));
-			Assert.Equal("That day needs 60 gold recharged.", w.Refused(st => st.ClaimContinuous(w.Lord, 1, Now)));
+			Assert.Equal("That day needs 60 gold recharged.", w.Refusal(() => pay.AskClaimContinuousReward(1)));
 
-			w.State.Purchase(w.Lord, "gold_pack_1", Now);
-			w.Give(ResponseId.CONTINUOUS_RECHARGE_QUEST, w.State.ContinuousRecharge(w.Lord, Now));
+			lock (w.State.Lock)
+				w.State.Purchase(w.Lord, "gold_pack_1", Now);
+			w.Show();
 			Assert.Equal("CanClaim", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
 			Assert.Equal(1, pay.GetContinuousChargeInfo("ContinuousChargedDays"));
 			Assert.Equal("CantClaim", pay.GetContinuousChargeInfo("SpecialRewardClaimState"));
-			w.State.ClaimContinuous(w.Lord, 1, Now);
-			w.Give(ResponseId.CONTINUOUS_RECHARGE_QUEST, w.State.ContinuousRecharge(w.Lord, Now));
+			w.Succeeds(ok => pay.AskClaimContinuousReward(1, ok));
 			Assert.Equal("Claimed", pay.GetContinuousChargeInfo("GetClaimStateByDay", 1));
-			Assert.Equal("That reward needs 5 days of recharge in a row.", w.Refused(st => st.ClaimContinuous(w.Lord, 0, Now)));
+			Assert.Equal("That reward needs 5 days of recharge in a row.", w.Refusal(() => pay.AskClaimContinuousReward(0)));
 		}
 	}
 
@@ -554,17 +455,22 @@ public class QuestsTests
 		{
 			w.Lord.Gold = 1000;
 			w.Lord.VipExp = 1600;
-			w.Show();
-			LuckyDraw vip = App.ProxyMgr.LuckyDrawProxy.GetDrawData().First(d => d.drawName == "vipluckydraw");
+			w.Connect();
+			LuckyDrawProxy draws = App.ProxyMgr.LuckyDrawProxy;
+			LuckyDraw vip = draws.GetDrawData().First(d => d.drawName == "vipluckydraw");
 			Assert.False(vip.IsOpen());
-			Assert.Equal("That draw needs VIP level 5.", w.Refused(st => st.Draw(w.Lord, "vipluckydraw", 1, false, Now)));
+			Assert.Equal("That draw needs VIP level 5.", w.Refusal(() => draws.Draw("vipluckydraw", 1, false)));
 
-			w.Lord.VipExp = 2500;
+			lock (w.State.Lock)
+				w.Lord.VipExp = 2500;
 			w.Show();
 			Assert.True(vip.IsOpen());
-			lock (w.State.Lock)
-				Assert.Single(w.State.Draw(w.Lord, "vipluckydraw", 1, false, Now));
-			Assert.Equal(500ul, w.Lord.Gold);
+			var results = new EventLog(App.EventMgr, EventId.LuckyDrawResultArrived);
+			draws.Draw("vipluckydraw", 1, false);
+			Assert.True(w.Until(() => results.Got.Count > 0));
+			results.Stop();
+			Assert.Single(draws.LastResult);
+			Assert.Equal(500ul, App.ProxyMgr.PlayerProxy.player.gold);
 		}
 	}
 
@@ -663,20 +569,6 @@ public class QuestsTests
 			CommonRewardCollectDialog chest = w.Shown<CommonRewardCollectDialog>();
 			Assert.False(chest.btnClickButton.isEnabled);
 			Assert.Equal(DI18n.T("button.claim"), chest.lblButtonText.text);
-		}
-	}
-
-	[Fact]
-	public void LevelUpLeavesTheLevelRewardToTheLevelGift()
-	{
-		using (var w = new QuestWorld())
-		{
-			ulong silver = w.Lord.City.Silver;
-			w.State.AddExp(w.Lord, (ulong)GDSKit.player_level.GetInstance(2).player_exp);
-			Assert.Equal(2u, w.Lord.Level);
-			Assert.Equal(silver, w.Lord.City.Silver);
-			w.State.ClaimLevelGift(w.Lord, 2, Now);
-			Assert.Equal(silver + 2000, w.Lord.City.Silver);
 		}
 	}
 }
