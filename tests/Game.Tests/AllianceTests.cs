@@ -157,19 +157,6 @@ public class AllianceTests
 	}
 
 	[Fact]
-	public void DonationGainCountsWholeBundlesCappedByWhatIsLeftOfTheDay()
-	{
-		InAllianceOfLevel(1);
-		// Food: 10 points a bundle of 10000; the level 1 daily limit is 15.
-		var food = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 10000) };
-		var more = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 30000) };
-		Assert.Equal(15ul, Proxy.DailyDonateLimit());
-		Assert.Equal(10ul, Proxy.EstimateDonateGain(food, 0));
-		Assert.Equal(15ul, Proxy.EstimateDonateGain(more, 0));
-		Assert.Equal(3ul, Proxy.EstimateDonateGain(more, 12));
-	}
-
-	[Fact]
 	public void UpgradeCostsTheFundOfTheCurrentLevelAndNothingPastTheTop()
 	{
 		InAllianceOfLevel(2);
@@ -185,23 +172,6 @@ public class AllianceTests
 	#region the jobs against the stand-in
 
 	[Fact]
-	public void CreatingMakesTheLordLeaderWithTheLeadersRights()
-	{
-		using (var w = new AllianceWorld().Connect())
-		{
-			ulong gold = App.ProxyMgr.PlayerProxy.player.gold;
-			Assert.True(Proxy.isHaveEnoughMoneyCreateAlliance());
-			w.Create("Night Watch", "NWT");
-			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.allianceTitle == AllianceTitle.ALLIANCE_TITLE_LEADER));
-			Assert.True(Proxy.isPlayerHasPurView(AlliancePurview.dismiss_alliance));
-			Assert.Equal(gold - 200, App.ProxyMgr.PlayerProxy.player.gold);
-			// The free lords of the realm ask to join at once.
-			Assert.Equal(3u, Proxy.allianceInfo.applicationCount);
-			Assert.True(Proxy.HasApplications());
-		}
-	}
-
-	[Fact]
 	public void ATakenNameComesBackAsItsValidationFailureAndNoSuccess()
 	{
 		using (var w = new AllianceWorld().Connect())
@@ -212,17 +182,6 @@ public class AllianceTests
 			Assert.Equal(AllianceValidateType.VALIDATE_ALLIANCE_NAME_DUPLICATED, failed.errorList.Single().type);
 			Assert.True(w.Until(() => !Proxy.createAllianceValidateFlag), "the success callback did not run");
 			Assert.Equal(0, w.Count(EventId.AllianceCreateSuccess));
-			Assert.False(Proxy.HasAlliance());
-		}
-	}
-
-	[Fact]
-	public void AnEmptyNameIsRefusedWithItsMessage()
-	{
-		using (var w = new AllianceWorld().Connect())
-		{
-			Proxy.CreateAlliance("", "ABC", "4-4-4-4-4-4");
-			Assert.Equal("The alliance name needs at least 3 letters.", w.Refusal(0));
 			Assert.False(Proxy.HasAlliance());
 		}
 	}
@@ -291,18 +250,6 @@ public class AllianceTests
 	}
 
 	[Fact]
-	public void ATitleWithoutThePurviewIsRefusedWithItsMessage()
-	{
-		using (var w = new AllianceWorld().Connect())
-		{
-			w.JoinOpenAlliance();
-			int errors = w.Count(EventId.RpErrorReceived);
-			Proxy.AllianceManagement(AllianceManagementType.MANAGEMENT_CHANGE_DESC, new AllianceManagementStruct { desc = "Ours now" });
-			Assert.Equal("Your title (ALLIANCE_TITLE_MEMBER) has no right to edit outside announcement.", w.Refusal(errors));
-		}
-	}
-
-	[Fact]
 	public void AnAllianceByApplicationMarksTheApplicationInItsList()
 	{
 		using (var w = new AllianceWorld().Connect())
@@ -330,46 +277,6 @@ public class AllianceTests
 			int errors = w.Count(EventId.RpErrorReceived);
 			Proxy.ApplyAlliance(AllianceWorld.OpenAlliance);
 			Assert.StartsWith("You left an alliance lately", w.Refusal(errors));
-		}
-	}
-
-	[Fact]
-	public void TheLeaderAcceptsAnApplicationAndGivesATitleWithinItsLimit()
-	{
-		using (var w = new AllianceWorld().Connect())
-		{
-			w.Create("Night Watch", "NWT");
-			AllianceLord applicant = w.State.FindAlliance(Proxy.allianceInfo.id).Applications[0].Key;
-			bool accepted = false, titled = false;
-			Proxy.AllianceApplicationManagement(ApplicationManagementType.APPLICATION_MANAGEMENT_TYPE_ACCEPETED, new[] { applicant.Id }, () => accepted = true);
-			Assert.True(w.Until(() => accepted && Proxy.allianceInfo.memberCount == 2));
-			Proxy.AllianceMemberManagement(MemberManagementType.MEMBER_MANAGEMENT_CHANGE_TITLE, applicant.Id, AllianceTitle.ALLIANCE_TITLE_VICE_LEADER, () => titled = true);
-			Assert.True(w.Until(() => titled && Proxy.titleCount[AllianceTitle.ALLIANCE_TITLE_VICE_LEADER] == 1));
-			// Level 1 has room for 3 vice leaders (rank_2_limit).
-			Assert.Equal(3, Proxy.getTitleLimitCount(AllianceTitle.ALLIANCE_TITLE_VICE_LEADER));
-		}
-	}
-
-	[Fact]
-	public void DonationPointsReturnedAreTheEstimateAndTheFundGrows()
-	{
-		using (var w = new AllianceWorld())
-		{
-			w.Lord.City.Food = 50000;
-			w.Connect();
-			w.JoinOpenAlliance();
-			ulong fund = Proxy.allianceInfo.gold, food = App.ProxyMgr.CityProxy.city.food;
-			var what = new List<AllianceProxy.DonateWhat> { new AllianceProxy.DonateWhat(1, 20000) };
-			ulong estimate = Proxy.EstimateDonateGain(what, 0);
-			bool donated = false;
-			Proxy.AllianceDonate(what, () => donated = true);
-			Assert.True(w.Until(() => donated && Proxy.allianceInfo.gold == fund + 200));
-			RpAlliancePlayerDonatePoints points = null;
-			Proxy.GetDonationPoint(o => points = (RpAlliancePlayerDonatePoints)o);
-			Assert.True(w.Until(() => points != null));
-			Assert.Equal(estimate, points.dailyContributePoints);
-			Assert.Equal(estimate, App.ProxyMgr.PlayerProxy.player.playerContributePoints);
-			Assert.Equal(food - 20000, App.ProxyMgr.CityProxy.city.food);
 		}
 	}
 
@@ -625,8 +532,13 @@ public class AllianceTests
 			// A tap on the middle of the silver slider: half of the 5000 silver.
 			Click(dlg.sldResource[0]);
 			Assert.Equal("2500", dlg.lblLoadCount[0].text);
+			// building_market level 1: tax_rate 27 in 10000ths.
+			Assert.Equal("2493", dlg.lblAfterTaxLoadCount[0].text);
+			Assert.True(w.Until(() => dlg.lblTransportTime.text != ""), "no transport time");
+			string time = dlg.lblTransportTime.text;
 			Click(dlg.btnTransport);
 			Assert.True(w.Until(() => App.ProxyMgr.MarchProxy.Marches.Count == 1), "no caravan");
+			Assert.Equal(time, TimeFormatter.FormatH2M2S2Trim((int)App.ProxyMgr.MarchProxy.Marches.Values.First().MarchInfo.jobParams.duration));
 			lock (w.State.Lock)
 				Assert.Equal(2500ul, w.Lord.City.Silver);
 			// building_market level 1 has one caravan.

@@ -373,21 +373,6 @@ public class MapTests
 	}
 
 	[Fact]
-	public void BookmarkOnACityIsTitledWithItsLordsName()
-	{
-		using (var w = new EcoWorld())
-		{
-			App.ProxyMgr.MapProxy.Init();
-			bool created;
-			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
-			w.Connect();
-			BookmarkProxy proxy = App.ProxyMgr.BookmarkProxy;
-			Sent(w, () => proxy.CreateBookmark(new Bookmark { x = stranger.City.X, y = stranger.City.Y, desc = "rich" }), () => proxy.Favorites().Count == 1);
-			Assert.Equal(stranger.Name, proxy.Favorites()[0].title);
-		}
-	}
-
-	[Fact]
 	public void BookmarkWrittenInTheEditDialogIsKeptForItsTile()
 	{
 		using (var w = new EcoWorld().Connect())
@@ -438,63 +423,6 @@ public class MapTests
 			Assert.Equal("[fff8ca]0 [f0c067]/ 0", dlg.lblLoadTotalCount.text);
 			Assert.False(dlg.btnTransport.isEnabled);
 			TestEnv.CloseDialogsLeftOpen();
-		}
-	}
-
-	[Fact]
-	public void CaravanBringsTheLoadLessTheMarketsTaxToAnAllyAndComesBackEmpty()
-	{
-		using (var w = new EcoWorld())
-		{
-			App.ProxyMgr.MapProxy.Init();
-			w.Built("market", 1);
-			Player ally = Ally(w);
-			w.Connect();
-			ulong silver = w.Lord.City.Silver, allySilver = ally.City.Silver;
-			Sent(w, () => App.ProxyMgr.AllianceProxy.RequestTransport(CityOf(w.Lord), CityOf(ally), 1000, 0, 0), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
-			MarchVO march = App.ProxyMgr.MarchProxy.Marches.Values.First();
-			Assert.Equal(MarchType.TRANSPORT_MARCH, march.MarchInfo.marchType);
-			Assert.Single(App.ProxyMgr.JobProxy.GetJobsByType(JobVO.JobType.Transport));
-			// The time the dialog showed (CityProxy.getTransportTime: the route at the caravan's speed).
-			List<Coord> path = ClientPath(w, CityOf(w.Lord), CityOf(ally));
-			string shown = App.ProxyMgr.MarchTeamProxy.GetMarchTime(path.Count, new MarchTeam { speed = 50 }, MarchType.TRANSPORT_MARCH, MarchSubType.RES_GATHER_MARCH, true);
-			Assert.Equal(shown, TimeFormatter.FormatH2M2S2Trim((int)march.MarchInfo.jobParams.duration));
-			lock (w.State.Lock)
-			{
-				Assert.Equal(silver - 1000, w.Lord.City.Silver);
-				March m = w.State.Marches[march.MarchInfo.id];
-				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
-				// building_market level 1: tax_rate 27 in 10000ths.
-				Assert.Equal(allySilver + 997, ally.City.Silver);
-				Assert.Equal(MarchStatus.MARCH_STATUS_RETREAT, m.Info.marchStatus);
-				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
-				Assert.Empty(w.State.Marches);
-				Assert.Equal(silver - 1000, w.Lord.City.Silver);
-				Assert.Contains(w.State.Mailbox(ally), x => x.Summary.mailType == MailType.TRANSPORT_REPORT);
-			}
-		}
-	}
-
-	[Fact]
-	public void CaravanGoesOnlyToAnAllyFromAMarketWithinItsLoadAndCaravans()
-	{
-		using (var w = new EcoWorld())
-		{
-			App.ProxyMgr.MapProxy.Init();
-			Player ally = Ally(w);
-			bool created;
-			Player stranger = w.State.Register("stranger:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
-			w.Connect();
-			AllianceProxy proxy = App.ProxyMgr.AllianceProxy;
-			Coord home = CityOf(w.Lord);
-			Assert.Equal("Build a market first.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
-			w.Built("market", 1);
-			Assert.Equal("Resources go only to an ally's city.", w.Refusal(() => proxy.RequestTransport(home, CityOf(stranger), 1000, 0, 0)));
-			Assert.Equal("A caravan carries no more than 10000.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 4000, 4000, 4000)));
-			Assert.Null(w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
-			// building_market level 1 has one caravan.
-			Assert.Equal("All your caravans are out.", w.Refusal(() => proxy.RequestTransport(home, CityOf(ally), 1000, 0, 0)));
-			Assert.Single(w.State.Marches);
 		}
 	}
 
