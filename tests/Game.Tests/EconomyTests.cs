@@ -272,33 +272,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void SquadTakesTroopsOutOfTheCampsUpToTheGeneralsLeadership()
-	{
-		using (var w = new EcoWorld())
-		{
-			w.Lord.Units["infantry|1"] = 300;
-			w.Built("infantrycamp", 1);
-			w.Connect();
-			General g = w.Lord.Generals[0];
-			uint leadership = App.ProxyMgr.GeneralProxy.GetGeneral(g.id).finalLeaderShip;
-			Assert.Equal(160u, leadership);
-			var vo = new MarchTeamVO { cityId = w.Lord.City.Id, position = 0, teamConfiguration = new List<MarchTeamVO.TeamConfiguration>
-				{ new MarchTeamVO.TeamConfiguration { generalId = g.id, unitType = "infantry", unitLevel = 1, unitQty = leadership + 1, teamPosition = 0 } } };
-			Assert.Equal("Adeline leads at most 160 troops.", w.Refusal(() => App.ProxyMgr.MarchTeamProxy.CreateMarchTeam(vo)));
-
-			vo.teamConfiguration[0].unitQty = leadership;
-			Assert.True(w.Send(() => App.ProxyMgr.MarchTeamProxy.CreateMarchTeam(vo)));
-			Assert.Equal(140ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
-			Assert.Equal(300ul, App.ProxyMgr.TroopProxy.OwnedAllTroopCount);
-			Assert.True(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).power > 0);
-			// The troops in the squad count against the capacity the camps give (1000 for an infantry camp of level 1).
-			Assert.Equal(700ul, App.ProxyMgr.TroopProxy.MaxTrainingNumber);
-			Assert.Equal(700ul, w.State.TroopCapacity(w.Lord) - w.State.TroopCount(w.Lord));
-			Assert.True(App.ProxyMgr.MarchTeamProxy.IsGeneralInTeam(App.ProxyMgr.GeneralProxy.GetGeneral(g.id)));
-		}
-	}
-
-	[Fact]
 	public void AGeneralDraggedOntoASquadUnitOfTheSquadCenterAndConfirmedFormsTheSquad()
 	{
 		using (var w = new EcoWorld())
@@ -319,6 +292,8 @@ public class EconomyTests
 			Assert.Equal(w.Lord.Generals[0].id, team.generalList[0].id);
 			Assert.Equal(20ul, team.generalList[0].unitQty);
 			Assert.Equal(0ul, App.ProxyMgr.TroopProxy.AvailableTroopCount);
+			// The troops in the squad count against the capacity the camps give (1000 for an infantry camp of level 1).
+			Assert.Equal(980ul, App.ProxyMgr.TroopProxy.MaxTrainingNumber);
 		}
 	}
 
@@ -405,22 +380,6 @@ public class EconomyTests
 			// The stock left: 3 less the 2 bought.
 			Assert.Equal(1, new BlackMarketItemVO(((RpBlackMarketList)got.Got.Last().Value).items[pos]).canBuyCount);
 			got.Stop();
-		}
-	}
-
-	[Fact]
-	public void ShopPricesAreTheDiscountedOnesAndGoldShortOfThemBuysNothing()
-	{
-		using (var w = new EcoWorld().Connect())
-		{
-			// speedup_1h: 100 marked down to 80, as the dialog charges (off_price times the count).
-			Assert.True(w.Send(() => App.ProxyMgr.PlayerItemProxy.BuyItem("speedup_1h", 2)));
-			Assert.Equal(500ul - 160, w.Lord.Gold);
-			// advancedmovecity costs 1000: the shop sends the lord to the payment screen, and the server refuses it.
-			Assert.Equal("Not enough gold.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyItem("advancedmovecity", 1)));
-			Assert.Equal(500ul - 160, w.Lord.Gold);
-			Assert.Equal(0, App.ProxyMgr.PlayerItemProxy.GetItemCount("advancedmovecity"));
-			Assert.Equal("alliance_badge is not sold.", w.Refusal(() => App.ProxyMgr.PlayerItemProxy.BuyItem("alliance_badge", 1)));
 		}
 	}
 

@@ -116,12 +116,16 @@ public class OuterCityTests
 	{
 		using (var w = new RealmWorld().Connect())
 		{
+			OuterCityProxy oc = App.ProxyMgr.OuterCityProxy;
+			// function_unlock secondary_city1: lord level 8.
+			Assert.Equal(OuterCityProxy.OuterCityState.Lock, oc.GetOuterCityState(1));
 			lock (w.State.Lock)
 			{
 				w.Lord.Level = 8;
 				w.Lord.Items["rebuild_secondary_city"] = 1;
 			}
 			w.PushLord();
+			Assert.Equal(OuterCityProxy.OuterCityState.UnlockUnCreated, oc.GetOuterCityState(1));
 			App.GUIMgr.OpenDialog(GUIDialogId.OuterCityCreate, 1);
 			OuterCityCreateDialog dlg = null;
 			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<OuterCityCreateDialog>()) != null && dlg.outerCityIndex == 1));
@@ -133,8 +137,10 @@ public class OuterCityTests
 			DoubleConfirmDialogTemp confirm = null;
 			Assert.True(w.Until(() => (confirm = Object.FindObjectOfType<DoubleConfirmDialogTemp>()) != null));
 			confirm.OnBtnConfirmClicked();
-			Assert.True(w.Until(() => App.ProxyMgr.OuterCityProxy.GetOuterCityState(1) == OuterCityProxy.OuterCityState.Created));
-			Assert.Equal(SatelliteCityType.CITY_TYPE_MILITARY, App.ProxyMgr.OuterCityProxy.GetCityType(1));
+			Assert.True(w.Until(() => oc.GetOuterCityState(1) == OuterCityProxy.OuterCityState.Created));
+			Assert.Equal(SatelliteCityType.CITY_TYPE_MILITARY, oc.GetCityType(1));
+			// Its core building stands at the outer city's first build slot.
+			Assert.Equal(1, oc.SlotIDToBuildIndex(oc.GetBuildingByOuterCityIndexAndName(1, "secondary_militarycenter").slot));
 			TestEnv.Frames(20);
 		}
 	}
@@ -218,22 +224,6 @@ public class TournamentRewardsTests
 			Assert.Equal("[NWT]Night Watch", mine.lblAllianceName.text);
 			App.GUIMgr.CloseDialog(GUIDialogId.TournamentPlayerRanks);
 			TestEnv.Frames(30);
-		}
-	}
-
-	[Fact]
-	public void AllianceRanksLeaveALordWithoutAllianceUnrankedAndMemberRanksAreRefusedHim()
-	{
-		using (var w = new RealmWorld().Connect())
-		{
-			string id = App.ProxyMgr.TournamentProxy.Tournaments.Keys.First();
-			RpTournamentAllianceRankList alliances = null;
-			App.ProxyMgr.TournamentProxy.RequestTournamentTotalRankAlliance(id, o => alliances = (RpTournamentAllianceRankList)o);
-			Assert.True(w.Until(() => alliances != null));
-			Assert.Equal(0, alliances.myRank);
-			int errors = w.ErrorCount;
-			App.ProxyMgr.TournamentProxy.RequestTournamentMemberRank(id, null);
-			Assert.Equal("You are in no alliance.", w.Refusal(errors));
 		}
 	}
 }

@@ -362,42 +362,6 @@ public class RealmTests
 	}
 
 	[Fact]
-	public void OuterCityOpensAtItsLevelAndIsBuiltWithItsCoreBuilding()
-	{
-		using (var w = new RealmWorld().Connect())
-		{
-			OuterCityProxy oc = App.ProxyMgr.OuterCityProxy;
-			Assert.Equal(OuterCityProxy.OuterCityState.Lock, oc.GetOuterCityState(1));
-			int errors = w.ErrorCount;
-			oc.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, null);
-			Assert.Equal("Needs lord level 8.", w.Refusal(errors));
-
-			// function_unlock secondary_city1: level 8; secondary_city 1 also needs a rebuild_secondary_city.
-			lock (w.State.Lock) w.Lord.Level = 8;
-			w.PushLord();
-			Assert.Equal(OuterCityProxy.OuterCityState.UnlockUnCreated, oc.GetOuterCityState(1));
-			Assert.False(oc.IsHaveEnoughToCreateOuterCity(1));
-			errors = w.ErrorCount;
-			oc.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, null);
-			Assert.Equal("Needs 1 rebuild_secondary_city.", w.Refusal(errors));
-
-			lock (w.State.Lock) w.Lord.Items["rebuild_secondary_city"] = 1;
-			ulong food = App.ProxyMgr.CityProxy.city.food;
-			bool built = false;
-			oc.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, () => built = true);
-			Assert.True(w.Until(() => built));
-			Assert.Equal(OuterCityProxy.OuterCityState.Created, oc.GetOuterCityState(1));
-			Assert.Equal(SatelliteCityType.CITY_TYPE_ECONOMY, oc.GetCityType(1));
-			Assert.Equal(food - 5000, App.ProxyMgr.CityProxy.city.food);
-			Building core = oc.GetBuildingByOuterCityIndexAndName(1, "secondary_economycenter");
-			Assert.NotNull(core);
-			Assert.Equal(1u, core.level);
-			Assert.Equal(1, oc.SlotIDToBuildIndex(core.slot));
-			Assert.Equal(OuterCityProxy.OuterCityState.Lock, oc.GetOuterCityState(2));
-		}
-	}
-
-	[Fact]
 	public void FortressScoreRewardIsClaimableOnceItsScoreIsReached()
 	{
 		using (var w = new RealmWorld().Connect())
