@@ -1,7 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using GameServerStandIn;
 using proto_structs;
 using UnityEngine;
