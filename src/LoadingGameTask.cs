@@ -18,6 +18,8 @@ public class LoadingGameTask : Task
     /// confirmation.
     /// </summary>
     private bool promptWifi = true;
+    // Set when the sync stops for the mobile-data prompt: its answer goes on (RestartSelf) or quits.
+    private bool prompted;
 
     public LoadingGameTask(List<RemoteDescriptorInfo> infos)
     {
@@ -68,9 +70,11 @@ public class LoadingGameTask : Task
         });
         yield return syncFileTask.Exec();
         // On failure only DownLoadError is posted; DownLoadFinish is never posted for that run.
+        // A stop for the mobile-data prompt is no failure.
         if (!syncRequest.isSuccess)
         {
-            App.EventMgr.Post(EventId.DownLoadError, null);
+            if (!prompted)
+                App.EventMgr.Post(EventId.DownLoadError, null);
             yield break;
         }
         App.EventMgr.Post(EventId.DownLoadFinish, null);
@@ -194,6 +198,7 @@ public class LoadingGameTask : Task
                 AbortAndQuit();
             };
             App.GUIMgr.OpenStreamDoubleConfirm(tuple);
+            prompted = true;
             return false;
         });
     }

@@ -64,6 +64,8 @@ namespace GameServerStandIn
 		public ulong Exp, Gold, VipExp;
 		public uint Energy;
 		public long LastEnergySpawnAt, CreateAt;
+		public uint EnergyBuyTimes;      // stamina purchases on EnergyBuyDay
+		public string EnergyBuyDay = "";
 		public long LastLoginAt;
 		public City City;
 		public readonly SortedDictionary<string, int> Items = new SortedDictionary<string, int>(StringComparer.Ordinal);

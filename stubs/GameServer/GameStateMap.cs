@@ -379,6 +379,37 @@ namespace GameServerStandIn
 
 		public uint PveEnergyCost { get { return (uint)ParamInt("pve_stamina_need"); } }
 
+		public uint EnergyBuyTimesToday(Player p)
+		{
+			if (p.EnergyBuyDay != Today) { p.EnergyBuyDay = Today; p.EnergyBuyTimes = 0; }
+			return p.EnergyBuyTimes;
+		}
+
+		// EnergyMediator: the VIP level allows buy_stamina_times purchases a day, the day's n-th priced by the n-th row of
+		// buy_stamina_times; 50 stamina each, above the limit too.
+		public ulong BuyEnergy(Player p, uint count, long now)
+		{
+			if (count == 0) throw new RuleException("Buy at least once.");
+			uint times = EnergyBuyTimesToday(p);
+			GdsRow vip = Vip(p);
+			int limit = vip != null ? vip.Int("buy_stamina_times") : 0;
+			if (times + count > limit) throw new RuleException("No more than " + limit + " stamina purchases a day; a higher VIP level allows more.");
+			ulong gold = 0;
+			for (uint n = times + 1; n <= times + count; n++)
+			{
+				GdsRow price = Gds["buy_stamina_times"].By("stamina_times", n);
+				if (price == null) throw new RuleException("No more stamina purchases today.");
+				gold += (ulong)price.Int("need_gold");
+			}
+			PayGold(p, gold);
+			uint have = CurrentEnergy(p, now);
+			long points = Math.Max(0, now - p.LastEnergySpawnAt) / 360;
+			p.LastEnergySpawnAt = have >= EnergyLimit(p) ? now : p.LastEnergySpawnAt + points * 360;
+			p.Energy = have + 50 * count;
+			p.EnergyBuyTimes = times + count;
+			return gold;
+		}
+
 		#endregion
 
 		#region marches
@@ -995,7 +1026,7 @@ namespace GameServerStandIn
 		}
 
 		// A monster point: its exp, resources and drops (pve_configuration), and the raid record. A city: a share of each
-		// resource, as much as the squad carries.
+		// resource, as much as the squad's survivors carry.
 		void Spoils(March m, Battle b, long now)
 		{
 			var loot = new HijackInfo();
@@ -1019,7 +1050,12 @@ namespace GameServerStandIn
 			else if (b.type == BattleType.BATTLE_TYPE_CITY && m.Target != null)
 			{
 				City c = m.Target.City;
-				ulong room = m.Team.load;
+				ulong room = 0;
+				foreach (General g in m.Team.generalList)
+				{
+					GdsRow tr = g.unitQty > 0 ? TroopRow(g.unitType, g.unitLevel) : null;
+					if (tr != null) room += Math.Min(g.unitQty, (ulong)Remains(b.result.attacker_remains, g.teamPosition)) * (ulong)tr.Int("txt_load");
+				}
 				loot.food = Math.Min((ulong)(c.Food * HijackShare), room / 3);
 				loot.wood = Math.Min((ulong)(c.Wood * HijackShare), room / 3);
 				loot.silver = Math.Min((ulong)(c.Silver * HijackShare), room / 3);

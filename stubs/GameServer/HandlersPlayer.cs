@@ -18,6 +18,7 @@ namespace GameServerStandIn
 			On(RequestId.H_BUY_AND_USE_ITEM, BuyAndUseItem);
 			On(RequestId.H_PUT_CLAIM_QUEST, ClaimQuest);
 			On(RequestId.H_GET_ENERGY_BUY_TIMES, EnergyBuyTimes);
+			On(RequestId.H_PUT_BUY_ENERGY_TIMES, BuyEnergy);
 		}
 
 		string GeneralList(Reply r, object o)
@@ -44,7 +45,8 @@ namespace GameServerStandIn
 
 		// What using qty of an item does, checked first (nothing changes when it can't be used).
 		// item_type 1: resources (parameter_1 1 food, 2 wood, 3 silver; parameter_2 each);
-		// item_type 2: speed-up of the job in SpeedUpItemArgs by parameter_1 ms each.
+		// item_type 2: speed-up of the job in SpeedUpItemArgs by parameter_1 ms each;
+		// item_type 11: the squad of RecallMarchItemArgs, on its way, turns home (ItemUseFunc.DoCallBackMarchTeam).
 		Action<Reply> ItemUse(Player p, GdsRow row, uint qty, byte[] args)
 		{
 			if (qty == 0) throw new RuleException("Use at least one.");
@@ -84,6 +86,14 @@ namespace GameServerStandIn
 				case 3:
 				case 4:
 					return RelocateItemUse(p, qty, row.Int("item_type"), args);
+				case 11:
+				{
+					var a = args != null && args.Length > 0 ? (RecallMarchItemArgs)Protocol.Decode(typeof(RecallMarchItemArgs), args) : null;
+					if (qty != 1) throw new RuleException("Use one at a time.");
+					March m = a == null ? null : m_St.MarchesOf(p).Find(x => x.Team.marchTeamId == a.marchTeamId);
+					if (m == null || m.Info.marchStatus != MarchStatus.MARCH_STATUS_MARCHING) throw new RuleException("That squad is not on its way.");
+					return rp => { m_St.Recall(p, a.marchTeamId, GameState.Now); MapOnline(rp); TellMap(rp); };
+				}
 				default:
 					return EconomyItemUse(p, row, qty);
 			}
@@ -162,12 +172,22 @@ namespace GameServerStandIn
 			return "quest " + rq.id + ": " + q.Int("quest_reward_exp") + " exp, " + q.Str("drop_content");
 		}
 
-		// Stamina is never bought here.
 		string EnergyBuyTimes(Reply r, object o)
 		{
-			r.Push(ResponseId.ENERGY_BUY_TIMES, new RpEnergyBuyTimes { value = 0 });
+			r.Push(ResponseId.ENERGY_BUY_TIMES, new RpEnergyBuyTimes { value = m_St.EnergyBuyTimesToday(r.Player) });
 			r.Done();
 			return null;
+		}
+
+		string BuyEnergy(Reply r, object o)
+		{
+			var rq = (RqBuyEnergyTimes)o;
+			Player p = r.Player;
+			ulong gold = m_St.BuyEnergy(p, rq.value, GameState.Now);
+			r.Push(ResponseId.PLAYER, Messages.Player(m_St, p));
+			r.Push(ResponseId.ENERGY_BUY_TIMES, new RpEnergyBuyTimes { value = p.EnergyBuyTimes });
+			r.Done();
+			return rq.value + " stamina purchases for " + gold + " gold, " + p.EnergyBuyTimes + " today";
 		}
 
 	}

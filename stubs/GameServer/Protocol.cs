@@ -73,6 +73,7 @@ namespace GameServerStandIn
 			{ RequestId.H_SEND_PLAYER_MESSAGE, typeof(RqSendPlayerMail) },
 			{ RequestId.H_PUT_CHAT_MSG, typeof(RqChat) },
 			{ RequestId.H_GET_ENERGY_BUY_TIMES, typeof(RqData) },
+			{ RequestId.H_PUT_BUY_ENERGY_TIMES, typeof(RqBuyEnergyTimes) },
 			{ RequestId.H_GET_PLAYER_DETAIL_INFO, typeof(RqGetPlayerDetailInfo) },
 			{ RequestId.H_GET_PLAYER_SIMPLE_INFO, typeof(RqGetPlayerDetailInfo) },
 			{ RequestId.H_PLAYER_INFO_OPERATION, typeof(RqPlayerInfoOperation) },

@@ -74,9 +74,14 @@ namespace UnityEngine
 			}
 		}
 
+		// The device's network: mobile data where GAME_MOBILE_DATA=1 says so, else the machine's LAN (or none).
 		public static NetworkReachability internetReachability
 		{
-			get { return NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+			get
+			{
+				if (!NetworkInterface.GetIsNetworkAvailable()) return NetworkReachability.NotReachable;
+				return Environment.GetEnvironmentVariable("GAME_MOBILE_DATA") == "1" ? NetworkReachability.ReachableViaCarrierDataNetwork : NetworkReachability.ReachableViaLocalAreaNetwork;
+			}
 		}
 
 		public static int targetFrameRate { get; set; } = -1;

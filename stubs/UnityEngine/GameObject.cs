@@ -192,6 +192,12 @@ namespace UnityEngine
 				if (m.GetParameters().Length == 1)
 				{
 					Type pt = m.GetParameters()[0].ParameterType;
+					// An argument of another type: logged, that behaviour is not called, as Unity does.
+					if (value != null && !pt.IsInstanceOfType(value))
+					{
+						PlayerLoop.ReportError("Failed to call function " + methodName + " of class " + mb.GetType().Name + ": it takes a " + pt.Name + ", not a " + value.GetType().Name);
+						continue;
+					}
 					args = new[] { value == null && pt.IsValueType ? Activator.CreateInstance(pt) : value };
 				}
 				Messages.Call(mb, m, args);

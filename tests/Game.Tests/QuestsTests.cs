@@ -34,8 +34,8 @@ sealed class QuestWorld : IDisposable
 		if (s_Ready)
 			return;
 		TestEnv.LoadGdsTables();
-		// PaymentProxy reads the store's products at init: a signed-in platform whose store sells nothing, as the
-		// platform stand-in answers.
+		// PaymentProxy reads the store's products at init: a signed-in platform, whose store sells nothing unless the
+		// platform stand-in is installed.
 		if (UnityEngine.AndroidJavaObject.Native == null)
 			UnityEngine.AndroidJavaObject.Native = (m, a) => m == "gaeaplatformGetPurchaseItemListJSON" ? "{}" : null;
 		if (WELTEVELPlatformDelegate.platformData == null)
@@ -436,6 +436,34 @@ public class QuestsTests
 			Assert.Equal(FirstRechargeStatusType.CLAIMED, pay.GetFirstChargeState());
 			Assert.Contains(App.ProxyMgr.GeneralProxy.GeneralList.generalList, g => g.name == "Cedric");
 			Assert.Equal("The first recharge gift has been claimed already.", w.Refusal(() => pay.ClaimFirstRechargeGift("firstrecharge")));
+		}
+	}
+
+	[Fact]
+	public void PaymentGridListsTheStoresPacksAndATapEndsUnpaid()
+	{
+		using (var w = new QuestWorld().Connect())
+		{
+			// The platform SDK's stand-in as the host installs it, signed in: its store sells the payment table's packs.
+			PlatformSdk.Install();
+			WELTEVELPlatformDelegate.Rampup();
+			PaymentProxy pay = App.ProxyMgr.PaymentProxy;
+			pay.SetupProductList();
+			PaymentDialog dlg = w.Open<PaymentDialog>(GUIDialogId.Payment);
+			PaymentGridItem[] items = dlg.GetComponentsInChildren<PaymentGridItem>();
+			Assert.Equal(new[] { "CNY 6", "CNY 30" }, items.Where(i => i.cardGroup.activeSelf).Select(i => i.lblBuyCard.text).ToArray());
+			Assert.Equal("CNY 98", items.Single(i => !i.cardGroup.activeSelf).lblBuyOther.text);
+
+			// The tap locks the pack for the store, whose failure callback unlocks it: no gold.
+			ulong gold = App.ProxyMgr.PlayerProxy.player.gold;
+			var locks = new EventLog(App.EventMgr, EventId.PaymentLockState);
+			Assert.True(TestEnv.FramesUntil(() => UICamera.Click(items[0].btnBuyCard.gameObject), 60, 5));
+			TestEnv.Frames(30);
+			locks.Stop();
+			Assert.Equal(2, locks.Got.Count);
+			Assert.False(pay.HasLocked("gold_pack_1"));
+			Assert.Equal(gold, App.ProxyMgr.PlayerProxy.player.gold);
+			w.Close(GUIDialogId.Payment);
 		}
 	}
 
