@@ -105,6 +105,39 @@ public class BattleTests
 		}
 	}
 
+	[Fact]
+	public void ACitysSpoilsAreWhatTheSquadsSurvivorsCarry()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			aldo.City.DefenseUntil = 0;
+			aldo.City.Food = aldo.City.Wood = aldo.City.Silver = 1000000;
+			aldo.Units["infantry|1"] = 20;
+			berta.Units["infantry|1"] = 60;
+			lock (w.State.Lock)
+			{
+				// Aldo's squad of 20 defends his city against Berta's 60.
+				aldo.City.DefenseTeamId = w.State.CreateTeam(aldo, 0, new List<GeneralInMarchTeam>
+				{
+					new GeneralInMarchTeam { generalId = aldo.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 20, teamPosition = 2 },
+				}).marchTeamId;
+				MarchTeam team = w.State.CreateTeam(berta, 0, new List<GeneralInMarchTeam>
+				{
+					new GeneralInMarchTeam { generalId = berta.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 60, teamPosition = 2 },
+				});
+				March m = w.State.StartMarch(berta, team, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, aldo.City.X, aldo.City.Y, aldo, GameState.Now);
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Battle b = m.Battle;
+				long left = b.result.attacker_remains.Sum(u => u.quantity);
+				Assert.Equal(0, b.result.winner_faction_id);
+				Assert.InRange(left, 1, 59);
+				// A third of the survivors' load of each resource (troop_stats txt_load).
+				Assert.Equal((ulong)left * (ulong)w.State.TroopRow("infantry", 1).Int("txt_load") / 3, b.hijackInfo.silver);
+			}
+		}
+	}
+
 	// The squad's march arrives and the server fights; the battle is watched as the program opens it, on its last seconds.
 	static Battle WatchArrival(EcoWorld w, MarchTeam team)
 	{

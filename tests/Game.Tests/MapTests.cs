@@ -180,6 +180,25 @@ public class MapTests
 	}
 
 	[Fact]
+	public void StaminaIsBoughtInTheDialogForGoldUpToTheDaysPurchases()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			// EnergyDialog (the chrome's stamina button): VIP 0 buys once a day, the first at buy_stamina_times 1: 10 gold.
+			App.GUIMgr.OpenDialog(GUIDialogId.EnergyBuy);
+			EnergyDialog dlg = Dialog<EnergyDialog>(w);
+			Assert.True(w.Until(() => dlg.lblCanBuyTimes.text.EndsWith(" 0/1")));
+			uint energy = App.ProxyMgr.PlayerProxy.GetCurrentEnergy();
+			Tap(dlg, "btnBuy");
+			Assert.True(w.Until(() => dlg.lblCanBuyTimes.text.EndsWith(" 1/1")), dlg.lblCanBuyTimes.text);
+			Assert.Equal(energy + 50, App.ProxyMgr.PlayerProxy.GetCurrentEnergy());
+			Assert.Equal(500ul - 10, App.ProxyMgr.PlayerProxy.player.gold);
+			Assert.Equal("No more than 1 stamina purchases a day; a higher VIP level allows more.", w.Refusal(() => App.ProxyMgr.PlayerProxy.RequestBuyEnergy(1, null)));
+			App.GUIMgr.CloseDialog(GUIDialogId.EnergyBuy);
+		}
+	}
+
+	[Fact]
 	public void PathGoesAroundBlocksThroughTheGapStepByNeighbour()
 	{
 		// An open field from 10 to 49 each way (what lies around it is a Block), cut by a wall at y = 30 with one gap
@@ -607,6 +626,24 @@ public class MapTests
 				Assert.InRange(m.Info.jobParams.duration, 7u, 8u);
 				Assert.Equal(new[] { w.Lord.City.X, w.Lord.City.Y }, new[] { m.Info.to.x, m.Info.to.y });
 			}
+		}
+	}
+
+	[Fact]
+	public void RecallOrderBoughtAndUsedTurnsASquadOnItsWayHome()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			Assert.Equal("That squad is not on its way.", w.Refusal(() => ItemUseFunc.DoCallBackMarchTeam(team.marchTeamId, true, null, null)));
+			MapTileVO tile = NearestPve(CityOf(w.Lord), 1);
+			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			// ItemConsumeMediator's Buy & Recall: marchcallback at its shop price, 50 gold.
+			Assert.Null(w.Refusal(() => ItemUseFunc.DoCallBackMarchTeam(team.marchTeamId, true, null, null)));
+			Assert.True(w.Until(() => App.ProxyMgr.MarchProxy.Marches.Values.First().MarchInfo.marchStatus == MarchStatus.MARCH_STATUS_RETREAT), "not called back");
+			Assert.Equal(500ul - 50, App.ProxyMgr.PlayerProxy.player.gold);
 		}
 	}
 

@@ -280,6 +280,29 @@ public class RealmTests
 	}
 
 	[Fact]
+	public void RankListsFilterRowTakesATapAndItsBackSwitchesTheList()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			var host = new GameObject("host").AddComponent<GUIView>();
+			RankListView view = null;
+			App.GUIMgr.AddSubview(host, host.gameObject, GUIViewId.RankListView, Vector3.zero, v => view = (RankListView)v);
+			Assert.True(TestEnv.FramesUntil(() => view != null, 100), "the rank list did not open");
+			RankFilterItem level = view.GetComponentsInChildren<RankFilterItem>()[1];
+			// NGUI's OnSelect(bool) on the row meets RankFilterItem.OnSelect(GameObject): logged, as Unity does, and the
+			// game goes on; the row's back takes the click.
+			Thread.Sleep(250);
+			Assert.True(UICamera.Click(level.gameObject));
+			Thread.Sleep(250);
+			Assert.True(UICamera.Click(level.sprBack.gameObject));
+			Assert.True(level.sprSelectImage.gameObject.activeSelf);
+			Assert.True(view.listRootList[(int)RankListView.PlayerFilterType.Level].activeSelf);
+			view.GetComponent<RankListViewMediator>().OnRemove();
+			UnityEngine.Object.Destroy(host.gameObject);
+		}
+	}
+
+	[Fact]
 	public void TournamentStageFollowsTheServerClockAtEachBoundary()
 	{
 		TestEnv.EnsureApp();

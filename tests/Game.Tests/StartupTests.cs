@@ -40,6 +40,23 @@ public class StartupTests
 	}
 
 	[Fact]
+	public void OnMobileDataTheDownloadAsksFirstAndGoesOnOnceConfirmed()
+	{
+		// The device stand-in's setting, which the player inherits.
+		Environment.SetEnvironmentVariable("GAME_MOBILE_DATA", "1");
+		try
+		{
+			Play("mobile-run", (player, server, deadline) =>
+			{
+				TreeUntil(player, t => t.Contains("StreamDoubleConfirm(Clone)") && t.Contains("over mobile data?"), deadline, server);
+				Assert.Contains("clicked btnConfirm", player.Command("click btnConfirm", "btnConfirm", deadline));
+				TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			});
+		}
+		finally { Environment.SetEnvironmentVariable("GAME_MOBILE_DATA", null); }
+	}
+
+	[Fact]
 	public void ANewDevicesFirstLoginChoosesACampAndPlaysTheFirstTimeTutorial()
 	{
 		Play("fte-run", (player, server, deadline) =>
