@@ -189,8 +189,9 @@ public class MapTests
 			EnergyDialog dlg = Dialog<EnergyDialog>(w);
 			Assert.True(w.Until(() => dlg.lblCanBuyTimes.text.EndsWith(" 0/1")));
 			uint energy = App.ProxyMgr.PlayerProxy.GetCurrentEnergy();
-			Tap(dlg, "btnBuy");
+			Tap(dlg, "objBuyGroup/btnBuy");
 			Assert.True(w.Until(() => dlg.lblCanBuyTimes.text.EndsWith(" 1/1")), dlg.lblCanBuyTimes.text);
+			Assert.False(dlg.objBuyGroup.activeSelf);
 			Assert.Equal(energy + 50, App.ProxyMgr.PlayerProxy.GetCurrentEnergy());
 			Assert.Equal(500ul - 10, App.ProxyMgr.PlayerProxy.player.gold);
 			Assert.Equal("No more than 1 stamina purchases a day; a higher VIP level allows more.", w.Refusal(() => App.ProxyMgr.PlayerProxy.RequestBuyEnergy(1, null)));
