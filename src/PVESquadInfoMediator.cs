@@ -19,6 +19,7 @@ public class PVESquadInfoMediator : Mediator<PVESquadInfoDialog>
 
     MarchTeam mPlayerTeam;
     MarchTeam mPvePointTeam;
+    MarchTeam mCityWarTeam;
     MapTileVO mMapTileVO;
     int mDistant;
     AbstractGoTween goTween;
@@ -70,7 +71,9 @@ public class PVESquadInfoMediator : Mediator<PVESquadInfoDialog>
         object[] args = (object[])param;
         battleType = args[0] as string;
         mPlayerTeam = (MarchTeam)args[1];
-        mMapTileVO = (MapTileVO)args[2];
+        // The city-war callers pass the guards' team before the tile.
+        mMapTileVO = (MapTileVO)args[args.Length - 1];
+        mCityWarTeam = args.Length > 3 ? (MarchTeam)args[2] : null;
         // The city-war battle types skip the raid-progress check, so either of them makes the
         // attack button always enabled.
         bool isCityWarBuff = battleType == "citywarspot" || battleType == "citywarbuff";
@@ -155,7 +158,7 @@ public class PVESquadInfoMediator : Mediator<PVESquadInfoDialog>
     {
         // The enemy team key is built from the tile level, e.g. level 7 gives "pvetile7".
         string key = "pvetile" + mMapTileVO.pveLevel;
-        mPvePointTeam = App.ProxyMgr.MarchTeamProxy.GetPVEEnemyTeam(key, mMapTileVO.coord.x, mMapTileVO.coord.y, mMapTileVO.pveLevel);
+        mPvePointTeam = mCityWarTeam ?? App.ProxyMgr.MarchTeamProxy.GetPVEEnemyTeam(key, mMapTileVO.coord.x, mMapTileVO.coord.y, mMapTileVO.pveLevel);
         View.SetTeam(mPvePointTeam, false);
     }
 

@@ -279,6 +279,7 @@ namespace GameServerStandIn
 					ResourceField f = FieldAt(x, y, now);
 					if (f != null) rp.mapResources.Add(MapResourceOf(f));
 				}
+			CityWarBlock(viewer, rp, x0, y0, cities, now);
 			foreach (RaidRecord rec in viewer.Raids.Values)
 				if (MapBlockData.TileCoord2BlockId((int)rec.x, (int)rec.y) == blockId) rp.recList.Add(rec);
 			return rp;
@@ -495,6 +496,7 @@ namespace GameServerStandIn
 
 		void Arrive(March m, long now)
 		{
+			if (CityWarArrive(m, now)) return;
 			uint x = m.Info.to.x, y = m.Info.to.y;
 			switch (m.Info.marchType)
 			{
@@ -931,6 +933,7 @@ namespace GameServerStandIn
 		// Each side's troops as the battle left them; the spoils; the reports; then home (or on to gather).
 		void EndBattle(March m, long now)
 		{
+			if (EndCityWarBattle(m, now)) return;
 			Battle b = m.Battle;
 			b.status = BattleStatus.BATTLE_STATUS_CLOSED;
 			bool won = b.result.winner_faction_id == 0;

@@ -28,6 +28,7 @@ namespace GameServerStandIn
 			RegisterRealm();
 			RegisterAlliance();
 			RegisterMap();
+			RegisterCityWar();
 		}
 
 		void On(RequestId id, Handler h, bool beforeLogin = false)

@@ -424,6 +424,51 @@ public class MapTests
 		}
 	}
 
+	// The city war capital the client holds tile data of, within the map view's reach of c.
+	static MapCityWarCapital CapitalNear(Coord c)
+	{
+		for (int y = c.y - MapView.VisibleRadius; y <= c.y + MapView.VisibleRadius; y++)
+			for (int x = c.x - MapView.VisibleRadius; x <= c.x + MapView.VisibleRadius; x++)
+			{
+				TileData t = App.ProxyMgr.MapProxy.GetTileData(new Coord(x, y));
+				if (t != null && t.captialData != null) return t.captialData;
+			}
+		return null;
+	}
+
+	[Fact]
+	public void CapitalWhoseGuardsASquadOfAnAllianceBeatsIsHeldByItAsItsDefender()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			lock (w.State.Lock) w.State.CreateAlliance(w.Lord, "Night Watch", "NWT", "1-2-3-4-5-6", GameState.Now, new List<AllianceValidateField>());
+			w.Connect();
+			Coord city = CityOf(w.Lord);
+			MapCityWarCapital cap = null;
+			Refresh(w, city, () => (cap = CapitalNear(city)) != null);
+			Assert.Equal("", cap.allianceId);
+			Sent(w, () => App.ProxyMgr.CityWarProxy.RequestMarch(cap.x, cap.y, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(0, m.Battle.result.winner_faction_id);
+				w.State.AdvanceMarches(m.BattleEndsAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_ENCAMP, m.Info.marchStatus);
+			}
+			// The alliance holds it with the squad, which the defenders dialog lists; the battle is reported.
+			Refresh(w, city, () => CapitalNear(city).reinforceCount == 1);
+			Assert.Equal(w.State.AllianceId(w.Lord), CapitalNear(city).allianceId);
+			App.GUIMgr.OpenDialog(GUIDialogId.CityWarDefenderInfo, new Coord((int)cap.x, (int)cap.y));
+			CityWarDefendersInfoDialog dlg = Dialog<CityWarDefendersInfoDialog>(w);
+			Assert.True(w.Until(() => dlg.listTeamDetailInfo.GetComponentsInChildren<CityWarDefenderItem>().Length == 1), "no defender listed");
+			Assert.Contains(w.State.Mailbox(w.Lord), x => x.Summary.mailType == MailType.PVE_BATTLE_REPORT);
+			TestEnv.CloseDialogsLeftOpen();
+		}
+	}
+
 	[Fact]
 	public void TransportDialogOfALordWithoutAMarketCarriesNothing()
 	{
