@@ -336,6 +336,7 @@ namespace GameServerStandIn
 			content.battleList.Add(b);
 			FileReport(m.Owner, d, d != null ? MailType.PVP_BATTLE_REPORT : MailType.PVE_BATTLE_REPORT, (won ? "Victory at " : "Defeat at ") + where,
 				won ? MailVo.SummaryType.Battle_Won : MailVo.SummaryType.Battle_Lose, new ReportContent { battleReportContent = content });
+			if (d == null) foreach (UnitGroupInfo g in b.defender.groups) m.Owner.Kills += (uint)(g.unit_qty - Remains(b.result.defender_remains, g.pos));
 			if (d != null)
 			{
 				March dm = null;
