@@ -665,6 +665,30 @@ public class EconomyTests
 		}
 	}
 
+	[Fact]
+	public void ABuildingsDetailsListItsLevelTableWithItsOwnLevelMarked()
+	{
+		using (var w = new EcoWorld())
+		{
+			Slot farm = w.Built("farm", 2);
+			w.Connect();
+			// Info, then Details: the table of building_farm with a row a level.
+			BuildingDetailView detail = Open<BuildingDetailView>(w, GUIDialogId.BuildingDetail, new Tupple<uint, bool> { Item1 = farm.Id, Item2 = true });
+			Thread.Sleep(250);
+			Assert.True(UICamera.Click(detail.btnMoreInfo.gameObject));
+			BuildingLevelInfoView table = null;
+			Assert.True(w.Until(() => (table = UnityEngine.Object.FindObjectOfType<BuildingLevelInfoView>()) != null && table.gameObject.activeInHierarchy));
+			TestEnv.Frames(30);
+			UILabel[] title = table.titleParent.GetComponentsInChildren<UILabel>();
+			Assert.Equal(Array.ConvertAll(new[] { "common.level", "common.food_collectlimit", "common.food_rate" }, k => "[FFFFFF]" + DI18n.T(k)), Array.ConvertAll(title, l => l.text));
+			var rows = table.listView.GetComponentsInChildren<BuildingLevelInfoListItem>();
+			Assert.Equal("[00FF00]600", rows[1].lblList[2].text);
+			Assert.Equal("[FFFFFF]3000", rows[0].lblList[1].text);
+			App.GUIMgr.CloseDialog(GUIDialogId.BuildingLevelInfo);
+			App.GUIMgr.CloseDialog(GUIDialogId.BuildingDetail);
+		}
+	}
+
 	/// <summary>The first tile right of the lord's city (a column at a time, from the map's foot) that passes the test.</summary>
 	static MapTileVO TileBy(EcoWorld w, Func<MapTileVO, bool> ok)
 	{
