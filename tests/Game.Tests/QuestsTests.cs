@@ -267,8 +267,8 @@ public class QuestsTests
 			Assert.Equal(1, kq.GetKingdomQuestAcceptedCount());
 			Assert.Equal("That daily quest is not finished yet.", w.Refusal(() => kq.ClaimDailyKingdomQuest(q.questId, 0, null)));
 
-			// Finished for gold: the quest is done and claimable.
-			App.ProxyMgr.JobProxy.RequestInstantJob(jobId);
+			// Finished for gold from its speed-up dialog (the item's btnSpeedUp): the quest is done and claimable.
+			EventDelegate.Execute(w.Open<InstantFinishDialog>(GUIDialogId.InstantFinish, new Tupple<string, Action>(jobId, null)).btnInstant.onClick);
 			Assert.True(w.Until(() => kq.GetKingdomQuestInfoByIndex(0).status == DailyKingdomQuestStatus.DAILY_KINGDOM_QUEST_STATUS_COMPLETED));
 			long exp = App.ProxyMgr.PlayerProxy.player.shareExp, growth = App.ProxyMgr.PlayerProxy.player.growthPoint;
 			w.Succeeds(ok => kq.ClaimDailyKingdomQuest(q.questId, 0, ok));
