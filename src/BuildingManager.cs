@@ -425,11 +425,11 @@ public class BuildingManager
             }
         }
 		
-		// Initial loading of building
+		// Initial loading of building; the scene loaded is the outer city's when in it (HUDMediator labels its buildings).
 		if (init)
 		{
 			App.EventMgr.Post(EventId.CityViewInitialLoadBuildingDone, this);
-			App.EventMgr.Post(EventId.SceneLoaded, SceneId.scn_city);
+			App.EventMgr.Post(EventId.SceneLoaded, App.SceneMgr.IsInOuterCityScene ? SceneId.scn_outer_city : SceneId.scn_city);
 		}
 
         App.EventMgr.Post(EventId.CityEndLoading, null);

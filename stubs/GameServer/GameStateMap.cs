@@ -417,12 +417,13 @@ namespace GameServerStandIn
 			return (uint)path.Count;
 		}
 
-		public March StartMarch(Player p, MarchTeam team, MarchType type, MarchSubType sub, uint toX, uint toY, Player target, long now)
+		// speedUp: a march speed buff of its type (a fraction), as GetSquadSpeed adds it.
+		public March StartMarch(Player p, MarchTeam team, MarchType type, MarchSubType sub, uint toX, uint toY, Player target, long now, double speedUp = 0)
 		{
 			var from = new GCoord((int)p.City.X, (int)p.City.Y);
 			var to = new GCoord((int)toX, (int)toY);
 			if (team.speed == 0) throw new RuleException("That squad can't move.");
-			uint seconds = WorldMap.MarchSeconds(MarchDistance(from, to), (int)team.speed);
+			uint seconds = WorldMap.MarchSeconds(MarchDistance(from, to), (int)Math.Ceiling(team.speed * (1.0 + speedUp)));
 			var m = new March
 			{
 				Owner = p, Team = team, Target = target, Seconds = seconds,
@@ -483,6 +484,7 @@ namespace GameServerStandIn
 					case MarchStatus.MARCH_STATUS_BATTLE: if (now >= m.BattleEndsAt) EndBattle(m, now); break;
 					case MarchStatus.MARCH_STATUS_MINING: if (Due(m, now)) EndMining(m, now); break;
 					case MarchStatus.MARCH_STATUS_RETREAT: if (Due(m, now)) Home(m, now); break;
+					case MarchStatus.MARCH_STATUS_ENCAMP: if (m.Info.marchType == MarchType.FRONTIER_FORTRESS_MARCH && !RoundRunning(now)) Retreat(m, m.Seconds, now); break;
 				}
 				if (m.Info.marchStatus != before || !Marches.ContainsKey(m.Info.id))
 				{
@@ -539,6 +541,12 @@ namespace GameServerStandIn
 					FileReport(target, m.Owner, MailType.REINFORCE, m.Owner.Name + " reinforces your city", MailVo.SummaryType.ReinforceWon, new ReportContent { reinforceContent = rc });
 					break;
 				}
+				case MarchType.FRONTIER_FORTRESS_MARCH:
+					// Stationed while the round runs; the round's end sends it home (AdvanceMarches).
+					if (!RoundRunning(now)) { Retreat(m, m.Seconds, now); break; }
+					SetPhase(m, MarchStatus.MARCH_STATUS_ENCAMP, 0, 0, now);
+					m.Team.status = MarchTeamStatus.TEAM_REINFORCE;
+					break;
 				default:
 					Retreat(m, m.Seconds, now);
 					break;

@@ -513,6 +513,14 @@ namespace GameServerStandIn
 			roundTime = running ? roundStart + length : roundStart + interval;
 		}
 
+		public bool RoundRunning(long now)
+		{
+			bool running;
+			long start, time;
+			FortressRound(now, out running, out start, out time);
+			return running;
+		}
+
 		// The start of the match under way (matches of fortress_battle_interval s from the round's start), or of the last.
 		public long LastMatchAt(long now)
 		{
@@ -521,6 +529,25 @@ namespace GameServerStandIn
 			FortressRound(now, out running, out start, out time);
 			if (!running) return start + (ParamInt("fortress_occupied_time") * 60L / ParamInt("fortress_battle_interval") - 1) * ParamInt("fortress_battle_interval");
 			return start + (now - start) / ParamInt("fortress_battle_interval") * ParamInt("fortress_battle_interval");
+		}
+
+		// A squad may be stationed at a fortress of its lord's camp while a round runs, from lord level fortress_level_limit.
+		public void CheckStation(Player p, Fortress f, long now)
+		{
+			if (Array.IndexOf(f.Camps, p.Camp) < 0) throw new RuleException("That fortress is not your camp's.");
+			if (p.Level < ParamInt("fortress_level_limit")) throw new RuleException("Needs lord level " + ParamInt("fortress_level_limit") + ".");
+			if (!RoundRunning(now)) throw new RuleException("No round is under way.");
+		}
+
+		// The squads of one camp stationed at a fortress (encamped there by a fortress march), waiting for their match.
+		public List<FFortressUnit> Stationed(Fortress f, uint realmId, CampType camp)
+		{
+			var list = new List<FFortressUnit>();
+			foreach (March m in Marches.Values)
+				if (m.Info.marchType == MarchType.FRONTIER_FORTRESS_MARCH && m.Info.marchStatus == MarchStatus.MARCH_STATUS_ENCAMP
+					&& m.Info.to.x == f.X && m.Info.to.y == f.Y && m.Owner.RealmId == realmId && m.Owner.Camp == camp)
+					list.Add(new FFortressUnit { name = m.Owner.Name, position = (int)m.Team.position, isWait = true, power = (long)m.Team.power, endPower = (long)m.Team.power });
+			return list;
 		}
 
 		// Points of border_fortress_score: complete_score for each full `count` of a deed (the battle job calls this).

@@ -1,9 +1,9 @@
 // Game server stand-in: the world map requests. The map's blocks (cities, resource fields, raid records), bookmarks,
-// marches (attack a monster point or a city, gather on a field, reinforce an ally, carry resources to one; call a squad
-// back), the sweep of a monster point, spying, the battles' details and the squads reinforcing the lord's city. Marches
-// move on by the clock: each second the ones whose phase is over go on (arrive and fight or gather, come home), and every
-// lord they touch is told of his marches, squads, jobs, battles, raid records, city and new reports (on the connections
-// that asked for their mails at login, see HandlersMail).
+// marches (attack a monster point or a city, gather on a field, reinforce an ally, carry resources to one, station a
+// squad at a frontier fortress; call a squad back), the sweep of a monster point, spying, the battles' details and the
+// squads reinforcing the lord's city. Marches move on by the clock: each second the ones whose phase is over go on
+// (arrive and fight or gather, come home), and every lord they touch is told of his marches, squads, jobs, battles, raid
+// records, city and new reports (on the connections that asked for their mails at login, see HandlersMail).
 namespace GameServerStandIn
 {
 	using System;
@@ -28,6 +28,7 @@ namespace GameServerStandIn
 			On(RequestId.H_POST_ATTACK_MARCH, AttackMarch);
 			On(RequestId.H_POST_MINING_MARCH, MiningMarch);
 			On(RequestId.H_PUT_REINFORCE_MARCH, ReinforceMarch);
+			On(RequestId.H_CREATE_FRONTIER_FORTRESS_MARCH, FortressMarch);
 			On(RequestId.H_RECALL_MARCH_TEAM, RecallMarchTeam);
 			On(RequestId.H_PUT_TRANSPORT_MARCH, TransportMarch);
 			On(RequestId.H_PUT_SWEEP_MONSTER, SweepMonster);
@@ -264,6 +265,22 @@ namespace GameServerStandIn
 			March m = m_St.StartMarch(p, team, MarchType.REINFORCE_MARCH, MarchSubType.PVP_MARCH, rq.toX, rq.toY, target, now);
 			MapOnline(r);
 			return Changed(r, m.Info.id + " to reinforce " + target.Name + ", " + m.Seconds + " s");
+		}
+
+		// To station the squad at a fortress of the lord's camp; it marches with fortress_march_speedup (BuffDataProxy).
+		string FortressMarch(Reply r, object o)
+		{
+			var rq = (RqFrontierFortressMarch)o;
+			Player p = r.Player;
+			long now = GameState.Now;
+			Fortress f = m_St.FindFortress(p.RealmId, rq.fortressId);
+			MarchTeam team = m_St.MarchableTeam(p, rq.marchTeamId);
+			m_St.CheckStation(p, f, now);
+			DropProtection(p);
+			March m = m_St.StartMarch(p, team, MarchType.FRONTIER_FORTRESS_MARCH, MarchSubType.PVP_MARCH, (uint)f.X, (uint)f.Y, null, now,
+				m_St.ParamInt("fortress_march_speedup") / 10000.0);
+			MapOnline(r);
+			return Changed(r, m.Info.id + " to " + f.TileId + ", " + m.Seconds + " s");
 		}
 
 		string TransportMarch(Reply r, object o)

@@ -359,10 +359,12 @@ namespace GameServerStandIn
 				defender = new FFortressCamp { campType = defender },
 			};
 			rp.attacker.units.AddRange(f.Attackers);
+			rp.attacker.units.AddRange(m_St.Stationed(f, p.RealmId, attacker));
 			rp.defender.units.AddRange(f.Defenders);
+			rp.defender.units.AddRange(m_St.Stationed(f, p.RealmId, defender));
 			r.Push(ResponseId.FFORTRESS_DETAILS, rp);
 			r.Done();
-			return f.TileId + (running ? " round on" : " closed") + ", " + f.Attackers.Count + " attackers, " + f.Defenders.Count + " defenders";
+			return f.TileId + (running ? " round on" : " closed") + ", " + rp.attacker.units.Count + " attackers, " + rp.defender.units.Count + " defenders";
 		}
 
 		// Logs newer than lastId (isFull false), or all of them when lastId is empty or gone.

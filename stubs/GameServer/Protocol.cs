@@ -119,6 +119,7 @@ namespace GameServerStandIn
 			{ RequestId.H_POST_ATTACK_MARCH, typeof(RqAttackMarch) },
 			{ RequestId.H_POST_MINING_MARCH, typeof(RqMiningMarch) },
 			{ RequestId.H_PUT_REINFORCE_MARCH, typeof(RqReinforceMarch) },
+			{ RequestId.H_CREATE_FRONTIER_FORTRESS_MARCH, typeof(RqFrontierFortressMarch) },
 			{ RequestId.H_RECALL_MARCH_TEAM, typeof(RqRecallMarchTeam) },
 			{ RequestId.H_PUT_TRANSPORT_MARCH, typeof(RqTransportMarch) },
 			{ RequestId.H_PUT_SWEEP_MONSTER, typeof(RqSweepMonster) },

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using common;
 using GameServerStandIn;
@@ -106,16 +107,52 @@ public class CampWarTests
 			TestEnv.Frames(20);
 		}
 	}
+
+	[Fact]
+	public void ASquadMarchedToItsCampsFortressIsStationedThereAndListedInTheBattleDialog()
+	{
+		RealmWorld.EnsureGds();
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = MapTests.Squad(w, "infantry", 400);
+			// A round lasting the whole hour (fortress_occupied_time, minutes), so one runs whenever the test does.
+			w.State.Gds["parameter"].Rows.Insert(0, new GdsRow(new Dictionary<string, int> { { "parameter_name", 0 }, { "parameter_value", 1 } }, new List<string> { "fortress_occupied_time", "60" }));
+			w.Lord.City.DefenseUntil = 0;
+			w.Lord.Level = 4;
+			w.Connect();
+			Fortress f = w.State.Fortresses(w.Lord.RealmId).First(x => x.Camps.Contains(w.Lord.Camp));
+			Assert.Equal("Needs lord level 5.", w.Refusal(() => App.ProxyMgr.MarchProxy.RequestFFortressMarch(f.TileId, team.marchTeamId)));
+			w.Lord.Level = 5;
+			Assert.True(w.Send(() => App.ProxyMgr.MarchProxy.RequestFFortressMarch(f.TileId, team.marchTeamId)), w.LastError);
+			Assert.Equal(MarchType.FRONTIER_FORTRESS_MARCH, App.ProxyMgr.MarchProxy.GetMarchByMarchTeamId(team.marchTeamId).MarchInfo.marchType);
+			lock (w.State.Lock)
+			{
+				March m = w.State.Marches.Values.First();
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				Assert.Equal(MarchStatus.MARCH_STATUS_ENCAMP, m.Info.marchStatus);
+			}
+
+			App.GUIMgr.OpenDialog(GUIDialogId.FortressBattleDialog, f.TileId);
+			FortressBattleDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<FortressBattleDialog>()) != null
+				&& dlg.goMyCampList.lblCampName.text == DI18n.T("common.camp" + (int)w.Lord.Camp) + "(1)"));
+			Assert.Equal(w.Lord.Name + "[A]", dlg.goMyCampList.GetComponentInChildren<FortressBattleListItem>().lblPlayerName.text);
+			App.GUIMgr.CloseDialog(GUIDialogId.FortressBattleDialog);
+			TestEnv.Frames(20);
+		}
+	}
 }
 
 /// <summary>The outer city: its creation dialog as the city's outer-city slot opens it.</summary>
 public class OuterCityTests
 {
 	[Fact]
-	public void OuterCityCreateDialogBuildsTheChosenKindOnceConfirmed()
+	public void OuterCityCreateDialogBuildsTheChosenKindOnceConfirmedAndEntersIt()
 	{
 		using (var w = new RealmWorld().Connect())
 		{
+			App.CreateCloudMask();
 			lock (w.State.Lock)
 			{
 				w.Lord.Level = 8;
@@ -135,7 +172,10 @@ public class OuterCityTests
 			confirm.OnBtnConfirmClicked();
 			Assert.True(w.Until(() => App.ProxyMgr.OuterCityProxy.GetOuterCityState(1) == OuterCityProxy.OuterCityState.Created));
 			Assert.Equal(SatelliteCityType.CITY_TYPE_MILITARY, App.ProxyMgr.OuterCityProxy.GetCityType(1));
-			TestEnv.Frames(20);
+			// Into its scene (scn_outer_city), its core building in its first slot.
+			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
+				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Any(b => b.slot == OuterCityView.Current.GetSlot(GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_MILITARY, 1))), 600, 5));
+			Assert.Equal(1, OuterCityView.Current.outerCityIndex);
 		}
 	}
 }
