@@ -86,6 +86,28 @@ public class StartupTests
 		}, "--fte");
 	}
 
+	[Fact]
+	public void AMemberOpensTheAlliancesMembersFromTheMarketAndNoLongerTapsTheJoinMenu()
+	{
+		Play("member-run", (player, server, deadline) =>
+		{
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			string chrome = "GUIMgr(Clone)/uiContainer/MainChrome(Clone)/", join = chrome + "TopLeftMenu/JoinAllianceMenu(Clone)";
+			player.Command("click btnStartGame\nwait 300", "waiting 300 frames", deadline);
+			// A level-3 lord founds an alliance through the join menu's content.
+			player.Command("click " + join + "/menuRoot\nwait 100\nclick btnCreate\nwait 100\ntype inpName Wolves\ntype inpTag WLF\nclick btnCreate\nwait 200"
+				+ "\nclick " + chrome + "EventMenuClick(Clone)/btnClose\nwait 60", "waiting 60 frames", deadline);
+			// The join menu hides its content for a member; its root takes no tap (the guide would assert).
+			player.Command("click " + join + "\nwait 30", "waiting 30 frames", deadline);
+			// The market, built, offers the members.
+			player.Command("click Slot_6\nwait 60\nclick btnBuild\nwait 60\nclick btnFree\nwait 60\nclick Slot_6\nwait 60\nclick " + chrome
+				+ "CityInfoMenu(Clone)/viewRoot/BaseBuildingInfoView(Clone)/BasicBuildingInfoView(Clone)/menu/menuItemTemplate(Clone)#2\nwait 100", "waiting 100 frames", deadline);
+			TreeUntil(player, t => t.Contains("AllianceMembersView(Clone)") && t.Contains("lblTitle  \"Leader\""), deadline, server);
+			Assert.DoesNotContain("Assert failed", player.Text);
+			Assert.DoesNotContain("AllianceGuideView", player.Command("tree\nwait 1", "waiting 1 frames", deadline));
+		}, "--level", "3");
+	}
+
 	// Runs the server stand-in (with its settings) and the player in a fresh work folder, plays the steps, then quits.
 	static void Play(string workName, Action<Child, Child, DateTime> steps, params string[] serverArgs)
 	{
