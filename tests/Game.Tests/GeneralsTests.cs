@@ -245,7 +245,8 @@ public class GeneralsTests
 			d.OnAutoSelectClicked();
 			Assert.Equal("70", d.lblResultPoint.text);
 			// Adeline too (30 fragments worth 15 each): above quality 2 asks for a second confirmation.
-			UICamera.Click(Array.Find(d.unitGrid.GetComponentsInChildren<DecomposableUnitItem>(), i => !i.lblCount.gameObject.activeSelf).gameObject);
+			var adeline = Array.Find(d.unitGrid.GetComponentsInChildren<DecomposableUnitItem>(), i => !i.lblCount.gameObject.activeSelf);
+			Assert.True(TestEnv.FramesUntil(() => UICamera.Click(adeline.gameObject), 60, 5));
 			Assert.Equal("520", d.lblResultPoint.text);
 			d.OnDecomposeClicked();
 			Assert.True(w.Send(Dialog<DoubleConfirmDialogTemp>(GUIDialogId.DoubleConfirm).OnBtnConfirmClicked));
