@@ -285,12 +285,7 @@ namespace GameServerStandIn
 		{
 			PlayBattle(b);
 			if (b.result.winner_faction_id == 0) { b.hijackInfo = new HijackInfo(); b.hijackdAt = (ulong)now; }
-			Battles[b.id] = b;
-			m.Battle = b;
-			m.Info.battleId = b.id;
-			m.BattleEndsAt = (long)b.startedAt + (long)Math.Ceiling((b.result.total_turns + BattleExtraTurns) / (double)V2.Engine.FRAME_RATE);
-			SetPhase(m, MarchStatus.MARCH_STATUS_BATTLE, 0, 0, now);
-			m.Team.status = MarchTeamStatus.TEAM_BATTLE;
+			Engage(m, b, now);
 		}
 
 		// The guards of the point (monsters: a raid as the battle engine knows it), no spoils.

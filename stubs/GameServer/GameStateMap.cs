@@ -373,9 +373,16 @@ namespace GameServerStandIn
 		{
 			uint have = CurrentEnergy(p, now);
 			if (have < cost) throw new RuleException("Not enough stamina: " + cost + " needed, " + have + " left.");
+			p.Energy = SettleEnergy(p, now) - cost;
+		}
+
+		// The stamina there is now, its spawn clock brought up to now; the caller sets Energy from it.
+		uint SettleEnergy(Player p, long now)
+		{
+			uint have = CurrentEnergy(p, now);
 			long points = Math.Max(0, now - p.LastEnergySpawnAt) / 360;
 			p.LastEnergySpawnAt = have >= EnergyLimit(p) ? now : p.LastEnergySpawnAt + points * 360;
-			p.Energy = have - cost;
+			return have;
 		}
 
 		public uint PveEnergyCost { get { return (uint)ParamInt("pve_stamina_need"); } }
@@ -403,10 +410,7 @@ namespace GameServerStandIn
 				gold += (ulong)price.Int("need_gold");
 			}
 			PayGold(p, gold);
-			uint have = CurrentEnergy(p, now);
-			long points = Math.Max(0, now - p.LastEnergySpawnAt) / 360;
-			p.LastEnergySpawnAt = have >= EnergyLimit(p) ? now : p.LastEnergySpawnAt + points * 360;
-			p.Energy = have + 50 * count;
+			p.Energy = SettleEnergy(p, now) + 50 * count;
 			p.EnergyBuyTimes = times + count;
 			return gold;
 		}
@@ -752,17 +756,23 @@ namespace GameServerStandIn
 			PlayBattle(b);
 			// The spoils are known with the result: the client asks for them as its engine ends the fight.
 			if (b.result.winner_faction_id == 0) Spoils(m, b, now);
+			Engage(m, b, now);
+			if (m.Target != null)
+			{
+				MarchTeam def = DefendingTeam(m.Target);
+				if (def != null && m.Info.subMarchType != MarchSubType.RES_ATTACK_MARCH) def.status = MarchTeamStatus.TEAM_DEFENDER_BATTLE;
+			}
+		}
+
+		// The played battle kept, the squad fighting till the client's engine ends it.
+		void Engage(March m, Battle b, long now)
+		{
 			Battles[b.id] = b;
 			m.Battle = b;
 			m.Info.battleId = b.id;
 			m.BattleEndsAt = (long)b.startedAt + (long)Math.Ceiling((b.result.total_turns + BattleExtraTurns) / (double)V2.Engine.FRAME_RATE);
 			SetPhase(m, MarchStatus.MARCH_STATUS_BATTLE, 0, 0, now);
 			m.Team.status = MarchTeamStatus.TEAM_BATTLE;
-			if (m.Target != null)
-			{
-				MarchTeam def = DefendingTeam(m.Target);
-				if (def != null && m.Info.subMarchType != MarchSubType.RES_ATTACK_MARCH) def.status = MarchTeamStatus.TEAM_DEFENDER_BATTLE;
-			}
 		}
 
 		Battle NewBattle(March m, BattleType type, long now)
