@@ -622,6 +622,31 @@ public class MapTests
 	}
 
 	[Fact]
+	public void MapFocusedOnAMarchCentresOnItsTroopsOnTheWay()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			var map = new GameObject("MapView").AddComponent<MapView>();
+			try
+			{
+				ResourceField f = FieldNear(w, ResourceType.RES_WOOD);
+				Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => map.MarchLines.Count == 1);
+				TestEnv.Frames(3);
+				// As the console squad's Recall and Locate items do (ConsoleMenuMediator): the view on the way between.
+				map.SetFocusMarch(map.MarchLines.Keys.First(), true);
+
+				Coord city = CityOf(w.Lord);
+				Assert.InRange(map.At.x, Math.Min(city.x, (int)f.X), Math.Max(city.x, (int)f.X));
+				Assert.InRange(map.At.y, Math.Min(city.y, (int)f.Y), Math.Max(city.y, (int)f.Y));
+			}
+			finally { UnityEngine.Object.Destroy(map.gameObject); }
+		}
+	}
+
+	[Fact]
 	public void CityUnderProtectionIsNotAttackedAndAnAttackComingShowsOnTheSentrysList()
 	{
 		using (var w = new EcoWorld())
