@@ -769,6 +769,35 @@ public class ChatTests
 	}
 
 	[Fact]
+	public void LinesOfAnotherLordShowInTheOpenChatAtItsNewest()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo");
+			w.ConnectClient(w.NewLord("Berta"));
+			ChatFullMenuMediator med = FullChat();
+			try
+			{
+				foreach (RpChatMessage said in new[] { Said(aldo, ChatChannelType.CH_REALM, "first", 100), Said(aldo, ChatChannelType.CH_REALM, "second", 110) })
+				{
+					said.playerInfo = w.State.PlayerInfo(aldo);
+					App.SocketMgr.FakeDispatch(ResponseId.CHAT_MSG, said);
+				}
+				TestEnv.Frames(5);
+
+				var shown = new List<string>();
+				foreach (ChatItem item in med.View.chatList.GetComponentsInChildren<ChatItem>(false))
+					shown.Add(item.msg_chat.text);
+				Assert.Equal(new[] { "second", "first" }, shown);
+				// Not locked: no "Unlock" and no count of lines held back.
+				Assert.False(med.View.lblUnlockScreen.gameObject.activeSelf);
+				Assert.Equal("", med.View.newMsgCount.text);
+			}
+			finally { med.OnRemove(); UnityEngine.Object.Destroy(med.gameObject); }
+		}
+	}
+
+	[Fact]
 	public void EmptyChatMessageIsNotSent()
 	{
 		using (var w = new MailWorld())
