@@ -51,7 +51,7 @@ namespace GameServerStandIn
 	}
 
 	// JobVO.JobType values the client reads.
-	public enum JobKind : uint { Building = 2, Training = 4, Research = 10 }
+	public enum JobKind : uint { Building = 2, Training = 4, Research = 10, SatelliteCityBuilding = 16 }
 
 	public partial class Player
 	{
@@ -214,7 +214,7 @@ namespace GameServerStandIn
 				Id = NewId("c"),
 				X = (uint)(HomeX[c % 4] + (n % 20) * 3),
 				Y = (uint)(HomeY[c % 4] + (n / 20) * 3),
-				Food = 5000, Wood = 5000, Silver = 5000,
+				Food = NewLordResources, Wood = NewLordResources, Silver = NewLordResources,
 			};
 			GdsRow prot = Gds["parameter"].By("parameter_name", "new_player_protection_time");
 			if (NewLordProtection >= 0) city.DefenseUntil = now + NewLordProtection;
@@ -434,7 +434,7 @@ namespace GameServerStandIn
 		{
 			long left = (long)j.RunAt - now;
 			if (left <= 0) return 0;
-			if (j.Kind == JobKind.Building || j.Kind == JobKind.Research)
+			if (IsBuilding(j.Kind) || j.Kind == JobKind.Research)
 			{
 				GdsRow vip = Vip(p);
 				if (left <= 300 + (vip != null ? vip.Int("free_time") : 0)) return 0;
@@ -580,6 +580,11 @@ namespace GameServerStandIn
 			return j;
 		}
 
+		// A building's job: an outer city's (slots from 10000, OuterSlot) apart from the city's builders.
+		public static JobKind BuildingKind(uint slot) { return slot >= 10000 ? JobKind.SatelliteCityBuilding : JobKind.Building; }
+
+		public static bool IsBuilding(JobKind kind) { return kind == JobKind.Building || kind == JobKind.SatelliteCityBuilding; }
+
 		public Job JobOf(Player p, JobKind kind, Predicate<Job> match = null)
 		{
 			foreach (Job j in p.Jobs.Values)
@@ -602,6 +607,7 @@ namespace GameServerStandIn
 			switch (j.Kind)
 			{
 				case JobKind.Building:
+				case JobKind.SatelliteCityBuilding:
 					LevelUp(p, p.City.Slots[j.Slot], now);
 					break;
 				case JobKind.Training:

@@ -590,8 +590,23 @@ namespace GameServerStandIn
 			return type == SatelliteCityType.CITY_TYPE_ECONOMY ? "secondary_economycenter" : "secondary_militarycenter";
 		}
 
+		// The buildings of an outer city of that type, its core first: the secondary_ buildings of city_building whose
+		// first level needs that core, in the table's order.
+		public List<string> OuterBuildings(SatelliteCityType type)
+		{
+			string core = OuterCore(type);
+			var names = new List<string> { core };
+			foreach (GdsRow r in Gds["city_building"].Rows)
+			{
+				string name = r.Str("name");
+				if (name.StartsWith("secondary_") && r.Int("level") == 1 && !names.Contains(name) && r.Pairs("need_building").Exists(n => n.Key == core))
+					names.Add(name);
+			}
+			return names;
+		}
+
 		// An outer city at pos 1..4: unlocked at function_unlock secondary_city<pos>, paid with secondary_city's row; its
-		// core building stands at level 1.
+		// core building stands at level 1 in build 1, its other buildings at level 0 in builds 2, 3...
 		public Slot BuildOuterCity(Player p, int pos, SatelliteCityType type)
 		{
 			if (pos < 1 || pos > p.City.Satellites.Length) throw new RuleException("No outer city " + pos + ".");
@@ -609,6 +624,12 @@ namespace GameServerStandIn
 			p.City.Satellites[pos - 1] = type;
 			var core = new Slot { Id = OuterSlot(pos, type, 1), Name = OuterCore(type), Level = 1, BuildingId = NewId("b"), ResUpdatedAt = Now };
 			p.City.Slots[core.Id] = core;
+			List<string> others = OuterBuildings(type);
+			for (int i = 1; i < others.Count; i++)
+			{
+				var slot = new Slot { Id = OuterSlot(pos, type, i + 1), Name = others[i], ResUpdatedAt = Now };
+				p.City.Slots[slot.Id] = slot;
+			}
 			return core;
 		}
 

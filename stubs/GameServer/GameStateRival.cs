@@ -1,5 +1,5 @@
 // Game server stand-in: lords against lords. How long a new lord's city is protected from scouting and attack, and
-// the camp new lords are given (server settings).
+// the camp, level and resources new lords are given (server settings).
 namespace GameServerStandIn
 {
 	public partial class GameState
@@ -10,5 +10,7 @@ namespace GameServerStandIn
 		public proto_structs.CampType? NewLordCamp;
 		// The lord level a new lord starts at (--level), with that level's experience.
 		public uint NewLordLevel = 1;
+		// The food, wood and silver a new lord's city starts with (--resources).
+		public ulong NewLordResources = 5000;
 	}
 }

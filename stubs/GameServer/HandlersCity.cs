@@ -1,5 +1,5 @@
 // Game server stand-in: the city requests. Building and upgrading (cost, requirements and time from city_building, one
-// building job at a time), collecting from resource buildings (rates and limits from building_farm/home/loggingcamp),
+// building job at a time in the city and one in its outer cities), collecting from resource buildings (rates and limits from building_farm/home/loggingcamp),
 // training and dismissing troops (troop_stats, camp capacities), research (research), instant finishes for gold, and
 // the timed jobs that finish on their own.
 namespace GameServerStandIn
@@ -37,9 +37,9 @@ namespace GameServerStandIn
 		Slot CitySlot(Player p, RqBuilding rq)
 		{
 			CheckCity(p, rq.cityId);
-			if (rq.cityPosition != 0) throw new RuleException("Outer cities are not built yet.");
 			Slot s;
-			if (!p.City.Slots.TryGetValue(rq.slot, out s)) throw new RuleException("No building slot " + rq.slot + ".");
+			// An outer city's slot (OuterSlot) names its city; a request from its view names it too (collects don't).
+			if ((rq.cityPosition != 0 && rq.slot / 10000 != rq.cityPosition) || !p.City.Slots.TryGetValue(rq.slot, out s)) throw new RuleException("No building slot " + rq.slot + ".");
 			if (!string.IsNullOrEmpty(rq.buildingId) && rq.buildingId != s.BuildingId) throw new RuleException("That building is not in slot " + rq.slot + ".");
 			return s;
 		}
@@ -49,7 +49,7 @@ namespace GameServerStandIn
 		{
 			GdsRow next = m_St.BuildingRow(s.Name, s.Level + 1);
 			if (next == null) throw new RuleException(s.Name + " is at its highest level.");
-			if (m_St.JobOf(p, JobKind.Building, j => j.Slot == s.Id) != null) throw new RuleException("That building is already being upgraded.");
+			if (m_St.JobOf(p, GameState.BuildingKind(s.Id), j => j.Slot == s.Id) != null) throw new RuleException("That building is already being upgraded.");
 			string unmet = m_St.Unmet(p, next);
 			if (unmet != null) throw new RuleException(unmet);
 			return next;
@@ -60,11 +60,12 @@ namespace GameServerStandIn
 			Player p = r.Player;
 			Slot s = CitySlot(p, (RqBuilding)o);
 			GdsRow next = NextLevel(p, s);
-			if (m_St.JobOf(p, JobKind.Building) != null) throw new RuleException("The builders are busy with another building.");
+			JobKind kind = GameState.BuildingKind(s.Id);
+			if (m_St.JobOf(p, kind) != null) throw new RuleException("The builders are busy with another building.");
 			m_St.Pay(p.City, (ulong)next.Int("need_food"), (ulong)next.Int("need_wood"), (ulong)next.Int("need_silver"));
 			foreach (var item in next.Pairs("need_item")) m_St.TakeItem(p, item.Key, item.Value);
 			// need_time is in ms (as the client reads it).
-			Job j = m_St.AddJob(p, JobKind.Building, s.Id.ToString(), Seconds(next.Int("need_time") / 1000.0), GameState.Now);
+			Job j = m_St.AddJob(p, kind, s.Id.ToString(), Seconds(next.Int("need_time") / 1000.0), GameState.Now);
 			j.Slot = s.Id;
 			r.Push(ResponseId.CITY, Messages.City(p.City));
 			if (next.Pairs("need_item").Count > 0) r.Push(ResponseId.PLAYER_ITEM_LIST, Messages.Items(p));
@@ -100,7 +101,7 @@ namespace GameServerStandIn
 			m_St.PayGold(p, (ulong)gold);
 			m_St.Finish(p, j, now);
 			r.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
-			PushAfter(r, p, j.Kind == JobKind.Building, j.Kind == JobKind.Training, j.Kind == JobKind.Research);
+			PushAfter(r, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research);
 			r.Done();
 			return "job " + j.Id + " finished for " + gold + " gold";
 		}
@@ -133,7 +134,7 @@ namespace GameServerStandIn
 			{
 				m_St.Finish(p, j, now);
 				r.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
-				b |= j.Kind == JobKind.Building; u |= j.Kind == JobKind.Training; re |= j.Kind == JobKind.Research;
+				b |= GameState.IsBuilding(j.Kind); u |= j.Kind == JobKind.Training; re |= j.Kind == JobKind.Research;
 				names.Add(j.Id + " " + j.Kind);
 			}
 			PushAfter(r, p, b, u, re);

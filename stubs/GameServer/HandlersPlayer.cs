@@ -78,7 +78,7 @@ namespace GameServerStandIn
 						{
 							m_St.Finish(p, j, now);
 							rp.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
-							PushAfter(rp, p, j.Kind == JobKind.Building, j.Kind == JobKind.Training, j.Kind == JobKind.Research);
+							PushAfter(rp, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research);
 						}
 						else rp.Push(ResponseId.JOB_INFO, Messages.Job(j));
 					};

@@ -182,6 +182,48 @@ public class OuterCityTests
 			Assert.Equal(1, OuterCityView.Current.outerCityIndex);
 		}
 	}
+
+	[Fact]
+	public void AnEconomyOuterCityShowsItsTablesBuildingsBuildsItsFarmUpgradesItsCoreAndCollectsTheFood()
+	{
+		using (var w = new RealmWorld())
+		{
+			// city_building: the outer farm asks lord level 11, the economy center's level 2 lord level 12.
+			w.Lord.Level = 12;
+			w.Lord.Items["rebuild_secondary_city"] = 1;
+			w.Lord.City.Food = w.Lord.City.Wood = w.Lord.City.Silver = 8000;
+			w.Connect();
+			App.CreateCloudMask();
+			// Into it as its creation dialog goes (unless another test left the game there).
+			App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
+			// The core and the buildings whose first level needs it, each in a slot of the scene, level 0 till built.
+			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
+				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 15, 600, 5));
+			uint core = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 1), farm = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 2);
+			Assert.Equal("secondary_farm", App.ProxyMgr.CityProxy.GetBuilding(farm).name);
+
+			// Built, then upgraded, each as an outer city's job that the free speed-up finishes.
+			foreach (uint slot in new[] { farm, core })
+			{
+				uint level = App.ProxyMgr.CityProxy.GetBuilding(slot).level;
+				App.ProxyMgr.CityProxy.UpgradeBuilding(slot);
+				JobVO job = null;
+				Assert.True(w.Until(() => (job = App.ProxyMgr.JobProxy.Jobs.Values.SingleOrDefault()) != null));
+				Assert.Equal(JobVO.JobType.SatelliteCityBuilding, job.Type);
+				Assert.True(job.FreeSpeedup);
+				App.ProxyMgr.JobProxy.RequestInstantJob(job.JobID);
+				Assert.True(w.Until(() => App.ProxyMgr.CityProxy.GetBuilding(slot).level == level + 1 && App.ProxyMgr.JobProxy.Jobs.Count == 0));
+			}
+
+			// Two hours of building_secondary_farm's 400 food an hour.
+			lock (w.State.Lock) w.Lord.City.Slots[farm].ResUpdatedAt -= 7200;
+			w.Push(ResponseId.RES_BUILDING_LIST, Messages.ResBuildings(w.Lord.City));
+			Assert.True(w.Until(() => App.ProxyMgr.CityProxy.GetResCollectable(farm) > 0));
+			ulong food = App.ProxyMgr.CityProxy.city.food;
+			App.ProxyMgr.CityProxy.CollectRes(farm, null);
+			Assert.True(w.Until(() => App.ProxyMgr.CityProxy.city.food == food + 800));
+		}
+	}
 }
 
 /// <summary>The tournament's rewards and alliance and member ranks as its view opens them.</summary>
