@@ -1,7 +1,7 @@
 // Game server stand-in: the city requests. Building and upgrading (cost, requirements and time from city_building, one
-// building job at a time in the city and one in its outer cities), collecting from resource buildings (rates and limits from building_farm/home/loggingcamp),
-// training and dismissing troops (troop_stats, camp capacities), research (research), instant finishes for gold, and
-// the timed jobs that finish on their own.
+// building job at a time in the city and one in its outer cities), collecting from resource buildings (rates and limits
+// from building_farm/home/loggingcamp), training and dismissing troops (troop_stats, camp capacities), research
+// (research), instant finishes for gold, and the timed jobs that finish on their own.
 namespace GameServerStandIn
 {
 	using System;
