@@ -204,7 +204,13 @@ namespace GameServerStandIn
 		{
 			PeopleRealm(realmId);
 			foreach (AllianceData a in AllAlliances)
-				if (a.RealmId == realmId) into.Add(new AllianceCard { Id = a.Id, Name = a.Name, Tag = a.Tag, Flag = a.Flag });
+				if (a.RealmId == realmId)
+				{
+					// Its computed lords count too: power, flags and camp (the leader's) from all its members.
+					AllianceLord leader = a.Leader;
+					into.Add(new AllianceCard { Id = a.Id, Name = a.Name, Tag = a.Tag, Flag = a.Flag, Power = AlliancePower(a), PlacedFlags = a.PlacedFlag,
+						Camp = leader != null ? leader.Camp : CampType.CAMP_TYPE_NONE });
+				}
 		}
 
 		public ulong LordPower(AllianceLord l)
