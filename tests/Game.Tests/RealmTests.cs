@@ -303,6 +303,42 @@ public class RealmTests
 	}
 
 	[Fact]
+	public void RankListsOfLordsInAnAllianceShowEveryLordAndAllianceWithBannersAndTheOwnRows()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_N);
+			int alliances;
+			lock (w.State.Lock)
+			{
+				w.Lord.Level = 3;
+				AllianceData a = w.State.CreateAlliance(w.Lord, "Wolves", "WLF", "1-1-1-1-1-1", GameState.Now, new List<AllianceValidateField>());
+				a.OpenEnrollment = true;
+				Assert.True(w.State.Apply(berta, a.Id, GameState.Now));
+				// With the realm's computed alliances.
+				alliances = w.State.Alliances(w.Lord.RealmId).Count;
+			}
+			w.Connect();
+			var host = new GameObject("host").AddComponent<GUIView>();
+			RankListView view = null;
+			App.GUIMgr.AddSubview(host, host.gameObject, GUIViewId.RankListView, Vector3.zero, v => view = (RankListView)v);
+			Assert.True(TestEnv.FramesUntil(() => view != null, 100), "the rank list did not open");
+			ListView power = view.listRankList[(int)RankListView.PlayerFilterType.Power];
+			Assert.True(w.Until(() => power.GetComponentsInChildren<RankInfoItem>().Length == 2 && view.myInfoRoot1.activeSelf));
+			Assert.All(power.GetComponentsInChildren<RankInfoItem>(), r => Assert.NotNull(r.bannerRoot.GetComponentInChildren<AllianceBanner>()));
+			Assert.Equal(new[] { w.Lord.Name, "[WLF]Wolves" }, new[] { view.lblList1MyPlayer.text, view.lblList1MyAlliance.text });
+
+			Thread.Sleep(250);
+			Assert.True(UICamera.Click(view.tglAlliance.gameObject));
+			ListView byPower = view.listRankList[(int)RankListView.PlayerFilterType.AlliancePower];
+			Assert.True(w.Until(() => byPower.GetComponentsInChildren<RankAllianceInfoItem>().Length == alliances && view.allianceMyInfoRoot.activeSelf));
+			Assert.Equal("[WLF]Wolves", view.lblList3MyAlliance.text);
+			view.GetComponent<RankListViewMediator>().OnRemove();
+			UnityEngine.Object.Destroy(host.gameObject);
+		}
+	}
+
+	[Fact]
 	public void TournamentStageFollowsTheServerClockAtEachBoundary()
 	{
 		TestEnv.EnsureApp();
