@@ -244,7 +244,8 @@ public class TournamentRewardsTests
 			TournamentAllianceRankListItem row = dlg.lsvAllianceRank.GetComponentsInChildren<TournamentAllianceRankListItem>()[0];
 			Assert.Equal(new[] { "[NWT]Night Watch", load.ToString() }, new[] { row.lblAllianceName.text, row.lblScore.text });
 			Assert.Equal(1, alliances.myRank);
-			App.GUIMgr.CloseDialog(GUIDialogId.TournamentAllianceRanks);
+			// A close while the dialog still fades in would be dropped: it waits for the fade, so the rows go back to the pool.
+			dlg.CloseSelf(GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
 			TestEnv.Frames(30);
 
 			App.ProxyMgr.TournamentProxy.RequestTournamentMemberRank("t2", o => App.GUIMgr.OpenDialog(GUIDialogId.TournamentMemberRanks, o));
@@ -252,7 +253,7 @@ public class TournamentRewardsTests
 			Assert.True(w.Until(() => (members = Object.FindObjectOfType<TournamentMemberRankDialog>()) != null && members.lsvPlayerRank.GetComponentsInChildren<TournamentMemberRankListItem>().Length == 1));
 			TournamentMemberRankListItem me = members.trSelfRankRoot.GetComponentInChildren<TournamentMemberRankListItem>();
 			Assert.Equal(new[] { w.Lord.Name, load.ToString() }, new[] { me.lblPlayerName.text, me.lblScore.text });
-			App.GUIMgr.CloseDialog(GUIDialogId.TournamentMemberRanks);
+			members.CloseSelf(GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
 			TestEnv.Frames(30);
 
 			// His own row among the lords of a player tournament carries his alliance's banner.
@@ -260,7 +261,7 @@ public class TournamentRewardsTests
 			TournamentPlayerRankListItem mine = null;
 			Assert.True(w.Until(() => (mine = Object.FindObjectOfType<TournamentPlayerRankDialog>()?.trSelfRankRoot.GetComponentInChildren<TournamentPlayerRankListItem>()) != null && mine.lblScore.text == "0"));
 			Assert.Equal("[NWT]Night Watch", mine.lblAllianceName.text);
-			App.GUIMgr.CloseDialog(GUIDialogId.TournamentPlayerRanks);
+			Object.FindObjectOfType<TournamentPlayerRankDialog>().CloseSelf(GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
 			TestEnv.Frames(30);
 		}
 	}
