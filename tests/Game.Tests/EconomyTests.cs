@@ -45,11 +45,12 @@ sealed class EcoWorld : IDisposable
 		PlatformSdk.Install();
 		if (App.ProxyMgr.TroopProxy.TroopBuildingProps.Count == 0)
 			App.ProxyMgr.InitGDSDependentProxys();
-		// Those of this area, should another test have initialised only some.
+		// Those of this area, should another test have initialised only some (an alliance's or a quest's test leaves the
+		// alliance and tournament proxies out: without them the alliance's tournament ranks never reach a dialog).
 		ProxyMgr m = App.ProxyMgr;
 		FieldInfo inited = typeof(Proxy).GetField("isInited", BindingFlags.NonPublic | BindingFlags.Instance);
 		foreach (Proxy proxy in new Proxy[] { m.BuffDataProxy, m.OuterCityProxy, m.CityProxy, m.TroopProxy, m.RequirementProxy,
-			m.SkillGDSProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy })
+			m.SkillGDSProxy, m.GeneralProxy, m.ResearchProxy, m.PlayerItemProxy, m.AllianceProxy, m.TournamentProxy })
 			if (!(bool)inited.GetValue(proxy))
 				proxy.Init();
 		s_GdsLoaded = true;
