@@ -1046,8 +1046,8 @@ namespace GameServerStandIn
 			return u != null ? u.quantity : 0;
 		}
 
-		// A monster point: its exp, resources and drops (pve_configuration), and the raid record. A city: a share of each
-		// resource, as much as the squad's survivors carry.
+		// A monster point: its exp (to the generals' pool, as the report shows it), resources and drops (pve_configuration),
+		// and the raid record. A city: a share of each resource, as much as the squad's survivors carry.
 		void Spoils(March m, Battle b, long now)
 		{
 			var loot = new HijackInfo();
@@ -1059,7 +1059,7 @@ namespace GameServerStandIn
 				{
 					loot.exp = (uint)cfg.Int("exp_bonus");
 					loot.food = (ulong)cfg.Int("food_bonus"); loot.wood = (ulong)cfg.Int("wood_bonus"); loot.silver = (ulong)cfg.Int("silver_bonus");
-					AddExp(m.Owner, loot.exp);
+					m.Owner.ShareExp += loot.exp;
 					foreach (string id in cfg.Str("drop_pve").Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 						foreach (Reward r in Drop(m.Owner, id)) AddSpoil(loot, r);
 				}

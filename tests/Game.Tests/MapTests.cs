@@ -137,6 +137,8 @@ public class MapTests
 			MarchTeam shown = App.ProxyMgr.MarchTeamProxy.GetMarchTeamById(team.marchTeamId);
 			string time = App.ProxyMgr.MarchTeamProxy.GetMarchTime(path.Count, shown, MarchType.ATTACK_MARCH, MarchSubType.PVE_MARCH, Utils.IsMyCamp(tile.coord));
 			uint energy = App.ProxyMgr.PlayerProxy.GetCurrentEnergy();
+			long pool = App.ProxyMgr.PlayerProxy.player.shareExp;
+			ulong lordExp = App.ProxyMgr.PlayerProxy.player.exp;
 
 			// ... is the time the march takes.
 			Sent(w, () => App.ProxyMgr.MarchProxy.RequestAttackPVEMarch(tile.coord, team.marchTeamId), () => App.ProxyMgr.MarchProxy.Marches.Count == 1);
@@ -175,6 +177,10 @@ public class MapTests
 			Assert.Equal(won ? 1 : 0, App.ProxyMgr.RaidRecordProxy.RaidProcess);
 			ulong until;
 			Assert.Equal(won, App.ProxyMgr.RaidRecordProxy.IsInCoolDown((uint)tile.coord.x, (uint)tile.coord.y, 1, out until));
+			// The point's exp, shown in the report as general exp, is in the generals' pool; the lord's stays.
+			long exp = won ? App.GDSMgr.Getpve_configuration("pvetile1").exp_bonus : 0;
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.shareExp == pool + exp), "the exp did not reach the pool");
+			Assert.Equal(lordExp, App.ProxyMgr.PlayerProxy.player.exp);
 			Assert.Contains(w.State.Mailbox(w.Lord), x => x.Summary.mailType == MailType.PVE_BATTLE_REPORT);
 		}
 	}

@@ -86,7 +86,11 @@ public class StartupTests
 			foreach (string target in new[] { "btnBuild", "btnFreeSpeedUp", "btnClaim", "btnBuild", "btnFreeSpeedUp", "btnClaim",
 				ui + "MainChrome(Clone)/CityInfoMenu(Clone)/viewRoot/BaseBuildingInfoView(Clone)/BasicBuildingInfoView(Clone)/menu/menuItemTemplate(Clone)#2" })
 				Tap(player, target, deadline, server);
-			Assert.DoesNotContain(Line("dialog.train.capacity_limit_hint"), TreeUntil(player, t => t.Contains("lblTrainingCount  \"20\""), deadline, server));
+			string training = TreeUntil(player, t => t.Contains("lblTrainingCount  \"20\""), deadline, server);
+			Assert.DoesNotContain(Line("dialog.train.capacity_limit_hint"), training);
+			// The troop's stats by their names: no raw key (common.attackspeed, common.range, common.load).
+			Assert.Contains("lblPropName  \"Attack Speed\"", training);
+			Assert.DoesNotContain("\"common.", training);
 			// Then the draw of a general, the squad center, and the map button: the lord is made at the server.
 			string squad = dialog + "DialogTemplate_FadeInAndOut(Clone)/contentRoot/SquadCenterView(Clone)/squadsArea/squadUnits/squadUnit";
 			foreach (string target in new[] { "btnTrain", "btnInstantFinish", "btnInstant", "btnClaim", "draw1",
