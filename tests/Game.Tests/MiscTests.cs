@@ -208,11 +208,11 @@ public class OuterCityTests
 				uint level = App.ProxyMgr.CityProxy.GetBuilding(slot).level;
 				App.ProxyMgr.CityProxy.UpgradeBuilding(slot);
 				JobVO job = null;
-				Assert.True(w.Until(() => (job = App.ProxyMgr.JobProxy.Jobs.Values.SingleOrDefault()) != null));
+				Assert.True(w.Until(() => (job = App.ProxyMgr.JobProxy.GetJobBySlotId(slot)) != null));
 				Assert.Equal(JobVO.JobType.SatelliteCityBuilding, job.Type);
 				Assert.True(job.FreeSpeedup);
 				App.ProxyMgr.JobProxy.RequestInstantJob(job.JobID);
-				Assert.True(w.Until(() => App.ProxyMgr.CityProxy.GetBuilding(slot).level == level + 1 && App.ProxyMgr.JobProxy.Jobs.Count == 0));
+				Assert.True(w.Until(() => App.ProxyMgr.CityProxy.GetBuilding(slot).level == level + 1 && App.ProxyMgr.JobProxy.GetJobBySlotId(slot) == null));
 			}
 
 			// Two hours of building_secondary_farm's 400 food an hour.
