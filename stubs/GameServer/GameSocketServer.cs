@@ -22,10 +22,10 @@ namespace GameServerStandIn
 		TcpListener m_Listener;
 		Timer m_JobTimer;
 
-		public GameSocketServer(Settings settings)
+		public GameSocketServer(Settings settings, Gds gds)
 		{
 			m_Settings = settings;
-			m_State = new GameState(new Gds(settings.DataDir)) { NewLordProtection = settings.Protection, NewLordLevel = (uint)settings.Level };
+			m_State = new GameState(gds) { NewLordProtection = settings.Protection, NewLordLevel = (uint)settings.Level };
 			if (settings.Resources >= 0) m_State.NewLordResources = (ulong)settings.Resources;
 			if (settings.Camp != null) m_State.NewLordCamp = (CampType)"NESW".IndexOf(settings.Camp);
 			m_Handlers = new Handlers(m_State) { LordOnRegister = !settings.Fte };

@@ -73,14 +73,15 @@ namespace GameServerStandIn
 				Console.Error.WriteLine("no data folder: pass --data DIR (the repo's data/)");
 				return 2;
 			}
-			if (new Gds(settings.DataDir)["player_level"].By("player_lv", settings.Level) == null)
+			var gds = new Gds(settings.DataDir);
+			if (gds["player_level"].By("player_lv", settings.Level) == null)
 			{
 				Console.Error.WriteLine("no lord level " + settings.Level + " in player_level\n" + Usage);
 				return 2;
 			}
 
 			var http = new HttpServer(settings);
-			var socket = new GameSocketServer(settings);
+			var socket = new GameSocketServer(settings, gds);
 			http.Start();
 			socket.Start();
 			Log.Line("game server stand-in: data " + settings.DataDir);
