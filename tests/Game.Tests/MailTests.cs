@@ -798,6 +798,32 @@ public class ChatTests
 	}
 
 	[Fact]
+	public void TheChromesChatLineShowsTheNewestOfThreeLines()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo");
+			w.ConnectClient(w.NewLord("Berta"));
+			var go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/ChatMenu"));
+			var med = go.AddComponent<ChatMenuMediator>();
+			try
+			{
+				med.OnRegister();
+				med.OnOpen(null);
+				ulong at = 100;
+				foreach (string text in new[] { "Hello", "Again", "Third" })
+					App.SocketMgr.FakeDispatch(ResponseId.CHAT_MSG, Said(aldo, ChatChannelType.CH_REALM, text, at++));
+				TestEnv.Frames(5);
+
+				var rows = new List<SimpleMsgItem>(med.View.msgList.GetComponentsInChildren<SimpleMsgItem>(false));
+				rows.Sort((a, b) => b.transform.localPosition.y.CompareTo(a.transform.localPosition.y));
+				Assert.EndsWith("Third", rows[0].msg.text);
+			}
+			finally { med.OnRemove(); UnityEngine.Object.Destroy(go); }
+		}
+	}
+
+	[Fact]
 	public void EmptyChatMessageIsNotSent()
 	{
 		using (var w = new MailWorld())
