@@ -198,7 +198,7 @@ public class OuterCityTests
 			App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
 			// The core and the buildings whose first level needs it, each in a slot of the scene, level 0 till built.
 			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
-				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 15, 600, 5));
+				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 8, 600, 5));
 			uint core = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 1), farm = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 2);
 			Assert.Equal("secondary_farm", App.ProxyMgr.CityProxy.GetBuilding(farm).name);
 
@@ -222,6 +222,42 @@ public class OuterCityTests
 			ulong food = App.ProxyMgr.CityProxy.city.food;
 			App.ProxyMgr.CityProxy.CollectRes(farm, null);
 			Assert.True(w.Until(() => App.ProxyMgr.CityProxy.city.food == food + 800));
+		}
+	}
+
+	[Fact]
+	public void AMilitaryOuterCityShowsItsSevenBuildingsWithTheirTextsAndBuildsOne()
+	{
+		using (var w = new RealmWorld())
+		{
+			w.Lord.Level = 11;
+			w.Lord.Items["rebuild_secondary_city"] = 1;
+			w.Lord.City.Food = w.Lord.City.Wood = w.Lord.City.Silver = 8000;
+			w.Connect();
+			App.CreateCloudMask();
+			App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_MILITARY, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
+			// The military center, then the march and training grounds that need it, level 0 till built.
+			uint Slot(int b) => GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_MILITARY, b);
+			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
+				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 8, 600, 5));
+			Assert.Equal(new[] { "secondary_marchcenter", "secondary_robcenter", "secondary_infantrygeneralstatue", "secondary_pikemangeneralstatue",
+				"secondary_cavalrygeneralstatue", "secondary_archergeneralstatue", "secondary_trainingpitch" },
+				Enumerable.Range(2, 7).Select(b => App.ProxyMgr.CityProxy.GetBuilding(Slot(b))).Where(v => v.level == 0).Select(v => v.name));
+
+			// The march center's build dialog (the operation strings as the LOCALE pack brings them): its description
+			// and the lord level it asks; then built.
+			DI18n.Load(Locale.EN, System.IO.File.ReadAllText(System.IO.Path.Combine(TestEnv.BaseDir, "data", "locale", "EN.json")));
+			App.GUIMgr.OpenDialog(GUIDialogId.BuildingDetail, new Tupple<uint, bool> { Item1 = Slot(2), Item2 = false }, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+			BuildingDetailView detail = null;
+			Assert.True(w.Until(() => (detail = Object.FindObjectOfType<BuildingDetailView>()) != null && detail.gameObject.activeInHierarchy));
+			TestEnv.Frames(30);
+			Assert.Equal("Speeds up marches to other regions.", detail.lblDesc.text);
+			Assert.Contains(detail.GetComponentsInChildren<RequirementViewItem>(), i => i.lblName.text == "Lord Level 11");
+			Assert.True(UICamera.Click(detail.btnBuild.gameObject));
+			JobVO job = null;
+			Assert.True(w.Until(() => (job = App.ProxyMgr.JobProxy.GetJobBySlotId(Slot(2))) != null));
+			App.ProxyMgr.JobProxy.RequestInstantJob(job.JobID);
+			Assert.True(w.Until(() => App.ProxyMgr.CityProxy.GetBuilding(Slot(2)).level == 1));
 		}
 	}
 }
