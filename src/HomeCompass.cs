@@ -78,7 +78,7 @@ public class HomeCompass : MonoBehaviour
 
     private void Go2MyCity(GameObject go)
     {
-        MapView.Current.GoTo(mMeCity);
+        MapView.Current.MoveTo(mMeCity);
     }
 
     private void OnDragEndUpdateHomecompass()

@@ -653,6 +653,32 @@ public class MapTests
 	}
 
 	[Fact]
+	public void MapSearchedForATileLetsTheFollowedMarchGo()
+	{
+		using (var w = new EcoWorld())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			MarchTeam team = Squad(w, "infantry", 400);
+			w.Connect();
+			var map = new GameObject("MapView").AddComponent<MapView>();
+			try
+			{
+				ResourceField f = FieldNear(w, ResourceType.RES_FOOD);
+				Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => map.MarchLines.Count == 1);
+				map.SetFocusMarch(map.MarchLines.Keys.First(), true);
+				App.GUIMgr.OpenDialog(GUIDialogId.MapLocate, map.At);
+				MapLocateDialog dlg = Dialog<MapLocateDialog>(w);
+				dlg.inpX.value = "392";
+				dlg.inpY.value = "878";
+				Tap(dlg, "btnConfirm");
+				TestEnv.Frames(10);
+				Assert.Equal(new Coord(392, 878), map.At);
+			}
+			finally { UnityEngine.Object.Destroy(map.gameObject); TestEnv.CloseDialogsLeftOpen(); }
+		}
+	}
+
+	[Fact]
 	public void CityUnderProtectionIsNotAttackedAndAnAttackComingShowsOnTheSentrysList()
 	{
 		using (var w = new EcoWorld())
