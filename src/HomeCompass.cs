@@ -78,7 +78,7 @@ public class HomeCompass : MonoBehaviour
 
     private void Go2MyCity(GameObject go)
     {
-        MapView.Current.MoveTo(mMeCity);
+        MapView.Current.GoTo(mMeCity);
     }
 
     private void OnDragEndUpdateHomecompass()

@@ -48,7 +48,7 @@ public class MapLocateDialog : GUIDialog
             }
             else
             {
-                MapView.Current.MoveTo(c);
+                MapView.Current.GoTo(c);
             }
             
             MapView.Current.ShowHighLight(c);

@@ -185,11 +185,11 @@ public class MapView : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the tile in the middle of the view.
+	/// Puts the tile in the middle of the view; a followed march is let go.
 	/// </summary>
 	public void GoTo(Coord c)
 	{
-		SetAt(c);
+		MoveTo(c);
 	}
 
 	/// <summary>
