@@ -100,14 +100,14 @@ namespace GameServerStandIn
 			int gold = m_St.FinishGold(p, j, now);
 			m_St.PayGold(p, (ulong)gold);
 			m_St.Finish(p, j, now);
-			r.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
-			PushAfter(r, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research);
+			PushAfter(r, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research, j);
 			r.Done();
 			return "job " + j.Id + " finished for " + gold + " gold";
 		}
 
-		// The lists a change touched, then the lord (exp, level, gold, power) and the quests.
-		void PushAfter(Reply r, Player p, bool buildings, bool units, bool research)
+		// The lists a change touched, the jobs done (after the lists: the client's refresh on JOB_COMPLETE reads
+		// them), then the lord (exp, level, gold, power) and the quests.
+		void PushAfter(Reply r, Player p, bool buildings, bool units, bool research, params Job[] done)
 		{
 			if (buildings)
 			{
@@ -116,6 +116,7 @@ namespace GameServerStandIn
 			}
 			if (units) r.Push(ResponseId.UNIT_LIST, Messages.Units(p));
 			if (research) r.Push(ResponseId.RESEARCH_LIST, Messages.Research(p));
+			foreach (Job j in done) r.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
 			r.Push(ResponseId.CITY, Messages.City(p.City));
 			r.Push(ResponseId.PLAYER, Messages.Player(m_St, p));
 			r.Push(ResponseId.PLAYER_ITEM_LIST, Messages.Items(p));
@@ -133,11 +134,10 @@ namespace GameServerStandIn
 			foreach (Job j in due)
 			{
 				m_St.Finish(p, j, now);
-				r.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
 				b |= GameState.IsBuilding(j.Kind); u |= j.Kind == JobKind.Training; re |= j.Kind == JobKind.Research;
 				names.Add(j.Id + " " + j.Kind);
 			}
-			PushAfter(r, p, b, u, re);
+			PushAfter(r, p, b, u, re, due.ToArray());
 			return "jobs done: " + string.Join(", ", names);
 		}
 

@@ -77,8 +77,7 @@ namespace GameServerStandIn
 						if ((long)j.RunAt <= now)
 						{
 							m_St.Finish(p, j, now);
-							rp.Push(ResponseId.JOB_COMPLETE, new RpJobComplete { completedJobId = j.Id });
-							PushAfter(rp, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research);
+							PushAfter(rp, p, GameState.IsBuilding(j.Kind), j.Kind == JobKind.Training, j.Kind == JobKind.Research, j);
 						}
 						else rp.Push(ResponseId.JOB_INFO, Messages.Job(j));
 					};
