@@ -182,28 +182,6 @@ public class EconomyTests
 	}
 
 	[Fact]
-	public void ABuildingWhoseJobEndsShowsItsNewLevelsModel()
-	{
-		using (var w = new EcoWorld().Connect())
-		{
-			// Into the city scene under the cloud mask, once the mask has started (hidden).
-			App.CreateCloudMask();
-			FieldInfo mask = typeof(App).GetField("_globalCloudMask", BindingFlags.NonPublic | BindingFlags.Static);
-			Assert.True(w.Until(() => mask.GetValue(null) != null && !((GlobalCloudMask)mask.GetValue(null)).gameObject.activeSelf));
-			if (!App.SceneMgr.IsInCityScene) GameUtils.SwitchToCityScene();
-			Slot farm = w.SlotOf("farm");
-			Func<string> model = () => { CityBuilding b = CityView.Current.buildingManager.GetSlot((int)farm.Id).building; return b == null ? null : b.gameObject.name; };
-			Assert.True(w.Until(() => App.SceneMgr.IsInCityScene && CityView.Current != null && model() == "building_farm_0_0(Clone)"));
-			// A refresh loads the slots a frame at a time: each step is given the frames of a player's wait.
-			Assert.True(w.Send(() => App.ProxyMgr.CityProxy.UpgradeBuilding(farm.Id)));
-			TestEnv.Frames(100);
-			Assert.True(w.Send(() => App.ProxyMgr.JobProxy.RequestInstantJob(App.ProxyMgr.CityProxy.GetBuildingJob(farm.Id).JobID)));
-			TestEnv.Frames(100);
-			Assert.Equal("building_farm_1_0(Clone)", model());
-		}
-	}
-
-	[Fact]
 	public void UpgradeMissingARequirementIsRefusedWithItsMessage()
 	{
 		using (var w = new EcoWorld().Connect())

@@ -129,6 +129,18 @@ public class StartupTests
 		}, "--level", "3");
 	}
 
+	[Fact]
+	public void AFarmWhoseJobEndsShowsItsLevelOneModel()
+	{
+		Play("farm-run", (player, server, deadline) =>
+		{
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			player.Command("click btnStartGame\nwait 300\nclick Slot_16\nwait 60\nclick btnBuild\nwait 60\nclick btnFree\nwait 60\ntree\nwait 1", "waiting 1 frames", deadline);
+			// The slot's level-0 model is replaced, not loaded again from the list before the job's end.
+			Assert.Matches(new Regex(@"^\s*Slot_16\r?\n\s*building_farm_1_0\(Clone\)", RegexOptions.Multiline), player.Text);
+		});
+	}
+
 	// Runs the server stand-in (with its settings) and the player in a fresh work folder, plays the steps, then quits.
 	static void Play(string workName, Action<Child, Child, DateTime> steps, params string[] serverArgs)
 	{
