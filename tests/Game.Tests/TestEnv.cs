@@ -147,6 +147,9 @@ static class TestEnv
 	/// </summary>
 	public static void CloseSocket()
 	{
+		// A scene switch still under its cloud ends first, while the server answers: a later test's switch would be refused as busy.
+		var running = typeof(GlobalCloudMaskMediator).GetField("isRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		FramesUntil(() => Array.TrueForAll(UnityEngine.Object.FindObjectsOfType<GlobalCloudMaskMediator>(), m => !(bool)running.GetValue(m)), 600, 5);
 		App.SocketMgr.Close();
 		// The next test's session starts with none of this one's marches, battles or dialogs, as a new login would.
 		App.SocketMgr.FakeDispatch(common.ResponseId.MARCHES, new proto_structs.RpMarches());
