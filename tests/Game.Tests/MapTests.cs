@@ -628,7 +628,7 @@ public class MapTests
 	}
 
 	[Fact]
-	public void MapFocusedOnAMarchCentresOnItsTroopsOnTheWay()
+	public void MapFocusedOnAMarchCentresOnItsTroopsOnTheWayTillASearchMovesIt()
 	{
 		using (var w = new EcoWorld())
 		{
@@ -647,25 +647,8 @@ public class MapTests
 				Coord city = CityOf(w.Lord);
 				Assert.InRange(map.At.x, Math.Min(city.x, (int)f.X), Math.Max(city.x, (int)f.X));
 				Assert.InRange(map.At.y, Math.Min(city.y, (int)f.Y), Math.Max(city.y, (int)f.Y));
-			}
-			finally { UnityEngine.Object.Destroy(map.gameObject); }
-		}
-	}
 
-	[Fact]
-	public void MapSearchedForATileLetsTheFollowedMarchGo()
-	{
-		using (var w = new EcoWorld())
-		{
-			App.ProxyMgr.MapProxy.Init();
-			MarchTeam team = Squad(w, "infantry", 400);
-			w.Connect();
-			var map = new GameObject("MapView").AddComponent<MapView>();
-			try
-			{
-				ResourceField f = FieldNear(w, ResourceType.RES_FOOD);
-				Sent(w, () => App.ProxyMgr.MarchProxy.RequestMiningMarch(new Coord((int)f.X, (int)f.Y), team.marchTeamId), () => map.MarchLines.Count == 1);
-				map.SetFocusMarch(map.MarchLines.Keys.First(), true);
+				// A tile the lord searches for moves the map and lets the march go.
 				App.GUIMgr.OpenDialog(GUIDialogId.MapLocate, map.At);
 				MapLocateDialog dlg = Dialog<MapLocateDialog>(w);
 				dlg.inpX.value = "392";

@@ -183,22 +183,28 @@ public class OuterCityTests
 		}
 	}
 
+	// A lord of the level, with a rebuild order and 8000 of each resource, creates outer city 1 of the kind and goes into it
+	// as its creation dialog goes (unless another test left the game there): the core and the seven buildings whose first
+	// level needs it, each in a slot of the scene, level 0 till built.
+	static void IntoNewOuterCity(RealmWorld w, uint level, SatelliteCityType type)
+	{
+		w.Lord.Level = level;
+		w.Lord.Items["rebuild_secondary_city"] = 1;
+		w.Lord.City.Food = w.Lord.City.Wood = w.Lord.City.Silver = 8000;
+		w.Connect();
+		App.CreateCloudMask();
+		App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, type, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
+		Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
+			&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 8, 600, 5));
+	}
+
 	[Fact]
 	public void AnEconomyOuterCityShowsItsTablesBuildingsBuildsItsFarmUpgradesItsCoreAndCollectsTheFood()
 	{
 		using (var w = new RealmWorld())
 		{
 			// city_building: the outer farm asks lord level 11, the economy center's level 2 lord level 12.
-			w.Lord.Level = 12;
-			w.Lord.Items["rebuild_secondary_city"] = 1;
-			w.Lord.City.Food = w.Lord.City.Wood = w.Lord.City.Silver = 8000;
-			w.Connect();
-			App.CreateCloudMask();
-			// Into it as its creation dialog goes (unless another test left the game there).
-			App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_ECONOMY, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
-			// The core and the buildings whose first level needs it, each in a slot of the scene, level 0 till built.
-			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
-				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 8, 600, 5));
+			IntoNewOuterCity(w, 12, SatelliteCityType.CITY_TYPE_ECONOMY);
 			uint core = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 1), farm = GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_ECONOMY, 2);
 			Assert.Equal("secondary_farm", App.ProxyMgr.CityProxy.GetBuilding(farm).name);
 
@@ -230,16 +236,9 @@ public class OuterCityTests
 	{
 		using (var w = new RealmWorld())
 		{
-			w.Lord.Level = 11;
-			w.Lord.Items["rebuild_secondary_city"] = 1;
-			w.Lord.City.Food = w.Lord.City.Wood = w.Lord.City.Silver = 8000;
-			w.Connect();
-			App.CreateCloudMask();
-			App.ProxyMgr.OuterCityProxy.RequestCreateOuterCity(1, SatelliteCityType.CITY_TYPE_MILITARY, () => { if (!App.SceneMgr.IsInOuterCityScene) GameUtils.SwitchToOuterCity(1); });
 			// The military center, then the march and training grounds that need it, level 0 till built.
+			IntoNewOuterCity(w, 11, SatelliteCityType.CITY_TYPE_MILITARY);
 			uint Slot(int b) => GameState.OuterSlot(1, SatelliteCityType.CITY_TYPE_MILITARY, b);
-			Assert.True(TestEnv.FramesUntil(() => App.SceneMgr.IsInOuterCityScene && OuterCityView.Current != null
-				&& OuterCityView.Current.buildingManager.BuildingGameObjects.Count() == 8, 600, 5));
 			Assert.Equal(new[] { "secondary_marchcenter", "secondary_robcenter", "secondary_infantrygeneralstatue", "secondary_pikemangeneralstatue",
 				"secondary_cavalrygeneralstatue", "secondary_archergeneralstatue", "secondary_trainingpitch" },
 				Enumerable.Range(2, 7).Select(b => App.ProxyMgr.CityProxy.GetBuilding(Slot(b))).Where(v => v.level == 0).Select(v => v.name));
