@@ -641,10 +641,14 @@ public class RealmTests
 				agent.CheckPost();
 				// A sample taken while the upload is under way belongs to the next window.
 				agent.AddRequestSample(new[] { "H_GET_TOURNAMENT_SUMMARY" }, 25);
-				Assert.True(TestEnv.FramesUntil(() => log.Count == 1, 600, 5));
+				// The running game's error log may post too (DumpPipe, "/log"): only the statistics posts count.
+				Func<List<KeyValuePair<string, Dictionary<string, string>>>> relics = () =>
+				{
+					lock (log.Posts) return log.Posts.Where(p => p.Key == "/post_relics").ToList();
+				};
+				Assert.True(TestEnv.FramesUntil(() => relics().Count == 1, 600, 5));
 				TestEnv.FramesUntil(() => !agent.componentRequest.metrics.ContainsKey("H_GET_RANK_LIST"), 200, 5);
-				Assert.Equal("/post_relics", log.Posts[0].Key);
-				Assert.Contains("H_GET_RANK_LIST", log.Posts[0].Value["relic"]);
+				Assert.Contains("H_GET_RANK_LIST", relics()[0].Value["relic"]);
 				Assert.Equal(new[] { "H_GET_TOURNAMENT_SUMMARY" }, agent.componentRequest.metrics.Keys.ToArray());
 				Assert.Equal(1, agent.componentRequest.metrics["H_GET_TOURNAMENT_SUMMARY"].count);
 				Assert.Empty(agent.componentRequestTemp.metrics);
