@@ -247,6 +247,38 @@ public class RealmTests
 		}
 	}
 
+	// The lord's portrait dialog as the Lord Info's Change Icon opens it: the cells, then its confirm button.
+	static PlayerChangeIconDialog ChangeIconDialog()
+	{
+		App.GUIMgr.OpenDialog(GUIDialogId.PlayerChangeIcon, null, null, null, GUIMgr.GUIDialogWaitOption.WaitForAnimLockOnly);
+		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.PlayerChangeIcon) != null && App.GUIMgr.GetDialog(GUIDialogId.PlayerChangeIcon).mediator != null, 60));
+		TestEnv.Frames(2);
+		return App.GUIMgr.GetDialog(GUIDialogId.PlayerChangeIcon).dialog.GetComponent<PlayerChangeIconDialog>();
+	}
+
+	static void Tap(GameObject go) { Assert.True(TestEnv.FramesUntil(() => UICamera.Click(go), 60, 5), go.name); }
+
+	[Fact]
+	public void ChangeIconDialogTakesAnotherPortraitAndOnlyClosesOnTheCurrentOne()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			PlayerChangeIconDialog dlg = ChangeIconDialog();
+			PlayerChangeIconGridItem[] cells = dlg.GetComponentsInChildren<PlayerChangeIconGridItem>();
+			Assert.True(cells[0].objSelect.activeSelf);
+			Tap(cells[1].gameObject);
+			Tap(dlg.transform.Find("btnConfirm").gameObject);
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.icon == "Defalut_02" && App.GUIMgr.GetDialog(GUIDialogId.PlayerChangeIcon) == null));
+			Assert.Equal("Defalut_02", w.Lord.Icon);
+
+			dlg = ChangeIconDialog();
+			Assert.True(dlg.GetComponentsInChildren<PlayerChangeIconGridItem>()[1].objSelect.activeSelf);
+			Tap(dlg.transform.Find("btnConfirm").gameObject);
+			Assert.True(w.Until(() => App.GUIMgr.GetDialog(GUIDialogId.PlayerChangeIcon) == null));
+			Assert.Equal(1, w.AskedCount(RequestId.H_PLAYER_INFO_OPERATION));
+		}
+	}
+
 	[Fact]
 	public void RankListGivesTheAskerHisPlaceAndHisOwnRowWhenTheCampFilterLeavesHimOut()
 	{

@@ -2,7 +2,7 @@
 // (gaeaplatformSetUnityCaller), it signs this device in as a guest and reports the login data back.
 // No account service is here; the guest id is the device id. Its store lists the products that the game's
 // payment table (data/gds/payment.csv) names by store id, and no purchase is ever paid: each ends through the
-// game's failure callback.
+// game's failure callback. Its support screen (Zendesk) is not here either: the call is logged with the data it got.
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -39,6 +39,9 @@ public static class PlatformSdk
 			Debug.Log("store: " + item[0] + " not paid");
 			s_Caller.Invoke("OnPlatformSDKPurchaseFailed", new object[] { item[0], "Failed_Canceled" });
 		}
+		// (user id, created MMDDYYYY, language, server, lord's name, VIP) as one string[].
+		if (method == "gaeaplatformCallZendesk" && args.Length == 1 && args[0] is string[] user)
+			Debug.Log("support: " + string.Join(", ", user));
 		return null;
 	}
 
