@@ -18,6 +18,8 @@ public static class FTETriggerCondition
         { TriggerFTE.GeneralEnhancement, "general_enhance" },
         { TriggerFTE.GeneralSkill, "general_skill" },
         { TriggerFTE.MiddleArea, "move_to_middle_area" },
+        { TriggerFTE.OuterCityCreate, "secondary_city1" },
+        { TriggerFTE.Nobility, "player_nobility" },
     };
 
     private static bool _running = false;

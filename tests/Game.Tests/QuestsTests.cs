@@ -599,4 +599,61 @@ public class QuestsTests
 			Assert.Equal(DI18n.T("button.claim"), chest.lblButtonText.text);
 		}
 	}
+
+	[Fact]
+	public void AQuestRewardsLevelUpIntoLevelTenStartsTheNobilityTutorial()
+	{
+		using (var w = new QuestWorld())
+		{
+			// A lord 20 exp short of level 10 who saw the tutorials of the levels before; the farm quest is done.
+			w.Lord.Level = 9;
+			w.Lord.Exp = (ulong)GDSKit.player_level.GetInstance(10).player_exp - 20;
+			w.Lord.Account.FteSteps.AddRange(new[] { "GeneralSkill", "GeneralEnhancement", "OuterCityCreate" });
+			w.Lord.City.Slots.Values.First(s => s.Name == "farm").Level = 1;
+			w.Connect().Give(ResponseId.MARCH_TEAM_LIST, EcoMessages.Teams(w.State, w.Lord));
+			var quests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/QuestMenu")).GetComponent<QuestMenu>();
+			var head = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/PlayerInfoMenu")).GetComponent<PlayerInfoMenu>();
+			try
+			{
+				App.Game.AttachMediator<QuestMenuMediator>(quests.gameObject);
+				App.Game.AttachMediator<PlayerInfoMenuMediator>(head.gameObject);
+				// Reward toasters that earlier tests left on screen end first: the claim's would queue behind them.
+				FieldInfo showing = typeof(GUIMgr).GetField("questRewardToasterShow", BindingFlags.NonPublic | BindingFlags.Instance);
+				Assert.True(w.Until(() => Array.TrueForAll(App.GUIMgr.toasterReword.GetComponentsInChildren<Toaster>(), t => { t.EndAnim(); return true; })
+					&& !(bool)showing.GetValue(App.GUIMgr)));
+				quests.btnClaim.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				// The reward's toaster counts the lord into level 10; once it is tapped away the tutorial speaks.
+				RewardToaster toaster = w.Shown<RewardToaster>();
+				Assert.True(w.Until(() => toaster.lblCurLevel.text == "10" && !toaster.lblPlayerExp.gameObject.activeSelf));
+				toaster.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				FTEMask mask = null;
+				Func<string, bool> says = key => (mask = SingleInstanceComponent<FTEMask>.Get()) != null
+					&& Array.Exists(mask.wgtWords, g => g.GetComponentInChildren<UILabel>().text == DI18n.T(key));
+				Assert.True(w.Until(() => says("trigger_fte.player_nobility.step_1")), "the nobility tutorial did not start");
+				// Kept as seen, so it starts once.
+				lock (w.State.Lock) Assert.Contains("Nobility", w.Lord.Account.FteSteps);
+
+				// Through the player head and the Nobility button (each tapped once the arrow points at it) to its end.
+				mask.OnFTEClick();
+				Assert.True(w.Until(() => mask.texArrow.activeSelf));
+				head.playerHead.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				PlayerInfoDialog info = w.Shown<PlayerInfoDialog>();
+				Assert.True(w.Until(() => mask.texArrow.activeSelf));
+				info.btnGlory.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				w.Shown<PlayerGloryDialog>();
+				Assert.True(w.Until(() => says("trigger_fte.player_nobility.step_2")));
+				mask.OnFTEClick();
+				Assert.True(w.Until(() => says("trigger_fte.player_nobility.step_3")));
+				mask.OnFTEClick();
+				Assert.True(w.Until(() => SingleInstanceComponent<FTEMask>.Get() == null), "the tutorial did not end");
+			}
+			finally
+			{
+				App.Game.RemoveMediator(quests.gameObject);
+				App.Game.RemoveMediator(head.gameObject);
+				UnityEngine.Object.Destroy(quests.gameObject);
+				UnityEngine.Object.Destroy(head.gameObject);
+			}
+		}
+	}
 }
