@@ -621,6 +621,10 @@ public class QuestsTests
 				FieldInfo showing = typeof(GUIMgr).GetField("questRewardToasterShow", BindingFlags.NonPublic | BindingFlags.Instance);
 				Assert.True(w.Until(() => Array.TrueForAll(App.GUIMgr.toasterReword.GetComponentsInChildren<Toaster>(), t => { t.EndAnim(); return true; })
 					&& !(bool)showing.GetValue(App.GUIMgr)));
+				// So does a tutorial an earlier test left running (one runs at a time; it ends with its mask).
+				FTEMask left = SingleInstanceComponent<FTEMask>.Get();
+				if (left != null) UnityEngine.Object.Destroy(left.gameObject);
+				Assert.True(w.Until(() => FTETriggerCondition.CanTrigger(TriggerFTE.Nobility)));
 				quests.btnClaim.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				// The reward's toaster counts the lord into level 10; once it is tapped away the tutorial speaks.
 				RewardToaster toaster = w.Shown<RewardToaster>();
