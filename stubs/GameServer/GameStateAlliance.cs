@@ -872,18 +872,29 @@ namespace GameServerStandIn
 			};
 		}
 
-		// The attacks on their way to the members' cities (the map's marches): the alliance's alarms.
+		// The attacks on their way to the members' cities and the members' own on their way to other lords' (the map's
+		// marches): the alliance's alarms.
 		public List<AllianceRaid> AllianceRaids(AllianceData a)
 		{
 			var list = new List<AllianceRaid>();
 			foreach (AllianceLord m in a.Members)
 				if (m.Player != null)
+				{
 					foreach (March x in MarchesAgainst(m.Player))
 						list.Add(new AllianceRaid
 						{
 							id = x.Info.id, attacker = RaidInfo(LordOf(x.Owner)), defender = RaidInfo(m), type = RaidType.RAID_TYPE_ATTACK,
 							raidAt = x.Info.jobParams != null ? x.Info.jobParams.endAt : 0,
 						});
+					foreach (March x in MarchesOf(m.Player))
+						if (x.Target != null && LordOf(x.Target).Alliance != a && x.Info.marchStatus == MarchStatus.MARCH_STATUS_MARCHING
+							&& x.Info.marchType == MarchType.ATTACK_MARCH)
+							list.Add(new AllianceRaid
+							{
+								id = x.Info.id, attacker = RaidInfo(m), defender = RaidInfo(LordOf(x.Target)), type = RaidType.RAID_TYPE_ATTACK,
+								raidAt = x.Info.jobParams != null ? x.Info.jobParams.endAt : 0,
+							});
+				}
 			return list;
 		}
 

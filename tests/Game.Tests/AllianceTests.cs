@@ -507,6 +507,49 @@ public class AllianceTests
 		}
 	}
 
+	[Fact]
+	public void ALordsAttackOnAnotherAllianceIsAnAlarmOnItsWayThenABattleInTheReports()
+	{
+		using (var w = new AllianceWorld())
+		{
+			bool created;
+			Player foe = w.State.Register("foe:" + Guid.NewGuid().ToString("N"), out created).Players.Values.First();
+			w.Lord.Units["infantry|1"] = 50;
+			w.Connect();
+			w.Create("Wolves", "WLF");
+			March m;
+			lock (w.State.Lock)
+			{
+				w.State.CreateAlliance(foe, "Bears", "BRS", "1-1-1-1-1-1", GameState.Now, new List<AllianceValidateField>());
+				MarchTeam team = w.State.CreateTeam(w.Lord, 0, new List<GeneralInMarchTeam>
+				{
+					new GeneralInMarchTeam { generalId = w.Lord.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 50, teamPosition = 2 },
+				});
+				m = w.State.StartMarch(w.Lord, team, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, foe.City.X, foe.City.Y, foe, GameState.Now);
+			}
+			var view = Subview<AllianceBattleReportView>(GUIViewId.AllianceBattleReportView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			// On its way: the alliance's own attack, the lord on the left.
+			AllianceBattleReportPvpItem alarm = null;
+			Assert.True(w.Until(() => (alarm = view.listPvpReport.GetComponentInChildren<AllianceBattleReportPvpItem>()) != null), "no alarm");
+			Assert.Equal(new[] { DI18n.T("alliance.pvp_attack"), "[WLF] " + w.Lord.Name, "[BRS] " + foe.Name },
+				new[] { alarm.reportType.text, alarm.lblLeftPlayerName.text, alarm.lblRightPlayerName.text });
+			lock (w.State.Lock)
+			{
+				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+				w.State.AdvanceMarches(m.BattleEndsAt);
+			}
+			// The reports' wording as the LOCALE pack brings it.
+			DI18n.Load(Locale.EN, File.ReadAllText(Path.Combine(TestEnv.BaseDir, "data", "locale", "EN.json")));
+			view.togRaidHistroy.value = true;
+			AllianceBattleReportItem report = null;
+			Assert.True(w.Until(() => (report = view.listReportHistroy.GetComponentInChildren<AllianceBattleReportItem>()) != null), "no report");
+			Assert.StartsWith("[WLF] " + w.Lord.Name + " defeated [BRS] " + foe.Name + " at ", report.lblInfoText.text);
+			Drop(view);
+		}
+	}
+
 	// The send-resources dialog for an ally, opened as his city's transport item on the map opens it.
 	static AllianceTransportDialog Transport(EcoWorld w, Player ally)
 	{
