@@ -285,6 +285,7 @@ namespace GameServerStandIn
 		{
 			PlayBattle(b);
 			if (b.result.winner_faction_id == 0) { b.hijackInfo = new HijackInfo(); b.hijackdAt = (ulong)now; }
+			if (m.Target != null) BattleFeats(b, m.Owner, m.Target, now);
 			Engage(m, b, now);
 		}
 

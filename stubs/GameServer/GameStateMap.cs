@@ -756,6 +756,7 @@ namespace GameServerStandIn
 			PlayBattle(b);
 			// The spoils are known with the result: the client asks for them as its engine ends the fight.
 			if (b.result.winner_faction_id == 0) Spoils(m, b, now);
+			if (b.type != BattleType.BATTLE_TYPE_PRIVATE_RAID) BattleFeats(b, m.Owner, m.Target, now);
 			Engage(m, b, now);
 			if (m.Target != null)
 			{

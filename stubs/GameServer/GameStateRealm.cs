@@ -13,6 +13,7 @@ namespace GameServerStandIn
 		public uint NameChangedTimes;
 		public uint Feats, FeatsToday, FeatsLevel;  // glory (player_nobility)
 		public long LastFeatsAwardAt;
+		public long FeatsTodayAt;  // the last glory gained: FeatsToday counts from the refresh before it
 		public uint Kills, Losses, AttackWins, AttackLosses, DefenseWins, DefenseLosses, Spies;
 		public uint FortressScore;
 		public readonly List<string> FortressClaimed = new List<string>();
@@ -203,6 +204,41 @@ namespace GameServerStandIn
 			DateTime refresh = local.Date.AddHours(GloryRefreshHour);
 			if (refresh > local) refresh = refresh.AddDays(-1);
 			return new DateTimeOffset(refresh).ToUnixTimeSeconds();
+		}
+
+		// The glory gained since today's refresh.
+		public uint GloryToday(Player p, long now)
+		{
+			return p.FeatsTodayAt >= LastGloryRefresh(now) ? p.FeatsToday : 0;
+		}
+
+		// A battle between lords: each side gains, for each enemy troop it killed, the food that troop cost to train
+		// (troop_stats need_food: 20 for a level-1 troop), no more than what is left of the day's glory_daily_acquire_limit.
+		public void BattleFeats(Battle b, Player attacker, Player defender, long now)
+		{
+			b.attackerGetFeats = GainFeats(attacker, KilledWorth(b.defender.groups, b.result.defender_remains), now);
+			if (defender != null) b.defenderGetFeats = GainFeats(defender, KilledWorth(b.attacker.groups, b.result.attacker_remains), now);
+		}
+
+		long KilledWorth(List<UnitGroupInfo> groups, List<SimpleUnit> remains)
+		{
+			long worth = 0;
+			foreach (UnitGroupInfo g in groups)
+			{
+				GdsRow tr = TroopRow(g.unit_name, g.unit_level);
+				if (tr != null) worth += (g.unit_qty - Math.Min(g.unit_qty, Remains(remains, g.pos))) * tr.Int("need_food");
+			}
+			return worth;
+		}
+
+		uint GainFeats(Player p, long glory, long now)
+		{
+			uint today = GloryToday(p, now);
+			uint got = (uint)Math.Min(glory, Math.Max(0, ParamInt("glory_daily_acquire_limit") - (long)today));
+			p.Feats += got;
+			p.FeatsToday = today + got;
+			p.FeatsTodayAt = now;
+			return got;
 		}
 
 		// The rank's daily_rank_reward in silver, once after each refresh.

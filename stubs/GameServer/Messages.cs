@@ -40,7 +40,7 @@ namespace GameServerStandIn
 				lastEnergySpawnAt = p.LastEnergySpawnAt,
 				createAt = p.CreateAt,
 				nameChangedTimes = p.NameChangedTimes,
-				feats = p.Feats, featsLevel = p.FeatsLevel, getFeatsToday = p.FeatsToday, lastTimeFeatsAward = p.LastFeatsAwardAt,
+				feats = p.Feats, featsLevel = p.FeatsLevel, getFeatsToday = st.GloryToday(p, GameState.Now), lastTimeFeatsAward = p.LastFeatsAwardAt,
 				shareExp = p.ShareExp,
 				growthPoint = p.GrowthPoint,
 				shareSkillPoint = p.SkillPoints,

@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Battles: a monster point's battle and one on another lord's city watched on the game's engine (BattleSpectatorModule,
-/// ScenePvE, ScenePvP_CITY, BattleView) against the server stand-in, to its result dialog and spoils, and the beaten lord's
+/// ScenePvE, ScenePvP_CITY, BattleView) against the server stand-in, to its result dialog, spoils and glory, and the beaten lord's
 /// battle report; then the rules the engine rests on: the troops' counters, a skill's swing and cooldown, the targets a squad picks, the watched battle's ticks against the
 /// server's clock, and when a battle is no longer watched. (Its rounds, damage and win rule: MapTests.)
 /// </summary>
@@ -111,30 +111,56 @@ public class BattleTests
 		using (var w = new MailWorld())
 		{
 			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
-			aldo.City.DefenseUntil = 0;
 			aldo.City.Food = aldo.City.Wood = aldo.City.Silver = 1000000;
-			aldo.Units["infantry|1"] = 20;
-			berta.Units["infantry|1"] = 60;
-			lock (w.State.Lock)
+			Battle b = DefendedCityAttacked(w, aldo, berta);
+			long left = b.result.attacker_remains.Sum(u => u.quantity);
+			Assert.Equal(0, b.result.winner_faction_id);
+			Assert.InRange(left, 1, 59);
+			// A third of the survivors' load of each resource (troop_stats txt_load).
+			Assert.Equal((ulong)left * (ulong)w.State.TroopRow("infantry", 1).Int("txt_load") / 3, b.hijackInfo.silver);
+		}
+	}
+
+	[Fact]
+	public void ACityBattleGivesEachSideGloryForTheTroopsItKilledUpToTheDaysLimit()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo"), berta = w.NewLord("Berta");
+			// Berta has 900 of the day's 1000 glory; Aldo's 1000 were before today's refresh.
+			berta.FeatsToday = 900; berta.FeatsTodayAt = GameState.Now;
+			aldo.FeatsToday = 1000; aldo.FeatsTodayAt = GameState.LastGloryRefresh(GameState.Now) - 1;
+			Battle b = DefendedCityAttacked(w, aldo, berta);
+			// A killed troop's worth is its training food (troop_stats need_food, 20): Berta's 20 kills give 400, of which
+			// 100 are left today; Aldo's kills give all theirs.
+			long lost = 60 - b.result.attacker_remains.Sum(u => u.quantity);
+			Assert.InRange(lost, 1, 59);
+			Assert.Equal(new[] { 100u, (uint)lost * 20 }, new[] { b.attackerGetFeats, b.defenderGetFeats });
+			Assert.Equal(new[] { 100u, (uint)lost * 20 }, new[] { berta.Feats, aldo.Feats });
+			w.ConnectClient(aldo);
+			Assert.Equal((int)lost * 20, (int)App.ProxyMgr.PlayerProxy.GetGloryDat("TodayGainGlory"));
+		}
+	}
+
+	// Aldo's squad of 20 defends his city against Berta's 60: the march arrives and the server fights.
+	static Battle DefendedCityAttacked(MailWorld w, Player aldo, Player berta)
+	{
+		aldo.City.DefenseUntil = 0;
+		aldo.Units["infantry|1"] = 20;
+		berta.Units["infantry|1"] = 60;
+		lock (w.State.Lock)
+		{
+			aldo.City.DefenseTeamId = w.State.CreateTeam(aldo, 0, new List<GeneralInMarchTeam>
 			{
-				// Aldo's squad of 20 defends his city against Berta's 60.
-				aldo.City.DefenseTeamId = w.State.CreateTeam(aldo, 0, new List<GeneralInMarchTeam>
-				{
-					new GeneralInMarchTeam { generalId = aldo.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 20, teamPosition = 2 },
-				}).marchTeamId;
-				MarchTeam team = w.State.CreateTeam(berta, 0, new List<GeneralInMarchTeam>
-				{
-					new GeneralInMarchTeam { generalId = berta.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 60, teamPosition = 2 },
-				});
-				March m = w.State.StartMarch(berta, team, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, aldo.City.X, aldo.City.Y, aldo, GameState.Now);
-				w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
-				Battle b = m.Battle;
-				long left = b.result.attacker_remains.Sum(u => u.quantity);
-				Assert.Equal(0, b.result.winner_faction_id);
-				Assert.InRange(left, 1, 59);
-				// A third of the survivors' load of each resource (troop_stats txt_load).
-				Assert.Equal((ulong)left * (ulong)w.State.TroopRow("infantry", 1).Int("txt_load") / 3, b.hijackInfo.silver);
-			}
+				new GeneralInMarchTeam { generalId = aldo.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 20, teamPosition = 2 },
+			}).marchTeamId;
+			MarchTeam team = w.State.CreateTeam(berta, 0, new List<GeneralInMarchTeam>
+			{
+				new GeneralInMarchTeam { generalId = berta.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = 60, teamPosition = 2 },
+			});
+			March m = w.State.StartMarch(berta, team, MarchType.ATTACK_MARCH, MarchSubType.PVP_MARCH, aldo.City.X, aldo.City.Y, aldo, GameState.Now);
+			w.State.AdvanceMarches((long)m.Info.jobParams.endAt);
+			return m.Battle;
 		}
 	}
 
