@@ -187,7 +187,7 @@ namespace GameServerStandIn
 				Icon = string.IsNullOrEmpty(icon) ? DefaultIcon() : icon,
 				Desc = desc ?? "",
 				Camp = camp,
-				Gold = 500,
+				Gold = NewLordGold,
 				CreateAt = now,
 				LastEnergySpawnAt = now,
 			};

@@ -621,6 +621,12 @@ namespace GameServerStandIn
 				if (ItemCount(p, item.Key) < item.Value) throw new RuleException("Needs " + item.Value + " " + item.Key + ".");
 			Pay(p.City, (ulong)cost.Int("need_food"), (ulong)cost.Int("need_wood"), (ulong)cost.Int("need_silver"));
 			foreach (var item in cost.Pairs("need_item")) TakeItem(p, item.Key, item.Value);
+			return PlaceOuterCity(p, pos, type);
+		}
+
+		// The city of that type at pos, as made new.
+		Slot PlaceOuterCity(Player p, int pos, SatelliteCityType type)
+		{
 			p.City.Satellites[pos - 1] = type;
 			var core = new Slot { Id = OuterSlot(pos, type, 1), Name = OuterCore(type), Level = 1, BuildingId = NewId("b"), ResUpdatedAt = Now };
 			p.City.Slots[core.Id] = core;
@@ -631,6 +637,25 @@ namespace GameServerStandIn
 				p.City.Slots[slot.Id] = slot;
 			}
 			return core;
+		}
+
+		// The rebuild order's checks (RebuildSatelliteCityItemArgs): a built outer city, the other kind, no job in it.
+		public void CheckRebuildOuterCity(Player p, int pos, SatelliteCityType type)
+		{
+			if (pos < 1 || pos > p.City.Satellites.Length || p.City.Satellites[pos - 1] == SatelliteCityType.CITY_TYPE_NONE) throw new RuleException("No outer city " + pos + " to rebuild.");
+			if (type != SatelliteCityType.CITY_TYPE_ECONOMY && type != SatelliteCityType.CITY_TYPE_MILITARY) throw new RuleException("Choose economy or military.");
+			if (p.City.Satellites[pos - 1] == type) throw new RuleException("That outer city is already of that kind.");
+			foreach (Job j in p.Jobs.Values)
+				if (IsBuilding(j.Kind) && j.Slot / 10000 == pos) throw new RuleException("A building job is running in that outer city.");
+		}
+
+		// The outer city at pos made anew as the other kind: the old kind's buildings go, the new kind's stand as when built.
+		public Slot RebuildOuterCity(Player p, int pos, SatelliteCityType type)
+		{
+			var old = new List<uint>();
+			foreach (uint id in p.City.Slots.Keys) if (id / 10000 == pos) old.Add(id);
+			foreach (uint id in old) p.City.Slots.Remove(id);
+			return PlaceOuterCity(p, pos, type);
 		}
 
 		#endregion

@@ -1,5 +1,5 @@
 // Game server stand-in: lords against lords. How long a new lord's city is protected from scouting and attack, and
-// the camp, level and resources new lords are given (server settings).
+// the camp, level, resources and gold new lords are given (server settings).
 namespace GameServerStandIn
 {
 	public partial class GameState
@@ -12,5 +12,7 @@ namespace GameServerStandIn
 		public uint NewLordLevel = 1;
 		// The food, wood and silver a new lord's city starts with (--resources).
 		public ulong NewLordResources = 5000;
+		// The gold a new lord starts with (--gold).
+		public ulong NewLordGold = 500;
 	}
 }

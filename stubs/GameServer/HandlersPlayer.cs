@@ -47,6 +47,7 @@ namespace GameServerStandIn
 		// item_type 1: resources (parameter_1 1 food, 2 wood, 3 silver; parameter_2 each);
 		// item_type 2: speed-up of the job in SpeedUpItemArgs by parameter_1 ms each;
 		// item_type 11: the squad of RecallMarchItemArgs, on its way, turns home (ItemUseFunc.DoCallBackMarchTeam).
+		// item_type 12: the outer city of RebuildSatelliteCityItemArgs is rebuilt as the type there (ItemUseFunc.DoRebuildOuterCity).
 		Action<Reply> ItemUse(Player p, GdsRow row, uint qty, byte[] args)
 		{
 			if (qty == 0) throw new RuleException("Use at least one.");
@@ -92,6 +93,20 @@ namespace GameServerStandIn
 					March m = a == null ? null : m_St.MarchesOf(p).Find(x => x.Team.marchTeamId == a.marchTeamId);
 					if (m == null || m.Info.marchStatus != MarchStatus.MARCH_STATUS_MARCHING) throw new RuleException("That squad is not on its way.");
 					return rp => { m_St.Recall(p, a.marchTeamId, GameState.Now); MapOnline(rp); TellMap(rp); };
+				}
+				case 12:
+				{
+					var a = args != null && args.Length > 0 ? (RebuildSatelliteCityItemArgs)Protocol.Decode(typeof(RebuildSatelliteCityItemArgs), args) : null;
+					if (qty != 1) throw new RuleException("Use one at a time.");
+					if (a == null) throw new RuleException("Choose the outer city to rebuild.");
+					CheckCity(p, a.cityId);
+					m_St.CheckRebuildOuterCity(p, a.satelliteCityPos, a.satelliteCityType);
+					return rp =>
+					{
+						m_St.RebuildOuterCity(p, a.satelliteCityPos, a.satelliteCityType);
+						rp.Push(ResponseId.CITY, Messages.City(p.City));
+						rp.Push(ResponseId.BUILDING_LIST, Messages.Buildings(p.City));
+					};
 				}
 				default:
 					return EconomyItemUse(p, row, qty);

@@ -141,6 +141,30 @@ public class StartupTests
 		});
 	}
 
+	[Fact]
+	public void AnEconomyOuterCitysCoreRebuildsItMilitaryWithARebuildOrderButNotWhileABuildingJobRuns()
+	{
+		Play("rebuild-run", (player, server, deadline) =>
+		{
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*btnStartGame\b", RegexOptions.Multiline), deadline, server);
+			string chrome = "GUIMgr(Clone)/uiContainer/MainChrome(Clone)/", shop = chrome + "EventMenuClick(Clone)/viewRoot/ItemShopView(Clone)/itemPage/";
+			string buy = "\nclick " + shop + "itemListView/listView/itemListItemTmp(Clone)#4/storeGroup/btnBuy\nwait 60\nclick GUIMgr(Clone)/uiContainer/"
+				+ "DialogMask(Clone)/DialogTemplate_Blur(Clone)/contentRoot/ItemOperationDialog(Clone)/btnBuy\nwait 60";
+			string rebuild = "\nclick Slot_1\nwait 60\nclick " + chrome
+				+ "CityInfoMenu(Clone)/viewRoot/BaseBuildingInfoView(Clone)/BasicBuildingInfoView(Clone)/menu/menuItemTemplate(Clone)#2\nwait 60";
+			// Two Rebuild Orders from the shop: one makes the economy city, the other rebuilds it from its core's menu.
+			player.Command("click btnStartGame\nwait 300\nclick btnItemShop\nwait 100\nclick tglStore\nwait 60\nclick " + shop
+				+ "itemFilterView/filterList/filterItemTmp(Clone)#4\nwait 60" + buy + buy + "\nclick " + chrome + "EventMenuClick(Clone)/btnClose\nwait 60"
+				+ "\nclick Slot_104\nwait 60\nclick btnCreate\nwait 60\nclick btnConfirm\nwait 400" + rebuild + "\nclick btnUse\nwait 60\nclick btnConfirm\nwait 1",
+				"waiting 1 frames", deadline);
+			TreeUntil(player, t => Regex.IsMatch(t, @"^\s*Slot_1\r?\n\s*building_secondary_militarycenter_1_0\(Clone\)", RegexOptions.Multiline)
+				&& t.Contains("building_secondary_trainingpitch_0_0(Clone)") && !t.Contains("building_secondary_farm"), deadline, server);
+			// With the march center's build running, the core's Rebuild says it can't.
+			player.Command("wait 200\nclick Slot_2\nwait 60\nclick btnBuild\nwait 60" + rebuild + "\nwait 1", "waiting 1 frames", deadline);
+			TreeUntil(player, t => t.Contains("lblMessage  \"" + Line("popup.cannot_rebuild_buidling_secondarycity") + "\""), deadline, server);
+		}, "--level", "11", "--resources", "8000", "--gold", "1000");
+	}
+
 	// Runs the server stand-in (with its settings) and the player in a fresh work folder, plays the steps, then quits.
 	static void Play(string workName, Action<Child, Child, DateTime> steps, params string[] serverArgs)
 	{
