@@ -141,10 +141,6 @@ public class MapMenu : ChromeIconsMenu
             // same as map
             SwitchToMapStyle();
 		}
-
-        // This runs after every style, so the bookmark toggle always ends up hidden, including in
-        // map style.
-        tglBookmark.gameObject.SetActive(false);
 	}
 	
 	void SwitchToCityStyle ()
