@@ -74,13 +74,11 @@ public enum GUIDialogId
     CommonInfoTip,
     AllianceMemberInfo,
     CityView,
-    MainChromCore,
-    MePlayerInfo,
     MyCityView,
-    OtherPlayerInfo,
-    OtherPlayerSelfInfo,
-    PlayerInfoOther,
-    PlayerInfoSelf,
     // BattleView opens its result under this name: the dialog InitGUITask registers as BattleResult.
     BattleSummaryDialog = BattleResult,
+    // The reports (transport, reinforcement, battle) and the chat open a lord's info under these names, each with his
+    // id: the Player Info dialog that the chrome's player head opens for the lord himself.
+    MainChromCore = PlayerInfo, MePlayerInfo = PlayerInfo, OtherPlayerInfo = PlayerInfo, OtherPlayerSelfInfo = PlayerInfo,
+    PlayerInfoOther = PlayerInfo, PlayerInfoSelf = PlayerInfo,
 }
