@@ -13,7 +13,7 @@ public static class FTETriggerCondition
     public static bool isLevelUp = false;
 
     // Tutorials started on the level-up that unlocks the function_unlock entry.
-    private static readonly Dictionary<TriggerFTE, string> LevelUnlockFTEs = new Dictionary<TriggerFTE, string>
+    public static readonly Dictionary<TriggerFTE, string> LevelUnlockFTEs = new Dictionary<TriggerFTE, string>
     {
         { TriggerFTE.GeneralEnhancement, "general_enhance" },
         { TriggerFTE.GeneralSkill, "general_skill" },

@@ -28,6 +28,7 @@ namespace GameServerStandIn
 			m_State = new GameState(gds) { NewLordProtection = settings.Protection, NewLordLevel = (uint)settings.Level };
 			if (settings.Resources >= 0) m_State.NewLordResources = (ulong)settings.Resources;
 			if (settings.Gold >= 0) m_State.NewLordGold = (ulong)settings.Gold;
+			if (settings.Exp >= 0) m_State.NewLordExp = (ulong)settings.Exp;
 			if (settings.Camp != null) m_State.NewLordCamp = (CampType)"NESW".IndexOf(settings.Camp);
 			m_Handlers = new Handlers(m_State) { LordOnRegister = !settings.Fte };
 			if (!string.IsNullOrEmpty(settings.Announcement)) m_Handlers.Announcements.Add(settings.Announcement);

@@ -192,7 +192,13 @@ namespace GameServerStandIn
 				LastEnergySpawnAt = now,
 			};
 			GdsRow lv = Gds["player_level"].By("player_lv", NewLordLevel);
-			if (lv != null) { p.Level = NewLordLevel; p.Exp = (ulong)lv.Int("player_exp"); }
+			if (lv != null) { p.Level = NewLordLevel; p.Exp = (ulong)lv.Int("player_exp") + NewLordExp; }
+			// A lord of that level has seen the tutorials that start on the level-ups up to it.
+			foreach (var t in FTETriggerCondition.LevelUnlockFTEs)
+			{
+				GdsRow u = Gds["function_unlock"].By("unlock_function", t.Value);
+				if (u != null && u.Int("player_level") <= NewLordLevel && !a.FteSteps.Contains(t.Key.ToString())) a.FteSteps.Add(t.Key.ToString());
+			}
 			p.City = NewCity(p, camp, now);
 			p.Energy = EnergyLimit(p);
 			p.Items["speedup_5m"] = 2;

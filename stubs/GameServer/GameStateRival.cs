@@ -1,5 +1,5 @@
 // Game server stand-in: lords against lords. How long a new lord's city is protected from scouting and attack, and
-// the camp, level, resources and gold new lords are given (server settings).
+// the camp, level, experience, resources and gold new lords are given (server settings).
 namespace GameServerStandIn
 {
 	public partial class GameState
@@ -8,8 +8,9 @@ namespace GameServerStandIn
 		public long NewLordProtection = -1;
 		// Null: the camp with the fewest lords (--camp).
 		public proto_structs.CampType? NewLordCamp;
-		// The lord level a new lord starts at (--level), with that level's experience.
+		// The lord level a new lord starts at (--level), with that level's experience and this much more (--exp).
 		public uint NewLordLevel = 1;
+		public ulong NewLordExp;
 		// The food, wood and silver a new lord's city starts with (--resources).
 		public ulong NewLordResources = 5000;
 		// The gold a new lord starts with (--gold).

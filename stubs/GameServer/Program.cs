@@ -8,7 +8,7 @@ namespace GameServerStandIn
 	public static class Program
 	{
 		const string Usage =
-			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte] [--protection S] [--camp N|E|S|W] [--level N] [--resources N] [--gold N]\n" +
+			"GameServer [--data DIR] [--http-port N] [--game-port N] [--clear-token TOKEN] [--hidden ID,ID,...] [--announcement TEXT] [--fte] [--protection S] [--camp N|E|S|W] [--level N] [--exp N] [--resources N] [--gold N]\n" +
 			"  --data        the data folder (data/ at the repo root); env GAME_SERVER_DATA\n" +
 			"  --http-port   connect, resource and log server port (the client's LoginProxy.connectPort: 1901); env GAME_SERVER_HTTP_PORT\n" +
 			"  --game-port   game socket port, sent to the client as login_addr (1902); env GAME_SERVER_GAME_PORT\n" +
@@ -22,7 +22,8 @@ namespace GameServerStandIn
 			"  --camp        the camp of the lord a new device is given (else the camp with the fewest lords), so lords of\n" +
 			"                one run are neighbours; env GAME_SERVER_CAMP\n" +
 			"  --level       the lord level a new lord starts at, with that level's experience (player_level; 1); env\n" +
-			"                GAME_SERVER_LEVEL\n" +
+			"                GAME_SERVER_LEVEL; such a lord has seen the tutorials that start on the level-ups up to it\n" +
+			"  --exp         the experience a new lord has past his level's (0); env GAME_SERVER_EXP\n" +
 			"  --resources   the food, wood and silver a new lord's city starts with (5000); env GAME_SERVER_RESOURCES\n" +
 			"  --gold        the gold a new lord starts with (500); env GAME_SERVER_GOLD";
 
@@ -41,6 +42,7 @@ namespace GameServerStandIn
 			settings.Level = ParsePort(Environment.GetEnvironmentVariable("GAME_SERVER_LEVEL"), 1);
 			settings.Resources = ParseSeconds(Environment.GetEnvironmentVariable("GAME_SERVER_RESOURCES"));
 			settings.Gold = ParseSeconds(Environment.GetEnvironmentVariable("GAME_SERVER_GOLD"));
+			settings.Exp = ParseSeconds(Environment.GetEnvironmentVariable("GAME_SERVER_EXP"));
 
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -60,14 +62,15 @@ namespace GameServerStandIn
 					case "--level": settings.Level = ParsePort(v, -1); i++; break;
 					case "--resources": settings.Resources = ParseSeconds(v ?? "x"); i++; break;
 					case "--gold": settings.Gold = ParseSeconds(v ?? "x"); i++; break;
+					case "--exp": settings.Exp = ParseSeconds(v ?? "x"); i++; break;
 					case "-h":
 					case "--help": Console.WriteLine(Usage); return 0;
 					default: Console.Error.WriteLine("unknown argument: " + a + "\n" + Usage); return 2;
 				}
 			}
-			if (settings.HttpPort <= 0 || settings.GamePort <= 0 || settings.Protection < -1 || settings.Level <= 0 || settings.Resources < -1 || settings.Gold < -1 || (settings.Camp != null && (settings.Camp.Length != 1 || "NESW".IndexOf(settings.Camp) < 0)))
+			if (settings.HttpPort <= 0 || settings.GamePort <= 0 || settings.Protection < -1 || settings.Level <= 0 || settings.Resources < -1 || settings.Gold < -1 || settings.Exp < -1 || (settings.Camp != null && (settings.Camp.Length != 1 || "NESW".IndexOf(settings.Camp) < 0)))
 			{
-				Console.Error.WriteLine("bad port, protection, camp, level, resources or gold\n" + Usage);
+				Console.Error.WriteLine("bad port, protection, camp, level, exp, resources or gold\n" + Usage);
 				return 2;
 			}
 			settings.DataDir = FindDataDir(settings.DataDir);
@@ -107,7 +110,7 @@ namespace GameServerStandIn
 			return int.TryParse(s, out p) && p > 0 && p < 65536 ? p : -1;
 		}
 
-		// -1 (the default) when not given, -2 when not a whole number of 0 or more (seconds, resources, gold).
+		// -1 (the default) when not given, -2 when not a whole number of 0 or more (seconds, resources, gold, exp).
 		static long ParseSeconds(string s)
 		{
 			long v;
@@ -159,6 +162,7 @@ namespace GameServerStandIn
 		public int Level = 1;
 		public long Resources = -1;
 		public long Gold = -1;
+		public long Exp = -1;
 
 		public string HttpAddr { get { return Host + ":" + HttpPort; } }
 		public string GameAddr { get { return Host + ":" + GamePort; } }
