@@ -179,7 +179,7 @@ public class BattleTests
 		App.ProxyMgr.BattleProxy.GetBattleInfoByMarchTeamId(team.marchTeamId, () => { }, bi => info = bi);
 		Assert.True(w.Until(() => info != null));
 		GameUtils.SwitchToRealtimeBattleScene(info.info);
-		Assert.True(TestEnv.FramesUntil(() => BattleView.Current != null && BattleView.Current.IsBattlePlaying, 1000, 5), "the battle did not start");
+		Assert.True(TestEnv.FramesUntil(() => BattleView.Current != null && BattleView.Current.IsBattlePlaying, 1000, 5), "the battle did not start in " + App.SceneMgr.CurrentSceneId);
 		return fought;
 	}
 

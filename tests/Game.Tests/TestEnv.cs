@@ -149,7 +149,16 @@ static class TestEnv
 	{
 		// A scene switch still under its cloud ends first, while the server answers: a later test's switch would be refused as busy.
 		var running = typeof(GlobalCloudMaskMediator).GetField("isRunning", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		FramesUntil(() => Array.TrueForAll(UnityEngine.Object.FindObjectsOfType<GlobalCloudMaskMediator>(), m => !(bool)running.GetValue(m)), 600, 5);
+		if (!FramesUntil(() => Array.TrueForAll(UnityEngine.Object.FindObjectsOfType<GlobalCloudMaskMediator>(), m => !(bool)running.GetValue(m)), 600, 5))
+		{
+			// One that waits on this session's server for ever is made anew, as a new login makes it.
+			typeof(App).GetMethod("DestroyCloudMask", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
+			App.CreateCloudMask();
+			FramesUntil(() => UnityEngine.Object.FindObjectsOfType<GlobalCloudMaskMediator>().Length > 0, 300, 5);
+		}
+		// So is the battle being watched: a later session's battle of the same id would be taken for it.
+		foreach (BattleSpectatorModule m in UnityEngine.Object.FindObjectsOfType<BattleSpectatorModule>())
+			typeof(BattleSpectatorModule).GetField("curTicket", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(m, null);
 		App.SocketMgr.Close();
 		// The next test's session starts with none of this one's marches, battles or dialogs, as a new login would.
 		App.SocketMgr.FakeDispatch(common.ResponseId.MARCHES, new proto_structs.RpMarches());
