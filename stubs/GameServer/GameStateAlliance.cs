@@ -877,30 +877,29 @@ namespace GameServerStandIn
 		public List<AllianceRaid> AllianceRaids(AllianceData a)
 		{
 			var list = new List<AllianceRaid>();
+			Action<March, AllianceLord, AllianceLord> add = (x, attacker, defender) => list.Add(new AllianceRaid
+			{
+				id = x.Info.id, attacker = RaidInfo(attacker), defender = RaidInfo(defender), type = RaidType.RAID_TYPE_ATTACK,
+				raidAt = x.Info.jobParams != null ? x.Info.jobParams.endAt : 0,
+			});
 			foreach (AllianceLord m in a.Members)
 				if (m.Player != null)
 				{
 					foreach (March x in MarchesAgainst(m.Player))
-						list.Add(new AllianceRaid
-						{
-							id = x.Info.id, attacker = RaidInfo(LordOf(x.Owner)), defender = RaidInfo(m), type = RaidType.RAID_TYPE_ATTACK,
-							raidAt = x.Info.jobParams != null ? x.Info.jobParams.endAt : 0,
-						});
+						add(x, LordOf(x.Owner), m);
 					foreach (March x in MarchesOf(m.Player))
 						if (x.Target != null && LordOf(x.Target).Alliance != a && x.Info.marchStatus == MarchStatus.MARCH_STATUS_MARCHING
 							&& x.Info.marchType == MarchType.ATTACK_MARCH)
-							list.Add(new AllianceRaid
-							{
-								id = x.Info.id, attacker = RaidInfo(m), defender = RaidInfo(LordOf(x.Target)), type = RaidType.RAID_TYPE_ATTACK,
-								raidAt = x.Info.jobParams != null ? x.Info.jobParams.endAt : 0,
-							});
+							add(x, m, LordOf(x.Target));
 				}
 			return list;
 		}
 
-		// A battle a member fought (for the map's battles to tell): a line in the battle reports of each side's alliance.
-		public void AllianceBattle(Player attacker, Player defender, MarchType type, BattleResult result, BattleLocation location, long now)
+		// A battle a member fought (the map's and the city war's battles between lords tell it): a line in the battle reports
+		// of each side's alliance. The result is the attacker's win, or a defender's win by its number, 2.
+		public void AllianceBattle(Player attacker, Player defender, MarchType type, bool attackerWon, BattleLocation location, long now)
 		{
+			BattleResult result = attackerWon ? BattleResult.RESULT_ATTACKER : (BattleResult)2;
 			AllianceLord a = LordOf(attacker), d = LordOf(defender);
 			Func<AllianceLord, RaidHistoryPlayerInfo> info = l => new RaidHistoryPlayerInfo
 			{

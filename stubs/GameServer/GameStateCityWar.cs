@@ -340,7 +340,7 @@ namespace GameServerStandIn
 				if (dm != null) m.Owner.Kills += (uint)Casualties(dm.Team, b.result.defender_remains);
 				FileReport(d, m.Owner, MailType.PVP_BATTLE_REPORT, (won ? "Defeat at " : "Victory at ") + where,
 					won ? MailVo.SummaryType.Battle_Lose : MailVo.SummaryType.Battle_Won, new ReportContent { battleReportContent = content });
-				AllianceBattle(m.Owner, d, m.Info.marchType, won ? BattleResult.RESULT_ATTACKER : (BattleResult)2, b.location, m.BattleEndsAt);
+				AllianceBattle(m.Owner, d, m.Info.marchType, won, b.location, m.BattleEndsAt);
 				if (won && dm != null) { Retreat(dm, dm.Seconds, now); Touch(dm); }
 				MapDirty.Add(d);
 				m.Target = null;

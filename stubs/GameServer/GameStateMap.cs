@@ -1119,8 +1119,7 @@ namespace GameServerStandIn
 			if (d != null)
 				FileReport(d, m.Owner, MailType.PVP_BATTLE_REPORT, (won ? "Defeat by " : "Victory over ") + m.Owner.Name,
 					won ? MailVo.SummaryType.Battle_Lose : MailVo.SummaryType.Battle_Won, new ReportContent { battleReportContent = content });
-			// A battle between lords: a line in each side's alliance's battle reports (a defender's win by its number, 2).
-			if (d != null) AllianceBattle(m.Owner, d, m.Info.marchType, won ? BattleResult.RESULT_ATTACKER : (BattleResult)2, b.location, m.BattleEndsAt);
+			if (d != null) AllianceBattle(m.Owner, d, m.Info.marchType, won, b.location, m.BattleEndsAt);
 		}
 
 		// The battles a lord takes part in, or at his city, still being fought.
