@@ -72,13 +72,12 @@ public enum GUIDialogId
     FortressBattleDialog,
     CampWarRankReward,
     CommonInfoTip,
-    AllianceMemberInfo,
-    CityView,
-    MyCityView,
     // BattleView opens its result under this name: the dialog InitGUITask registers as BattleResult.
     BattleSummaryDialog = BattleResult,
     // The reports (transport, reinforcement, battle) and the chat open a lord's info under these names, each with his
     // id: the Player Info dialog that the chrome's player head opens for the lord himself.
     MainChromCore = PlayerInfo, MePlayerInfo = PlayerInfo, OtherPlayerInfo = PlayerInfo, OtherPlayerSelfInfo = PlayerInfo,
     PlayerInfoOther = PlayerInfo, PlayerInfoSelf = PlayerInfo,
+    // A march's and a city's portrait on the map open their lord's info under these names, with his id.
+    AllianceMemberInfo = PlayerInfo, CityView = PlayerInfo, MyCityView = PlayerInfo,
 }
