@@ -762,7 +762,7 @@ public class MapTests
 			Assert.Contains(dlg.time.text, new[] { TimeFormatter.FormatH2M2S2Trim(left), TimeFormatter.FormatH2M2S2Trim(left + 1) });
 			Assert.True(dlg.btnRecall.gameObject.activeSelf);
 			// The portrait opens the lord's info (under MyCityView for his own march).
-			Assert.True(TestEnv.FramesUntil(() => UICamera.Click(dlg.sprPlayerIcon.gameObject), 60, 5));
+			Tap(dlg, "sprPlayerIcon");
 			PlayerInfoDialog info = Dialog<PlayerInfoDialog>(w);
 			Assert.True(w.Until(() => info.lblName.text == w.Lord.Name));
 			TestEnv.CloseDialogsLeftOpen();
