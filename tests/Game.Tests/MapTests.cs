@@ -635,7 +635,10 @@ public class MapTests
 			App.ProxyMgr.MapProxy.Init();
 			MarchTeam team = Squad(w, "infantry", 400);
 			w.Connect();
-			var map = new GameObject("MapView").AddComponent<MapView>();
+			// The map scene's view if an earlier test left the game there: a second view would take MapView.Current from it
+			// and leave none once destroyed (the next scene switch's SceneMap.OnWillExit would throw under its cloud).
+			bool own = MapView.Current == null;
+			MapView map = own ? new GameObject("MapView").AddComponent<MapView>() : MapView.Current;
 			try
 			{
 				ResourceField f = FieldNear(w, ResourceType.RES_WOOD);
@@ -657,7 +660,7 @@ public class MapTests
 				TestEnv.Frames(10);
 				Assert.Equal(new Coord(392, 878), map.At);
 			}
-			finally { UnityEngine.Object.Destroy(map.gameObject); TestEnv.CloseDialogsLeftOpen(); }
+			finally { if (own) UnityEngine.Object.Destroy(map.gameObject); TestEnv.CloseDialogsLeftOpen(); }
 		}
 	}
 
