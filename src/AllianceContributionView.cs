@@ -136,10 +136,14 @@ public class AllianceContributionView : GUIView
         btnDonate.isEnabled = true;
         btnJumpToStore.isEnabled = true;
 
-        // Suffix i reads config entry i + 1, so the suffix rows must follow the contribution
-        // config order starting at id 1.
+        // Suffix i reads the config of its row's resource (0 silver, 1 food, 2 wood, 3 item);
+        // any further row reads config entry i + 1.
         for (int i = 0; i < lblInputSuffixArray.Length; i++) {
-            int num = GDSKit.alliance_contribute.GetInstance(i + 1).contribute_content.contribute_quantity;
+            int num = i == 0 ? ContributionHardcoded.SilverGDS().contribute_content.contribute_quantity
+                    : i == 1 ? ContributionHardcoded.FoodGDS().contribute_content.contribute_quantity
+                    : i == 2 ? ContributionHardcoded.WoodGDS().contribute_content.contribute_quantity
+                    : i == 3 ? ContributionHardcoded.ItemGDS().contribute_content.contribute_quantity
+                    : GDSKit.alliance_contribute.GetInstance(i + 1).contribute_content.contribute_quantity;
             string str = ContributionHardcoded.PoorNamedSuffix(num);
             lblInputSuffixArray[i].text = str;
         }
@@ -173,8 +177,7 @@ public class AllianceContributionView : GUIView
         {
             // 越界时重新覆盖input
             long val = 0;
-            // Clamps to [0, GetMaxInput]; text that does not parse as long becomes 0, so
-            // GetDonateArgument's ulong.Parse sees only digits.
+            // Clamps to [0, GetMaxInput]; text that does not parse as long becomes 0.
             if (long.TryParse(ipt.value, out val)) {
                 ulong maxi = GetMaxInput(idx);
                 if (val < 0) {
@@ -345,25 +348,25 @@ public class AllianceContributionView : GUIView
         List<AllianceProxy.DonateWhat> list = new List<AllianceProxy.DonateWhat>();
 
         // 银币
-        ulong num1 = ulong.Parse(iptArray[0].value);
+        ulong num1; ulong.TryParse(iptArray[0].value, out num1);
         if (num1 > 0) {
             list.Add(new AllianceProxy.DonateWhat(3, num1 * (ulong)ContributionHardcoded.SilverGDS().contribute_content.contribute_quantity));
         }
 
         // 粮食
-        ulong num2 = ulong.Parse(iptArray[1].value);
+        ulong num2; ulong.TryParse(iptArray[1].value, out num2);
         if (num2 > 0) {
             list.Add(new AllianceProxy.DonateWhat(1, num2 * (ulong)ContributionHardcoded.FoodGDS().contribute_content.contribute_quantity));
         }
 
         // 木材
-        ulong num3 = ulong.Parse(iptArray[2].value);
+        ulong num3; ulong.TryParse(iptArray[2].value, out num3);
         if (num3 > 0) {
             list.Add(new AllianceProxy.DonateWhat(2, num3 * (ulong)ContributionHardcoded.WoodGDS().contribute_content.contribute_quantity));
         }
 
         // 道具
-        ulong num4 = ulong.Parse(iptArray[3].value);
+        ulong num4; ulong.TryParse(iptArray[3].value, out num4);
         if (num4 > 0) {
             list.Add(new AllianceProxy.DonateWhat(4, num4 * (ulong)ContributionHardcoded.ItemGDS().contribute_content.contribute_quantity));
         }
