@@ -21,12 +21,14 @@ public class AllianceCreateMediator : ShowHideMediator<AllianceCreateView> {
 	private const int TAG_LENGTH_LIMIT = 3;
 
 	private string initRandomString = string.Empty;
+	private Color _needMoneyDefaultColor;
 	public AllianceCreateMediator() {
 
 	}
 
 	public override void OnRegister() {
 		base.OnRegister();
+		_needMoneyDefaultColor = View.lblNeedMoney.color;
 		AddListener(EventId.AllianceCreateSuccess, new EventKit.EventHandler(onCreateSuccess));
 		AddListener(EventId.AllianceValidateFailed, new EventKit.EventHandler(onValidateFailed));
 		AddListener(EventId.AllianceChangeFlagConfirm, new EventKit.EventHandler(onChangeFlagConfirm));
@@ -95,6 +97,15 @@ public class AllianceCreateMediator : ShowHideMediator<AllianceCreateView> {
 		}
 		if (!App.ProxyMgr.AllianceProxy.isLevelEnoughToCreateAlliance()) {
 				View.btnCreate.isEnabled = false;
+		}
+	}
+
+	// The form stays loaded behind the other tabs; gold or level may have come since it was built.
+	public override void OnShow() {
+		base.OnShow();
+		if (App.ProxyMgr.AllianceProxy.isHaveEnoughMoneyCreateAlliance()) {
+			View.lblNeedMoney.color = _needMoneyDefaultColor;
+			View.btnCreate.isEnabled = App.ProxyMgr.AllianceProxy.isLevelEnoughToCreateAlliance();
 		}
 	}
 	
