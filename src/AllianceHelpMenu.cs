@@ -18,11 +18,11 @@ public class AllianceHelpMenu : ChromeIconsMenu
         base.InitMenu(chrome);
         var anchor = GetComponent<GUIAnchor>();
         // Opening slides from the anchor height down to its resting position. Closing slides to
-        // the anchor height starting from a negated y.
+        // the anchor height starting from its resting position.
         openingAnim = new GUIAnchorSlideAnimation(Utils.GetLayoutFromGUIView(this), 
             new Vector2(anchor.position.x, anchor.height), new Vector2(anchor.position.x, anchor.position.y), openDuration);
         closingAnim = new GUIAnchorSlideAnimation(Utils.GetLayoutFromGUIView(this), 
-            new Vector2(anchor.position.x, -anchor.position.y), new Vector2(anchor.position.x, anchor.height), closeDuration);
+            new Vector2(anchor.position.x, anchor.position.y), new Vector2(anchor.position.x, anchor.height), closeDuration);
     }
 
     public void OnAllianceHelpClick() {
