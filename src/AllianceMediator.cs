@@ -11,8 +11,8 @@ public class AllianceMediator : Mediator<AllianceView>
 {
     private GUIViewId mCurShowViewId;                            // 当前显示的视图
     /// <summary>
-    /// Filled as sub-views finish loading; its count is compared against mNeedLoadedViewCount to
-    /// decide when the menu can be built.
+    /// Filled as sub-views finish loading; each arrival lowers mNeedLoadedViewCount, and the menu
+    /// is built when it reaches zero.
     /// </summary>
     private Dictionary<GUIViewId, IShowHideMediator> mMediatorDic = new Dictionary<GUIViewId, IShowHideMediator>(); // 已打开的View对应的mediator
     private Dictionary<AllianceFuncMenuId, GUIViewId> mMenuViewMap = new Dictionary<AllianceFuncMenuId, GUIViewId>();
@@ -179,10 +179,9 @@ public class AllianceMediator : Mediator<AllianceView>
         {
             mMediatorDic.Add(funcView.viewId, funcView.GetComponent<IShowHideMediator>());
             Utils.SetActive(funcView.gameObject, false);
-            // Compares the total cached count with the number still to load, so when some views
-            // were already cached the menu can be built before the last new view arrives, and
-            // possibly more than once.
-            if (mMediatorDic.Count >= mNeedLoadedViewCount)
+            // Counts down the views still to load, so the menu is built once, after the last
+            // new view arrives.
+            if (--mNeedLoadedViewCount == 0)
             {
                 setFuncMenu(menuIdSet, selectMenuId);
             }
