@@ -67,7 +67,7 @@ public class AllianceShopItem : MonoBehaviour
             vo.quality = gds.general_quality;
             vo.mGeneralInfo.name = gds.general_name;
             lblName.text = DropItemVO.GetFragmentText(gds.general_name);
-            own_count = (ulong)App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumberByGeneralName(itemGds.ware_content.ware_name);
+            own_count = (ulong)App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumberByGeneralName(gdsFragment.fragment_matching_general);
         }
         else
         {
