@@ -17,6 +17,6 @@ public class AndroidPNHelper
 		apntags[0] = alias;
 		System.Array.Copy(tags, 0, apntags, 1, tags.Length);
 
-		AndroidBridge.ActivityClassCaller.CallStatic("remotepushSetAliasWithTags", AndroidBridge.WrapCSharpStringArgs(tags));
+		AndroidBridge.ActivityClassCaller.CallStatic("remotepushSetAliasWithTags", AndroidBridge.WrapCSharpStringArgs(apntags));
 	}
 }
