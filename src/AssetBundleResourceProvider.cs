@@ -21,10 +21,14 @@ public class AssetBundleResourceProvider : MonoBehaviour, IResourceProvider
     private Dictionary<string, Utils.RefCountWrapper<UnityEngine.AssetBundle>> aliveBundles = new Dictionary<string, Utils.RefCountWrapper<UnityEngine.AssetBundle>>();
 
     /// <summary>
-    /// The lookup tables are read here, so the usage-info bundle must already be on disk when this
+    /// The lookup tables are read in Awake, so the usage-info bundle must already be on disk when this
     /// component is created.
     /// </summary>
     public AssetBundleResourceProvider()
+    {
+    }
+
+    void Awake()
     {
         InitBundleUsageInfo();
     }
