@@ -189,7 +189,7 @@ public class AttackersMenu : ChromeIconsMenu
                 }
                 else if (m1.jobParams == null)
                 {
-              		return 1;
+              		return m2.jobParams == null ? 0 : 1;
                 }
                else if (m2.jobParams == null)
                {
