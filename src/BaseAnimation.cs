@@ -50,7 +50,7 @@ public abstract class BaseAnimation
 		_completed = true;
 
 		//调用完成回调
-		if (completeHandler != null)
+		if (!_interruptted && completeHandler != null)
 		{
 			completeHandler.Invoke();
 		}
