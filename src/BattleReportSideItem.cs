@@ -194,7 +194,7 @@ public class BattleReportSideItem : MonoBehaviour
         {
             string allTag = string.Empty;
             // Only players in an alliance get a tag and banner; without one the tag stays empty
-            // and an earlier banner is left as it was.
+            // and an earlier banner is hidden.
             if (!string.IsNullOrEmpty(sideInfo.allianceId)){
                 allTag = Utils.ToHtmlColor(colAllianceTag) + '[' + sideInfo.allianceTag + ']';
 
@@ -204,8 +204,13 @@ public class BattleReportSideItem : MonoBehaviour
                     mAllianceBanner = banner.GetComponent<AllianceBanner>();
                     Utils.AddChildAndReset(objBannerTarget, mAllianceBanner.gameObject, true, true);
                 }
+                mAllianceBanner.gameObject.SetActive(true);
                 mAllianceBanner.SetFlagStr(sideInfo.allianceFlag);
                 objBannerTarget.transform.localPosition = isAttack?bannerLeftPos:bannerRightPos;
+            }
+            else if (mAllianceBanner != null)
+            {
+                mAllianceBanner.gameObject.SetActive(false);
             }
 
             // The tag sits on the outer edge of the name: before it on the attacker side, after it
