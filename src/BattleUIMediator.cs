@@ -254,8 +254,8 @@ public class BattleUIMediator : Mediator<BattleUIView>
             popupTask.AddSubTask(new FloatPropertyUpdateAnimation(View.parent.GetComponent<UIWidget>(), /*start*/0, /*target*/1, "alpha", tweenTime).DoAnimation());
             popupTask.AddSubTask(new GoSlideAnimation(View.parent.gameObject,
                 /*start*/
-                                 new Vector3(View.parent.localPosition.x, View.parent.localPosition.y + 100f),
-                                 View.parent.localPosition, 
+                                 new Vector3(origLocalPos.x, origLocalPos.y + 100f, origLocalPos.z),
+                                 origLocalPos, 
                                  tweenTime).DoAnimation());
 		}
 		
