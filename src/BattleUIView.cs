@@ -277,9 +277,9 @@ public class BattleUIView : MonoBehaviour
         // Only one pass runs; badges still overlapping after it are left as they are.
         for (var q = 0; q < 1; ++q)
         {
-            RegulateOverlappingRects_Roughly(locations);
             if (!IsOverlappingExist(locations))
                 break;
+            RegulateOverlappingRects_Roughly(locations);
         }
 
         // Badges are placed at the centres of their adjusted boxes, not at their squads'
@@ -297,7 +297,7 @@ public class BattleUIView : MonoBehaviour
             {
                 var reel = reels[ge.Key];
                 Utils.SetActive(reel.gameObject, true);
-                reel.SetData(uiPos, GetUIPos(lastActorRootUIPos));
+                reel.SetData(uiPos, lastActorRootUIPos);
                 // The line tweens back to the local origin over GeneralUISpeed seconds.
                 TweenPosition.Begin(reel.gameObject, GeneralUISpeed, Vector3.zero);
                 lastActorRootUIPos = worldPos;
@@ -339,10 +339,10 @@ public class BattleUIView : MonoBehaviour
     {
         var generalCount = locations.Count;
 
-        // Most urgent first; the comparer never returns 0, so equal urgencies have no set order.
+        // Most urgent first.
         locations.Sort(delegate (GeneralUILocation lhr, GeneralUILocation rhr)
         {
-            return lhr.urgency > rhr.urgency ? -1 : 1;
+            return rhr.urgency.CompareTo(lhr.urgency);
         }
         );
         //取得重心来畅通别大哥移动的空间
@@ -364,8 +364,9 @@ public class BattleUIView : MonoBehaviour
             var direction = (self.origPos - baricenter).normalized;
             var speed = (self.rect.width + self.rect.height) / 10;
 
-            // A badge whose anchor sits on the centre gets a zero direction and would never stop
-            // moving.
+            // A badge whose anchor sits on the centre moves up, else it would never get clear.
+            if (direction == Vector2.zero)
+                direction = Vector2.up;
             while (CheckOverlapping(self, locations))
             {
                 var x = self.rect;
