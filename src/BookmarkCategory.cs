@@ -53,8 +53,8 @@ public class BookmarkCategory : MonoBehaviour
 		existingBookmark.desc = bookmark.desc;
 
 		RefreshUI();
-		// The whole list is reloaded, because this item list only appends on SetData.
-		bookmarkList.SetData(_bookmarks);
+		// The rows are redrawn in place, because this item list only appends on SetData.
+		bookmarkList.listView.ReloadData();
 	}
 
 	public void RemoveBookmark(proto_structs.Bookmark bookmark)
