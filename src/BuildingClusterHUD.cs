@@ -37,6 +37,7 @@ public class BuildingClusterHUD : HUD
 		Utils.Assert(arg.cbsList.Count > 0, string.Empty);
 		
 		Vector3 pos = new Vector3();
+		int count = 0;
 		foreach (CityBuildingSlot cbs in arg.cbsList) {
 			CityBuilding building = cbs.building;
 			if (null == building) {
@@ -44,11 +45,14 @@ public class BuildingClusterHUD : HUD
 			}
 			
 			pos += arg.provider(building.transform.position, Vector2.zero);
+			count++;
 		}
 		
-		// Divides by the full list count, including slots with no building, which pull the mean
-		// toward the origin.
-		pos /= arg.cbsList.Count;
+		// Divides by the number of slots that hold a building; with none, the position is kept.
+		if (0 == count) {
+			return;
+		}
+		pos /= count;
 		
 		gameObject.transform.position = pos;
 		// Local z is zeroed so the label stays in the UI plane whatever depth the provider
