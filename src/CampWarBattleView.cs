@@ -125,7 +125,8 @@ public class CampWarBattleView : MonoBehaviour
             }
         }
         tileArrs.Clear();
-        tileArrs.AddRange(tiles);
+        if (tiles != null)
+            tileArrs.AddRange(tiles);
         // Copies the current handler, so clickCoordHandler must be set before this call.
         fortress1.clickCoordHandler = clickCoordHandler;
         fortress2.clickCoordHandler = clickCoordHandler;
