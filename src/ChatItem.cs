@@ -138,9 +138,9 @@ public class ChatItem : MonoBehaviour {
 
                 GUIAnchor flagAnchor = campFlag.GetComponent<GUIAnchor>();
                 // Rows are reused, so if the anchors are already right-aligned the one-off mirror
-                // layout below is skipped; this early return also skips ForceUpdateLayouts at the
-                // end.
+                // layout below is skipped; the layouts are still forced before this early return.
                 if (flagAnchor.anchorType == GUIAnchor.AnchorType.RightTop) {
+                    thisAnchor.ForceUpdateLayouts(false);
                     return;
                 }
                 flagAnchor.anchorType = GUIAnchor.AnchorType.RightTop;
@@ -192,6 +192,7 @@ public class ChatItem : MonoBehaviour {
                 // Same reuse check as the own-message branch: the left-aligned layout is applied
                 // only when switching from right-aligned.
                 if (flagAnchor.anchorType == GUIAnchor.AnchorType.LeftTop) {
+                    thisAnchor.ForceUpdateLayouts(false);
                     return;
                 }
                 flagAnchor.anchorType = GUIAnchor.AnchorType.LeftTop;
