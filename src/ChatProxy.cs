@@ -90,6 +90,8 @@ public class ChatProxy : Proxy
             return;
 
         daldemex.ChatChannelType t = msg.chatChannelType;
+        if (!channelMsg.ContainsKey(t))
+            channelMsg.Add(t, new Queue<int>());
         int deleteI = -1;
         // Once a channel holds 500 messages the oldest one is evicted before the new one is added,
         // so each channel stays at or below 500.
@@ -135,6 +137,8 @@ public class ChatProxy : Proxy
     public List<daldemex.RpChatMessage> GetMsgByChannel(daldemex.ChatChannelType t)
     {
         List<daldemex.RpChatMessage> msgList = new List<daldemex.RpChatMessage>();
+        if (!channelMsg.ContainsKey(t))
+            return msgList;
         foreach (int i in channelMsg[t])
         {
             msgList.Add(allMsg[i]);
