@@ -666,6 +666,7 @@ public class CityProxy : Proxy, EventKit.IEventListener
 	public void CollectAll(int cityPos, SocketMgr.SuccessCallback successCallback) {
 		RqBuilding rq = RequestVO.Create<RqBuilding>();
 		rq.cityId = _city.id;//当前城池的Id
+		rq.cityPosition = cityPos;
 		rq.buildingId = String.Empty;
 		rq.slot = 0;
 		App.SocketMgr.SendProto(RequestId.H_GATHER_RES_ALL, rq.rqData.seqNum, rq, true, successCallback);
