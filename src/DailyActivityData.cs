@@ -57,7 +57,7 @@ public class DailyActivityData
 		SortQuestList();
 
 		TotalScore = 0;
-		CurrentScore = 125;
+		CurrentScore = 0;
 		foreach(dailyactivity_quest dq in DailyActivityList)
 		{
 			// TotalScore is the most that can be earned: score per completion times max count,
