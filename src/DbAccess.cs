@@ -37,6 +37,9 @@ public class DbAccess
         }
         catch (Exception e)
         {
+            if (dbConnection != null)
+                dbConnection.Dispose();
+            dbConnection = null;
         }
     }
 
