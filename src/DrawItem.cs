@@ -91,6 +91,7 @@ public class DrawItem : MonoBehaviour
 								cdTips.SetActive(true);
 								freeTips.SetActive(false);
 								cdTip.text = DI18n.T("dialog.free.luckydraw.need.time");
+								cdTime.gameObject.SetActive(true);
 								cdTime.text = TimeFormatter.FormatH2M2S2Trim(leftTime);
 								HideFreeTuijianEffect();
 							}
@@ -108,7 +109,7 @@ public class DrawItem : MonoBehaviour
 							cdTips.SetActive(true);
 							freeTips.SetActive(false);
 							cdTip.text = DI18n.T("dialog.free.luckydraw.empty");
-							// This hides the timer label, and nothing in this class shows it
+							// This hides the timer label; the cooldown state above shows it
 							// again.
 							cdTime.gameObject.SetActive(false);
 							HideFreeTuijianEffect();
