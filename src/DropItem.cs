@@ -361,6 +361,7 @@ public class DropItem : MonoBehaviour
 
                 case DropItemVO.DropStyle.CountBesidesIcon:
                 case DropItemVO.DropStyle.CountBesidesIconNoScale:
+                case DropItemVO.DropStyle.SmallIconWithCountAtRight:
                     {
                         lblCountBesides.text = countText;
                         lblCountBesides.color = curCountCol;
@@ -531,7 +532,7 @@ public class DropItem : MonoBehaviour
             case DropItemVO.DropStyle.SmallIconWithCountAtRight:
                 {
                     lblCount_cost.gameObject.SetActive(false);
-                    lblCountBesides.gameObject.SetActive(true);
+                    lblCountBesides.gameObject.SetActive(vo.isShowCount);
                     // Enlarges only the label, doubling its scale inside the icon.
                     lblCountBesides.gameObject.transform.localScale = new Vector3(2f, 2f, 2f);
                     gridLabel.gameObject.SetActive(false);
