@@ -116,7 +116,7 @@ public class EnergyMediator : Mediator<EnergyDialog>
             Utils.SetActive(View.objBuyGroup, true);
             Utils.SetActive(View.objVipGroup, false);
 
-            UpdateBuyGroup();
+            UpdateSelectBuyCount(mSelectBuyTimes);
         }
         else
         {
