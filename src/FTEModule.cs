@@ -551,7 +551,7 @@ public class FTEModule : Module {
                                                             "DragContent"});
                 App.EventMgr.Post(EventId.FTESquadCenterHighLightSquad, 3);
             }));
-            _steps.Add(new FTEStepPlayDragAnim("GeneralItem_0_1", "squadUnit" + 4));
+            _steps.Add(new FTEStepPlayDragAnim("GeneralItem_0_0", "squadUnit" + 4));
             // Waits for the squad request the drag sends, then answers it with faked march, unit
             // and general lists, because the socket is still offline.
             _steps.Add(new FTEStepWaitEvent(EventId.SocketRequest, delegate {
