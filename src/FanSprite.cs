@@ -49,16 +49,17 @@ public class FanSprite : MonoBehaviour
         if (sprite != null)
         {
             //改变sprite
-            if (sprite != preSprite)
+            bool spriteChanged = sprite != preSprite;
+            if (spriteChanged)
             {
-                // Refreshes the UV centre and width from the new sprite. preSprite is never
-                // assigned, so this also runs on every later frame.
+                // Refreshes the UV centre and width from the new sprite.
                 GetSpriteInfo();
+                preSprite = sprite;
             }
-            if (fillRate != preRate || preColor != setColor)
+            if (spriteChanged || fillRate != preRate || preColor != setColor)
             {
-                // The cached values are updated first, so the mesh is rebuilt only when the fill
-                // rate or colour changes.
+                // The cached values are updated first, so the mesh is rebuilt only when the sprite,
+                // fill rate or colour changes.
                 preRate = fillRate;
                 preColor = setColor;
                 RecalcMesh(fillRate, preColor);
