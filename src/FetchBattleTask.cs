@@ -26,13 +26,15 @@ public class FetchBattleTask : Task, EventKit.IEventListener, IDisposable
     public override IEnumerator Exec()
     {
         var onFailWrapper = new SocketMgr.FailCallbak(()=> {
-            // With no onFail set, a failure does not end the task, so Exec keeps waiting for data
-            // or the interrupt event.
-            if (isInterrupted || null == arg.onFail)
+            // A failure ends the task whether or not onFail is set.
+            if (isInterrupted)
             {
                 return;
             }
-            arg.onFail();
+            if (null != arg.onFail)
+            {
+                arg.onFail();
+            }
             isInterrupted = true;
         });
 
