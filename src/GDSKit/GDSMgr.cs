@@ -360,7 +360,11 @@ namespace GDSKit
             // example, a'b becomes 'a''b'.
             string sqlCommand = "SELECT gdscontent FROM gdsdump WHERE gdskey = '" + (key == null ? key : key.Replace("'", "''")) + "'";
             SqliteDataReader sqlReader = DBInstance.ExecuteQuery(sqlCommand);
-            string gdsStr = Convert.ToString(sqlReader.GetValue(0));
+            string gdsStr = string.Empty;
+            if (sqlReader.Read())
+            {
+                gdsStr = Convert.ToString(sqlReader.GetValue(0));
+            }
             sqlReader.Close();
             DBInstance.CloseSqlConnection();
             return gdsStr;
