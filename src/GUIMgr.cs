@@ -300,14 +300,13 @@ public class GUIMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// Because of the break, this removes only the first child view. The recursively flag is not
+    /// This removes every child view. The recursively flag is not
     /// read.
     /// </summary>
     public void RmvAllSubviews(GUIView parent, bool recursively=false) {
 		GUIView[] viewArray = parent.ChildrenViews.ToArray();
 		foreach (GUIView v in viewArray) {
 			RmvSubview(parent, v);
-            break;
 		}
 	}
 
@@ -612,11 +611,12 @@ public class GUIMgr : MonoBehaviour {
         // "synchronously" load template and dialog prefab
         var templateLoader = new GoLoader(templateInfo.prefabName);
         yield return templateLoader.Load();
-        // If a prefab fails to load, the mask is destroyed but the lock taken by the caller is not
-        // released here.
+        // If a prefab fails to load, the mask is destroyed and the lock taken by the caller is
+        // handed on to the next queued request.
         if (templateLoader.state != GoLoader.State.LoadSuccess) {
             DebugLogger.LogError("OpenDialogCo " + dialogId.ToString() + " load " + templateInfo.prefabName + " " + templateLoader.state.ToString());
             Destroy(maskGo);
+            yield return TryToReleaseAnimLockCo();
             yield break;
         }
         var dialogLoader = new GoLoader(dialogInfo.prefabName);
@@ -624,6 +624,7 @@ public class GUIMgr : MonoBehaviour {
         if (dialogLoader.state != GoLoader.State.LoadSuccess) {
             DebugLogger.LogError("OpenDialogCo " + dialogId.ToString() + " load " + dialogInfo.prefabName + " " + dialogLoader.state.ToString());
             Destroy(maskGo);
+            yield return TryToReleaseAnimLockCo();
             yield break;
         }
 
@@ -1111,7 +1112,8 @@ public class GUIMgr : MonoBehaviour {
 			else
 				_noneBlockedInfos.Enqueue(info);
 			// A coroutine is started for every toaster. When one is already showing, the new
-			// coroutine exits and the info waits in its queue for HideToasterCo to pick it up.
+			// coroutine exits and the info waits in its queue for HideToasterCo (or AbortToaster)
+			// to pick it up.
 			App.TaskMgr.Exec(ShowToasterCo(info.blocked, info.toasterType));
 		}
     }
@@ -1129,7 +1131,7 @@ public class GUIMgr : MonoBehaviour {
     Action afterQueueEmptied = null;
     /// <summary>
     /// Blocks map and city gestures for as long as reward toasters are queued. They are turned back
-    /// on only in HideQuestToaster.
+    /// on in HideQuestToaster, or in AbortQuestToasterCo when a toaster cannot be shown.
     /// </summary>
     IEnumerator ShowQuestToasterCo(Toaster.ToasterInfo info) {
         toasterReword.SetActive(true);
@@ -1137,16 +1139,22 @@ public class GUIMgr : MonoBehaviour {
         CityAndMapViewEnabled = false;
 
         string prefabName = Toaster.GetPrefabNameByType(info.toasterType);
-        // These early exits leave questRewardToasterShow true and the mask active, so any later
-        // reward toasters only go into the queue.
+        // On these early exits the reward container is hidden and the next queued reward toaster
+        // is tried.
         if (prefabName == null)
+        {
+            yield return AbortQuestToasterCo();
             yield break;
+        }
 
         var loader = new GoLoader(prefabName);
         yield return loader.Load();
 
         if (loader.state != GoLoader.State.LoadSuccess)
+        {
+            yield return AbortQuestToasterCo();
             yield break;
+        }
 
         var toasterGo = ((GameObject)Instantiate(loader.go));
         Utils.AddChildAndReset(toasterReword, toasterGo);
@@ -1160,6 +1168,25 @@ public class GUIMgr : MonoBehaviour {
         
         yield return new UIPanelAlphaAnimation(toasterPnl, 0, 1, _toasterDur).DoAnimation();
         yield return toasterInstance.Show(HideQuestToaster(toasterGo,info), DestroyQuestToaster(toasterGo));
+    }
+
+    private IEnumerator AbortQuestToasterCo()
+    {
+        toasterReword.gameObject.SetActive(false);
+        CityAndMapViewEnabled = true;
+        if (questRewardToaster.Count > 0)
+        {
+            yield return ShowQuestToasterCo(questRewardToaster.Dequeue());
+        }
+        else
+        {
+            questRewardToasterShow = false;
+            if (afterQueueEmptied != null)
+            {
+                afterQueueEmptied.Invoke();
+                afterQueueEmptied = null;
+            }
+        }
     }
 
     IEnumerator DestroyQuestToaster(GameObject toasterGo)
@@ -1236,13 +1263,19 @@ public class GUIMgr : MonoBehaviour {
 
 			string prefabName = Toaster.GetPrefabNameByType(_curInfo.toasterType);
 			if (prefabName == null)
+			{
+				AbortToaster(toasterType);
 				yield break;
+			}
 
 			var loader = new GoLoader(prefabName);
 			yield return loader.Load();
 
 			if (loader.state != GoLoader.State.LoadSuccess)
+			{
+				AbortToaster(toasterType);
 				yield break;
+			}
 
 			var toasterGo = ((GameObject)Instantiate(loader.go));
 			Utils.AddChildAndReset(toaster, toasterGo);
@@ -1258,6 +1291,18 @@ public class GUIMgr : MonoBehaviour {
 			yield return toasterInstance.Show(HideToasterCo(toasterGo, blocked, toasterType), DestroyToasterCo(toasterGo, prefabName));
         }
 	}
+
+    private void AbortToaster(Toaster.ToasterType toasterType)
+    {
+        _toasterShowing = false;
+        if (_blockedInfos.Count > 0 || _noneBlockedInfos.Count > 0)
+            App.TaskMgr.Exec(ShowToasterCo(_blockedInfos.Count > 0, toasterType));
+        else
+        {
+            toaster.gameObject.SetActive(false);
+            CityAndMapViewEnabled = true;
+        }
+    }
 
     private List<GameObject> deprecatedToasters = new List<GameObject>();
 	IEnumerator DestroyToasterCo(GameObject toasterInst, string prefabName)
