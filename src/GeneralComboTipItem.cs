@@ -98,7 +98,7 @@ public class GeneralComboTipItem : MonoBehaviour {
             var gemEffect = comboInfo.activeEffect[i];
 
             // The description key index is the position within the active list; the inactive loop
-            // below restarts its index at 0.
+            // below continues the index after the active effects.
             string descKey = "general_combo." + comboInfo.gds.general_composition_name + ".desc" + i;
             extraParamDic.Clear();
             for (int j = 0; j < gemEffect.buffIds.Count; j++)
@@ -143,7 +143,7 @@ public class GeneralComboTipItem : MonoBehaviour {
         for (int i = 0; i < comboInfo.inactiveEffect.Count; i++)
         {
             var gemEffect = comboInfo.inactiveEffect[i];
-            string descKey = "general_combo." + comboInfo.gds.general_composition_name + ".desc" + i;
+            string descKey = "general_combo." + comboInfo.gds.general_composition_name + ".desc" + (comboInfo.activeEffect.Count + i);
             extraParamDic.Clear();
             for (int j = 0; j < gemEffect.buffIds.Count; j++)
             {
