@@ -115,15 +115,14 @@ public class GeneralFragmentProxy : Proxy
     
     #region API
     /// <summary>
-    /// The universalFragmentNumber argument is not sent; the request always carries zero universal
-    /// fragments.
+    /// The universalFragmentNumber argument is sent as the number of universal fragments to use.
     /// </summary>
     public void Composite(string fragmentName, int universalFragmentNumber, SocketMgr.SuccessCallback sc)
     {
         proto_structs.RqCompositeGeneral rq = RequestVO.Create<proto_structs.RqCompositeGeneral>();
         rq.type = fragmentName;
         
-        rq.uniFragQty = 0u;
+        rq.uniFragQty = (uint)universalFragmentNumber;
         
         App.SocketMgr.SendProto(RequestId.H_PUT_COMPOSITE_GENERAL, rq.rqData.seqNum, rq, true, sc, null);
     }
