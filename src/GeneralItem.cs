@@ -168,7 +168,7 @@ public class GeneralItem : Draggable
     {
         bool isScale = (_generalStyle & GeneralStyle.LevelScale)!=0;
         sprLevel.transform.localPosition = isScale ? lvSlPos : lvNoSlPos;
-        sprLevel.transform.localScale = isScale ? lvSlScale : Vector3.one;
+        sprLevel.transform.localScale = Vector3.Scale(isScale ? lvSlScale : Vector3.one, _levelScale);
         lv.transform.localScale = isScale ? new Vector3(0.8f, 0.8f, 0.8f) : Vector3.one;
     }
 
