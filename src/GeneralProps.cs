@@ -44,7 +44,7 @@ public class GeneralPropItem : MonoBehaviour
             
             lblPropValue.text = preRate.ToString() + "%";
             
-            if (nextPropVal > preRate)
+            if (nextPropVal > propVal)
             {
                 lblNextPropValue.text = "+ " + nextRate.ToString() + "%";
                 bShowUp = true;
@@ -73,10 +73,15 @@ public class GeneralPropItem : MonoBehaviour
     }
 	
 	/// <summary>
-	/// Light refresh that leaves name, icon and colours from the first SetData in place.
+	/// Light refresh that reuses the stat name from the first SetData.
 	/// </summary>
 	public void SetData(int propVal, int nextPropVal)
 	{
+		if (propName != null)
+		{
+			SetData(propName, propVal, nextPropVal);
+			return;
+		}
 		lblPropValue.text = propVal.ToString();
 		if (nextPropVal == -1)
 		{
