@@ -149,7 +149,7 @@ public class GeneralSkillItem : MonoBehaviour
         // The height is the absolute bottom offset plus the gap, plus one label height when the
         // unlock hint or the point cost row sits below.
         mheght = Mathf.Abs(y);
-        bgAnchor.Width = mheght;
+        bgAnchor.Height = mheght;
         bgAnchor.SetDirty();//技能描述太长会超出背景框 
         mheght += bottomGap;//床架bg到skill item的间隙
 
