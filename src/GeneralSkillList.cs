@@ -32,8 +32,9 @@ public class GeneralSkillList : MonoBehaviour {
 
         listView.getItemHeightHandler = (index) =>
         {
-            // Each height query re-runs SetData on the template, but skillIndex is not set here,
-            // so the template's current skillIndex is used for the unlock lookup.
+            // Each height query re-runs SetData on the template, with skillIndex set first so the
+            // unlock lookup uses this row.
+            tempSkillItem.skillIndex = index;
             tempSkillItem.SetData(_skillItems[index], _generalInfo, _general);
             // Adds 10 units of spacing below each row.
             return tempSkillItem.GetHeight() + 10;
