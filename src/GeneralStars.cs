@@ -21,8 +21,8 @@ public class GeneralStars : MonoBehaviour {
     }
  
     public void OnAddStar(){
-      // Animates the last pooled star, which may be a hidden one after a downgrade.
-      int starCount =  _starsList.Count-1;
+      // Animates the last visible star, not the hidden pooled ones left by a downgrade.
+      int starCount =  _stars-1;
       PlayStarAnim(starCount); 
     }
 
@@ -74,8 +74,8 @@ public class GeneralStars : MonoBehaviour {
 
     private void PlayStarAnim(int startIdx) {
        
-        // Guards against an empty list, where Count - 1 is -1.
-        if (startIdx<_starsList.Count && _starsList.Count>0)
+        // Guards against an empty list or a negative index when no star is shown.
+        if (startIdx >= 0 && startIdx<_starsList.Count && _starsList.Count>0)
         {
             GameObject star = _starsList[startIdx];
             Animator animTemplate = star.GetComponent<Animator>();
