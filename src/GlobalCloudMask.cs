@@ -37,6 +37,7 @@ public class GlobalCloudMask : MonoBehaviour
 	private Action onStartUncover;
 	private Action onFinishUncover;
 	private IEnumerator underCoverCor;
+	private bool underCoverRunning;
 
 	private void Start()
 	{
@@ -145,7 +146,7 @@ public class GlobalCloudMask : MonoBehaviour
 			ChangeStateNextFrame(AnimState.PLAYING);
 		}
 
-		if (ShowMask == false && animState == AnimState.WAITTING)
+		if (ShowMask == false && animState == AnimState.WAITTING && !underCoverRunning)
 		{
 			animator.Play("ani_loading_yun_back", 0, 0);
 			icon.SetActive(false);
@@ -159,6 +160,7 @@ public class GlobalCloudMask : MonoBehaviour
 	{
 		Utils.AssertNotNull(underCoverCor);
 		yield return underCoverCor;
+		underCoverRunning = false;
 		OnPlayAnimFinished();
 		SyncState();
 	}
@@ -177,6 +179,7 @@ public class GlobalCloudMask : MonoBehaviour
 				if (underCoverCor != null)
 				{
 					ChangeState(AnimState.WAITTING);
+					underCoverRunning = true;
 					App.TaskMgr.Exec(RunUnderCoverCoroutine());
 				}
 				else
