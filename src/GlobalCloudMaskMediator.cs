@@ -42,6 +42,7 @@ public class GlobalCloudMaskMediator : Mediator<GlobalCloudMask>
 {
 	private bool isRunning = false;
 	private List<EventId> pendingUncoverEvts = new List<EventId>();
+	private bool uncoverTriggered = false;
 
 	public override void OnRegister()
 	{
@@ -68,6 +69,7 @@ public class GlobalCloudMaskMediator : Mediator<GlobalCloudMask>
 		};
 
 		isRunning = true;
+		uncoverTriggered = false;
 		View.StartMask(arg);
 
 		Predicate<object> predicate = arg.uncoverPredicate;
@@ -86,6 +88,7 @@ public class GlobalCloudMaskMediator : Mediator<GlobalCloudMask>
 						// The predicate is cleared so that a later matching event cannot trigger a
 						// second EndMask.
 						predicate = null;
+						uncoverTriggered = true;
 						View.EndMask();
 					}
 				}
@@ -96,8 +99,9 @@ public class GlobalCloudMaskMediator : Mediator<GlobalCloudMask>
 	public override void OnEvent(EventId eventId, object param)
 	{
 		base.OnEvent(eventId, param);
-		// Each uncover listener is one-shot, so it is removed after its first delivery.
-		if (pendingUncoverEvts.Contains(eventId))
+		// Each uncover listener is removed after its first delivery; the last one stays until it
+		// actually triggers the uncover.
+		if (pendingUncoverEvts.Contains(eventId) && (pendingUncoverEvts.Count > 1 || uncoverTriggered))
 		{
 			RmListener(eventId);
 			pendingUncoverEvts.Remove(eventId);
