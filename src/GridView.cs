@@ -82,7 +82,7 @@ public class GridView : MonoBehaviour
             if (_content == null)
             {
                 var content = transform.Find("DragContent");
-                // If a DragContent child already exists, _content stays null.
+                // An existing DragContent child is reused.
                 if (content == null)
                 {
                     GameObject contentObject = new GameObject("DragContent");
@@ -91,6 +91,10 @@ public class GridView : MonoBehaviour
 
                     UIWidget widget = _content.gameObject.GetOrAddComponent<UIWidget>();
                     widget.depth = depth;
+                }
+                else
+                {
+                    _content = content.gameObject.GetOrAddComponent<UIDragScrollView>();
                 }
             }
             return _content;
