@@ -22,7 +22,8 @@ public class InitGDSTask : Task
                 // Hidden before the confirmation opens; Find returns null if no active object has
                 // this name.
                 var sceneSwitcher = GameObject.Find("SceneSwitcher");
-                sceneSwitcher.SetActive(false);
+                if(sceneSwitcher != null)
+                    sceneSwitcher.SetActive(false);
                 App.GUIMgr.OpenConfirmation("数据文件错误!",()=>{App.Restart();});
             });
             yield break;
