@@ -373,8 +373,7 @@ public class InstantFinishMediator : Mediator<InstantFinishDialog>
         }
 
     /// <summary>
-    /// Closes when the job is gone, finished or of a type not listed; for mining jobs this means
-    /// the dialog shuts on the first heartbeat.
+    /// Closes when the job is gone, finished or of a type not listed.
     /// </summary>
     private void UpdateSelf()
     {
@@ -395,6 +394,7 @@ public class InstantFinishMediator : Mediator<InstantFinishDialog>
             case JobVO.JobType.Reinforce:
             case JobVO.JobType.Research:
             case JobVO.JobType.Transport:
+            case JobVO.JobType.Mining:
             case JobVO.JobType.KingdomQuest:
             case JobVO.JobType.SatelliteCityBuilding:
             if (!vo.HasFinish)
