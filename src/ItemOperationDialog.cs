@@ -116,22 +116,24 @@ public class ItemOperationDialog : GUIDialog
     public char OnInputValidate(string text, int charIndex, char addedChar)
     {
         StringBuilder verifyInput = new StringBuilder(text);
-        verifyInput.Append(addedChar);
+        verifyInput.Insert(charIndex, addedChar);
+        uint value;
         try
         {
-            // This sets _count while still typing, before the input is committed.
-            _count = Convert.ToUInt32(verifyInput.ToString());
+            // This parses the count while still typing, before the input is committed.
+            value = Convert.ToUInt32(verifyInput.ToString());
         }
         catch (Exception)
         {
-            _count = 0;
+            value = 0;
         }
 
-        if (_count < 1 || _count > _maxCount)
+        if (value < 1 || value > _maxCount)
         {
             return '\0';
         }
 
+        _count = value;
         RefreshItemCount();
         return addedChar;
     }
