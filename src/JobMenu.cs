@@ -196,10 +196,12 @@ public class JobMenu : ChromeIconsMenu
 
     private IEnumerator RemoveAndFallCoroutine(string itemId, Action sc)
     {
-        // Waits until the item exists, in case its add animation is still queued.
-        while (!_items.ContainsKey(itemId))
+        // Animations are queued, so an earlier add has already run; with no item only the data is
+        // removed.
+        if (!_items.ContainsKey(itemId))
         {
-            yield return null;
+            sc();
+            yield break;
         }
         yield return RemoveOneJobItemCoroutine(itemId);
         // Items above the removed one fall into the gap; when none are left the offset simply
@@ -327,6 +329,8 @@ public class JobMenu : ChromeIconsMenu
 
     public void AddOnePrompt(JobMenuItemPrompt.JobMenuPromptInfo prompt)
     {
+        //Let prompt order equal to that of jobs
+        _prompts.Add(prompt);
         var animTask = new UIAnimTask(UIAnimTask.UIAnimType.JobAddRemoved);
         animTask.animTask = AddOnePromptItemCoroutine(prompt);
         animTask.checkConflictHandler = (para) => { return UIAnimTask.UIAnimConflictType.Queue; };
@@ -335,8 +339,6 @@ public class JobMenu : ChromeIconsMenu
 
     private IEnumerator AddOnePromptItemCoroutine(JobMenuItemPrompt.JobMenuPromptInfo prompt, bool isInTop = false)
     {
-        //Let prompt order equal to that of jobs
-        _prompts.Add(prompt);
         var promptItem = (JobMenuItemPrompt)GameObject.Instantiate(jobMenuPromptTemplate);
         promptItem.SetDate(prompt);
         yield return AddOneItemCoroutine(promptItem, PromptIdToMenuItemId(prompt.id), isInTop);
@@ -431,8 +433,7 @@ public class JobMenu : ChromeIconsMenu
         _items.Clear();
         //Animation
         var jobComeInTask = new MultiTask();
-        // Each prompt add calls _prompts.Add while this loop runs over _prompts, which throws once
-        // the enumerator moves on.
+        // Each prompt item is built from the stored prompts without adding to _prompts again.
         foreach (var prompt in this._prompts)
         {
             var delayTask = new DelayTask(AddOnePromptItemCoroutine(prompt, true), 0.1f);
