@@ -30,9 +30,14 @@ public class JobMenuMediator : Mediator <JobMenu>
         AddListener (EventId.OneBuildTrainTransportResearchJobRemoved, OnOneJobRemoved);
         AddListener (EventId.HeartBeat, OnHeartBeat);
 
-        // Started once per open; it runs until _stopSwitch is set, which nothing in this class
-        // does.
+        // Started once per open; it runs until OnRemove sets _stopSwitch.
         App.TaskMgr.Exec (SwitchJobDescCo ());
+    }
+
+    public override void OnRemove ()
+    {
+        _stopSwitch = true;
+        base.OnRemove ();
     }
 
     void OnHeartBeat(object param)
@@ -88,7 +93,7 @@ public class JobMenuMediator : Mediator <JobMenu>
         if (job1 == null || job1.HasFinish)
             return;
 
-        if (job.FreeSpeedup)
+        if (job1.FreeSpeedup)
             App.ProxyMgr.JobProxy.RequestInstantJob (job.JobID, null, null);
         else
             App.GUIMgr.OpenDialog (GUIDialogId.InstantFinish, new Tupple<string, System.Action>(job.JobID, null));
