@@ -44,6 +44,8 @@ public class MailDialog : GUIDialog {
 
 	private MailVo mVO;
 
+	private GameObject mAllianceBanner;
+
 	
 	private Queue<GameObject> mPool = new Queue<GameObject>();
 
@@ -160,6 +162,7 @@ public class MailDialog : GUIDialog {
 		if(mVO.IsSystemMessage()) {
 			sprPlayer.spriteName = "npc_fte01";
 			allianceName.gameObject.SetActive(false);
+			allianceBannerAnchor.SetActive(false);
 			campFlag.spriteName = "console_mail";
 			senderLv.gameObject.SetActive(false);
 			btnReply.isEnabled=false;
@@ -175,9 +178,11 @@ public class MailDialog : GUIDialog {
 				allianceBannerAnchor.SetActive(true);
 				
 				allianceName.text = "[" + mVO.senderInfo.allianceTag + "]" + mVO.senderInfo.allianceName;
-				// A new banner is added each time a player mail with an alliance is shown.
-				GameObject banner=Utils.AddPrefab(allianceBannerTemplate,allianceBannerAnchor, Vector3.zero);
-				AllianceBanner allianceBanner=banner.GetComponent<AllianceBanner>();
+				// The banner is created once and reused for later player mails with an alliance.
+				if(mAllianceBanner == null) {
+					mAllianceBanner=Utils.AddPrefab(allianceBannerTemplate,allianceBannerAnchor, Vector3.zero);
+				}
+				AllianceBanner allianceBanner=mAllianceBanner.GetComponent<AllianceBanner>();
 				allianceBanner.SetFlagStr(mVO.senderInfo.allianceFlag);
 				
 			} else {
