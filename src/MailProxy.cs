@@ -683,7 +683,7 @@ public class MailProxy : Proxy
 			sql = "SELECT COUNT(0) FROM " + messageTableName + " WHERE " + "mailType IN ('" + string.Join("','", reportTypes.ToArray()) + "')";
 			break;
 		case MailCategory.MAIL_CATEGORY_FAVOR:
-			sql = "SELECT COUNT(0) FROM " + messageTableName + " WHERE " + "markAsFavor = 1 AND readAt = 0";
+			sql = "SELECT COUNT(0) FROM " + messageTableName + " WHERE " + "markAsFavor = 1";
 			break;
 		default:
 			sql = "SELECT COUNT(0) FROM " + messageTableName + " WHERE " + "mailType IN ('" + string.Join("','", mailTypes.ToArray()) + "')";
