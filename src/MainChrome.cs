@@ -552,6 +552,9 @@ public class MainChromeMediator : Mediator<MainChrome>
         App.Game.RemoveMediator(View.resourceMenu.mapCoordMenu.gameObject);
         App.Game.RemoveMediator(View.campWarMenu.gameObject);
         App.Game.RemoveMediator(View.firstPayMenu.gameObject);
+        App.Game.RemoveMediator(View.loginRewardMenu.gameObject);
+        App.Game.RemoveMediator(View.dailyActivityMenu.gameObject);
+        App.Game.RemoveMediator(View.joinAllianceMenu.gameObject);
     }
 
 
