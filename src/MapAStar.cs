@@ -269,7 +269,12 @@ public class MapAStar : IMapAStar
         List<Coord> r = new List<Coord>();
         for (int i = 0; i + 1 < transPath.Count; ++i)
         {
-            r.AddRange(CalcPathImp(transPath[i], transPath[i + 1]));
+            List<Coord> segment = CalcPathImp(transPath[i], transPath[i + 1]);
+            if (segment == null)
+            {
+                return null;
+            }
+            r.AddRange(segment);
         }
         return r;
     }
@@ -283,6 +288,10 @@ public class MapAStar : IMapAStar
         // closed or open.
         ResetNodes();
         Node srcNode = GetNode(src);
+        if (src.x == dst.x && src.y == dst.y)
+        {
+            return new List<Coord> { src };
+        }
 
         var openHeap = new MinHeap<Node>((lhr, rhr) =>
             {
