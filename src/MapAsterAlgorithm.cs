@@ -229,7 +229,7 @@ public class MapAsterAlgorithm
         {
             vo = App.ProxyMgr.MapProxy.GetTile(c);
         }
-        else
+        else if (c.y >= 0 && c.y < mMap.GetLength(0) && c.x >= 0 && c.x < mMap.GetLength(1))
         {
             vo = mMap[c.y, c.x];
         }
