@@ -47,9 +47,9 @@ public class MapResourceInfoMediator : Mediator<MapResourceInfoView>
 			RelationType rltType = TempRelationFunc.GetRelation (_mapResource.owner.playerId, _mapResource.owner.allianceId, _mapResource.owner.playerCamp);
 			View.SetInfo (c.ToString(),_mapResource,true, rltType, inBattle, GetMenuInfos (true, rltType, inBattle));
 			if (rltType == RelationType.my) {
-				_curStatus = eShowStatus.eSS_OwnMy;
+				_curStatus = inBattle ? eShowStatus.eSS_OwnMyInBattle : eShowStatus.eSS_OwnMy;
 			} else {
-				_curStatus = eShowStatus.eSS_OwnOther;
+				_curStatus = inBattle ? eShowStatus.eSS_OwnOtherInBattle : eShowStatus.eSS_OwnOther;
 				OpenSquadMenu();
 				if(rltType!= RelationType.guild)
 				{
