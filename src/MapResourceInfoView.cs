@@ -126,6 +126,7 @@ public class MapResourceInfoView : GUIView, ICityInfoView
 			sprPlayerIcon.spriteName = App.ProxyMgr.PlayerInfoProxy.GetPlayerIconSpriteName(PlayerIconType.Head, mapResource.owner.playerIcon);
 			sprPlayerIcon.gameObject.SetActive(true);
 			sprPlayCampIcon.spriteName = PlayerInfoProxy.GetCampSmallIcon(mapResource.owner.playerCamp);
+			sprPlayCampIcon.gameObject.SetActive(true);
 			lblPlayerLevel.text = mapResource.owner.playerLevel.ToString();
 			lblPlayerLevel.GetComponent<GUIAnchor>().SetDirty();
 
@@ -171,8 +172,7 @@ public class MapResourceInfoView : GUIView, ICityInfoView
 			centerObj2.gameObject.SetActive(true);
 			centerObj1.gameObject.SetActive(false);
 
-			// The camp icon is hidden here but never re-shown in the owned branch, so it stays
-			// hidden once an empty tile has been displayed.
+			// The camp icon is hidden here and shown again in the owned branch.
 			sprPlayCampIcon.gameObject.SetActive(false);
 		}
 
