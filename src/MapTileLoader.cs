@@ -12,6 +12,8 @@ public class MapTileLoader : MonoBehaviour
 {
     private bool m_hasFinishLoaded = false;
     private uint m_usedCount = 0;
+    private bool m_isLoading = false;
+    private uint m_loadGen = 0;
 
     public bool HasFinished { get { return m_hasFinishLoaded; } }
 
@@ -36,6 +38,9 @@ public class MapTileLoader : MonoBehaviour
         m_tileTmpDict.Clear();
         m_tilePartTmpDict.Clear();
         m_hasFinishLoaded = false;
+        // A load still running, or stopped by a restart, no longer fills the cache.
+        m_isLoading = false;
+        ++m_loadGen;
     }
 
     public GameObject GetMapTilePart(string key)
@@ -73,11 +78,30 @@ public class MapTileLoader : MonoBehaviour
             App.EventMgr.Post(EventId.MapTileLoaded, null);
             yield break;
         }
+        if (m_isLoading)
+        {
+            while (m_isLoading)
+            {
+                yield return null;
+            }
+            App.EventMgr.Post(EventId.MapTileLoaded, null);
+            yield break;
+        }
+        m_isLoading = true;
+        uint gen = m_loadGen;
         // Loads from scratch unless the preloader has already finished, in which case its results
         // are copied.
         if (App.preloader==null || !App.preloader.MapTileLoadFinish)
         { 
-            yield return TileLoaderCo(m_tileTmpDict, m_tilePartTmpDict);
+            var tiles = new Dictionary<string, MapTileShellBase>();
+            var parts = new Dictionary<string, GameObject>();
+            yield return TileLoaderCo(tiles, parts);
+            if (gen != m_loadGen)
+            {
+                yield break;
+            }
+            m_tileTmpDict = tiles;
+            m_tilePartTmpDict = parts;
         }
         else
         {
@@ -93,6 +117,7 @@ public class MapTileLoader : MonoBehaviour
             }
         }        
         m_hasFinishLoaded = true;
+        m_isLoading = false;
         App.EventMgr.Post(EventId.MapTileLoaded, null);
         yield break;
     }
