@@ -605,7 +605,7 @@ public class MarchProxy : Proxy
 			int result = num * (num4 - 1) + num2 * (int)tileData.cityData.cityLevel + num3;
 			return result;
 		}
-		if (tileData != null && tileData.resourceData != null)
+		if (tileData != null && tileData.resourceData != null && tileData.resourceData.owner != null)
 		{
 			RequestFortressLevel(tileData.resourceData.owner.playerId);
 		}
@@ -852,12 +852,12 @@ public class MarchProxy : Proxy
 	{
 		proto_structs.RpUpdateMarchesInBlock rpUpdateMarchesInBlock = vo as proto_structs.RpUpdateMarchesInBlock;
 		// A block update is treated as being about a single march; the first entry's id is added
-		// to the block set before the illegal entries are filtered out.
-		if (!_blockMarchesSet.Contains(rpUpdateMarchesInBlock.marchList[0].id))
+		// to the block set after the illegal entries are filtered out.
+		rpUpdateMarchesInBlock.marchList.RemoveAll((proto_structs.MarchInfo _marchInfo) => IsMarchIllegal(_marchInfo));
+		if (rpUpdateMarchesInBlock.marchList.Count > 0 && !_blockMarchesSet.Contains(rpUpdateMarchesInBlock.marchList[0].id))
 		{
 			_blockMarchesSet.Add(rpUpdateMarchesInBlock.marchList[0].id);
 		}
-		rpUpdateMarchesInBlock.marchList.RemoveAll((proto_structs.MarchInfo _marchInfo) => IsMarchIllegal(_marchInfo));
 		UpdateMarchesInfo(rpUpdateMarchesInBlock.marchList);
 		UpdateTileMarches();
 		App.EventMgr.Post(EventId.BlockMarchesReceived);
