@@ -166,8 +166,11 @@ public class MarchVO
                         case MarchType.FRONTIER_FORTRESS_MARCH:
                             text = "dialog.march.tofortress";
                             break;
+                        case MarchType.SPY_MARCH:
+                            // No orientation key for spy marches, so text stays empty.
+                            break;
                         default:
-                            // Types without a case here throw while marching, SPY_MARCH included.
+                            // Types without a case here throw while marching.
                             throw new NotImplementedException(MarchInfo.marchType.ToString());
                     }
                     break;
