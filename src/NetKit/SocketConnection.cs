@@ -103,6 +103,7 @@ namespace NetKit
         {
             this.ip = ip;
             this.port = port;
+            State = SocketConnectionState.Connecting;
             // Each call starts a new worker thread and returns before the connection exists. Watch
             // State or GetStateFlow for the outcome.
             _worker = new Thread(Worker);
@@ -184,13 +185,13 @@ namespace NetKit
             // throws and ends the connection.
             sock.Blocking = true;
 
-            this.State = SocketConnectionState.Connecting;
             try
             {
                 sock.Connect(remoteEP);
                 if (sock.Connected)
                 {
-                    State = SocketConnectionState.Connected;
+                    if (State == SocketConnectionState.Connecting)
+                        State = SocketConnectionState.Connected;
                 }
                 else
                 {
