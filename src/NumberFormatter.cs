@@ -54,7 +54,7 @@ public class NumberFormatter
 
     public static string CommaNumberSimple(int num)// 100000 = "100,000"
     {
-        return string.Format("{0:0,00}", num);
+        return string.Format("{0:#,0}", num);
     }
 	
 	/// <summary>
