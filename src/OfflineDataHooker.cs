@@ -518,7 +518,7 @@ public class OfflineDataHooker
             }
         }
 
-        return found.coord;
+        return found != null ? found.coord : new Coord(0,0);
     }
 
     /// <summary>
