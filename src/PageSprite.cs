@@ -23,10 +23,10 @@ public class PageSprite : UITexture {
 		oricorner = new Vector2(drawingDimensions.z, drawingDimensions.y);
 		curcorner = new Vector2(drawingDimensions.x + width * curcornerPercent.x, drawingDimensions.y + height *(1-curcornerPercent.y));
 
-		// mWidth and col are both ints, so this is integer division: a width of 250 gives cells of
-		// 2, and the grid spans 200 pixels.
-		var cellWidth = mWidth / col;
-		var cellHeight = mHeight / row;
+		// Cell sizes are computed in floating point: a width of 250 gives cells of 2.5, and the
+		// grid spans the full 250 pixels.
+		var cellWidth = (float)mWidth / col;
+		var cellHeight = (float)mHeight / row;
 		var startX = drawingDimensions.x;
 		var startY = drawingDimensions.y;
 		var uvStartX = 0f;
