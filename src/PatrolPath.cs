@@ -25,10 +25,12 @@ public class PatrolPath : MonoBehaviour {
             if (actor != null)
             {
                 actorControllerList.Add(actor);
-                // Actors are set up during this same loop, so an actor listed before later node
-                // children can only be given nodes found so far.
-                actor.SetParentPath(this);
             }
+        }
+        // Actors are set up after every node child has been collected.
+        foreach (PatrolActorAIController pathActor in actorControllerList)
+        {
+            pathActor.SetParentPath(this);
         }
 	}
 
