@@ -1,7 +1,7 @@
 /// <summary>
-/// Begins a profile sample on construction and ends it in the finalizer.
+/// Begins a profile sample on construction and ends it in Dispose.
 /// </summary>
-public class PerfStub
+public class PerfStub : System.IDisposable
 {
     private string token;
 
@@ -12,9 +12,9 @@ public class PerfStub
     }
 
     /// <summary>
-    /// This runs whenever the garbage collector finalizes the object, not at scope exit.
+    /// This runs on the calling thread at scope exit when used in a using block.
     /// </summary>
-    ~PerfStub()
+    public void Dispose()
     {
         PerfTool.Instance.EndProfile(token);
     }

@@ -54,8 +54,6 @@ internal class PerfTool
     {
         _breadcrumbs.Clear();
         roots.Clear();
-        // Forces a collection so pending PerfStub finalizers run now, while the tree is empty.
-        System.GC.Collect();
     }
 
     #endregion
