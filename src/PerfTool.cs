@@ -230,6 +230,7 @@ internal class PerfTool
         public void Open()
         {
             ++invokes;
+            sample_cost = 0;
             startstamp = Utils.UnixTimeMS;
         }
 
