@@ -44,7 +44,7 @@ public class PerspectiveZoomManager : MonoBehaviour
 				item.target = t;
 				item.originLocalPosition = t.localPosition;
 				// Depth from this transform in local space; deeper targets shift further.
-				item.zDis = (transform.worldToLocalMatrix.MultiplyPoint(t.position) - transform.localPosition).z;
+				item.zDis = transform.worldToLocalMatrix.MultiplyPoint(t.position).z;
 				items.Add(item);
 			}
 		}
