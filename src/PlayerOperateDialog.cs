@@ -66,7 +66,7 @@ public class PlayerOperateDialog : GUIDialog
 
     private void SetAllActive(bool active, bool withAlliance)
     {
-        Utils.SetActive(bannerRoot.gameObject, active);
+        Utils.SetActive(bannerRoot.gameObject, active && withAlliance);
         Utils.SetActive(texPlayerIcon.gameObject, active);
         Utils.SetActive(lblPlayerName.gameObject, active);
         Utils.SetActive(lblPlayerLevel.gameObject, active);
@@ -80,7 +80,14 @@ public class PlayerOperateDialog : GUIDialog
 
     private void SetFuncBtns(List<PlayerOperateMediator.PlayerOperateFuncBtnInfo> funcBtns)
     {
-        // DetachChildren only unparents the old buttons; they are not destroyed.
+        // The old buttons are destroyed and then unparented.
+        foreach (Transform child in objBtnParent.transform)
+        {
+            if (child != btnTemplate.transform)
+            {
+                Object.Destroy(child.gameObject);
+            }
+        }
         objBtnParent.transform.DetachChildren();
 
         // transBtnsPos needs at least as many entries as funcBtns, or indexing throws.
