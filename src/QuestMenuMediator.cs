@@ -137,6 +137,8 @@ public class QuestMenuMediator : Mediator<QuestMenu>
 			
 		},delegate()
 		{
+			mClaiming = 0;
+			_guidingQuest = false;
 		});
 	}
 	
