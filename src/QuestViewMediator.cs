@@ -123,6 +123,11 @@ public class QuestViewMediator : Mediator<QuestView>
                         generals.Add(reward.name);
                     }
                 }
+
+                if (item.drop_type == (int)ItemType.ITEM_GENERAL)
+                {
+                    generals.Add(item.drop_name);
+                }
             }
 
             info.goldReward = QuestProxy.GetResRewardByQuestGDS(quest.questGDS, ItemType.ITEM_GOLD);
