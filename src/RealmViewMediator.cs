@@ -46,7 +46,7 @@ public class RealmViewMediator : Mediator<UIRealmView>
 
     /// <summary>
     /// Priority order: the player's own realm, then realms with a player, then realms matching the
-    /// app locale. Every tie returns -1.
+    /// app locale. A full tie returns 0.
     /// </summary>
     private static int RealmComparer(Realm r1, Realm r2)
     {
@@ -67,7 +67,7 @@ public class RealmViewMediator : Mediator<UIRealmView>
         if (builder.TryJudgement(r1.locale == currentLocale, r2.locale == currentLocale))
             return builder.GetResult();
 
-        return -1;
+        return 0;
     }
 
     private bool CanEnterRealm(Realm r)
