@@ -48,6 +48,11 @@ public class ReportMediator : Mediator<ReportDialog>
     /// </summary>
     private string mReqingReportId = string.Empty;
 
+    /// <summary>
+    /// Ids of reports whose content has been requested and not yet received, in request order.
+    /// </summary>
+    private Queue<string> mPendingReportIds = new Queue<string>();
+
     public override void OnRegister()
     {
         base.OnRegister();
@@ -134,6 +139,7 @@ public class ReportMediator : Mediator<ReportDialog>
             {
                 mReqingReportId = mMailVO.id;
                 App.ProxyMgr.MailProxy.GetReportContent(mMailVO.id);
+                mPendingReportIds.Enqueue(mMailVO.id);
             }
         }
     }
@@ -175,6 +181,7 @@ public class ReportMediator : Mediator<ReportDialog>
 
         App.MapTileLoader.BeginClear();
         mReqingReportId = string.Empty;
+        mPendingReportIds.Clear();
         UnloadCoordModel();
         base.OnRemove();
     }
@@ -187,11 +194,13 @@ public class ReportMediator : Mediator<ReportDialog>
     public void OnMailContentReceived(object param)
     {
         ReportContent reportContent = param as ReportContent;
-        // The arriving content is attached to whichever mail is current when it lands.
-        mMailVO.ReportContent = reportContent;
+        // The arriving content is attached to the mail it was requested for.
+        string reportId = mPendingReportIds.Count > 0 ? mPendingReportIds.Dequeue() : mMailVO.id;
+        MailVo mailVo = mMailList.GetMailVoById(reportId);
+        mailVo.ReportContent = reportContent;
 
         List<MailVo> markList = new List<MailVo>();
-        markList.Add(mMailVO);
+        markList.Add(mailVo);
         App.ProxyMgr.MailProxy.BulkReadMails(markList);
 
         CheckDataInfo();
