@@ -26,6 +26,7 @@ public class ReportboxMediator : Mediator<ReportboxView>
     public override void OnOpen(object param)
     {
         View.Init();
+        _mailList = null;
         RequestNewReports();
     }
     /// <summary>
