@@ -255,10 +255,18 @@ public class RequirementProxy : Proxy
         troop_stats tp = App.GDSMgr.Gettroop_stats(name, level);
         Utils.AssertNotNull(tp);
 
-        // Number is only asserted positive; costs are not multiplied by it.
+        // Number is only asserted positive; resource costs are multiplied by it.
         Utils.Assert(number > 0);
 
-        return DoCheckRequirement(obj: tp);
+        CheckResult ret = DoCheckRequirement(obj: tp);
+        foreach (CheckResult.DependencyStatus ds in ret.dependencies)
+        {
+            if (ds.dependency.type == Dependency.DepType.RESOURCE)
+            {
+                ds.dependency.value *= number;
+            }
+        }
+        return ret;
     }
 
     /////////////////////////////////////////////
