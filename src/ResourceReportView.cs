@@ -109,7 +109,7 @@ public class ResourceReportView : GUIView
             Utils.AddChildAndReset(playerCoordTarget, mPlayerCoord.gameObject, true, true);
         }
         string allianceTag = string.Empty;
-        // Tag and banner appear only for alliance members; the banner is created once and is not
+        // Tag and banner appear only for alliance members; the banner is created once and is
         // hidden for players without an alliance.
         if(AllianceProxy.HasAlliance(playerInfo.allianceId)) {
             if(mAlliBanner == null) {
@@ -117,8 +117,12 @@ public class ResourceReportView : GUIView
                 mAlliBanner = go.GetComponent<AllianceBanner>();
                 Utils.AddChildAndReset(bannerTarget.gameObject, mAlliBanner.gameObject, true, true);
             }
+            Utils.SetActive(mAlliBanner.gameObject, true);
             mAlliBanner.SetFlagStr(playerInfo.allianceFlag);
             allianceTag = "[" + playerInfo.allianceTag + "]";
+        }
+        else if(mAlliBanner != null) {
+            Utils.SetActive(mAlliBanner.gameObject, false);
         }
         
         mPlayerCoord.SetData(new Coord((int)playerInfo.cityX, (int)playerInfo.cityY));
@@ -135,14 +139,14 @@ public class ResourceReportView : GUIView
         Coord coord = new Coord((int)gatherReport.X, (int)gatherReport.Y);
         MapTileVO tileVO = App.ProxyMgr.MapProxy.GetTile(coord);
         string shellName = "MapTileResourceShell";
+        string iconName = shellName + "_" + gatherReport.resourceType + "_" + gatherReport.resourceLevel;
 
         bool needInstIcon = true;
-        // Only the first child is checked; a child with a different name is destroyed and a new
-        // shell is built, while an existing shell is kept even if the resource type or level
-        // differs.
+        // Only the first child is checked; a child whose name does not match the resource type
+        // and level is destroyed and a new shell is built.
         if(resourceIconTarget.childCount > 0) {
             Transform trans = resourceIconTarget.GetChild(0);
-            if(trans.name != shellName) {
+            if(trans.name != iconName) {
                 UnityEngine.Object.Destroy(trans.gameObject);
             }
             else {
@@ -159,7 +163,7 @@ public class ResourceReportView : GUIView
             if(shell != null) {
                 MapTileShellBase newShellBase = UnityEngine.Object.Instantiate(shell) as MapTileShellBase;
                 GameObject newPart = UnityEngine.Object.Instantiate(part) as GameObject;
-                newShellBase.name = shellName;
+                newShellBase.name = iconName;
                 newShellBase.AttachPart(newPart);
                 newShellBase.ShowInUi();
                 // The sorting order is matched so the 3D tile renders over the UI panel.
