@@ -9,6 +9,7 @@ public class ShakingObj : MonoBehaviour {
 	/// position as the origin.
 	/// </summary>
 	bool mIsStart = false;
+	Vector3 mOriginPos;
 	public void StartShaking()
 	{
 		if (mIsStart) {
@@ -17,8 +18,9 @@ public class ShakingObj : MonoBehaviour {
 		mIsStart = true;
 
 		var originPos = transform.localPosition;
-		// The target is offset from the position at start time. EndShaking stops the tween where
-		// it is without moving the object back.
+		mOriginPos = originPos;
+		// The target is offset from the position at start time. EndShaking stops the tween and
+		// moves the object back to that position.
 		var tweenPos = new GoTweenConfig ().localPosition (new Vector3 (originPos.x + shakingRange.x, originPos.y + shakingRange.y, originPos.z));
 		tweenPos.loopType = GoLoopType.PingPong;
 		tweenPos.setIterations (-1);	//这里要给iterations之类的设置,否则tween到目标点时，对象会被回收
@@ -29,6 +31,7 @@ public class ShakingObj : MonoBehaviour {
 	{
 		if (mIsStart) {
 			Go.killAllTweensWithTarget (transform);
+			transform.localPosition = mOriginPos;
 			mIsStart = false;
 		}
 	}
