@@ -267,7 +267,13 @@ public class SpyPlayerInfo : MonoBehaviour
 
 	private void AddAllianceFlag(string flag)
 	{
-		// Each call adds a new flag under the anchor, and the anchor is not cleared first.
+		// Each call clears the anchor first, then adds a new flag under it.
+		for (int i = allianceFlagAnchor.transform.childCount - 1; i >= 0; i--)
+		{
+			GameObject old = allianceFlagAnchor.transform.GetChild(i).gameObject;
+			old.SetActive(false);
+			GameObject.Destroy(old);
+		}
 		var go = GameObject.Instantiate(allianceFlagTemplate) as GameObject;
 		go.GetComponent<AllianceBanner>().SetFlagStr(flag);
 		Utils.AddChildAndReset(allianceFlagAnchor, go);
