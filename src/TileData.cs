@@ -49,7 +49,7 @@ public class TileData
         var remainedResourceLoad = resourceData.resourceRemain > resourceData.owner.marchTeamLoad ? resourceData.owner.marchTeamLoad : resourceData.resourceRemain;
         // startTaken is subtracted here and added back to curValue and maxValue below, so the bar
         // shows totals while the timing uses only what is still left to gather.
-        remainedResourceLoad = remainedResourceLoad - (uint)resourceData.owner.startTaken;
+        remainedResourceLoad = remainedResourceLoad > (uint)resourceData.owner.startTaken ? remainedResourceLoad - (uint)resourceData.owner.startTaken : 0;
         //每次行军采集该资源需要采集的时间长度
         var singleRemainTime = (int)Math.Ceiling((float)remainedResourceLoad/ val);
 
