@@ -81,7 +81,8 @@ public class TournamentHUD : BuildingSingleHUD, EventKit.IEventListener
 
     public void OnEvent(EventId eventId, object param)
     {
-        // Refreshes the list only; the shown image changes on the next UpdateSelf.
+        // Refreshes the list and visibility; the shown image changes on the next UpdateSelf.
         DoValidate();
+        SyncFinalVisible();
     }
 }
