@@ -480,8 +480,16 @@ public class TournamentView : GUIView, IEventMenuView
     private void RefreshSummary()
     {
         var vo = EnsureVOExist();
+        var requestedCategory = currentCategory;
+        var requestedSelection = currentSelection;
         App.ProxyMgr.TournamentProxy.RequestTournamentSummary(vo.id, vo.category, (object obj) =>
             {
+                if (currentCategory != requestedCategory || currentSelection != requestedSelection
+                    || requestedSelection < 0 || infos.Count <= requestedSelection
+                    || !object.Equals(infos[requestedSelection].id, vo.id))
+                {
+                    return;
+                }
                 var summary = obj as proto_structs.RpTournamentSummary;
                 var infosCopy = new List<proto_structs.TournamentInfo>();
                 // This passes a copy because SetData_RunningOrClosed clears infos before it reads
