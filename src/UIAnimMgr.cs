@@ -192,9 +192,10 @@ public class UIAnimMgr
         {
             if (curTasks.ContainsKey(animType))
             {
-                foreach (var curTask in curTasks[animType])
+                foreach (var curTask in curTasks[animType].ToArray())
                 {
-                    yield return curTask.interruptHandler();
+                    if (curTask.interruptHandler != null)
+                        yield return curTask.interruptHandler();
                 }
                 curTasks[animType].Clear();
             }
@@ -202,7 +203,8 @@ public class UIAnimMgr
             {
                 foreach (var task in tasks[animType].ToArray())
                 {
-                    yield return task.interruptHandler();
+                    if (task.interruptHandler != null)
+                        yield return task.interruptHandler();
                 }
                 tasks[animType].Clear();
             }
