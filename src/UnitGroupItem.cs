@@ -11,6 +11,7 @@ using common;
 public class UnitGroupItem : MonoBehaviour {
 	GeneralItem generalItem;
 	TroopItem troopItem;
+	proto_structs.UnitGroupInfo clickOrgInfo;
 
 	public GameObject generalItemAnchor;
 	public GameObject troopItemAnchor;
@@ -51,16 +52,17 @@ public class UnitGroupItem : MonoBehaviour {
 		lblLost.gameObject.SetActive(true);
 		lblFight.gameObject.SetActive(true);
 
+		clickOrgInfo = orgInfo;
 		if (generalItem == null) {
 			GameObject go = GameObject.Instantiate(generalItemTemplate) as GameObject;
 			Utils.AddChildAndReset (generalItemAnchor, go, true, true);
 			go.transform.localScale = new Vector3 (0.65f, 0.65f, 0.65f);
 			generalItem = go.GetComponent<GeneralItem> ();
 			generalItem.generalStyle = GeneralItem.GeneralStyle.LevelScale;
-			// The click handler captures the orgInfo from the first call only. Later SetData calls
-			// never rebind it, so the detail dialog keeps showing the first commander.
+			// The click handler reads the orgInfo stored by the latest SetData call, so the detail
+			// dialog shows the current commander.
 			UIEventListener.Get (go).onClick = delegate(GameObject tgo) {
-				General general = GeneralProxy.CreateGeneralByUnitGroupInfo (orgInfo);
+				General general = GeneralProxy.CreateGeneralByUnitGroupInfo (clickOrgInfo);
 				App.GUIMgr.OpenDialog (GUIDialogId.GeneralDetail, general);
 			};
 		}
