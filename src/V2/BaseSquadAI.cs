@@ -89,7 +89,7 @@ namespace V2
                 else if (x.Item3 != y.Item3)
                     return x.Item3 > y.Item3 ? -1 : 1;
                 else
-                    return x.Item2 < y.Item2 ? -1 : 1;
+                    return x.Item2.CompareTo(y.Item2);
             }
             );
 
