@@ -121,9 +121,8 @@ namespace V2
 			foreach (var actor in actors) {
 				actor.StopAll();
 				actor.gameObject.transform.parent = null;
-				// This destroys only the actor component; the detached GameObject itself is left
-				// in place.
-				DestroyImmediate(actor);
+				// This destroys the detached actor GameObject together with its components.
+				DestroyImmediate(actor.gameObject);
 			}
 			actors.Clear();
 		}
