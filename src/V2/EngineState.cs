@@ -57,7 +57,6 @@ public class EngineApproachingStage : FSMState {
 	// override
 	public override void Exit (Context ctx) {
 		base.Exit(ctx);
-		base.Enter(ctx);
 
 		foreach (var kvp in ctx.squadDict) {
 			TroopSquad ts = kvp.Value as TroopSquad;
