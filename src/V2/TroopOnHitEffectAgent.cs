@@ -77,6 +77,7 @@ namespace V2
             if (delta < animDuration)
             {
                 double progress = (double)delta / animDuration;
+                onHitRoot.SetActive(true);
                 onHitAnimator.Play("spread", 0, (float)progress);
             }
         }
