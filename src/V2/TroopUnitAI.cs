@@ -699,7 +699,7 @@ namespace V2
                         {
                             SpaceInfo.Offset p1;
                             SpaceInfo.Offset p2;
-                            if (SpaceInfo.IntersectCircleAndLine(out p1, out p2, dy, dx, x0, y0, centerX, centerY,
+                            if (SpaceInfo.IntersectCircleAndLine(out p1, out p2, dy, dx, x0, y0, u.position.x, u.position.y,
                                 self.BaseData.seperateDesire + u.BaseData.seperateDesire))
                             {
                                 obstacle += (float)p1.Sub(p2).Magnitude();
