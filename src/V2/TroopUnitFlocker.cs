@@ -115,9 +115,9 @@ namespace V2
 					
 					float distance = SpaceInfo.FastDistance(self, tu.position);
 						
-					if(distance > cfg.sepDesire)continue;
+					if(distance > cfg.sepDesire || distance <= 0f)continue;
 					
-					// Two units at the same point give distance 0 and an infinite factor; the push
+					// Two units at the same point have no direction to push along and are skipped; the push
 					// is 1/distance, so it grows sharply at close range.
 					float factor = 1f/distance;
 					
