@@ -124,9 +124,8 @@ namespace V2
         public SpaceInfo GetRandomRangeSiegePosition(Context ctx)
         {
             this.DeployRangeSiegePoints();
-            // The upper bound is passed as Count - 1, so whether the last point can be picked
-            // depends on RandomInt's bound rule.
-            int r = ctx.random.RandomInt(0, rangeSiegePoints.Count - 1);
+            // RandomInt excludes its upper bound, so Count lets the last point be picked too.
+            int r = ctx.random.RandomInt(0, rangeSiegePoints.Count);
             return rangeSiegePoints[r];
         }
 
@@ -145,7 +144,7 @@ namespace V2
                 }
                 float l = lhr.Item3 + SpaceInfo.Distance(who.position, lhr.Item1);
                 float r = rhr.Item3 + SpaceInfo.Distance(who.position, rhr.Item1);
-                return l < r ? -1 : 1;
+                return l.CompareTo(r);
             });
 
             int n = 0;
@@ -162,7 +161,7 @@ namespace V2
             }
             // Picks only among the nearest free points, at most a third of all points.
             n = Math.Min(n, this.meleeSiegePoints.Count / 3);
-            return this.meleeSiegePoints[UnityEngine.Random.Range(0, n - 1)].Item1;
+            return this.meleeSiegePoints[UnityEngine.Random.Range(0, n)].Item1;
         }
 
         public void CaptureMeleeSiegePoint(SpaceInfo si, BaseUnit who)
