@@ -104,13 +104,13 @@ public class VIPDetailDialog : GUIDialog
         ulong vipExp = App.ProxyMgr.VIPProxy.CurrentExp(App.ProxyMgr.PlayerProxy.player.vipExperience);
         ulong needGolds = 0;
         var values = new System.Collections.Generic.Dictionary<string, object>();
-        // Paging beyond the player's own level: the "next" target becomes the right-hand tier, so
-        // the gold needed covers more than one step.
+        // Paging beyond the player's own level: the "next" target becomes the left-hand tier, so
+        // the gold needed may cover more than one step.
         if (leftLevel > currLevel && currLevel > 0)
         {
-            lblNextVIPLevel.text = rightLevel.ToString();
-            sprNextVIPLevel.spriteName = GDSKit.vip.GetInstance(rightLevel).vip_icon;
-            var nextVips = (ulong)GDSKit.vip.GetInstance(rightLevel).need_recharge_gold;
+            lblNextVIPLevel.text = leftLevel.ToString();
+            sprNextVIPLevel.spriteName = GDSKit.vip.GetInstance(leftLevel).vip_icon;
+            var nextVips = (ulong)GDSKit.vip.GetInstance(leftLevel).need_recharge_gold;
             if (currLevel < App.ProxyMgr.VIPProxy.MaxVIPLevel)
             {
                 lblVIPExp.text = Utils.ToHtmlColor(currentExpColor) + vipExp.ToString() + Utils.ToHtmlColor(nextLvlExpColor) + "/" + nextVips.ToString();
@@ -119,7 +119,7 @@ public class VIPDetailDialog : GUIDialog
             {
                 lblVIPExp.text = Utils.ToHtmlColor(currentExpColor) + DI18n.T("common.max_level");
             }
-            // Unsigned; gives the gold needed to reach rightLevel, e.g. 5000 - 1200 = 3800.
+            // Unsigned; gives the gold needed to reach leftLevel, e.g. 5000 - 1200 = 3800.
             needGolds = nextVips - vipExp;
             values.Clear();
             values.Add("gold_count", needGolds.ToString());
