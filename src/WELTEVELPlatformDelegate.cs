@@ -135,7 +135,9 @@ public partial class WELTEVELPlatformDelegate
 
         // Hijack CK#18113, 18114
         public static void OnSwitchAccountRequest() {
-            String msg = App.ProxyMgr.ApplicationProxy.IsChineseLocale ?
+            String msg = (null != App.ProxyMgr
+                && App.ProxyMgr.ApplicationProxy != null
+                && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
                 "已检测到新的Google账号，您确定要切换账号吗？" :
                 "New Google Account detected. Are you sure you want to switch accounts?";
             // Keyed "SwitchGoogleplayAccount", so a second request while this dialog is open is
@@ -172,7 +174,9 @@ public partial class WELTEVELPlatformDelegate
                 case "Failed_Excetpion":
                 case "Failed_Others":
                     {
-                        String msg = App.ProxyMgr.ApplicationProxy.IsChineseLocale ?
+                        String msg = (null != App.ProxyMgr
+                            && App.ProxyMgr.ApplicationProxy != null
+                            && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
                             "登录Google账号失败，重新登录？" :
                             "Failed to log in to Google Account. Please log in again.";
                         NativeAlertChoice(
