@@ -71,8 +71,9 @@ public class ApplicationProxy : Proxy, IEventListener
         {
             // Server time is extrapolated as the last server stamp plus local wall-clock time
             // elapsed since it arrived. If the device clock moves backwards past localTime_ms,
-            // this unsigned subtraction wraps to a huge value.
-            ulong client_elapsed_ms = Utils.UnixTimeMS - localTime_ms;
+            // the elapsed time is clamped to zero.
+            ulong local_now_ms = Utils.UnixTimeMS;
+            ulong client_elapsed_ms = local_now_ms < localTime_ms ? 0 : local_now_ms - localTime_ms;
             ulong server_now = serverTime_ms + client_elapsed_ms;
             return server_now;
         }
@@ -273,10 +274,10 @@ public class ApplicationProxy : Proxy, IEventListener
 
     public void LoadCacheData()
     {
-        // With no saved value these are null, not empty. GetEncryptedMobileId would then fail on a
-        // null mobileId.
+        // With no saved value ServerIp is null, not empty, while mobileId falls back to empty so
+        // GetEncryptedMobileId can still hash it.
         ServerIp = PlayerPrefs.GetString("ServerIp", null);
-        mobileId = PlayerPrefs.GetString("MobileId", null);  
+        mobileId = PlayerPrefs.GetString("MobileId", string.Empty);  
     }
 
     public void SaveCacheData()
