@@ -370,7 +370,7 @@ public class ItemOperationDialog : GUIDialog
             if (request.allianceItemVO.mDropType == DropItemVO.DropType.FRAGMENT)
             {
                 content = DI18n.T("general_fragment." + request.allianceItem.ware_content.ware_name + ".name");
-                currentOwned = (ulong)App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumberByGeneralName(request.allianceItem.ware_content.ware_name);
+                currentOwned = (ulong)App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber(request.allianceItem.ware_content.ware_name);
                 var param = new Dictionary<string, object>();
                 param.Add("piece_number", currentOwned);
                 param.Add("general_name", content);
