@@ -21,11 +21,12 @@ public class FloatCallbackTweenProterty : AbstractTweenProperty
 
     public override void prepareForUse()
     {
-        // A "from" tween plays from the end value back to the start value, so the two are swapped.
+        // A "from" tween plays from the end value back to the start value, so the two are swapped
+        // (a relative end value is an offset, so it is added to the start value first).
         if (_ownerTween.isFrom)
         {
             float tmp = _startValue;
-            _startValue = _endValue;
+            _startValue = _isRelative ? _startValue + _endValue : _endValue;
             _endValue = tmp;
         }
 
