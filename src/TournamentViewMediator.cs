@@ -102,8 +102,8 @@ public class TournamentViewMediator : Mediator<TournamentView>
         }
 
         // A running or closed tournament first blanks the view and then fills it when the summary
-        // arrives. A reply that comes late uses the c, infos and selection captured here, even if
-        // the user has since moved to another tournament.
+        // arrives. A reply that comes late, after the user has moved to another tournament, is
+        // dropped.
         switch (infos[selection].GetStage())
         {
             case TournamentStage.NOT_START:
@@ -115,6 +115,7 @@ public class TournamentViewMediator : Mediator<TournamentView>
                     View.SetData_Blank(c);
                     App.ProxyMgr.TournamentProxy.RequestTournamentSummary(infos[selection].id, infos[selection].category, resp =>
                         {
+                            if (c != currentCategory || selection != currentSelection) return;
                             View.SetData_RunningOrClosed(c, infos, selection, resp as proto_structs.RpTournamentSummary, false);
                         });
                     break;
