@@ -398,6 +398,29 @@ public class AllianceTests
 	}
 
 	[Fact]
+	public void TheCreateFormShownAgainAfterTheGoldCameLetsTheLordCreate()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.Gold = 10;
+			w.Connect();
+			// Connect may see the last test's lord of the same id; this one's login is the one with 10 gold.
+			Assert.True(w.Until(() => App.ProxyMgr.PlayerProxy.player.gold == 10), "the login did not come");
+			var view = Subview<AllianceCreateView>(GUIViewId.AllianceCreateView);
+			Assert.False(view.btnCreate.isEnabled);
+			// The gold comes as the server pushes the lord; the lord leaves the tab and comes back.
+			lock (w.State.Lock) w.Lord.Gold = 1000;
+			App.SocketMgr.FakeDispatch(ResponseId.PLAYER, Messages.Player(w.State, w.Lord));
+			Assert.Equal(1000ul, App.ProxyMgr.PlayerProxy.player.gold);
+			var tab = view.GetComponent<IShowHideMediator>();
+			tab.Hide();
+			tab.Show();
+			Assert.True(view.btnCreate.isEnabled, "creation stays blocked");
+			Drop(view);
+		}
+	}
+
+	[Fact]
 	public void TheTitleDialogGivesTheChosenTitle()
 	{
 		using (var w = new AllianceWorld().Connect())
@@ -444,6 +467,30 @@ public class AllianceTests
 			food.value = "1";
 			food.Submit();
 			Assert.Equal("+10", view.lblCurDonate.text);
+			ulong fund = Proxy.allianceInfo.gold;
+			Click(view.btnDonate);
+			Assert.True(w.Until(() => view.lblDailyDonate.text == "10" && Proxy.allianceInfo.gold == fund + 100), "not donated");
+			Assert.Equal(40000ul, App.ProxyMgr.CityProxy.city.food);
+			Drop(view);
+		}
+	}
+
+	[Fact]
+	public void ADonationWithAClearedRowDonatesTheOtherRows()
+	{
+		using (var w = new AllianceWorld())
+		{
+			w.Lord.City.Food = 50000;
+			w.Connect();
+			w.JoinOpenAlliance();
+			var view = Subview<AllianceContributionView>(GUIViewId.AllianceContributionView);
+			view.gameObject.SetActive(false);
+			view.GetComponent<IShowHideMediator>().Show();
+			Assert.True(w.Until(() => view.lblDailyLimit.text == "15"), "no donation points came");
+			view.iptArray[1].value = "1";
+			view.iptArray[1].Submit();
+			// The silver row is cleared and left without submitting.
+			view.iptArray[0].value = "";
 			ulong fund = Proxy.allianceInfo.gold;
 			Click(view.btnDonate);
 			Assert.True(w.Until(() => view.lblDailyDonate.text == "10" && Proxy.allianceInfo.gold == fund + 100), "not donated");

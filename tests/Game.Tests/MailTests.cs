@@ -905,6 +905,22 @@ public class ChatTests
 	}
 
 	[Fact]
+	public void ASystemMessageIsKeptInTheSystemChannel()
+	{
+		using (var w = new MailWorld())
+		{
+			Player aldo = w.NewLord("Aldo");
+			w.ConnectClient(w.NewLord("Berta"));
+			var got = new EventLog(App.EventMgr, EventId.ChatMsgReceived);
+			App.SocketMgr.FakeDispatch(ResponseId.CHAT_MSG, Said(aldo, ChatChannelType.CH_SYSTEM, "maintenance", 100));
+			got.Stop();
+
+			Assert.Equal("maintenance", Assert.Single(App.ProxyMgr.ChatProxy.GetMsgByChannel(ChatChannelType.CH_SYSTEM)).chatMessage);
+			Assert.Single(got.Got);
+		}
+	}
+
+	[Fact]
 	public void AChannelKeepsItsLastFiveHundredMessages()
 	{
 		using (var w = new MailWorld())
