@@ -231,6 +231,21 @@ public class MapTests
 	}
 
 	[Fact]
+	public void PathFromTheMapsEdgeTakesWhatLiesBeyondItAsBlock()
+	{
+		// An open corner of the map, 0 to 9 each way: the search looks at neighbours left of x = 0 and below y = 0.
+		var map = new MapTileVO[1024, 1024];
+		for (int y = 0; y < 10; y++)
+			for (int x = 0; x < 10; x++)
+				map[y, x] = new MapTileVO().Set(new Coord(x, y), (ushort)MapTileType.Camp);
+
+		List<Coord> path = new MapAsterAlgorithm(map).CalcPathImp(new Coord(0, 5), new Coord(6, 5));
+		Assert.Equal(new Coord(0, 5), path.First());
+		Assert.Equal(new Coord(6, 5), path.Last());
+		Assert.All(path, c => Assert.NotNull(map[c.y, c.x]));
+	}
+
+	[Fact]
 	public void RouteBetweenOppositeCampsPassesBothWaypoints()
 	{
 		using (var w = new EcoWorld())
@@ -395,6 +410,32 @@ public class MapTests
 			Assert.Equal("There is a bookmark there already.", w.Refusal(() => proxy.CreateBookmark(new Bookmark { x = 500, y = 700 })));
 			Sent(w, () => proxy.RmBookmark(500, 700), () => proxy.Enemies().Count == 0);
 			Assert.Empty(w.Lord.Bookmarks);
+		}
+	}
+
+	[Fact]
+	public void BookmarkTextEditedInItsCategoryKeepsTheCategorysRowsInTheView()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			App.ProxyMgr.MapProxy.Init();
+			BookmarkProxy proxy = App.ProxyMgr.BookmarkProxy;
+			Sent(w, () => proxy.CreateBookmark(new Bookmark { x = 500, y = 700, category = proto_structs.BookmarkCategory.FAVOR, desc = "camp" }), () => proxy.Favorites().Count == 1);
+			Sent(w, () => proxy.CreateBookmark(new Bookmark { x = 510, y = 700, category = proto_structs.BookmarkCategory.FAVOR, desc = "mine" }), () => proxy.Favorites().Count == 2);
+			// The view as the map menu's bookmark toggle adds it (BookmarkMenu.Open); it asks for the list itself.
+			var host = new GameObject("host").AddComponent<GUIView>();
+			BookmarkView view = null;
+			App.GUIMgr.AddSubview(host, host.gameObject, GUIViewId.BookmarkView, Vector3.zero, v => view = (BookmarkView)v);
+			Transform favor = null;
+			Assert.True(w.Until(() => view != null && (favor = view.content.transform.Find("FAVOR")) != null), "the bookmarks did not show");
+			BookmarkCategory rows = favor.GetComponent<BookmarkCategory>();
+			Assert.Equal(2, rows.bookmarkList.listView.ItemRanges.Count);
+
+			Sent(w, () => proxy.UpdateBookmark(new Bookmark { x = 500, y = 700, category = proto_structs.BookmarkCategory.FAVOR, desc = "old camp" }), () => proxy.Favorites().Exists(b => b.desc == "old camp"));
+			Assert.Equal(2, rows.bookmarkList.listView.ItemRanges.Count);
+			Assert.Equal("Favorite [2]", rows.lblCategory.text);
+			view.GetComponent<BookmarkMediator>().OnRemove();
+			UnityEngine.Object.Destroy(host.gameObject);
 		}
 	}
 

@@ -660,4 +660,36 @@ public class QuestsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void QuestMenuTakesAClaimAgainAfterTheServerRefusedOne()
+	{
+		using (var w = new QuestWorld())
+		{
+			// The menu's quest, the farm, is not done yet.
+			w.Connect();
+			var quests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/QuestMenu")).GetComponent<QuestMenu>();
+			try
+			{
+				App.Game.AttachMediator<QuestMenuMediator>(quests.gameObject);
+				Action claim = () => quests.btnClaim.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.Equal("That quest is not done yet.", w.Refusal(claim));
+
+				// Once the farm stands (the stand-in tells the game the quest is done), the same button claims it.
+				lock (w.State.Lock)
+				{
+					w.Lord.City.Slots.Values.First(s => s.Name == "farm").Level = 1;
+					w.Give(ResponseId.QUESTS, Messages.Quests(w.State, w.Lord));
+				}
+				ulong silver = App.ProxyMgr.CityProxy.city.silver;
+				claim();
+				Assert.True(w.Until(() => App.ProxyMgr.CityProxy.city.silver == silver + 500), "the claim was not sent");
+			}
+			finally
+			{
+				App.Game.RemoveMediator(quests.gameObject);
+				UnityEngine.Object.Destroy(quests.gameObject);
+			}
+		}
+	}
 }
