@@ -72,6 +72,29 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void PlaybacksCloudOutlastsAnotherScenesLoadAndLiftsOnceItsOwnSceneHasLoaded()
+	{
+		TestEnv.EnsureGui();
+		App.CreateCloudMask();
+		Assert.True(TestEnv.FramesUntil(() => App.MainGo.GetComponentsInChildren<GlobalCloudMaskMediator>(true).Length > 0, 300, 5));
+		// It readies itself on its first frames, as it has long before any switch in the game.
+		TestEnv.Frames(5);
+		bool covered = false, uncovered = false;
+		// As a monster point's playback switches (BattleSpectatorModule.Worker_Playback_PVE_WILD).
+		var arg = new CloudMaskArg { onFinishCover = () => covered = true, onFinishUncover = () => uncovered = true };
+		arg.uncoverEventId = EventId.SceneLoaded;
+		arg.uncoverPredicate = obj => (SceneId)obj == SceneId.scn_pve_wild;
+		App.EventMgr.Post(EventId.StartGlobalCloudMask, arg);
+		Assert.True(TestEnv.FramesUntil(() => covered, 300, 5));
+
+		App.EventMgr.Post(EventId.SceneLoaded, SceneId.scn_pvp_city);
+		TestEnv.Frames(5);
+		Assert.False(uncovered);
+		App.EventMgr.Post(EventId.SceneLoaded, SceneId.scn_pve_wild);
+		Assert.True(TestEnv.FramesUntil(() => uncovered, 300, 5), "the cloud stays over the screen");
+	}
+
+	[Fact]
 	public void LordOfABeatenCityReadsTheBattleWithBothSidesAndTheirSquads()
 	{
 		using (var w = new MailWorld())

@@ -162,6 +162,24 @@ public class GuiTests
 	}
 
 	[Fact]
+	public void RemovingAllSubviewsOfAViewRemovesEveryOneOfThem()
+	{
+		TestEnv.EnsureGui();
+		var host = new GameObject("host").AddComponent<GUIView>();
+		var added = new List<GUIView>();
+		foreach (GUIViewId id in new[] { GUIViewId.BookmarkView, GUIViewId.GameSettingView })
+			App.GUIMgr.AddSubview(host, host.gameObject, id, Vector3.zero, v => added.Add(v));
+		Assert.True(TestEnv.FramesUntil(() => added.Count == 2, 100), "the subviews did not open");
+		Assert.Equal(2, host.ChildrenViews.Count);
+
+		App.GUIMgr.RmvAllSubviews(host);
+		TestEnv.Frames(10);
+		Assert.Empty(host.ChildrenViews);
+		Assert.All(added, v => Assert.True(v == null, v + " is not destroyed"));
+		Object.Destroy(host.gameObject);
+	}
+
+	[Fact]
 	public void ConfirmationButtonClosesTheDialogThenRunsItsAction()
 	{
 		TestEnv.EnsureGui();

@@ -368,6 +368,30 @@ public class PlayerOperateTests
 	}
 
 	[Fact]
+	public void TheLordsInfoAskedAgainReplacesHisButtonsAndShowsNoBannerOutsideAnAlliance()
+	{
+		using (var w = new RealmWorld())
+		{
+			Player berta = w.NewLord("Berta", CampType.CAMP_TYPE_E);
+			w.Connect();
+			App.GUIMgr.OpenDialog(GUIDialogId.PlayerOperate, berta.Id);
+			PlayerOperateDialog dlg = null;
+			Assert.True(w.Until(() => (dlg = Object.FindObjectOfType<PlayerOperateDialog>()) != null && dlg.objBtnParent.transform.childCount == 2));
+			var replies = new EventLog(App.EventMgr, EventId.PlayerSimpleInfo);
+			App.ProxyMgr.PlayerInfoProxy.GetPlayerSimpleInfo(berta.Id);
+			Assert.True(w.Until(() => replies.Has(EventId.PlayerSimpleInfo)));
+			replies.Stop();
+			TestEnv.Frames(5);
+			// The old buttons are gone, not left at the scene's root beside the new ones.
+			Assert.Equal(2, dlg.objBtnParent.transform.childCount);
+			Assert.Empty(Object.FindObjectsOfType<PlayerOperateFuncBtn>().Where(b => !b.transform.IsChildOf(dlg.transform)));
+			Assert.False(dlg.bannerRoot.activeSelf, "the banner of a lord without an alliance is shown");
+			App.GUIMgr.CloseDialog(GUIDialogId.PlayerOperate);
+			TestEnv.Frames(20);
+		}
+	}
+
+	[Fact]
 	public void TheLeaderMayAlsoRetitleExpelReinforceAndSupplyAMemberOfHisAlliance()
 	{
 		using (var w = new RealmWorld())
