@@ -1,184 +1,264 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System;
-using proto_structs;
 
-//黑市的基本数据类
-public class BlackMarketItemVO
+/// <summary>
+/// The mystery shop page. It holds the ware grid, the growth point balance, the countdown to the
+/// 6-hour refresh and the paid forced refresh.
+/// </summary>
+public class BlackMarketShopView : GUIView
 {
-    /// <summary>
-    /// Row data for the shop list, built once from one server entry; the mediator rebuilds it
-    /// whenever the player's holdings change, so owned counts are read fresh at that point.
-    /// </summary>
-    public GDSKit.mystery_shop itemShopGDS;
-    public ShopItemVO shopVo;
-    public string icon = string.Empty;
-    public int canBuyCount;
-    public uint price;
-    public int position;
-    public DropItemVO dropVo;
-    public string desc;
+    public GridView gridView;
+    public GameObject refreshButton;
+    public UIButton refreshBtn;
+    public UILabel refrehLb;
+    public UISprite haveIcon;
+    public UILabel haveNumLb;
+    public UILabel tipLabel;
+    public GameObject tipBtn;
+    public UILabel tipRefreTimesLb;
+    public TooltipBtn toolTipBtn;
+    public UILabel refreshTimeLb;       //刷新时间
+    public UILabel refreshTipLb;        //刷新前缀text
+    public UILabel refreshNeedNumLb;    //刷新所需数量
+    public UISprite refreshNeedIcon;    //刷新所用图标
+    public GameObject shopMenueItemTem;
+
+    public Action<BlackMarketItemVO> buyHandle;
+
+    private const int refreshHour = 6;               //刷新间隔6小时
 
     /// <summary>
-    /// When the shop config lookup fails, every field stays at its default: shopVo and dropVo stay
-    /// null and canBuyCount is 0, so CanBuy is false.
+    /// Server time, in seconds, when the shop was last refreshed.
     /// </summary>
-    public BlackMarketItemVO(proto_structs.BlackMarketItem item)
+    private long lasteRefreshTime;//上次刷新时间
+    private int refreshTimes;     //手动刷新次数
+
+    private List<BlackMarketItemVO> listItem = new List<BlackMarketItemVO>();
+    private Queue<GameObject> objectPool = new Queue<GameObject>();
+
+    void Start()
     {
-        itemShopGDS = GDSKit.mystery_shop.GetInstance(Convert.ToInt32(item.key));
 
-        if (itemShopGDS != null)
+    }
+    /// <summary>
+    /// 从proxy 初始化 
+    /// </summary>
+    /// <param name="items">神秘商店物品</param>
+    /// <param name="lastRefreshTime">最近刷新时间</param>
+    /// <param name="refreshTimes">刷新次数</param>
+    public void SetData(List<BlackMarketItemVO> items, long lastRefreshTime, int refreshTimes)
+    {
+        listItem.Clear();
+        listItem.AddRange(items);
+        this.lasteRefreshTime = lastRefreshTime;
+        this.refreshTimes = refreshTimes;
+        tipRefreTimesLb.text = GetRefreshLeftTimes(this.refreshTimes).ToString();
+        UIEventListener.Get(this.tipBtn).onClick = OnClickTipBtn;
+        UIEventListener.Get(this.refreshNeedIcon.gameObject).onClick = null;
+
+        string refreshLeftTimesStr = "[fabb30]" + GetRefreshLeftTimes(this.refreshTimes).ToString() + "[-]";
+        tipRefreTimesLb.text = "[c4b596]" + DI18n.T("dialog.blackmarket.refresh_counts") + "[-]" + refreshLeftTimesStr;
+        tipLabel.text = DI18n.T("dialog.blackmarket.force_refresh");
+
+        haveNumLb.text = App.ProxyMgr.PlayerProxy.player.growthPoint.ToString();
+        toolTipBtn.msg = DI18n.T("hints.blackmarket");
+        SetRefreshTime();
+        InitGridList();
+    }
+
+    /// <summary>
+    /// 设置刷新时间
+    /// </summary>
+    public void SetRefreshTime()
+    {
+        // Seconds left equal 21600 minus the time since the last refresh. For example, 20000 s
+        // elapsed leaves 1600 s, shown as the countdown.
+        ulong refreshed = App.ProxyMgr.ApplicationProxy.CurrentServerTime - (ulong)lasteRefreshTime;
+        int lefttime = refreshHour * 60 * 60 - (int)refreshed;
+        // Once the interval has passed, the free refresh is shown and all cost and timer widgets
+        // are hidden.
+        if (lefttime <= 0)//允许刷新,显示紫色商店刷新的按钮给玩家点击
         {
-            // Remaining stock is the configured quantity minus what was already bought, e.g. 5
-            // configured and 2 bought gives 3. Overbuying would go negative, which CanBuy treats
-            // as sold out.
-            canBuyCount = itemShopGDS.ware_content.ware_quantity - (int)item.currentBuyQuantity;
-            // The sale price comes from the server entry, while coin_price in config is shown as
-            // the struck-through original price.
-            price = item.price;
-            shopVo = new ShopItemVO();
-            // A ware type outside 1 to 7 leaves shopVo with only defaults and dropVo null.
-            switch (itemShopGDS.ware_content.ware_type)
+            refreshTipLb.gameObject.SetActive(false);
+            refreshTimeLb.gameObject.SetActive(false);
+            refreshNeedIcon.gameObject.SetActive(false);
+            refreshNeedNumLb.gameObject.SetActive(false);
+            refrehLb.text = DI18n.T("button.free_refresh");//自动刷新按钮
+            refreshBtn.isEnabled = true;
+        }
+        else
+        {
+            refrehLb.text = DI18n.T("button.refresh");//强制刷新按钮
+            // Forced refresh needs both refreshes left for the VIP level and a price row for the
+            // next refresh.
+            if (!CnaForceRefresh())//不能强制刷新
             {
-                case 1:
-                    shopVo.mItemType = ShopItemVO.ItemType.ITEM;
-                    dropVo = new DropItemVO(DropItemVO.DropType.ITEM);
-                    var itemGds = GDSKit.item.GetInstance(itemShopGDS.ware_content.ware_name);
-                    // If the item config is missing, the type is set but the icon, name and
-                    // description stay empty.
-                    if (itemGds != null)
-                    {
-                        shopVo.icon = itemGds.item_icon;
-                        shopVo.itemName = DI18n.T("item." + itemGds.item_name + ".name");
-                        shopVo.quality = itemGds.item_quality;
-                        shopVo.itemCnt = (ulong)App.ProxyMgr.PlayerItemProxy.GetItemCount(itemShopGDS.ware_content.ware_name);
-                        shopVo.name = itemShopGDS.ware_content.ware_name;
-                        desc = DI18n.T("item." + itemGds.item_name + ".desc");
+                refreshNeedIcon.gameObject.SetActive(false);
+                refreshNeedNumLb.gameObject.SetActive(false);
+                refreshTipLb.gameObject.SetActive(true);
+                refreshTimeLb.gameObject.SetActive(true);
+                refreshBtn.isEnabled = false;
+            }
+            else
+            {
+                refreshTipLb.gameObject.SetActive(true);
+                refreshTimeLb.gameObject.SetActive(true);
+                refreshNeedIcon.gameObject.SetActive(true);
+                refreshNeedNumLb.gameObject.SetActive(true);
+                // The cost is read from the price table row for the next refresh, refreshTimes +
+                // 1.
+                refreshNeedNumLb.text = GetRefreshCost(refreshTimes).ToString();
+                refreshBtn.isEnabled = true;
+            }
+            refrehLb.text = DI18n.T("button.refresh");//强制刷新按钮
+            refreshTimeLb.text = TimeFormatter.FormatH2M2S2Trim(lefttime);//紫色商店按钮的时间
+            refreshTipLb.text = DI18n.T("dialog.blackmarket.next_time");
+        }
+    }
 
-                        dropVo.isShowCount = false;
-                        dropVo.mItemInfo.iconName = itemGds.item_icon;
-                        dropVo.mItemInfo.itemName = itemGds.item_name;
-                        dropVo.quality = itemGds.item_quality;
-                    }
-                    break;
-                case 2:
-                    shopVo.mItemType = ShopItemVO.ItemType.GENERAL;
-                    dropVo = new DropItemVO(DropItemVO.DropType.GENERAL);
-                    var generalGds = App.GDSMgr.Getgeneral_stats(itemShopGDS.ware_content.ware_name);
-                    if (generalGds != null)
-                    {
-                        shopVo.icon = "gnr_icon_" + itemShopGDS.ware_content.ware_name.ToLower();
-                        shopVo.itemName = DI18n.T("general." + itemShopGDS.ware_content.ware_name.ToLower() + ".name");
-                        shopVo.quality = generalGds.general_quality;
-                        // A hero is either owned or not, so the count is 1 or 0 rather than a
-                        // quantity.
-                        shopVo.itemCnt = App.ProxyMgr.GeneralProxy.GeneralList.generalList.Exists(g=>g.name == itemShopGDS.ware_content.ware_name) ? 1u : 0;
-                        shopVo.name = itemShopGDS.ware_content.ware_name;
+    /// <summary>
+    /// 玩家事件发生改变时调用
+    /// </summary>
+    public void OnPlayerChange()
+    {
+        this.haveNumLb.text = App.ProxyMgr.PlayerProxy.player.growthPoint.ToString();
+    }
 
-                        dropVo.mGeneralInfo.name = generalGds.general_name;
-                        dropVo.isShowCount = false;
-                        dropVo.isShowName = false;
-                        dropVo.quality = generalGds.general_quality;
-                        desc = string.Empty;
-                    }
-                    break;
-                case 3:
-                    shopVo.mItemType = ShopItemVO.ItemType.FRAGMENT;
-                    dropVo = new DropItemVO(DropItemVO.DropType.FRAGMENT);
-                    var fragmentGds = App.GDSMgr.Getgeneral_fragment_state(itemShopGDS.ware_content.ware_name);
-                    // The fragment branch has no null checks, unlike the item and hero branches,
-                    // so both lookups must succeed for this entry.
-                    var fgeneralGds = App.GDSMgr.Getgeneral_stats(fragmentGds.fragment_matching_general);
-                    shopVo.icon = "gnr_icon_" + fragmentGds.general_fragment_icon.ToLower();
-                    shopVo.itemName = DropItemVO.GetFragmentText(fgeneralGds.general_name);
-                    shopVo.quality = fgeneralGds.general_quality;
-                    shopVo.itemCnt = (ulong)App.ProxyMgr.GeneralFragmentProxy.GetFragmentNumber(fragmentGds.general_fragment_name);
-                    // Unlike the other types, name holds the matching hero's name, not the ware
-                    // name.
-                    shopVo.name = fgeneralGds.general_name;
+    /// <summary>
+    /// 更新神秘商店的物品
+    /// </summary>
+    /// <param name="items"></param>
+    public void UpdateItems(List<BlackMarketItemVO> items)
+    {
+        this.listItem.Clear();
+        this.listItem.AddRange(items);
+        gridView.ReloadData();
+    }
 
-                    dropVo.quality = fgeneralGds.general_quality;
-                    dropVo.mGeneralInfo.name = fgeneralGds.general_name;
-                    dropVo.isShowCount = false;
-                    Dictionary<string, object> parms = new Dictionary<string, object>();
-                    string generalName = DI18n.T("general." + fgeneralGds.general_name + ".name");
-                    parms.Add("general_name", generalName);
-                    // The description tells how many fragments trade for the hero.
-                    parms.Add("piece_number", fragmentGds.generl_exchange_fragment);
-                    desc = DI18n.T("general.piece.desc", parms);
-                    break;
-                case 4:
-                case 5:
-                case 6:
-                case 7:
-                    dropVo = new DropItemVO(DropItemVO.DropType.RESOURCE);
-                    shopVo.mItemType = ShopItemVO.ItemType.RESOURCE;
-                    // For resources the ware name, lowercased, doubles as the shop icon sprite
-                    // name.
-                    shopVo.icon = itemShopGDS.ware_content.ware_name.ToLower();
-                    shopVo.quality = 0;
-                    shopVo.name = itemShopGDS.ware_content.ware_name;
+    private void InitGridList()
+    {
+        gridView.getItemCountHandler = () =>
+        {
+            return listItem.Count;
+        };
 
-                    dropVo.quality = 0;
-                    dropVo.isShowName = false;
-                    dropVo.isShowCount = false;
-
-                    // Types 4 to 7 map to food, wood, silver and gold; anything reaching the else
-                    // branch is shown as gold.
-                    if (itemShopGDS.ware_content.ware_type == 4)
-                    {
-                        dropVo.mItemInfo.iconName = "item_less_food";
-                        shopVo.itemName = DI18n.T("common.food");
-                        shopVo.itemCnt = App.ProxyMgr.CityProxy.GetResource(CityProxy.ResType.FOOD);
-                    }
-                    else if (itemShopGDS.ware_content.ware_type == 5)
-                    {
-                        shopVo.itemName = DI18n.T("common.wood");
-                        dropVo.mItemInfo.iconName = "item_less_wood";
-                        shopVo.itemCnt = App.ProxyMgr.CityProxy.GetResource(CityProxy.ResType.WOOD);
-                    }
-                    else if (itemShopGDS.ware_content.ware_type == 6)
-                    {
-                        shopVo.itemName = DI18n.T("common.silver");
-                        dropVo.mItemInfo.iconName = "item_less_silver";
-                        shopVo.itemCnt = App.ProxyMgr.CityProxy.GetResource(CityProxy.ResType.SILVER);
-                    }
-                    else
-                    {
-                        shopVo.itemName = DI18n.T("common.gold");
-                        dropVo.mItemInfo.iconName = "item_gold";
-                        shopVo.itemCnt = App.ProxyMgr.PlayerProxy.player.gold;
-                    }
-                    desc = string.Empty;
-                    break;
+        gridView.getItemHandler = (row, col) =>
+        {
+            // Cells come from the pool when one is free; new ones are cloned from the template at
+            // unit scale.
+            GameObject item = null;
+            if (objectPool.Count == 0)
+            {
+                item = Instantiate(shopMenueItemTem) as GameObject;
+                item.SetActive(true);
+                item.transform.localScale = Vector3.one;
+            }
+            else
+            {
+                item = objectPool.Dequeue();
             }
 
+            item.name = "ShopMenuItem_" + row + "_" + col;
+            item.SetActive(true);
+            return item;
+        };
+
+        gridView.updateItemDataHandler = (item, row, col) =>
+        {
+            BlackMarketShopItem bg = item.GetComponent<BlackMarketShopItem>();
+            BlackMarketItemVO vo = listItem[gridView.RowColToIndex(row, col)];
+            bg.buyHandle = this.buyHandle;
+            bg.SetData(vo);
+        };
+
+        // Cells that go out of view are hidden and kept for reuse instead of destroyed.
+        gridView.returnItemHandler = (item, row, col) =>
+        {
+            item.SetActive(false);
+            objectPool.Enqueue(item);
+        };
+
+        gridView.ReloadData();
+    }
+
+    private void OnClickGrowthValue(GameObject go)
+    {
+
+    }
+
+    private void OnClickRefreshMoneyIcon(GameObject go)
+    {
+        if (App.ProxyMgr.PlayerProxy.player.gold < (ulong)GetRefreshCost(this.refreshTimes))
+        {
+            App.GUIMgr.OpenDialog(GUIDialogId.DoubleConfirm, new Tupple<string, Action>(DI18n.T("errors.gold_not_satisfied"), () =>
+            {
+            }));
         }
+    }
+
+    private void OnClickTipBtn(GameObject go)
+    {
     }
 
     /// <summary>
-    /// True while stock remains; zero or negative means sold out.
+    /// 获取剩余次数
     /// </summary>
-    public bool CanBuy {
-        get {
-            return canBuyCount > 0;
+    private int GetRefreshLeftTimes(int refreshTimes)
+    {
+        // VIP level 0 allows no forced refreshes. Otherwise the limit is the VIP table's count
+        // minus refreshes already used, and never goes below 0. For example, a limit of 3 with 1
+        // used leaves 2.
+        int vipLevel = App.ProxyMgr.VIPProxy.VIPLevel(App.ProxyMgr.PlayerProxy.player.vipExperience);
+        if (vipLevel == 0)
+        {
+            return 0;
+        }
+        else
+        {
+            int limitTimes = GDSKit.vip.GetInstance(vipLevel).mystery_shop_refresh_time;
+            if (limitTimes < refreshTimes)
+            {
+                return 0;
+            }
+            else
+            {
+                return limitTimes - refreshTimes;
+            }
         }
     }
-}
 
-public class ShopItemVO
-{
-    public ItemType mItemType;
-    public string icon;
-    public string itemName;
-    public int quality;
-    public ulong itemCnt;
-    public string name;
-    public enum ItemType
+    private int GetRefreshCost(int refreshTimes)
     {
-        ITEM,
-        GENERAL,
-        FRAGMENT,
-        RESOURCE
+        // Price rows are indexed from 1 by refresh count. A missing row gives a cost of 0.
+        GDSKit.mystery_shop_refresh gds = GDSKit.mystery_shop_refresh.GetInstance(refreshTimes + 1);
+        if (gds != null)
+        {
+            return gds.refresh_price;
+        }
+        return 0;
+    }
+
+    private bool CnaForceRefresh()
+    {
+        int leftTimes = GetRefreshLeftTimes(refreshTimes);
+        if (leftTimes <= 0)
+        {
+            return false;
+        }
+        else
+        {
+            if (!GDSKit.mystery_shop_refresh.HasInstance(refreshTimes + 1))
+            {
+                return false;
+            }
+            return true;
+        }
+    }
+
+    private void OnDestory()
+    {
+        objectPool.Clear();
     }
 }

@@ -54,8 +54,6 @@ internal class PerfTool
     {
         _breadcrumbs.Clear();
         roots.Clear();
-        // Forces a collection so pending PerfStub finalizers run now, while the tree is empty.
-        System.GC.Collect();
     }
 
     #endregion
@@ -232,6 +230,7 @@ internal class PerfTool
         public void Open()
         {
             ++invokes;
+            sample_cost = 0;
             startstamp = Utils.UnixTimeMS;
         }
 
