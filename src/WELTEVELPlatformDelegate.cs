@@ -20,6 +20,15 @@ public partial class WELTEVELPlatformDelegate
 
     #endregion
 
+        // Falls back to English when the proxies are not ready yet.
+        private static bool IsChineseLocale {
+            get {
+                return null != App.ProxyMgr
+                    && App.ProxyMgr.ApplicationProxy != null
+                    && App.ProxyMgr.ApplicationProxy.IsChineseLocale;
+            }
+        }
+
     #region Native Ugly APIs
 
         // Naive
@@ -135,9 +144,7 @@ public partial class WELTEVELPlatformDelegate
 
         // Hijack CK#18113, 18114
         public static void OnSwitchAccountRequest() {
-            String msg = (null != App.ProxyMgr
-                && App.ProxyMgr.ApplicationProxy != null
-                && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
+            String msg = IsChineseLocale ?
                 "已检测到新的Google账号，您确定要切换账号吗？" :
                 "New Google Account detected. Are you sure you want to switch accounts?";
             // Keyed "SwitchGoogleplayAccount", so a second request while this dialog is open is
@@ -174,9 +181,7 @@ public partial class WELTEVELPlatformDelegate
                 case "Failed_Excetpion":
                 case "Failed_Others":
                     {
-                        String msg = (null != App.ProxyMgr
-                            && App.ProxyMgr.ApplicationProxy != null
-                            && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
+                        String msg = IsChineseLocale ?
                             "登录Google账号失败，重新登录？" :
                             "Failed to log in to Google Account. Please log in again.";
                         NativeAlertChoice(
@@ -288,10 +293,7 @@ public partial class WELTEVELPlatformDelegate
                 this.title = title;
                 this.message = message;
                 this.confirmType = confirmType;
-                // Falls back to English when the proxies are not ready yet.
-                bool islang = null != App.ProxyMgr
-                    && App.ProxyMgr.ApplicationProxy != null
-                    && App.ProxyMgr.ApplicationProxy.IsChineseLocale;
+                bool islang = IsChineseLocale;
                 confirmStr = islang ? "好的" : "Ok";
                 cancelStr = islang ? "取消" : "Cancel";
             }

@@ -22,9 +22,7 @@ public partial class WELTEVELPlatformDelegate
         /// </summary>
         public void OnPlatformSDKInitFailed(string reason) {
             DebugLogger.LogError("OnPlatformSDKInitFailed : " + reason);
-            String msg = (null != App.ProxyMgr
-                && App.ProxyMgr.ApplicationProxy != null
-                && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
+            String msg = IsChineseLocale ?
                     "网络错误，请稍后重试" : "Connection failed, please try again later.";
             NativeAlertConfirm(new NativeAlertDlgParam(
                 string.Empty, msg, "PlatformFailure") {
@@ -35,9 +33,7 @@ public partial class WELTEVELPlatformDelegate
         }
         public void OnPlatformSDKLoginFailed(string reason) {
             DebugLogger.LogError("OnPlatformSDKLoginFailed : " + reason);
-            String msg = (null != App.ProxyMgr
-                && App.ProxyMgr.ApplicationProxy != null
-                && App.ProxyMgr.ApplicationProxy.IsChineseLocale) ?
+            String msg = IsChineseLocale ?
                     "网络错误，请稍后重试" : "Connection failed, please try again later.";
             NativeAlertConfirm(new NativeAlertDlgParam(
                 string.Empty, msg, "PlatformFailure") {
