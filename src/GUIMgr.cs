@@ -1174,9 +1174,18 @@ public class GUIMgr : MonoBehaviour {
     {
         toasterReword.gameObject.SetActive(false);
         CityAndMapViewEnabled = true;
+        yield return NextQuestToasterCo();
+    }
+
+    /// <summary>
+    /// Shows the next queued reward toaster, or ends the run and calls afterQueueEmptied.
+    /// </summary>
+    private IEnumerator NextQuestToasterCo()
+    {
         if (questRewardToaster.Count > 0)
         {
-            yield return ShowQuestToasterCo(questRewardToaster.Dequeue());
+            Toaster.ToasterInfo toasterInfo = questRewardToaster.Dequeue();
+            yield return ShowQuestToasterCo(toasterInfo);
         }
         else
         {
@@ -1214,20 +1223,7 @@ public class GUIMgr : MonoBehaviour {
             afterQueueEmptied = FTETriggerCondition.CheckForLevelUnlockFTE;
         }
 
-        if (questRewardToaster.Count > 0)
-        {
-            Toaster.ToasterInfo toasterInfo = questRewardToaster.Dequeue();
-            yield return ShowQuestToasterCo(toasterInfo);
-        }
-        else
-        {
-            questRewardToasterShow = false;
-            if (afterQueueEmptied != null)
-            {
-                afterQueueEmptied.Invoke();
-                afterQueueEmptied = null;
-            }
-        }
+        yield return NextQuestToasterCo();
     }
 
 
