@@ -168,7 +168,8 @@ public class FileMirror
             descriptor = CreateDescriptor(category, string.Empty, localContent);
             if (CheckDescripterIntegrity(descriptor) == false)
             {
-                SearchDescriptor(true, category, string.Empty, out currentMd5, out localContent);
+                if (SearchDescriptor(true, category, string.Empty, out currentMd5, out localContent) == false)
+                    continue;
                 descriptor = CreateDescriptor(category, string.Empty, localContent);
                 if (AppEnv.IsDebug)
                     Utils.Assert(CheckDescripterIntegrity(descriptor));

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using GameServerStandIn;
 using proto_structs;
 using UnityEngine;
@@ -129,5 +130,30 @@ public class ConsoleAndStartTests
 		Assert.True(cancelled);
 		Assert.True(confirmed);
 		Assert.True(TestEnv.FramesUntil(() => two == null, 30, 5), "the double confirmation stayed");
+	}
+	/// <summary>The mirror's folders under a folder of the test's own, so the game's own mirror stays as it is.</summary>
+	sealed class MirrorPaths : PathResolver
+	{
+		readonly string m_Root = Path.Combine(TestEnv.BaseDir, "mirror-" + Guid.NewGuid().ToString("N"));
+		public override string RootPath { get { return m_Root; } }
+		public override string DescriptorPath { get { return Path.Combine(m_Root, "descriptor"); } }
+		public override string StoragePath { get { return Path.Combine(m_Root, "storage"); } }
+		public override string RawPath(FileMirrorDef.FileCategory category) { return Path.Combine(m_Root, "raw", category.ToString().ToLower()); }
+		public override string DescriptorFilePath(string name) { return Path.Combine(DescriptorPath, name); }
+		public override string StorageFilePath(string name) { return Path.Combine(StoragePath, name); }
+		public override string RawFilePath(FileMirrorDef.FileCategory category, string name) { return Path.Combine(RawPath(category), name); }
+	}
+
+	[Fact]
+	public void ALocalBundleDescriptorWithAFileGoneAndNoneShippedWaitsForTheDownload()
+	{
+		var paths = new MirrorPaths();
+		var fileMgr = new FileMgr();
+		// The bundles' descriptor of an earlier sync whose file never came.
+		fileMgr.WriteTextFile(paths.DescriptorFilePath(FileMirror.DescriptorPrefix(FileMirrorDef.FileCategory.ASSET_BUNDLE, string.Empty) + "_old.dat"),
+			"{\"ui.bundle\":\"aaaa_3\"}");
+		var mirror = new FileMirror(fileMgr, paths);
+		mirror.StartUpFromLocal();
+		Assert.False(mirror.IsMirrorFileExist("ui.bundle"));
 	}
 }
