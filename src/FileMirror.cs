@@ -458,7 +458,7 @@ public class FileMirror
             case SyncStage.DESCRIPTOR_GATHERING:
                 yield return SyncDescriptor();
                 if (curRequest.TotalBytes == 0)
-                    SafeSwitchStage(SyncStage.STORAGE_SYNCED);
+                    SafeSwitchStage(SyncStage.STORAGE_SYNCING);
                 yield return ContinueCurrentRequest();
                 break;
             case SyncStage.DESCRIPTOR_GATHERED:

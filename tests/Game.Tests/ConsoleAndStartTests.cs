@@ -145,6 +145,36 @@ public class ConsoleAndStartTests
 	}
 
 	[Fact]
+	public void ANewDescriptorWhoseFilesAreAllStoredIsKeptAndNoFileIsClearedUnasked()
+	{
+		TestEnv.EnsureApp();
+		var paths = new MirrorPaths();
+		string prefix = FileMirror.DescriptorPrefix(FileMirrorDef.FileCategory.GDS, "1");
+		// The last sync's descriptor lists two tables; the server's new one drops the second, so nothing is to download.
+		App.FileMgr.WriteTextFile(paths.DescriptorFilePath(prefix + "_old.dat"), "{\"a.csv\":\"aaaa_3\",\"b.csv\":\"bbbb_3\"}");
+		App.FileMgr.WriteTextFile(paths.StorageFilePath("aaaa_3.dat"), "abc");
+		App.FileMgr.WriteTextFile(paths.StorageFilePath("bbbb_3.dat"), "def");
+		// A stored file no descriptor lists, left alone by a sync that isn't asked to clear.
+		App.FileMgr.WriteTextFile(paths.StorageFilePath("cccc_3.dat"), "ghi");
+		using (var server = new LogListener { Answer = "{\"a.csv\":\"aaaa_3\"}" })
+		{
+			var mirror = new FileMirror(App.FileMgr, paths);
+			var request = new FileSynchronizeRequest { clearRedundant = false };
+			request.remoteInfos.Add(new RemoteDescriptorInfo(FileMirrorDef.FileCategory.GDS, "/gds/index.json", "new", "1")
+			{
+				descriptorUrlPatcher = url => "http://" + server.HostPort + url,
+				storageUrlPatcher = (name, url) => "http://" + server.HostPort + "/gds/" + name + "/" + url,
+				remedyStorageUrlPatcher = (name, url) => "http://" + server.HostPort + "/gds/" + name + "/" + url,
+			});
+			App.TaskMgr.Exec(mirror.PerformSyncRequest(request));
+			Assert.True(TestEnv.FramesUntil(() => request.isSuccess, 300, 5), "the sync did not finish");
+			Assert.Equal(1, server.Count);
+		}
+		Assert.Equal("{\"a.csv\":\"aaaa_3\"}", App.FileMgr.ReadAsText(paths.DescriptorFilePath(prefix + "_new.dat"), null, false));
+		Assert.True(File.Exists(paths.StorageFilePath("cccc_3.dat")));
+	}
+
+	[Fact]
 	public void ALocalBundleDescriptorWithAFileGoneAndNoneShippedWaitsForTheDownload()
 	{
 		var paths = new MirrorPaths();
