@@ -729,9 +729,9 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
 
     //-------------------------------------------------------------------------
     private void ConfirmConfig(GameObject go) {
-        // Reaching here assumes curTroopUnit and curSquadUnit are set whenever curGeneral is;
-        // ConfirmConfigAuto makes sure of this.
-        if(curGeneral == null) {
+        // Reaching here assumes curSquadUnit is set whenever curGeneral is. Nothing is sent before
+        // a troop is chosen, as when the confirm button is pressed with no troops available.
+        if(curGeneral == null || curTroopUnit == null) {
             return;
         }
         MarchTeamVO mt = new MarchTeamVO();

@@ -299,6 +299,28 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ConfirmingAGeneralPlacedWithNoTroopsToChooseSendsNothingAndThrowsNothing()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			GeneralItem card = view.generalGrid.GetComponentInChildren<GeneralItem>();
+			SquadUnit unit = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			Assert.True(UICamera.Drag(card.gameObject, unit.gameObject));
+			Assert.Equal(SquadUnit.SquadUnitState.GENERAL_IN, unit.curState);
+			Thread.Sleep(250);
+			var thrown = new List<Exception>();
+			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
+			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
+			try { Assert.True(UICamera.Click(view.btnConfirm.gameObject)); }
+			finally { UnityEngine.PlayerLoop.OnException = report; }
+			Assert.Empty(thrown);
+			TestEnv.Frames(30);
+			Assert.Null(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0));
+		}
+	}
+
+	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
 		using (var w = new EcoWorld())
