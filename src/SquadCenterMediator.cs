@@ -884,8 +884,12 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
         mt.marchTeamId = curSquad.marchTeamId;
         mt.teamConfiguration = new System.Collections.Generic.List<MarchTeamVO.TeamConfiguration>();
         // Assumes infos is in the same order as generalList, as ResetGeneralLeadershipInfos builds
-        // it. Enum.Parse throws for a general whose unitType is empty or unknown.
+        // it. A general with no troop type, as one just dismissed or replaced, is skipped;
+        // Enum.Parse throws for an unknown one.
         for(int i = 0; i < curSquad.generalList.Count; i++) {
+            if(string.IsNullOrEmpty(curSquad.generalList[i].unitType)) {
+                continue;
+            }
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), curSquad.generalList[i].unitType, true);
             ulong available_qty = 0;
             if(available.ContainsKey(t) && available[t].ContainsKey(curSquad.generalList[i].unitLevel)) {

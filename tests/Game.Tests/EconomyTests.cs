@@ -320,6 +320,47 @@ public class EconomyTests
 		}
 	}
 
+	// A squad of the lord's first general with troops at its first place, and a second general, Borin, with the
+	// troops given, at its second place (or in none: teamPosition -1).
+	static General SquadOfTwo(EcoWorld w, ulong first, int secondPosition, ulong second)
+	{
+		var borin = new General { id = "g-borin", cityId = w.Lord.City.Id, name = "Borin", level = 1, unitType = "", teamPosition = -1 };
+		borin.finalLeaderShip = w.State.Leadership(borin);
+		w.Lord.Generals.Add(borin);
+		var conf = new List<GeneralInMarchTeam> { new GeneralInMarchTeam { generalId = w.Lord.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = first, teamPosition = 0 } };
+		if (secondPosition >= 0)
+			conf.Add(new GeneralInMarchTeam { generalId = borin.id, unitType = "infantry", unitLevel = 1, unitQty = second, teamPosition = (uint)secondPosition });
+		lock (w.State.Lock)
+			w.State.CreateTeam(w.Lord, 0, conf);
+		return borin;
+	}
+
+	[Fact]
+	public void RefillRightAfterAGeneralIsDismissedFillsTheOthers()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 35;
+			w.Built("infantrycamp", 1);
+			General borin = SquadOfTwo(w, 20, 1, 10);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			// The first general dragged out of the squad onto the grid, and Refill pressed before the server's answer.
+			Assert.True(UICamera.Drag(first.gameObject, view.genaralsArea.gameObject));
+			Thread.Sleep(250);
+			var thrown = new List<Exception>();
+			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
+			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
+			try { Assert.True(UICamera.Click(view.btnRefill.gameObject)); }
+			finally { UnityEngine.PlayerLoop.OnException = report; }
+			Assert.Empty(thrown);
+			// Borin's 10 and the camp's 5.
+			Assert.True(w.Until(() => App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList.Exists(g => g.id == borin.id && g.unitQty == 15)));
+			Assert.Single(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList);
+		}
+	}
+
 	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
