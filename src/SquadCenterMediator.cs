@@ -605,12 +605,13 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
         gi.showTroopLevel = ge.unitLevel;
         gi.availableTroops = App.ProxyMgr.TroopProxy.AvailableTroops;
         if(ge.unitQty > 0) {
-            // The proxy's outer dictionary is copied, but the inner per-level dictionaries are
-            // shared, so the += below also changes the proxy's own counts.
+            // The proxy's outer dictionary is copied, and so is the inner per-level dictionary of
+            // the general's troop type, so the += below leaves the proxy's own counts alone.
             Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = new Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>>(App.ProxyMgr.TroopProxy.AvailableTroops);
             // Enum.Parse throws if unitType does not name a TroopType; it ignores case.
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), ge.unitType, true);
             if(dict.ContainsKey(t)) {
+                dict[t] = new Dictionary<int, ulong>(dict[t]);
                 if(dict[t].ContainsKey(ge.unitLevel)) {
                     dict[t][ge.unitLevel] += ge.unitQty;
                 } else {

@@ -362,6 +362,32 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ASquadGeneralOpenedAndCancelledIsRefilledWithTheCampsTroopsOnly()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 25;
+			w.Built("infantrycamp", 1);
+			SquadOfTwo(w, 20, -1, 0);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			// Opened twice: its 20 and the camp's 5 are offered each time.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(UICamera.Click(first.gameObject));
+				Assert.Equal("[000000]25[000000]/160", view.curTroopInfo.label.text);
+				Thread.Sleep(250);
+				Assert.True(UICamera.Click(view.btnCancel.gameObject));
+				Thread.Sleep(250);
+			}
+			Assert.Equal(5ul, App.ProxyMgr.TroopProxy.AvailableTroops[TroopProxy.TroopType.Infantry][1]);
+			Assert.True(w.Send(() => UICamera.Click(view.btnRefill.gameObject)));
+			Assert.Equal(25ul, App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList[0].unitQty);
+		}
+	}
+
+	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
 		using (var w = new EcoWorld())
