@@ -631,9 +631,11 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
     //-------------------------------------------------------------------------
     private void AddTroopTo(GeneralLeadershipInfo gi, General ge) {
         if(ge.unitQty > 0) {
-            Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = gi.availableTroops;
+            // Copied as in GetGeneralInfo: gi.availableTroops may be the proxy's own dictionary.
+            Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = new Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>>(gi.availableTroops);
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), ge.unitType, true);
             if(dict.ContainsKey(t)) {
+                dict[t] = new Dictionary<int, ulong>(dict[t]);
                 if(dict[t].ContainsKey(ge.unitLevel)) {
                     dict[t][ge.unitLevel] += ge.unitQty;
                 } else {
@@ -643,6 +645,7 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
                 dict.Add(t, new Dictionary<int, ulong>(1));
                 dict[t].Add(ge.unitLevel, ge.unitQty);
             }
+            gi.availableTroops = dict;
         }
     }
 

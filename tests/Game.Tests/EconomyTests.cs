@@ -388,6 +388,25 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void AGeneralWithoutTroopsDroppedOnASquadGeneralIsOfferedItsTroopsWithoutAddingThemToTheCamp()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 20;
+			w.Built("infantrycamp", 1);
+			General borin = SquadOfTwo(w, 20, -1, 0);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			GeneralItem card = view.generalGrid.GetComponentInChildren<GeneralItem>();
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			Assert.True(UICamera.Drag(card.gameObject, first.gameObject));
+			// Borin is offered the 20 his place's general leaves; the camp still has none.
+			Assert.Equal("[000000]20[000000]/" + borin.finalLeaderShip, view.curTroopInfo.label.text);
+			Assert.Equal(0ul, App.ProxyMgr.TroopProxy.AvailableTroops[TroopProxy.TroopType.Infantry][1]);
+		}
+	}
+
+	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
 		using (var w = new EcoWorld())
