@@ -605,12 +605,13 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
         gi.showTroopLevel = ge.unitLevel;
         gi.availableTroops = App.ProxyMgr.TroopProxy.AvailableTroops;
         if(ge.unitQty > 0) {
-            // The proxy's outer dictionary is copied, but the inner per-level dictionaries are
-            // shared, so the += below also changes the proxy's own counts.
+            // The proxy's outer dictionary is copied, and so is the inner per-level dictionary of
+            // the general's troop type, so the += below leaves the proxy's own counts alone.
             Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = new Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>>(App.ProxyMgr.TroopProxy.AvailableTroops);
             // Enum.Parse throws if unitType does not name a TroopType; it ignores case.
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), ge.unitType, true);
             if(dict.ContainsKey(t)) {
+                dict[t] = new Dictionary<int, ulong>(dict[t]);
                 if(dict[t].ContainsKey(ge.unitLevel)) {
                     dict[t][ge.unitLevel] += ge.unitQty;
                 } else {
@@ -630,9 +631,11 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
     //-------------------------------------------------------------------------
     private void AddTroopTo(GeneralLeadershipInfo gi, General ge) {
         if(ge.unitQty > 0) {
-            Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = gi.availableTroops;
+            // Copied as in GetGeneralInfo: gi.availableTroops may be the proxy's own dictionary.
+            Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>> dict = new Dictionary<TroopProxy.TroopType, Dictionary<int, ulong>>(gi.availableTroops);
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), ge.unitType, true);
             if(dict.ContainsKey(t)) {
+                dict[t] = new Dictionary<int, ulong>(dict[t]);
                 if(dict[t].ContainsKey(ge.unitLevel)) {
                     dict[t][ge.unitLevel] += ge.unitQty;
                 } else {
@@ -642,6 +645,7 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
                 dict.Add(t, new Dictionary<int, ulong>(1));
                 dict[t].Add(ge.unitLevel, ge.unitQty);
             }
+            gi.availableTroops = dict;
         }
     }
 
@@ -729,9 +733,9 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
 
     //-------------------------------------------------------------------------
     private void ConfirmConfig(GameObject go) {
-        // Reaching here assumes curTroopUnit and curSquadUnit are set whenever curGeneral is;
-        // ConfirmConfigAuto makes sure of this.
-        if(curGeneral == null) {
+        // Reaching here assumes curSquadUnit is set whenever curGeneral is. Nothing is sent before
+        // a troop is chosen, as when the confirm button is pressed with no troops available.
+        if(curGeneral == null || curTroopUnit == null) {
             return;
         }
         MarchTeamVO mt = new MarchTeamVO();
@@ -884,8 +888,12 @@ public class SquadCenterMediator : Mediator<SquadCenterView> {
         mt.marchTeamId = curSquad.marchTeamId;
         mt.teamConfiguration = new System.Collections.Generic.List<MarchTeamVO.TeamConfiguration>();
         // Assumes infos is in the same order as generalList, as ResetGeneralLeadershipInfos builds
-        // it. Enum.Parse throws for a general whose unitType is empty or unknown.
+        // it. A general with no troop type, as one just dismissed or replaced, is skipped;
+        // Enum.Parse throws for an unknown one.
         for(int i = 0; i < curSquad.generalList.Count; i++) {
+            if(string.IsNullOrEmpty(curSquad.generalList[i].unitType)) {
+                continue;
+            }
             TroopProxy.TroopType t = (TroopProxy.TroopType)System.Enum.Parse(typeof(TroopProxy.TroopType), curSquad.generalList[i].unitType, true);
             ulong available_qty = 0;
             if(available.ContainsKey(t) && available[t].ContainsKey(curSquad.generalList[i].unitLevel)) {

@@ -299,6 +299,114 @@ public class EconomyTests
 	}
 
 	[Fact]
+	public void ConfirmingAGeneralPlacedWithNoTroopsToChooseSendsNothingAndThrowsNothing()
+	{
+		using (var w = new EcoWorld().Connect())
+		{
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			GeneralItem card = view.generalGrid.GetComponentInChildren<GeneralItem>();
+			SquadUnit unit = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			Assert.True(UICamera.Drag(card.gameObject, unit.gameObject));
+			Assert.Equal(SquadUnit.SquadUnitState.GENERAL_IN, unit.curState);
+			Thread.Sleep(250);
+			var thrown = new List<Exception>();
+			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
+			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
+			try { Assert.True(UICamera.Click(view.btnConfirm.gameObject)); }
+			finally { UnityEngine.PlayerLoop.OnException = report; }
+			Assert.Empty(thrown);
+			TestEnv.Frames(30);
+			Assert.Null(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0));
+		}
+	}
+
+	// A squad of the lord's first general with troops at its first place, and a second general, Borin, with the
+	// troops given, at its second place (or in none: teamPosition -1).
+	static General SquadOfTwo(EcoWorld w, ulong first, int secondPosition, ulong second)
+	{
+		var borin = new General { id = "g-borin", cityId = w.Lord.City.Id, name = "Borin", level = 1, unitType = "", teamPosition = -1 };
+		borin.finalLeaderShip = w.State.Leadership(borin);
+		w.Lord.Generals.Add(borin);
+		var conf = new List<GeneralInMarchTeam> { new GeneralInMarchTeam { generalId = w.Lord.Generals[0].id, unitType = "infantry", unitLevel = 1, unitQty = first, teamPosition = 0 } };
+		if (secondPosition >= 0)
+			conf.Add(new GeneralInMarchTeam { generalId = borin.id, unitType = "infantry", unitLevel = 1, unitQty = second, teamPosition = (uint)secondPosition });
+		lock (w.State.Lock)
+			w.State.CreateTeam(w.Lord, 0, conf);
+		return borin;
+	}
+
+	[Fact]
+	public void RefillRightAfterAGeneralIsDismissedFillsTheOthers()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 35;
+			w.Built("infantrycamp", 1);
+			General borin = SquadOfTwo(w, 20, 1, 10);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			// The first general dragged out of the squad onto the grid, and Refill pressed before the server's answer.
+			Assert.True(UICamera.Drag(first.gameObject, view.genaralsArea.gameObject));
+			Thread.Sleep(250);
+			var thrown = new List<Exception>();
+			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
+			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
+			try { Assert.True(UICamera.Click(view.btnRefill.gameObject)); }
+			finally { UnityEngine.PlayerLoop.OnException = report; }
+			Assert.Empty(thrown);
+			// Borin's 10 and the camp's 5.
+			Assert.True(w.Until(() => App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList.Exists(g => g.id == borin.id && g.unitQty == 15)));
+			Assert.Single(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList);
+		}
+	}
+
+	[Fact]
+	public void ASquadGeneralOpenedAndCancelledIsRefilledWithTheCampsTroopsOnly()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 25;
+			w.Built("infantrycamp", 1);
+			SquadOfTwo(w, 20, -1, 0);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			// Opened twice: its 20 and the camp's 5 are offered each time.
+			for (int i = 0; i < 2; i++)
+			{
+				Assert.True(UICamera.Click(first.gameObject));
+				Assert.Equal("[000000]25[000000]/160", view.curTroopInfo.label.text);
+				Thread.Sleep(250);
+				Assert.True(UICamera.Click(view.btnCancel.gameObject));
+				Thread.Sleep(250);
+			}
+			Assert.Equal(5ul, App.ProxyMgr.TroopProxy.AvailableTroops[TroopProxy.TroopType.Infantry][1]);
+			Assert.True(w.Send(() => UICamera.Click(view.btnRefill.gameObject)));
+			Assert.Equal(25ul, App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList[0].unitQty);
+		}
+	}
+
+	[Fact]
+	public void AGeneralWithoutTroopsDroppedOnASquadGeneralIsOfferedItsTroopsWithoutAddingThemToTheCamp()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Lord.Units["infantry|1"] = 20;
+			w.Built("infantrycamp", 1);
+			General borin = SquadOfTwo(w, 20, -1, 0);
+			w.Connect();
+			SquadCenterView view = Open<SquadCenterView>(w, GUIDialogId.SquadCenter, 0u);
+			GeneralItem card = view.generalGrid.GetComponentInChildren<GeneralItem>();
+			SquadUnit first = view.squadUnits.GetComponentInChildren<SquadUnit>();
+			Assert.True(UICamera.Drag(card.gameObject, first.gameObject));
+			// Borin is offered the 20 his place's general leaves; the camp still has none.
+			Assert.Equal("[000000]20[000000]/" + borin.finalLeaderShip, view.curTroopInfo.label.text);
+			Assert.Equal(0ul, App.ProxyMgr.TroopProxy.AvailableTroops[TroopProxy.TroopType.Infantry][1]);
+		}
+	}
+
+	[Fact]
 	public void RebornGivesBackWhatTheClientPromises()
 	{
 		using (var w = new EcoWorld())
