@@ -125,8 +125,8 @@ public class GeneralDetailAttribute : MonoBehaviour
         {
             propTipKeys = new List<string>();
             propTipKeys.Add("hints.general.attack");
-            propTipKeys.Add("hints.general.defense");
             propTipKeys.Add("hints.general.hp");
+            propTipKeys.Add("hints.general.defense");
             propTipKeys.Add("hints.general.leadership");
             propTipKeys.Add("hints.general.growrate");
         }

@@ -301,4 +301,32 @@ public class GeneralsTests
 			Close(med);
 		}
 	}
+
+	[Fact]
+	public void AGeneralsDetailsHintIsTheOneOfTheStatRowHeld()
+	{
+		using (var w = new EcoWorld())
+		{
+			w.Connect();
+			var med = Open<IllustrationMediator>("IllustrationView");
+			med.View.griGeneral.GetComponentInChildren<IllustrationGeneralItem>().OnBtnDetailClicked();
+			var detail = Dialog<GeneralDetailDialog>(GUIDialogId.GeneralDetail);
+			GeneralDetailAttribute attr = detail.attr;
+			// The rows' colliders, as the rows stand: attack, life, defense, leadership, growth.
+			foreach (UILabel row in new[] { attr.lbprop0, attr.lbprop1, attr.lbprop2, attr.lbprop3, attr.lbprop4 })
+				attr.propColliders.Add(row.gameObject);
+			detail.listview.ReloadData();
+
+			string[] hints = { "hints.general.attack", "hints.general.hp", "hints.general.defense", "hints.general.leadership", "hints.general.growrate" };
+			for (int i = 0; i < hints.Length; i++)
+			{
+				GameObject row = attr.propColliders[i];
+				UIEventListener.Get(row).onPress(row, true);
+				Assert.Equal(DI18n.T(hints[i]), attr.tipLb.text);
+				UIEventListener.Get(row).onPress(row, false);
+			}
+			TestEnv.CloseDialogsLeftOpen();
+			Close(med);
+		}
+	}
 }
