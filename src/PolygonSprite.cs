@@ -102,21 +102,20 @@ public class PolygonSprite : TriangleSprite
 		// Steps one index at a time while the test holds, at most MAX_COMPLEX_FACTOR times.
 		while (IsReflexAngle (polygon [index1], polygon [index2], polygon [index3]))				// 找到最左边的点：左转比右转多的点
 		{
+			++firstPointInPolygon;
+
 			index1 = GetNextIndex(indices, firstPointInPolygon);
 			index2 = GetNextIndex(indices, firstPointInPolygon + 1);
 			index3 = GetNextIndex(indices, firstPointInPolygon + 2);
 
 			++ngonLoopCount;
-			if (ngonLoopCount > MAX_COMPLEX_FACTOR)													// 比如一个点既是最上点，又是最左边的点，死循环
+			if (ngonLoopCount >= MAX_COMPLEX_FACTOR)													// 比如一个点既是最上点，又是最左边的点，死循环
 			{
 				break;
 			}
-
-			++firstPointInPolygon;
 		}
 
-		// Taken three past firstPointInPolygon, wrapping. When the loop never ran, this is the
-		// vertex after index3.
+		// Taken three past firstPointInPolygon, wrapping: the vertex after index3.
 		findFixLeftmost = GetNextIndex (indices, firstPointInPolygon + 3);							// 找到合理正确的下一个点
 
 		if (indices.size == 3)

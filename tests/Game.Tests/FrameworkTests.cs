@@ -194,4 +194,31 @@ public class GuiTests
 		Assert.True(ran);
 		Assert.True(TestEnv.FramesUntil(() => App.GUIMgr.GetDialog(GUIDialogId.Confirmation) == null, 200, 5), "the dialog closes");
 	}
+
+	[Fact]
+	public void APolygonSpriteWithANotchAtItsStartCoversItsOutline()
+	{
+		var sprite = new GameObject("polygon").AddComponent<PolygonSprite>();
+		sprite.width = 100;
+		sprite.height = 100;
+		// The unit square with a notch from its bottom corners to the middle, which is the first vertex's turn.
+		sprite.AddPolygon(new List<Vector2> { new Vector2(1, 0), new Vector2(0.5f, 0.5f), new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1) });
+		var verts = new BetterList<Vector3>();
+		sprite.FillTriangles(verts, new BetterList<Vector2>(), new BetterList<Color32>());
+
+		// Four vertices a piece (a triangle repeats its second): their areas add up to the outline's, 3/4 of the square.
+		float area = 0;
+		for (int q = 0; q < verts.size; q += 4)
+		{
+			float twice = 0;
+			for (int i = 0; i < 4; i++)
+			{
+				Vector3 a = verts[q + i], b = verts[q + (i + 1) % 4];
+				twice += a.x * b.y - b.x * a.y;
+			}
+			area += Mathf.Abs(twice) / 2;
+		}
+		Assert.Equal(0.75f * 100 * 100, area, 1f);
+		Object.Destroy(sprite.gameObject);
+	}
 }
