@@ -323,9 +323,8 @@ public class BorderFortressProxy : Proxy
 
             if (now >= fightEnd)
             {
-                // A finished fight subtracts the power lost (power - endPower), so the total can
-                // drop below zero.
-                leftPower -= (unit.power - unit.endPower);
+                // A finished fight counts what the unit has left.
+                leftPower += unit.endPower;
                 continue;
             }
             //fighting , parameter now in ms

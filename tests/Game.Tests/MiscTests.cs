@@ -142,6 +142,29 @@ public class CampWarTests
 			TestEnv.Frames(20);
 		}
 	}
+
+	[Fact]
+	public void AFortressSidesPowerCountsWhatItsUnitsHaveLeftAfterTheirFights()
+	{
+		using (var w = new RealmWorld().Connect())
+		{
+			long now = GameState.Now;
+			Fortress f = w.State.Fortresses(w.Lord.RealmId).First(x => x.Camps.Contains(w.Lord.Camp));
+			lock (w.State.Lock)
+			{
+				// The attacker's unit fought a minute ago and kept 400 of its 1000; the defender's waits at 300.
+				f.Attackers.Add(new FFortressUnit { name = "Bran", power = 1000, endPower = 400, startAt = now - 120, endAt = now - 60 });
+				f.Defenders.Add(new FFortressUnit { name = "Cole", isWait = true, power = 300, endPower = 300 });
+			}
+			App.ProxyMgr.BorderFortressProxy.RqFortressDetails(f.TileId, false);
+			Assert.True(w.Until(() => App.ProxyMgr.BorderFortressProxy.GetFortressDetail(f.TileId) != null
+				&& App.ProxyMgr.BorderFortressProxy.GetFortressDetail(f.TileId).attacker.units.Exists(u => u.name == "Bran")));
+
+			Tupple<long, long> sides = App.ProxyMgr.BorderFortressProxy.SimulateFortressWarProgress(f.TileId, now * 1000);
+			Assert.Equal(400, sides.Item1);
+			Assert.Equal(300, sides.Item2);
+		}
+	}
 }
 
 /// <summary>The outer city: its creation dialog as the city's outer-city slot opens it.</summary>
