@@ -119,7 +119,7 @@ public class Toaster : MonoBehaviour,IEventListener
 
     /// <summary>
     /// While _isAnimating is set, a click only jumps the running animations to their end. Otherwise
-    /// it ends the pop-up and runs the hide handler.
+    /// it ends the pop-up, and Show runs the hide handler.
     /// </summary>
     public virtual void OnToaskerClick()
     {
@@ -130,12 +130,6 @@ public class Toaster : MonoBehaviour,IEventListener
         else
         {
             this.EndAnim();
-
-            if (hideHandler != null)
-            {
-                App.TaskMgr.Exec(hideHandler);
-            }
-
         }
     }
 

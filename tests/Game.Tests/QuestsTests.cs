@@ -692,4 +692,40 @@ public class QuestsTests
 			}
 		}
 	}
+
+	[Fact]
+	public void ATappedQuestRewardToasterFadesOutBeforeItIsHidden()
+	{
+		using (var w = new QuestWorld())
+		{
+			// The farm quest is done; its 20 exp bring no level-up, so a tap on the toaster closes it.
+			w.Lord.City.Slots.Values.First(s => s.Name == "farm").Level = 1;
+			w.Connect();
+			var quests = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("MainChrome/QuestMenu")).GetComponent<QuestMenu>();
+			try
+			{
+				App.Game.AttachMediator<QuestMenuMediator>(quests.gameObject);
+				// Reward toasters that earlier tests left on screen end first: the claim's would queue behind them.
+				FieldInfo showing = typeof(GUIMgr).GetField("questRewardToasterShow", BindingFlags.NonPublic | BindingFlags.Instance);
+				Assert.True(w.Until(() => Array.TrueForAll(App.GUIMgr.toasterReword.GetComponentsInChildren<Toaster>(), t => { t.EndAnim(); return true; })
+					&& !(bool)showing.GetValue(App.GUIMgr)));
+				quests.btnClaim.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				RewardToaster toaster = w.Shown<RewardToaster>();
+				TestEnv.Frames(60);
+				Assert.True(toaster.gameObject.activeInHierarchy);
+
+				// The tap hides it once the reward panel has faded out.
+				UIPanel panel = App.GUIMgr.toasterReword.GetComponent<UIPanel>();
+				toaster.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Assert.True(TestEnv.FramesUntil(() => !toaster.gameObject.activeSelf, 60), "the toaster did not hide");
+				Assert.Equal(0f, panel.alpha);
+				Assert.True(w.Until(() => !(bool)showing.GetValue(App.GUIMgr)));
+			}
+			finally
+			{
+				App.Game.RemoveMediator(quests.gameObject);
+				UnityEngine.Object.Destroy(quests.gameObject);
+			}
+		}
+	}
 }
