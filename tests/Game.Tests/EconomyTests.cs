@@ -298,6 +298,17 @@ public class EconomyTests
 		}
 	}
 
+	// A click whose handlers throw nothing: what the player loop catches while it runs is collected.
+	static void ClickThrowingNothing(UnityEngine.GameObject button)
+	{
+		var thrown = new List<Exception>();
+		Action<Exception> report = UnityEngine.PlayerLoop.OnException;
+		UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
+		try { Assert.True(UICamera.Click(button)); }
+		finally { UnityEngine.PlayerLoop.OnException = report; }
+		Assert.Empty(thrown);
+	}
+
 	[Fact]
 	public void ConfirmingAGeneralPlacedWithNoTroopsToChooseSendsNothingAndThrowsNothing()
 	{
@@ -309,12 +320,7 @@ public class EconomyTests
 			Assert.True(UICamera.Drag(card.gameObject, unit.gameObject));
 			Assert.Equal(SquadUnit.SquadUnitState.GENERAL_IN, unit.curState);
 			Thread.Sleep(250);
-			var thrown = new List<Exception>();
-			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
-			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
-			try { Assert.True(UICamera.Click(view.btnConfirm.gameObject)); }
-			finally { UnityEngine.PlayerLoop.OnException = report; }
-			Assert.Empty(thrown);
+			ClickThrowingNothing(view.btnConfirm.gameObject);
 			TestEnv.Frames(30);
 			Assert.Null(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0));
 		}
@@ -349,12 +355,7 @@ public class EconomyTests
 			// The first general dragged out of the squad onto the grid, and Refill pressed before the server's answer.
 			Assert.True(UICamera.Drag(first.gameObject, view.genaralsArea.gameObject));
 			Thread.Sleep(250);
-			var thrown = new List<Exception>();
-			Action<Exception> report = UnityEngine.PlayerLoop.OnException;
-			UnityEngine.PlayerLoop.OnException = e => thrown.Add(e);
-			try { Assert.True(UICamera.Click(view.btnRefill.gameObject)); }
-			finally { UnityEngine.PlayerLoop.OnException = report; }
-			Assert.Empty(thrown);
+			ClickThrowingNothing(view.btnRefill.gameObject);
 			// Borin's 10 and the camp's 5.
 			Assert.True(w.Until(() => App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList.Exists(g => g.id == borin.id && g.unitQty == 15)));
 			Assert.Single(App.ProxyMgr.MarchTeamProxy.GetTeamAtPos(0).generalList);
